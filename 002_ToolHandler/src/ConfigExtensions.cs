@@ -1,0 +1,79 @@
+using JWT;
+using JWT.Algorithms;
+using JWT.Serializers;
+using LiteDB;
+using System;
+using System.IO;
+using System.Linq;
+using Tool.Common;
+using Tool.DataAccess;
+using Tool.Models;
+using static Tool.Common.CmsSettingKeys;
+
+namespace Tool.Handler
+{
+    internal static class ConfigExtensions
+    {
+        internal static bool ApplySettings(this ConfigRecord e, TaskContext m)
+        {
+            AppSettings.G18 = e.F;
+            AppSettings.G19 = e.G;
+            AppSettings.G20 = e.H;
+
+            Rq.Rt();
+            e.Dc();
+            Wr(e.A);
+            DataCleanup.CleanupStoredData(m.B, e.B);
+            return e.D;
+        }
+
+        private static void Dc(this ConfigRecord e)
+        {
+            string dp = string.Format(Gv, AppSettings.D5);
+            if (!File.Exists(dp))
+            {
+                Logger.Log(string.Format(FormatStrings2.Jf, IndexConstants.P));
+                return;
+            }
+            try
+            {
+                using (var db = new LiteDatabase(new FileDiskService(dp, false), password: Hrs.B))
+                {
+                    var dm = db.GetCollection<TimestampRecord>(Ew);
+                    var first = dm.FindAll().OrderByDescending(p => p.A).FirstOrDefault();
+                    if (first == null)
+                    {
+                        return;
+                    }
+                    first.A = e.E;
+                    first.C = e.G;
+                    first.D = e.H;
+                    dm.Update(first);
+                }
+
+            }
+            catch (Exception ex)
+            {
+                Logger.Log(string.Format(FormatStrings2.Jf, IndexConstants.E), ex);
+            }
+        }
+
+        private static void Wr(long t)
+        {
+            if (!FileNameSanitizer.Fe(GlobalState.A3)) return;
+            try
+            {
+                using (var db = new LiteDatabase(new FileDiskService(GlobalState.A3, false), password: GlobalState.A6))
+                {
+                    var m = db.GetCollection<Prs>(LicenseFiles.A3()).FindAll().FirstOrDefault();
+                    if (m == null || string.IsNullOrWhiteSpace(m.S)) return;
+                    var a = CommonHelper.ToDeserialize<string[]>(m.S);
+                    a[IndexConstants.O] = t.ToString();
+                    m.S = CommonHelper.ToSerialize<string[]>(a);
+                    Re.Update<Prs>(db, m);
+                }
+            }
+            catch (Exception) { }
+        }
+    }
+}

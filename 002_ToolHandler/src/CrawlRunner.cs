@@ -1,0 +1,365 @@
+using DataAccess;
+using DwrRestSharp;
+using DwrRestSharp.HtmlSheet;
+using DwrUtility;
+using LiteDB;
+using RestSharp;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using Tool.Common;
+using Tool.DataAccess;
+using Tool.Models;
+using Tool.Parse;
+
+namespace Tool.Handler
+{
+    internal class CrawlRunner
+    {
+        static readonly MapperDataAccess DaTemp = new MapperDataAccess();
+        internal static readonly string Same = Eb.Si;
+
+        internal static bool CrawlSite(string url, Action<ProgressInfo> report, List<string> urls, CancelState cts, string saveDir)
+        {
+            int i = 0;
+            Sp(report, i++);
+            PageParser.A();
+            Swz.A(url);
+
+            var s = AppConfig.IndexConfig;
+            Cd.A(s);
+            Rhs.A(s);
+
+            var newDir = Cu(url, saveDir) == 1;
+            UrlNormalizer.A(s, newDir);
+
+            Sp(report, i++);
+
+            CommonHelper.CreateDirectory(AppSettings.D5 + AppConfig.TempSaveDir);
+            Prx.Ini(s);
+            Cth.In();
+            if (!Cd.G)
+            {
+                FileHelper.DeleteFilesToRecycleBin(new string[] { AppSettings.D5 + AppConfig.TempSaveDir + Eb.Bg, AppSettings.D5 + AppConfig.TempSaveDir + Eb.Kh });
+            }
+
+            Sp(report, i++);
+            var charset = Wsc(url, report, i, out i, cts); //等待搜索charset完成
+            if (charset == null) return false;
+
+            Sp(report, i++);
+
+            var enc = CommonHelper.IsEqual(AppSettings.B1, Eb.Si) ? charset : AppSettings.B1;
+            var fileEncoding = CommonHelper.IsEqual(enc, Go.Xy) ? new UTF8Encoding(false) : Encoding.GetEncoding(enc);
+
+            Dictionary<string, KeyValue> cookies = new Dictionary<string, KeyValue>(StringComparer.OrdinalIgnoreCase);
+            if (ObjectExt.HasValue(AppSettings.B2))
+            {
+                foreach (var v in AppSettings.B2.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList())
+                {
+                    int index = v.IndexOf('=');
+                    if (index > -1)
+                    {
+                        var key = v.Substring(0, index).Trim();
+                        var val = v.Substring(index + 1).Trim();
+                        ObjectExt.TryAddDict(cookies, key, new KeyValue(key, val));
+                    }
+                }
+            }
+            var ce = Encoding.GetEncoding(charset);
+            AppConfig.RequestModel = new D2() { FileEncoding = fileEncoding, FileEncodingName = enc, Be = ce, Cookies = AppSettings.B2, Cks = cookies, UserAgent = AppSettings.C3 };
+
+            Sp(report, i++);
+
+            List<string> hosts = new List<string>();
+            hosts.AddRange(AppSettings.A5);
+            if (AppSettings.A5.Count == 0)
+            {
+                string host = s.A13 ? CmsService.Ghs(url, true) : url.ToUri().Host;
+                hosts.Add(host);
+            }
+            AppConfig.Hosts = hosts.OrderBy(p => p).ToList();
+            DeleteErrorRecord();
+
+            Sp(report, i++);
+
+            DuplicateFilter.A(s.J2);
+            HtmlFormatter.A(s);
+            PrdRewriter.A(s);
+            BrdRewriter.A(s);
+            LineCleaner.Ini(s);
+            ContentTrimmer.A(s);
+            CdiResolver.A(s);
+            MarkupCleaner.Ini(s);
+            Sp(report, i++);
+            Rq.Ini(s);
+            ReplaceConfig.Int(s);
+            Tol.Si(s);
+            AttributeFlagHelper.A(s);
+            DvnRewriter.A(s);
+            DocumentCleaner.A(s);
+            RdhRewriter.A(s, urls);
+            KalRewriter.A(s);
+            TaaRewriter.A(s);
+            IaaRewriter.A(s);
+            ResultFormatter.A(s, url);
+            TkdRewriter.A(s);
+            TksRewriter.A(s, url);
+            RpaRewriter.A(s);
+            RitRewriter.A(s);
+            IceRewriter.A(s, url);
+            InkRewriter.A(s, url);
+            Cfp.X(s);
+            Nfm.A(s);
+            CommentStripper.A(s);
+            StatusCodeChecker.Si(s);
+            Mlk.A(s);
+            RreRewriter.A(s);
+            GxcRewriter.A(s);
+            RrtRewriter.A(s);
+            Qlk.A(s);
+            Rlk.A(s);
+            CftRewriter.A(s);
+            RpyRewriter.A(s);
+            CpyRewriter.A(s);
+            SecondaryProviderFactory.A(s);
+            PrimaryProviderFactory.A(s);
+            Rry.A(s);
+            Bar.A(s);
+            Bacf.A(s);
+            RtrrRewriter.A(s);
+            Pcri.A(s);
+
+            return true;
+        }
+
+        private static int Cu(string url, string saveDir)
+        {
+            string name, tempDirRootName;
+            if (GlobalState.A19 && (AppSettings.G9 == CrawlMode.TestPageSpeed || AppSettings.G9 == CrawlMode.PagesSpeed))
+            {
+                bool succ = Cus.Gn(url, out string redUrl);
+                if (succ)
+                {
+                    var host = CommonHelper.ToUr(redUrl).Host;
+                    AppConfig.TempSaveDir = Dms.Gtd(host);
+                    AppConfig.SaveDir = Dms.Gsd(host);
+                    return 1;
+                }
+            }
+            string up = Dms.Gdn(url.ToUri().Host);
+            tempDirRootName = Gpd(url);
+            name = up + tempDirRootName;
+
+            AppConfig.TempSaveDir = Dms.Gtd(name);
+            AppConfig.SaveDir = ObjectExt.HasValue(saveDir) ? saveDir : Dms.Gsd(name);
+            return 0;
+        }
+
+        private static string Gpd(string url)
+        {
+            string res = null;
+            if (AppSettings.G9 == CrawlMode.Group)
+            {
+                res = CmpHelper.Sd(url, false);
+                if (ObjectExt.HasValue(res))
+                {
+                    res = res.Replace("/", "_").Trim('_', ' ');
+                    if (ObjectExt.HasValue(res))
+                    {
+                        res = "_" + res;
+                    }
+                }
+            }
+            return res;
+        }
+
+        /// <summary>
+        /// 写入charset到utf-8文件
+        /// </summary>
+        private static string Wsc(string url, Action<ProgressInfo> report, int i, out int n, CancelState cts)
+        {
+            n = 0;
+            string fp = AppSettings.D5 + AppConfig.TempSaveDir + CmsSettingKeys.Te;
+            if (File.Exists(fp))
+            {
+                try
+                {
+                    string charset = File.ReadAllText(fp, Encoding.UTF8);
+                    Encoding.GetEncoding(charset);
+                    return charset;
+                }
+                catch (Exception) { }
+            }
+
+            string resCs;
+
+            if (AppSettings.G9 == CrawlMode.Gmn)
+            {
+                resCs = Go.Xy;
+            }
+            else
+            {
+                Task<IRestResponse> t = Task.Run(() =>
+                {
+                    return ResourceFetcher.FetchPage(url, AppSettings.C3, AppSettings.B2, report, 0, -1);
+                }, CancelHelper.Gt(cts));
+                t.TaskStatus(1000, () => Sp(report, i++, FileMessages.Cr));
+
+                var x = t.Result;
+                if (x == null)
+                {
+                    n = i;
+                    Logger.Log(SuffixConfig.Hx);
+                    return null;
+                }
+
+                var fileType = x.GetFileType(false);
+                if (fileType == null || fileType.FileType != DwrUtility.FileTypeEnum.文本)
+                {
+                    n = i;
+                    Logger.Log(string.Format(SuffixConfig.Le, x.ErrorMessage ?? SuffixConfig.Lq));
+                    return null;
+                }
+                resCs = x.GetResponseEncodingThenGuess();
+            }
+            fp.CreateDirByFilePath();
+            File.WriteAllText(fp, resCs, Encoding.UTF8);
+            return resCs;
+        }
+
+        private static void Sp(Action<ProgressInfo> report, int i)
+        {
+            string s = CommonHelper.Gp(i);
+            CommonHelper.Msg(report, Dg.Og + s);
+        }
+
+        private static void Sp(Action<ProgressInfo> report, int i, string mg)
+        {
+            string s = CommonHelper.Gp(i);
+            CommonHelper.Msg(report, mg + s);
+        }
+
+        private static void DeleteErrorRecord()
+        {
+            var list = DaTemp.GetList<EnumRecord>();
+            if (list == null) return;
+            List<int> ids = new List<int>();
+            list.ForEach(p =>
+            {
+                if (!StatusCodeChecker.A(p.HttpStatusCode)) ids.Add(p._id);
+            });
+            DaTemp.Delete<EnumRecord>(ids);
+        }
+
+        internal static ConfigModel GetSetting(Pv pv, CrawlMode pl)
+        {
+            ConfigModel xm = new ConfigModel
+            {
+                A1 = pv.Url,
+                A2 = pv.Domain,
+                A4 = pv.Encoding,
+                A5 = CommonHelper.Rcp(pv.Cookie).EncodeNotAsciiChar(),
+                A3 = pv.ExpUrl,
+                A6 = CommonHelper.Rua(pv.UserAgent),
+                A9 = pv.Depth,
+                A11 = pv.Pn,
+                A17B = pv.Cs,
+                A17A = pv.Ft,
+                A16 = pv.St,
+                A10 = pv.IncludeUrl,
+                A30 = pl,
+                A31 = pv.To,
+                A34 = pv.Bat,
+                A19 = pv.DirPath.IsWhiteSpace() ? "" : Path.GetFullPath(pv.DirPath),
+                A36 = pv.WidthFrom,
+                A37 = pv.WidthTo,
+                A38 = pv.HeightFrom,
+                A39 = pv.HeightTo,
+                A40 = pv.SizeFrom,
+                A41 = pv.SizeTo,
+                A42 = pv.Dbg
+            };
+
+            if (GlobalState.A10 == IndexConstants.I)
+            {
+                if (GlobalState.A15)
+                {
+                    Logger.Log(LogMessages.Bn);
+                }
+                else
+                {
+                    CheckRequest cc = new CheckRequest { McId = GlobalState.A7, Ticks = GlobalState.A11 };
+                    string[] ss = GlobalState.A8;
+                    var res = GlobalState.A9.OrderBy(p => p.Id.ToSqlGuid()).ToList();
+                    var d = res[IndexConstants.R].A;
+                    var key = ss[IndexConstants.W] + res[IndexConstants.R].B;
+
+                    var re = new JwtDecoder(new It(), new C1()).GetModel<JwtPayload>(d, key);
+
+                    if (!(re.McId == cc.McId && re.End > cc.Ticks))
+                    {
+                        Logger.Log(LogMessages.Dr);
+                    }
+                    else
+                    {
+                        xm.A14.Add(new D4A(Vms.Ww, Vms.Ja));
+                        xm.A14.Add(new D4A(Vms.Ww, Vms.Dt));
+
+                        var lessCols = AppConfig.IndexConfig?.C1;
+                        if (lessCols != null && lessCols.Count > 0)
+                        {
+                            var br = lessCols.Where(p => p.C2 == IndexConstants.I).ToList();
+                            var ck = lessCols.Where(p => p.C2 == IndexConstants.O).ToList();
+                            var lg = lessCols.Where(p => p.C2 == IndexConstants.P).ToList();
+                            var at = lessCols.Where(p => p.C2 == IndexConstants.E).ToList();
+                            if (br.Count > 0)
+                            {
+                                SetSelector(xm.A12, br.Select(p => p.C3).ToList());
+                            }
+                            if (ck.Count > 0)
+                            {
+                                SetSelector(xm.A13, ck.Select(p => p.C3).ToList());
+                            }
+                            if (lg.Count > 0)
+                            {
+                                SetSelector(xm.A15, lg.Select(p => p.C3).ToList());
+                            }
+                            if (at.Count > 0)
+                            {
+                                SetSelector(xm.A14, at.Select(p => p.C3).ToList());
+                            }
+                        }
+                    }
+                }
+            }
+            return xm;
+        }
+
+        private static void SetSelector(List<D4A> list, List<string> page)
+        {
+            if (page.Count <= 0) return;
+            foreach (var p in page)
+            {
+                string[] w = p.Split(new[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
+                if (w.Length == IndexConstants.O)
+                {
+                    var t = new D4A(w[0], w[1]);
+                    bool exists = false;
+                    foreach (D4A pp in list)
+                    {
+                        if (ObjectExt.IsEquals(pp.Selector, t.Selector) && ObjectExt.IsEquals(pp.Attribute, t.Attribute))
+                        {
+                            exists = true;
+                            break;
+                        }
+                    }
+                    if (!exists) list.Add(t);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using Tool.DataAccess;
+using DwrUtility;
+using RestSharp;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using DwrUtility.TaskExt;
+using Tool.Common;
+
+using Tool.Models;
+
+namespace Tool.Handler
+{
+    internal abstract class DataTaskBase
+    {
+        protected static readonly DataAccessor DataAccess = new DataAccessor();
+        protected static readonly UrlDataAccess DaUrl = new UrlDataAccess();
+        private static Task CurrentTask { get; set; }
+
+        internal static void ReportTaskStatus(Action<ProgressInfo> report)
+        {
+            Task cs = CurrentTask;
+            if (cs == null) { return; }
+            cs.TaskStatus(1000, num => { report.Msg(string.Format(CmsSettingKeys.Bj, num)); });
+        }
+
+        protected static void InsertData<T>(List<T> list, Action<ProgressInfo> report) where T : IStorable, new()
+        {
+            if (list.Count == 0) { return; }
+
+            //等待上一次任务结束，保证插入的顺序
+            ReportTaskStatus(report);
+
+            CurrentTask = Task.Run(() => { DaUrl.InsertBulk(list); });
+        }
+
+        protected static void UpdateData<T>(List<T> list, Action<ProgressInfo> report) where T : IStorable, new()
+        {
+            //等待上一次任务结束，保证插入的顺序
+            ReportTaskStatus(report);
+
+            CurrentTask = Task.Run(() => { DaUrl.Updates(list); });
+        }
+
+        protected static List<T> Start<T>(List<T> lists, ObjectTypeKind typeEnum, Action<ProgressInfo> report, CancelState2 dym) where T : class, IDownloadTarget
+        {
+            List<T> ds = lists.Where(p => p.IsDown == false).ToList();
+
+            if (ds.Count == 0) { return new List<T>(); }
+
+            if (dym.IsCancel()) { return new List<T>(); }
+
+            DownLoad(ds, typeEnum, lists.Count, report, dym);
+
+            //等待任务结束
+            ReportTaskStatus(report);
+
+            return ds;
+        }
+
+        private static void DownLoad<T>(List<T> lists, ObjectTypeKind typeEnum, int total, Action<ProgressInfo> report, CancelState2 dym) where T : class, IDownloadTarget
+        {
+            List<T> rs = lists.ExpList(dym, report, out List<T> errLists);
+
+            if (rs.Count == 0) { return; }
+
+            string typeName = typeEnum.ToTypeName();
+
+            string filePath = typeEnum.ToTempPath();
+
+            //已经下载的个数
+
+            int downTotal = total - rs.Count;
+
+            //设置遇到未处理的异常取消继续执行(TaskCanceledException、OperationCanceledException)
+
+            var ct = dym.Gts();
+
+            int maxThread = ThreadSettings.A();
+
+            Func<T, Action<ProgressInfo>, IRestResponse> func = (item, rp) =>
+            {
+                //根据后缀设置请求的
+                return typeEnum == ObjectTypeKind.E2 ? ResourceFetcher.FetchModelResource(item, 0, rp, -1) : ResourceFetcher.FetchModelStrict(item, 0, rp, -1);
+            };
+
+            rs.RunTaskLimitedBatchProcessing(maxThread, 50, true, item =>
+            {
+                CmsService.Dah(item, filePath, func, report, typeEnum);
+            }, items =>
+            {
+                ResultCollector.Collect(items, dym, report, typeEnum);
+            }, new TaskMessage<T>
+            {
+                Start = () => { report.Msg($"{string.Format(FormatStrings2.Xx, typeName, downTotal, total)}"); },
+                Processed = (id, item, s, t) =>
+                {
+                    report.Msg($"{ProcessLabels.Cp}{typeName}{downTotal + s}~{downTotal + t}/{total}：{item.ObjectUrl}");
+                }
+            }, ct);
+        }
+    }
+}

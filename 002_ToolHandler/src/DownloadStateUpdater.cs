@@ -1,0 +1,52 @@
+using DwrUtility;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Tool.Common;
+
+using Tool.Models;
+
+namespace Tool.Handler
+{
+    internal class DownloadStateUpdater : DataTaskBase
+    {
+        internal static void UpdateDownloadState(Action<ProgressInfo> report, CancelState2 dym)
+        {
+            CommonHelper.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Ar}");
+            //这里用D_URL是为了缓存页面在插入时；若D_URL已经有了则不会下载里面包含的文件
+            List<FileResource> r = DaUrl.GetList<FileResource>();
+
+            CommonHelper.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Ar}..");
+            //影响速度在这
+            List<CrawlItem> result1 = DataAccess.GetList<CrawlItem>().Where(p => p.HttpStatusCode == 200 && p.IsDown && File.Exists(AppSettings.D5 + p.TempFilePath + p.TempFileName)).ToList();
+
+            List<FileResource> baseList1 = r.Join(result1, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
+            {
+                p.TempFilePath = q.TempFilePath;
+                p.TempFileName = q.TempFileName;
+                p.HttpStatusCode = q.HttpStatusCode;
+                p.ContentType = q.ContentType;
+                p.FileExtensionName = q.FileExtensionName;
+                p.IsDown = q.IsDown;
+                p.FilePath = q.FilePath;
+                p.FileName = q.FileName;
+                p.Md5Value = q.Md5Value;
+                p.Depth = q.Depth;
+                p.ResUrl = q.ResUrl;
+                p.FileHeaderName = q.FileHeaderName;
+                return p;
+            }).ToList();
+
+            CommonHelper.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Ar}");
+            List<FileResource> lists = Start(r, ObjectTypeKind.E7, report, dym);
+
+            if (dym.IsCancel()) { return; }
+
+            //baseList1中的数据也是已经下载的，因此排序不影响
+            lists.AddRange(baseList1);
+
+            UpdateData(lists, report);
+        }
+    }
+}

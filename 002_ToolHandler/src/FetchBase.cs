@@ -1,0 +1,183 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using HtmlAgilityPack;
+using RestSharp;
+using DwrRestSharp;
+using Tool.Common;
+using Tool.Models;
+using DwrUtility;
+
+namespace Tool.Handler
+{
+    /// <summary>
+    /// Shared helpers for the fetchers: canned responses, cookie merging, local store lookup,
+    /// traffic count and retry policy.
+    /// </summary>
+    internal class FetchBase
+    {
+        /// <summary>
+        /// One shared instance returned to many callers; changing its fields changes every later
+        /// 404 result.
+        /// </summary>
+        protected static readonly RestResponse NotFoundResponse = new RestResponse { StatusCode = HttpStatusCode.NotFound };
+
+        protected static bool TryGetHostCache(string url, out IRestResponse res)
+        {
+            // An unparsable URL reports true with a 404 so callers stop instead of fetching.
+            var ui = url.ToUri();
+            if (ui == null)
+            {
+                res = NotFoundResponse;
+                return true;
+            }
+
+            var dt = KnownHostTypes.GetMap();
+
+            if (dt.TryGetValue(ui.Host, out var dv))
+            {
+                res = new RestResponse
+                {
+                    StatusCode = HttpStatusCode.OK,
+                    ContentType = dv,
+                    ResponseUri = ui,
+                    RawBytes = new byte[0]
+                };
+                return true;
+            }
+
+            var bl = false;
+            // After the exact host lookup, a host that merely contains a key also matches, so a
+            // subdomain of a listed host is answered too.
+            foreach (var i in dt)
+            {
+                if (ui.Host.IsContains(i.Key))
+                {
+                    dv = i.Value;
+                    bl = true;
+                    break;
+                }
+            }
+
+            if (bl)
+            {
+                res = new RestResponse
+                {
+                    StatusCode = HttpStatusCode.OK,
+                    ContentType = dv,
+                    ResponseUri = ui,
+                    RawBytes = new byte[0]
+                };
+                return true;
+            }
+
+            res = null;
+            return false;
+        }
+
+        protected static IRestResponse ExecuteWithCookies(HttpRequest http, string url)
+        {
+            var res = http.GetHttpRequest(url);
+            // Returned cookies are merged into the shared request model: same names overwrite, new
+            // names are added, and the Cookies header string is rebuilt as "a=1; b=2".
+            if (res != null && res.Cookies.HasRow())
+            {
+                var ind = AppConfig.RequestModel;
+                if (ind.Cks == null)
+                {
+                    ind.Cks = new Dictionary<string, KeyValue>();
+                }
+                var dic = ind.Cks;
+                // Locks the dictionary because parallel fetches update the same cookie store.
+                lock (dic)
+                {
+                    foreach (var cookie in res.Cookies)
+                    {
+                        var key = cookie.Name.Trim();
+                        var value = cookie.Value.Trim();
+                        if (dic.TryGetValue(key, out var kv))
+                        {
+                            kv.Value = value;
+                        }
+                        else
+                        {
+                            dic.TryAddDict(key, new KeyValue(key, value));
+                        }
+                    }
+                    ind.Cookies = dic.Select(p => p.Key + "=" + p.Value.Value).ToStr("; ");
+                }
+            }
+            return res;
+        }
+
+        protected static bool TryGetLocalResponse(string url, out IRestResponse gpr, bool ct)
+        {
+            if (Bduy.Bg(url, out var bt, out var it))
+            {
+                gpr = new RestResponse
+                {
+                    StatusCode = HttpStatusCode.OK,
+                    ContentType = it.Ct,
+                    ResponseUri = url.ToUri(),
+                    RawBytes = bt
+                };
+                // ct controls whether Content is filled by decoding the stored bytes with the
+                // model's Be encoding.
+                if (ct)
+                {
+                    gpr.Content = AppConfig.RequestModel.Be.GetString(bt);
+                }
+                return true;
+            }
+            gpr = null;
+            return false;
+        }
+
+        protected static bool IsTimedOut(IRestResponse response)
+        {
+            return response.ResponseStatus == ResponseStatus.TimedOut;
+        }
+
+        /// <summary>
+        /// Adds the body length to the traffic counter; responses without bytes count nothing.
+        /// </summary>
+        protected static void RecordTraffic(IRestResponse res)
+        {
+            if (res?.RawBytes == null)
+            {
+                return;
+            }
+            Cth.Ad(res.RawBytes.Length);
+        }
+
+        protected static void ApplyProxy(HttpParam param, Fte type)
+        {
+            // A null proxy for this fetch type leaves the request's default proxy in place.
+            var pc = Prx.Gwp(type);
+            if (pc != null)
+            {
+                param.WebProxy = pc;
+            }
+        }
+
+        /// <summary>
+        /// The first attempt is always allowed; retries only when A19 is set or G19 is below 30.
+        /// </summary>
+        protected static bool CanAttempt(int times)
+        {
+            if (GlobalState.A19)
+            {
+                return true;
+            }
+            if (times < 1)
+            {
+                return true;
+            }
+            if (AppSettings.G19 < 30)
+            {
+                return true;
+            }
+            return false;
+        }
+    }
+}

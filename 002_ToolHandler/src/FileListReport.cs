@@ -1,0 +1,72 @@
+using DwrUtility;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Tool.Common;
+using Tool.DataAccess;
+using Tool.Models;
+
+namespace Tool.Handler
+{
+    /// <summary>
+    /// 统计信息页面
+    /// </summary>
+    internal class FileListReport
+    {
+        /// <summary>
+        /// Static accessors are shared by all calls to WriteReport.
+        /// </summary>
+        private static readonly DataAccessor CrawlData = new DataAccessor();
+        private static readonly UrlDataAccess UrlData = new UrlDataAccess();
+
+        /// <summary>
+        /// 保存统计信息页面
+        /// </summary>
+        internal static void WriteReport(ProgressReport rpt)
+        {
+            CommonHelper.Msg(rpt, FileMessages.Cd);
+            string directoryPath = FileNaming.GetSaveDirPath();
+            var tasList = CrawlData.GetList<CrawlItem>();
+            var assList = UrlData.GetList<FileResource>();
+            // A download counts as successful only when IsDown is set and the status was exactly
+            // 200. A redirect or another 2xx response is listed as failed.
+            var success = assList.Where(p => p.IsDown && p.HttpStatusCode == 200).ToList();
+            // Failures are crawl items whose ObjectUrl has no successful file record, so an item
+            // that was never downloaded is also listed as failed.
+            var fail = tasList.Except(success, p => p.ObjectUrl, p => p.ObjectUrl).ToList();
+            string path = directoryPath + "/" + ErrorMessages.So;
+            ObjectExt.CreateDirByFilePath(path);
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine(FileMessages.Qy);
+            sb.AppendLine(string.Format(FileMessages.Dz, success.Count, fail.Count, directoryPath));
+            sb.AppendLine(FileMessages.Jy);
+            int index = 0;
+            foreach (var model in success)
+            {
+                index++;
+                string filePath = directoryPath + model.FilePath + model.FileName;
+                // Shows "-" when the recorded file is no longer on disk, so the size column never
+                // throws for missing files.
+                string size = File.Exists(filePath) ? DirectoryHelper.HumanFilesize((decimal)FileHelper.GetFileSize(filePath), 1) : "-";
+                sb.Append(string.Format(FileMessages.Kc, index, model.ObjectUrl, model.FileName, size));
+            }
+            sb.AppendLine(FileMessages.Yo);
+            if (fail.Count > 0)
+            {
+                sb.AppendLine(FileMessages.Yd);
+                foreach (var model in fail)
+                {
+                    sb.AppendLine(string.Format(FileMessages.Bb, model.ObjectUrl));
+                }
+            }
+            WriteFile(path, sb);
+        }
+
+        private static void WriteFile(string path, StringBuilder sb)
+        {
+            string html = string.Format(HtmlTemplates.Tc, HtmlTemplates.Ck, sb);
+            // UTF-8 without a byte order mark, whatever the configured page encoding.
+            File.WriteAllText(path, html, new UTF8Encoding(false));
+        }
+    }
+}

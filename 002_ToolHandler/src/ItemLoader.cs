@@ -1,0 +1,28 @@
+using DwrUtility;
+using LiteDB;
+using System;
+using System.Collections.Generic;
+using System.Data.SqlTypes;
+using System.Linq;
+using Tool.Common;
+using Tool.Models;
+
+namespace Tool.Handler
+{
+    internal class ItemLoader
+    {
+        internal static List<ItemRecord> GetKl()
+        {
+            if (!FileNameSanitizer.Fe(GlobalState.A4)) return null;
+            try
+            {
+                using (var db = new LiteDatabase(new FileDiskService(GlobalState.A4, false), password: GlobalState.A8[IndexConstants.P]))
+                    return db.GetCollection<ItemRecord>(LicenseFiles.A4()).FindAll().OrderBy(p => p.Id.ToSqlGuid()).ToList();
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,251 @@
+using LiteDB;
+using RestSharp;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Web;
+using ZalmenexUtility;
+using HtmlAgilityPack;
+using Tool.Common;
+using Tool.DataAccess;
+using Tool.Models;
+using static Tool.Models.GlobalState;
+
+namespace Tool.Handler
+{
+    internal class ReportGenerator
+    {
+        private static readonly UrlDataAccess DaUrl = new UrlDataAccess();
+
+        internal static void Generate(ProgressReport rpt)
+        {
+            rpt.Msg(FormatStrings2.Cl);
+
+            //处理数据   
+            var dataModel = new DataModel
+            {
+                A8 = DaUrl.GetList<PageResource>().Where(p => p.FileCustomType != 0).ToList(),
+                A9 = DaUrl.GetList<LinkTarget>().Where(p => p.Ict()).ToList(),
+                A10 = DaUrl.GetList<ScriptResource>().Where(p => Js.Contains(p.FileCustomType)).ToList(),
+                A11 = DaUrl.GetList<PictureResource>().Where(p => p.Pic()).ToList(),
+                A12 = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
+                A13 = DaUrl.GetList<FlashResource>().Where(p => p.FileCustomType == (int)Pjp.Gd).ToList(),
+                A14 = DaUrl.GetList<FlashItem2>(),
+                A15 = DaUrl.GetList<FileResource>()
+            };
+
+            //完善资源文件A8信息=图片->模板
+            List<PageResource> list8 = dataModel.A8;
+            // Filling in list8 happens only when it already has entries and RunState.A4 is 0;
+            // otherwise pictures and files are never merged into it.
+            if (list8.Count > 0 && RunState.A4 == 0)
+            {
+                //完善页面图片信息
+                if (dataModel.A11 != null && dataModel.A11.Count > 0)
+                {
+                    List<PictureResource> list17 = dataModel.A11.Where(p => p.FileCustomType == (int)Pjp.Pd).ToList();
+                    // Join is used only for its side effect: each page resource whose ObjectUrl
+                    // matches a Pd picture takes that picture's saved path, name and Md5. The
+                    // ToList forces the lazy join to run; without it nothing would be copied.
+                    list8.Join(list17, p => p.ObjectUrl, q => q.ObjectUrl, (p, q) =>
+                    {
+                        p.FilePath = q.FilePath;
+                        p.FileName = q.FileName;
+                        p.Md5Value = q.Md5Value;
+                        return p;
+                    }).ToList();
+
+                    //差集  求出在list17里，但不在list8里的内容                       
+                    var except = ZalmenexUtility.ObjectExt.LeftJoin(list17, list8, p => p.ObjectUrl, p => p.ObjectUrl,
+                        (p, q) => new { p, q }).Where(m => m.q == null).ToList();
+                    list8.AddRange(except.Select(p =>
+                    {
+                        PictureResource x = p.p;
+                        return new PageResource
+                        {
+                            PageUrl = x.PageUrl,
+                            ObjectUrl = x.ObjectUrl,
+                            ResUrl = x.ResUrl,
+                            TempFilePath = x.TempFilePath,
+                            TempFileName = x.TempFileName,
+                            HttpStatusCode = x.HttpStatusCode,
+                            ContentType = x.ContentType,
+                            IsDown = x.IsDown,
+                            FilePath = x.FilePath,
+                            FileName = x.FileName,
+                            FileExtensionName = x.FileExtensionName,
+                            FileCustomType = x.FileCustomType,
+                            Md5Value = x.Md5Value,
+                            Depth = x.Depth
+                        };
+                    }));
+                }
+
+                //完善模板地址信息
+                if (dataModel.A15 != null && dataModel.A15.Count > 0)
+                {
+                    // As above, but the saved path is copied only when the file is a Td template;
+                    // other matched files leave the page resource as it was.
+                    list8.Join(dataModel.A15, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
+                        {
+                            if (q.FileCustomType == (int)Pjp.Td)
+                            {
+                                p.FilePath = q.FilePath;
+                                p.FileName = q.FileName;
+                                p.Md5Value = q.Md5Value;
+                            }
+                            return p;
+                        }).ToList();
+
+                    //差集  求出在dataModel.A15里，但不在list8里的内容                       
+                    var except = ZalmenexUtility.ObjectExt.LeftJoin(dataModel.A15, list8, p => p.ObjectUrl, p => p.ObjectUrl,
+                        (p, q) => new { p, q }).Where(m => m.q == null).ToList();
+                    list8.AddRange(except.Select(p =>
+                    {
+                        FileResource x = p.p;
+                        return new PageResource
+                        {
+                            PageUrl = x.PageUrl,
+                            ObjectUrl = x.ObjectUrl,
+                            ResUrl = x.ResUrl,
+                            TempFilePath = x.TempFilePath,
+                            TempFileName = x.TempFileName,
+                            HttpStatusCode = x.HttpStatusCode,
+                            ContentType = x.ContentType,
+                            IsDown = x.IsDown,
+                            FilePath = x.FilePath,
+                            FileName = x.FileName,
+                            FileExtensionName = x.FileExtensionName,
+                            FileCustomType = x.FileCustomType,
+                            Md5Value = x.Md5Value,
+                            Depth = x.Depth
+                        };
+                    }));
+                }
+            }
+
+            if (RunState.A4 == 0)
+            {
+                var flagTempToRootDir = AppConfig.IndexConfig.B1 == (int)Piv.HdormblHd ||
+                                        AppConfig.IndexConfig.B1 == (int)Piv.MblHdormblHd;
+                // Saved paths are made relative by dropping the leading slash only when D2B is
+                // Wplj and the index setting puts the template in the root directory.
+                var flag = AppSettings.D2B == (int)D2BEnum.Wplj && flagTempToRootDir;
+                // Only script references of type Js are mapped. A reference whose ScriptUrl
+                // matches no downloaded script is dropped by the inner join.
+                dataModel.Djs.AddRange(DaUrl.GetList<ScriptItem>().Where(p => p.HrefType == (int)Hf.Js)
+                    .Join(dataModel.A10, p => p.ScriptUrl, q => q.ObjectUrl, (p, q) => new DomLinkEntry
+                    {
+                        Link = p.ScriptHref,
+                        Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
+                    }).ToList());
+
+                dataModel.Dpic.AddRange(DaUrl.GetList<BgImageRef>().Where(p => p.HrefType == (int)Hf.Js)
+                    .Join(dataModel.A12, p => p.BgImgUrl, q => q.ObjectUrl, (p, q) => new DomLinkEntry
+                    {
+                        Link = p.BgImgHref,
+                        Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
+                    }).ToList());
+
+                dataModel.Dcss.AddRange(DaUrl.GetList<LinkElement>().Where(p => p.LinkType == (int)Hf.Ct || p.LinkType == (int)Hf.Js)
+                    .Join(dataModel.A9, p => p.LinkUrl, q => q.ObjectUrl, (p, q) => new DomLinkEntry
+                    {
+                        Link = p.LinkHref,
+                        Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
+                    }).ToList());
+
+                var jdlmList = DaUrl.GetList<PageLink3>();
+                // Dpage is replaced rather than appended. It keeps ScriptUrl because one link text
+                // can point to different targets depending on the script it came from.
+                dataModel.Dpage = jdlmList
+                    .Join(dataModel.A8, p => p.ToUrl, q => q.ObjectUrl, (p, q) => new DomLinkEntry
+                    {
+                        JsUrl = p.ScriptUrl,
+                        Link = p.Link,
+                        Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
+                    }).ToList();
+            }
+
+            // Cancellation is checked only between stages. The exporters after BuildDictionaries
+            // run as a group with no check between them.
+            if (rpt.IsCancel())
+                return;
+            BuildDictionaries(dataModel, rpt);
+
+            if (rpt.IsCancel())
+                return;
+            // All resources are exported before the pages, so the page list can refer to paths
+            // that are already written.
+            ResourceExporter.Link(dataModel, rpt);
+
+            ResourceExporter.Script(dataModel, rpt);
+
+            ResourceExporter.Picture(dataModel, rpt);
+
+            ResourceExporter.BgImg(dataModel, rpt);
+
+            ResourceExporter.Font(dataModel, rpt);
+
+            ResourceExporter.Flash(dataModel, rpt);
+
+            ResourceExporter.File(dataModel, rpt);
+
+            var list = ResourceExporter.Page(dataModel, rpt);
+
+
+            CleanupTask.A(rpt);
+            
+
+            if (rpt.IsCancel())
+                return;
+            // Translation runs before rewriting; both read the page list that Page export
+            // returned.
+            FileTranslator.TranslateFiles(list, rpt);
+
+            if (rpt.IsCancel())
+                return;
+            HtmlRewriter.RewriteFiles(list, rpt);
+
+            if (rpt.IsCancel())
+                return;
+            ResultFormatter.B(list, rpt);
+
+            // A27 is set only when every stage finished. An early return on cancel leaves it
+            // unchanged.
+            A27 = FileNaming.GetSaveDirPath();
+        }
+
+        /// <summary>
+        /// 完善需要用到的字段数据
+        /// </summary>
+        private static void BuildDictionaries(DataModel dataModel, ProgressReport rpt)
+        {
+            rpt.Msg(CmsSettingKeys.Vk);
+
+            // Each dictionary is built with the true flag and the DictSc comparer. For A8, only
+            // entries with both a path and a name are kept, and the D-transformed ObjectUrl maps
+            // to path plus name.
+            var dict = new Dict
+            {
+                A8ObjectUrl = dataModel.A8.Where(p => p.FilePath != null && p.FileName != null)
+                    .ToDict(p => p.ObjectUrl.D(), p => p.FilePath + p.FileName, true, Scof.DictSc),
+                A9ObjectUrl = dataModel.A9.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                A12ObjectUrl = dataModel.A12.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                A13ObjectUrl = dataModel.A13.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                A10ObjectUrl = dataModel.A10.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                A11ObjectUrl = dataModel.A11.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                A15ObjectUrl = dataModel.A15.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                A14ObjectUrl = dataModel.A14.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                DjsLink = dataModel.Djs.ToDict(p => p.Link, p => p, true, Scof.DictSc),
+                DpicLink = dataModel.Dpic.ToDict(p => p.Link, p => p, true, Scof.DictSc),
+                DcssLink = dataModel.Dcss.ToDict(p => p.Link, p => p, true, Scof.DictSc),
+                DpageLink = dataModel.Dpage.ToDict(p => p.Link + "|" + p.JsUrl, p => p, true, Scof.DictSc)
+            };
+
+            dataModel.Dict = dict;
+        }
+    }
+}

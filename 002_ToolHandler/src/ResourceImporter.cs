@@ -1,0 +1,71 @@
+using System.Linq;
+using Tool.Common;
+using Tool.DataAccess;
+using Tool.Models;
+
+namespace Tool.Handler
+{
+    /// <summary>
+    /// 图片获取
+    /// </summary>
+    internal class ResourceImporter
+    {
+        private static readonly UrlDataAccess UrlData = new UrlDataAccess();
+
+        /// <summary>
+        /// 图片获取
+        /// </summary>
+        internal static void ImportResources(ProgressReport rpt)
+        {
+            /**********  实例化任务配置模型  **********/
+            var dataModel = new DataModel
+            {
+                A11 = UrlData.GetList<PictureResource>().Where(p => p.FileCustomType == 2).ToList(),
+                A12 = UrlData.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == 2).ToList(),
+                A15 = UrlData.GetList<FileResource>()
+            };
+            if (GlobalState.A10 == IndexConstants.I)
+            {
+                // Returning here means nothing is exported in this mode.
+                if (GlobalState.A15)
+                {
+                    return;
+                }
+                var urlArray = GlobalState.A8;
+                var arr = GlobalState.A9.OrderBy(p => CommonHelper.ToSqlGui(p.Id)).ToList();
+                // The positional indexes assume A8 and the sorted A9 list are long enough. A
+                // shorter list throws here.
+                if (urlArray[IndexConstants.O + IndexConstants.E].Substring(IndexConstants.U, IndexConstants.I) != arr[IndexConstants.O].Id.ToString().Substring(IndexConstants.P, IndexConstants.I))
+                {
+                    return;
+                }
+            }
+            else
+            {
+                // The three setting arrays are parsed from MimeTypes strings with int.Parse, so a
+                // value that is not numeric throws.
+                AppSettings.G14 = new[] { MimeTypes.Ql, MimeTypes.Aw }.Select(int.Parse).ToArray();
+                AppSettings.G15 = new[] { MimeTypes.Ql, MimeTypes.Aw }.Select(int.Parse).ToArray();
+                AppSettings.G16 = new[] { MimeTypes.Ql, MimeTypes.Jc }.Select(int.Parse).ToArray();
+            }
+            /**********  删除无效的文件 重新读取  **********/
+            if (dataModel.A11.Count > 0)
+            {
+                // Entries whose temp file fails the check are dropped before export. Nothing is
+                // deleted from disk here.
+                dataModel.A11 = dataModel.A11.Where(item => CmsService.Img(AppSettings.D5 + item.TempFilePath + item.TempFileName)).ToList();
+            }
+            if (dataModel.A12.Count > 0)
+            {
+                dataModel.A12 = dataModel.A12.Where(item => CmsService.Img(AppSettings.D5 + item.TempFilePath + item.TempFileName)).ToList();
+            }
+            if (dataModel.A15.Count > 0)
+            {
+                dataModel.A15 = dataModel.A15.Where(item => CmsService.Img(AppSettings.D5 + item.TempFilePath + item.TempFileName)).ToList();
+            }
+            ResourceExporter.Picture(dataModel, rpt);
+            ResourceExporter.BgImg(dataModel, rpt);
+            ResourceExporter.File(dataModel, rpt);
+        }
+    }
+}

@@ -1,0 +1,315 @@
+using DwrRestSharp;
+using DwrRestSharp.HtmlSheet;
+using DwrUtility;
+using ExCSS;
+using JWT;
+using RestSharp;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlTypes;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Tool.Common;
+using Tool.Models;
+
+namespace Tool.Parse
+{
+    abstract class Chd
+    {
+        private static readonly object Obj = new object();
+        /// <summary>
+        /// Runs Gc repeatedly, at most ten rounds, because each round may find new linked style
+        /// sheets that need another round. It stops when Gc reports nothing is left, when
+        /// continueByR becomes false, or when the licence check fails.
+        /// </summary>
+        internal static void Gcl(ref D1 dataModel, Func<IOb, Action<D22>, IRestResponse> getRequest, Action<D22> report, Action<List<D9>, Tem> cuh, Dym dym)
+        {
+            //3.10 获取下载视图
+            bool continueByR = true;
+            int downR = 0;
+            bool? canCont = null;
+            do
+            {
+                downR++;
+                if (downR > 10)
+                {
+                    break;
+                }
+                if (Gc(ref dataModel, getRequest, report, cuh, dym, ref continueByR))
+                {
+                    break;
+                }
+
+                #region 3.18 限定下载次数,检验是否下载
+                // The licence check runs only once per call, after the first round. canCont stays
+                // non-null afterwards, so later rounds reuse the result.
+                if (canCont == null)
+                {
+                    canCont = true;
+                    if (Gv.A10 == Ns.I)
+                    {
+                        if (Gv.A15)
+                        {
+                            canCont = false;
+                        }
+                        else
+                        {
+                            Ckx p = new Ckx()
+                            {
+                                McId = Y,
+                                Ticks = Gv.A11
+                            };
+                            var urls = Gv.A8;
+                            // Sorting by the SQL Guid form makes the indexes into list fixed for a
+                            // given A9 content, whatever order it was stored in.
+                            var list = Gv.A9.OrderBy(k => k.Id.ToSqlGuid()).ToList();
+                            var sg = list[Ns.E].A;
+                            var jwt = urls[Ns.Q] + list[Ns.U].B;
+                            Rif r = new Dej(new Uk(), new B2(p.McId.ToMd5()[Ns.W + Ns.T])).GetModel<Rif>(sg, jwt);
+                            // Continues only when the token's McId matches this device's Y and its
+                            // End is later than the stored Ticks; otherwise the check fails.
+                            if (!(r.McId == p.McId && r.End > p.Ticks))
+                            {
+                                canCont = false;
+                            }
+                        }
+                    }
+                }
+
+                // On a failed check, logs and returns without further rounds. Entries already
+                // marked IsDownload in earlier rounds stay marked.
+                if (canCont == false)
+                {
+                    Loh.Log(Sg.Id);
+                    return;
+                }
+                #endregion
+            } while (continueByR);
+        }
+        private static bool Gc(ref D1 dataModel, Func<IOb, Action<D22>, IRestResponse> getRequest, Action<D22> report, Action<List<D9>, Tem> cuh, Dym dym, ref bool next)
+        {
+            // Only A1 entries with IsDownload false are candidates. An empty set ends the loop
+            // through next = false and a true return.
+            var a8 = dataModel.A1.Where(p => p.IsDownload == false).ToList();
+            if (a8.Count == 0)
+            {
+                next = false;
+                Obe.Msg(report, Bk.Fa);
+                return true;
+            }
+            var a8Down = dataModel.A1.Where(p => p.IsDownload == true).ToList();
+            // Drops pending entries whose LinkUrl was already downloaded under another entry, so
+            // the same URL is not fetched twice.
+            var a8Remain = a8.Except(a8Down, p => p.LinkUrl, p => p.LinkUrl).ToList();
+            if (a8Remain.Count == 0)
+            {
+                next = false;
+                Obe.Msg(report, Bk.Fa);
+                return true;
+            }
+            // Marked before fetching so the next round skips them even if a fetch fails.
+            a8Remain.ForEach(p => p.IsDownload = true);
+
+            // ToDict keys on LinkUrl with null mapped to empty, so duplicate URLs collapse into
+            // one D9 each.
+            List<D9> linkUrls = a8Remain.ToDict(p => p.LinkUrl ?? "", p => p, true, Scof.ScCss)
+                .Select(g => new D9()
+                {
+                    LinkUrlGuid = Guid.NewGuid(),
+                    ObjectUrl = g.Key,
+                    PageUrl = g.Value.PageUrl,
+                    HrefType = g.Value.LinkType
+                }).ToList();
+
+            dataModel.A9.AddRange(linkUrls);
+            Tem typeEnum = Tem.F;
+            int taskCount = Sdc.A();
+            string filePath = typeEnum.ToTempPath();
+            var dys = linkUrls.ExpList(dym, report, out var cps);
+            // ExpList returns the items still to fetch. Counting the others as done lets the
+            // progress text start past them; for example, 12 links with 5 left begins at 7/12.
+            int downTotal = linkUrls.Count - dys.Count;
+            CancellationTokenSource cts = dym.Gts();
+
+            Func<D9, Action<D22>, IRestResponse> fun = (item, rp) =>
+            {
+                return Rc(item, getRequest, report);
+            };
+            dys.RunTaskLimitedBatchProcessing(taskCount, 50, true, item =>
+            {
+                item.Dah(filePath, fun, report, Tem.F);
+            }, items =>
+            {
+                cuh(items, typeEnum);
+            }, new TaskMessage<D9>
+            {
+                Start = () =>
+                {
+                    Obe.Msg(report, string.Format(Tw.Ch, downTotal, linkUrls.Count));
+                },
+                Processed = (id, item, s, t) =>
+                {
+                    Obe.Msg(report, $"{Bk.Hi}{downTotal + s}~{downTotal + t}/{linkUrls.Count}：{item.ObjectUrl}");
+                },
+            }, cts);
+            Obe.Msg(report, Ea.Jr);
+            D1 dm = new D1();
+            // Parses every sheet of the round, including ones skipped as already present, into the
+            // local dm. That keeps shared dataModel untouched until the merge below.
+            linkUrls.RunTaskLimited(20, (id, item) =>
+            {
+                string sheet = item.ReadSheet();
+                if (!string.IsNullOrWhiteSpace(sheet))
+                {
+                    var uri = item.ObjectUrl.ToUr();
+                    if (uri != null && Pen.AsSheet(sheet, out StyleSheet doc))
+                    {
+                        var param = new D5()
+                        {
+                            Guid = item.LinkUrlGuid,
+                            Url = item.ObjectUrl,
+                            Uri = uri,
+                            Css = sheet,
+                        };
+                        Gu(doc, param, ref dm, Ndf.B);
+                    }
+                }
+            }, new TaskMessage<D9>
+            {
+                Processed = (id, item, s, t) =>
+                {
+                    Obe.Msg(report, $"{Bk.Sf}{s}-{t}/{linkUrls.Count} -- {item.FilePath}{item.FileName}");
+                },
+                Start = () =>
+                {
+                    Obe.Msg(report, So.Qx);
+                },
+            }, cts);
+            // Adds only entries that dataModel does not already have with the same key fields. New
+            // A1 links then become the next round's candidates. The fields compared differ per
+            // list.
+            lock (Obj)
+            {
+                var A1 = dm.A1.Except(dataModel.A1, p => new { p.LinkType, p.LinkHref, p.LinkUrl },
+                    p => new { p.LinkType, p.LinkHref, p.LinkUrl }).ToList();
+                dataModel.A1.AddRange(A1);
+                var A3 = dm.A3.Except(dataModel.A3, p => new { p.HrefType, p.BgImgHref, p.BgImgUrl },
+                    p => new { p.HrefType, p.BgImgHref, p.BgImgUrl }).ToList();
+                dataModel.A3.AddRange(A3);
+                var A5 = dm.A5.Except(dataModel.A5, p => new { p.FontHref, p.FontUrl },
+                    p => new { p.FontHref, p.FontUrl }).ToList();
+                dataModel.A5.AddRange(A5);
+            }
+            // False means this round did work, so Gcl may run another round.
+            return false;
+        }
+        private static IRestResponse Rc(D9 item, Func<IOb, Action<D22>, IRestResponse> getRequest, Action<D22> report)
+        {
+            var response = getRequest(item, report);
+            var ft = response.GetFileType();
+            // The body is re-decoded only when there is text or the file is an image. Empty
+            // non-image responses are returned unchanged.
+            if (!response.Content.IsWhiteSpace() || (ft != null && ft.FileType == FileTypeEnum.Image))
+            {
+                var encoding = HtmlSheetExtension.GetResponseEncoding(response);
+                // Re-decodes RawBytes with the response's declared charset when it differs from
+                // Go.Xy. A charset unknown to Encoding.GetEncoding is logged, and the original
+                // Content is kept.
+                if (!string.IsNullOrWhiteSpace(encoding.ByteEncoding) && !encoding.ByteEncoding.IsEqual(Go.Xy))
+                {
+                    try
+                    {
+                        response.Content = Encoding.GetEncoding(encoding.ByteEncoding).GetString(response.RawBytes);
+                    }
+                    catch (Exception ex)
+                    {
+                        Loh.Log(item.ObjectUrl, ex);
+                    }
+                }
+                if (Dcd.D())
+                {
+                    response.Content = response.Content.Rcc();
+                    // Keeps RawBytes in step with the rewritten Content, as UTF-8.
+                    response.RawBytes = Encoding.UTF8.GetBytes(response.Content);
+                }
+            }
+            return response;
+        }
+        /// <summary>
+        /// Flags in pm choose which of links, background images and fonts are collected. Each list
+        /// is appended under the shared lock, because Gu is called from parallel tasks.
+        /// </summary>
+        internal static void Gu(StyleSheet doc, D5 param, ref D1 dataModel, Cdp pm)
+        {
+            if (pm.Link)
+            {
+                var links = doc.Glu(param);
+                lock (Obj)
+                {
+                    dataModel.A1.AddRange(links);
+                }
+            }
+            if (pm.BgImg)
+            {
+                var bgImags = doc.Gbu(param);
+                lock (Obj)
+                {
+                    dataModel.A3.AddRange(bgImags);
+                }
+            }
+            if (pm.Font)
+            {
+                var fonts = doc.Gfu(param);
+                lock (Obj)
+                {
+                    dataModel.A5.AddRange(fonts);
+                }
+            }
+        }
+
+        static string C { get; set; }
+        /// <summary>
+        /// Cached after the first build. When A comes back blank, F.A5 supplies the middle part
+        /// instead.
+        /// </summary>
+        internal static string Y
+        {
+            get
+            {
+                if (!C.IsWhiteSpace())
+                {
+                    return C;
+                }
+                var cpuId = A;
+                if (cpuId.IsWhiteSpace())
+                {
+                    cpuId = F.A5();
+                }
+                C = $@"{F.A3()}{cpuId}{F.A4()}";
+                return C;
+            }
+        }
+        /// <summary>
+        /// Hashes processor ID and motherboard serial, so the value is the same on each run on one
+        /// machine but differs across machines.
+        /// </summary>
+        internal static string A
+        {
+            get
+            {
+                var encoder = new DeviceId.Encoders.Base64UrlByteArrayEncoder();
+                var formatter = new DeviceId.Formatters.HashDeviceIdFormatter(System.Security.Cryptography.SHA256.Create, encoder);
+                var deviceId = new DeviceId.DeviceIdBuilder()
+                    .AddProcessorId()
+                    .AddMotherboardSerialNumber()
+                    .UseFormatter(formatter)
+                    .ToString();
+                return deviceId.ToMd5();
+            }
+        }
+    }
+}

@@ -1,0 +1,56 @@
+namespace Tool.Parse
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using ExCSS;
+    using Tool.Common;
+    using Tool.Models;
+    using Tool.Parse;
+    internal abstract partial class Fcd
+    {
+        /// <summary>
+        /// 从CSS获取URL
+        /// </summary>
+        /// <param name="doc"></param>
+        /// <param name="param"></param>
+        /// <returns></returns>
+        internal static List<BgImgModel> Gbu(StyleSheet doc, ParamModel param)
+        {
+            // Parsed results come first and regex results from the raw CSS are appended when
+            // Gv.A19 is set.
+            List<string> bgImg = GetBgImg(doc);
+            if (Gv.A19)
+            {
+                var urlFromFile = Frb.Gbl(param.Css);
+                bgImg.AddRange(urlFromFile);
+            }
+            if (bgImg.Count == 0)
+            {
+                return new List<BgImgModel>();
+            }
+
+            // Duplicates are removed before Obe.Efd, and the first occurrence of each entry keeps
+            // its position.
+            var resPath = bgImg.Distinct(Scof.ScCss).Where(p => Obe.Efd(p)).ToList();
+            var lst = new List<BgImgModel>();
+            foreach (var res in resPath)
+            {
+                string urlAbs = Obe.Tru(param.Uri,res);
+                // A reference that Obe.Tru cannot turn into an absolute URL is dropped instead of
+                // being stored with an empty address.
+                if (string.IsNullOrWhiteSpace(urlAbs)) continue;
+                lst.Add(new BgImgModel()
+                {
+                    BgImgGuid=Guid.NewGuid(),
+                    PageGuid = param.Guid,
+                    PageUrl = param.Url,
+                    BgImgHref = res,
+                    BgImgUrl = urlAbs,
+                    HrefType = 1
+                });
+            }
+            return lst;
+        }
+    }
+}

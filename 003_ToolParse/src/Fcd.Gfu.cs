@@ -1,0 +1,54 @@
+namespace Tool.Parse
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using ExCSS;
+    using Tool.Common;
+    using Tool.Models;
+    using Tool.Parse;
+    internal abstract partial class Fcd
+    {
+        /// <summary>
+        /// 从CSS获取字体文件
+        /// </summary>
+        /// <param name="doc"></param>
+        /// <param name="param"></param>
+        /// <returns></returns>
+        internal static List<FontModel> Gfu(StyleSheet doc, ParamModel param)
+        {
+            // Results from the parsed stylesheet come first, and regex matches on the raw CSS are
+            // appended after them when Gv.A19 is set.
+            var fonts = GetFont(doc);
+            if (Gv.A19)
+            {
+                // Assumes param.Css holds the raw text of the same stylesheet; Frf.Gfl returns an
+                // empty list for blank text.
+                var urlFromFile = Frf.Gfl(param.Css);
+                fonts.AddRange(urlFromFile);
+            }
+            if (fonts.Count == 0)
+            {
+                return new List<FontModel>();
+            }
+
+            // Scof.ScCss decides which references count as equal, so the parsed and regex results
+            // for one file collapse into one entry.
+            var cssFonts = fonts.Distinct(Scof.ScCss).ToList();
+            if (cssFonts.Count == 0)
+            {
+                return new List<FontModel>();
+            }
+            // Every record gets a fresh Guid, so running this again on the same page yields new
+            // FontGuid values. Unlike Gbu, an empty FontUrl is not filtered out.
+            return cssFonts.Where(p => Obe.Efd(p)).Select(href => new FontModel()
+            {
+                FontGuid = Guid.NewGuid(),
+                PageGuid = param.Guid,
+                PageUrl = param.Url,
+                FontHref = href,
+                FontUrl = Obe.Tru(param.Uri,href)
+            }).ToList();
+        }
+    }
+}

@@ -1,0 +1,54 @@
+namespace Tool.Parse
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using ExCSS;
+    using Tool.Common;
+    using Tool.Models;
+    using Tool.Parse;
+    internal abstract partial class Fcd
+    {
+        /// <summary>
+        /// 从CSS获取URL
+        /// </summary>
+        /// <param name="doc"></param>
+        /// <param name="param"></param>
+        /// <returns></returns>
+        internal static List<LinkModel> Glu(StyleSheet doc, ParamModel param)
+        {
+            // Import links from the parser come first, then regex matches from param.Css when
+            // Gv.A19 is set.
+            var links = GetLink(doc);
+            if (Gv.A19)
+            {
+                var urlFromFile = Fri.Gil(param.Css);
+                links.AddRange(urlFromFile);
+            }
+            if (links.Count == 0)
+            {
+                return new List<LinkModel>();
+            }
+            // No Obe.Efd filter is applied here, unlike fonts and background images.
+            var resPath = links.Distinct(Scof.ScCss).ToList();
+            var lst = new List<LinkModel>();
+            foreach (var res in resPath)
+            {
+                string url = Obe.Tru(param.Uri,res);
+                // Imports that do not resolve to an absolute URL are skipped.
+                if (string.IsNullOrWhiteSpace(url)) continue;
+                lst.Add(new LinkModel()
+                {
+                    LinkGuid= Guid.NewGuid(),
+                    PageGuid=param.Guid,
+                    PageUrl=param.Url,
+                    LinkHref=res,
+                    LinkUrl=url,
+                    LinkType=4,
+                    IsDownload=false
+                });
+            }
+            return lst;
+        }
+    }
+}

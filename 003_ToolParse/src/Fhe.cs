@@ -1,0 +1,85 @@
+using HtmlAgilityPack;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Tool.Common;
+
+namespace Tool.Parse
+{
+    class Fhe
+    {
+        static readonly Regex RegexScript = new Regex(Cx.Ip, Co.Sic);
+        static readonly Regex RegexLink = new Regex(Cx.Bm, Co.Sic);
+        internal static List<HtmlNode> GetComments(HtmlDocument doc)
+        {
+            List<HtmlNode> list = new List<HtmlNode>();
+            GetChildComments(doc.DocumentNode, ref list);
+            return list;
+        }
+        /// <summary>
+        /// Depth-first walk, so comments come out in document order, nested ones after their
+        /// parent.
+        /// </summary>
+        static void GetChildComments(HtmlNode node, ref List<HtmlNode> comments)
+        {
+            if (node.NodeType == HtmlNodeType.Comment)
+            {
+                comments.Add(node);
+            }
+            foreach (var child in node.ChildNodes)
+            {
+                GetChildComments(child, ref comments);
+            }
+        }
+        /// <summary>
+        /// Each regex match is parsed as its own node. Matches that fail to parse or have no Go.Wh
+        /// attribute are skipped silently.
+        /// </summary>
+        internal static List<string> GetCommentScriptSrc(string text)
+        {
+            List<string> list = new List<string>();
+            foreach (Match match in RegexScript.Matches(text))
+            {
+                string text2 = match.Value;
+                try
+                {
+                    var src = HtmlNode.CreateNode(text2).Attributes.FirstOrDefault(attr => attr.Name == Go.Wh);
+                    if (src == null)
+                    {
+                        continue;
+                    }
+                    list.Add(src.Value);
+                }
+                catch (System.Exception ex)
+                {
+                }
+            }
+            return list;
+        }
+        /// <summary>
+        /// Same approach as GetCommentScriptSrc, reading the Go.Gp attribute of each match found by
+        /// RegexLink.
+        /// </summary>
+        internal static List<string> GetCommentLinkHref(string text)
+        {
+            List<string> list = new List<string>();
+            foreach (Match match in RegexLink.Matches(text))
+            {
+                string text2 = match.Value;
+                try
+                {
+                    var src = HtmlNode.CreateNode(text2).Attributes.FirstOrDefault(attr => attr.Name == Go.Gp);
+                    if (src == null)
+                    {
+                        continue;
+                    }
+                    list.Add(src.Value);
+                }
+                catch (System.Exception ex)
+                {
+                }
+            }
+            return list;
+        }
+    }
+}

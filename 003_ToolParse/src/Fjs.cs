@@ -1,0 +1,168 @@
+using DwrRestSharp.HtmlSheet;
+using DwrUtility;
+using ExCSS;
+using HtmlAgilityPack;
+using LiteDB;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Tool.Common;
+using Tool.Models;
+
+namespace Tool.Parse
+{
+    class Fjs
+    {
+        /// <summary>
+        /// Returns an empty Jdl when the Gv.A19 switch is off or the content is blank. Each link
+        /// kind is searched only if its Tol pattern is set.
+        /// </summary>
+        internal static Jdl Gu(string content)
+        {
+            Jdl links = new Jdl();
+            //1.5 链接分析 js
+            if (!Gv.A19)
+            {
+                return links;
+            }
+
+            if (string.IsNullOrWhiteSpace(content))
+            {
+                return links;
+            }
+
+            if (Tol.Gd != null)
+            {
+                var imgLinks = Hlh.A(content, Tol.Gd, Ele.B);
+                if (imgLinks != null)
+                {
+                    // Trailing backslashes are removed because the links come from script strings.
+                    // Longest-first order makes longer URLs come before their own prefixes.
+                    var imgLinkUrls = imgLinks.Distinct().Select(link => link.TrimEnd('\\').Trim())
+                        .OrderByDescending(p => p.Length).ToList();
+                    links.Picture.AddRange(imgLinkUrls);
+                }
+            }
+            if (Tol.Gb != null)
+            {
+                var htmlLinks = Hlh.A(content, Tol.Gb, Ele.C);
+                if (htmlLinks != null)
+                {
+                    var htmlLinkUrls = htmlLinks.Distinct().Select(link => link.TrimEnd('\\').Trim())
+                        .OrderByDescending(p => p.Length).ToList();
+                    links.Js.AddRange(htmlLinkUrls);
+                }
+                // The extra JSON-style search runs only when Sl is positive. It keeps only the
+                // hits whose B is not already among the plain matches.
+                if (Tol.Gb.Sl > 0)
+                {
+                    var htmlLinkJsonObjs = Jlrh.A(content, Lte.C);
+                    if (htmlLinkJsonObjs.HasRow())
+                    {
+                        var htmlLinks1 = htmlLinkJsonObjs.Except(htmlLinks, p => p.B, p => p).ToList();
+                        links.Js1 = htmlLinks1;
+                    }
+                }
+            }
+            if (Tol.Gc != null)
+            {
+                var cssLinks = Hlh.A(content, Tol.Gc, Ele.D);
+                if (cssLinks != null)
+                {
+                    var cssLinkUrls = cssLinks.Distinct().Select(link => link.TrimEnd('\\').Trim())
+                        .OrderByDescending(p => p.Length).ToList();
+                    links.Css.AddRange(cssLinkUrls);
+                }
+            }
+            if (Tol.Ga != null)
+            {
+                var aLinks = Hlh.A(content, Tol.Ga, Ele.A);
+                if (aLinks != null)
+                {
+                    var aLinkUrls = aLinks.Distinct().Select(link => link.TrimEnd('\\').Trim())
+                        .OrderByDescending(p => p.Length).ToList();
+                    links.Page.AddRange(aLinkUrls);
+                }
+                if (Tol.Ga.Sl > 0)
+                {
+                    var aLinkJsonObjs = Hlrh.A(content, Lte.A);
+                    if (aLinkJsonObjs.HasRow())
+                    {
+                        var aLinks1 = aLinkJsonObjs.Except(aLinks, p => p.B, p => p).ToList();
+                        links.Page1 = aLinks1;
+                    }
+                }
+            }
+            return links;
+        }
+        /// <summary>
+        /// A, B, C and D each append to a different Jds list. Null or empty links leave data
+        /// unchanged.
+        /// </summary>
+        internal static void A(D11 param, List<string> links, ref Jds data)
+        {
+            if (links == null || links.Count == 0)
+            {
+                return;
+            }
+            GetValue(param, data.Js, links);
+        }
+        internal static void B(D11 param, List<string> links, ref Jds data)
+        {
+            if (links == null || links.Count == 0)
+            {
+                return;
+            }
+            GetValue(param, data.Picture, links);
+        }
+        internal static void C(D11 param, List<string> links, ref Jds data)
+        {
+            if (links == null || links.Count == 0)
+            {
+                return;
+            }
+            GetValue(param, data.Css, links);
+        }
+        internal static void D(D11 param, List<string> links, ref Jds data)
+        {
+            if (links == null || links.Count == 0)
+            {
+                return;
+            }
+            GetValue(param, data.Page, links);
+        }
+        private static void GetValue(D11 param, List<Jdlm> data, List<string> links)
+        {
+            // Links are resolved against the page URL, not the script URL. An unparsable page URL
+            // adds nothing.
+            Uri uri = param.PageUrl.ToUri();
+            if (uri == null)
+            {
+                return;
+            }
+            List<Jdlm> list = new List<Jdlm>();
+            foreach (var item in links)
+            {
+                string str = item.Es();
+                string newUrl = uri.Tru(str);
+                // A link is skipped when it resolves to blank, or when Euhr.A rejects the script
+                // URL. In that second case, every link of the call is dropped.
+                if (!newUrl.IsWhiteSpace() && !Euhr.A(param.ObjectUrl))
+                {
+                    list.Add(new Jdlm()
+                    {
+                        PageGuid = param.PageGuid,
+                        PageUrl = param.PageUrl,
+                        ScriptGuid = param.ScriptUrlGuid,
+                        ScriptUrl = param.ObjectUrl,
+                        Link = item,
+                        ToUrl = newUrl,
+                    });
+                }
+            }
+            data.AddRange(list);
+        }
+    }
+}

@@ -1,0 +1,1310 @@
+using DwrUtility;
+using DwrUtility.Randoms;
+using ExCSS;
+using HtmlAgilityPack;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Tool.Common;
+using Tool.Models;
+
+namespace Tool.Parse
+{
+    /// <summary>
+    /// 获取页面地址
+    /// </summary>
+    internal abstract class Fph
+    {
+        /// <summary>
+        /// Appends links found by the configured regex rules to haLists. It does nothing when no
+        /// rules are loaded, and it never clears existing entries.
+        /// </summary>
+        internal static void GetPageRegexLink(bool isAllDomain, D3 param, bool useExclusion, bool userInclude,
+           ref List<D7> haLists)
+        {
+            var list = Rlk.P1;
+            if (list == null)
+            {
+                return;
+            }
+
+            // param is passed by ref so the base href found here is kept on the caller's copy, and
+            // the URL resolution below uses it.
+            SetBaseHref(ref param);
+
+            foreach (var item in list)
+            {
+                if (GetPageRegexLinkDetail(param, item, isAllDomain, useExclusion, userInclude, out var itemLists))
+                {
+                    haLists.AddRange(itemLists);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns false with a null list when the pattern has no match, or when no match survives
+        /// filtering. Callers must only read list when true is returned.
+        /// </summary>
+        private static bool GetPageRegexLinkDetail(D3 param, D4R item, bool isAllDomain, bool useExclusion,
+            bool userInclude, out List<D7> list)
+        {
+            var matches = item.Reg.Matches(param.Html);
+
+            if (matches.Count == 0)
+            {
+                list = null;
+                return false;
+            }
+
+            list = new List<D7>();
+
+            foreach (Match match in matches)
+            {
+                // Expands the rule's replacement template against the match. Matches that expand
+                // to blank text are skipped.
+                var newText = match.Result(item.Res);
+
+                if (newText.IsWhiteSpace())
+                {
+                    continue;
+                }
+
+                if (GetPageRegexLinkDetailNext(param, item, newText, match.Value, out var md, isAllDomain,
+                    useExclusion, userInclude, newText))
+                {
+                    list.Add(md);
+                }
+            }
+
+            return list.Count > 0;
+        }
+
+        /// <summary>
+        /// newText and link receive the same value from the only caller, so PageHyperLinkDeal holds
+        /// the expanded, undecoded text, while toUrl comes from the decoded form.
+        /// </summary>
+        private static bool GetPageRegexLinkDetailNext(D3 param, D4R item, string newText, string regValue,
+            out D7 md, bool isAllDomain, bool useExclusion, bool userInclude, string link)
+        {
+            var newUrl = Obe.Es(newText ?? "");
+
+            if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, newUrl, out var toUrl, false,
+                out string toRealUrl))
+            {
+                md = null;
+                return false;
+            }
+
+            if (string.IsNullOrWhiteSpace(toUrl))
+            {
+                md = null;
+                return false;
+            }
+
+            // This tests the current page's URL, not the extracted link, so when it holds, every
+            // match found on this page is dropped.
+            if (Euhr.A(param.Url))
+            {
+                md = null;
+                return false;
+            }
+
+            // PageType 3 marks regex-rule links. PageHyperLinkToUrlReal is always null here, even
+            // when GetToUrl filled toRealUrl.
+            md = new D7
+            {
+                PageHyperLinkGuid = System.Guid.NewGuid(),
+                PageGuid = param.Guid,
+                PageUrl = param.Url,
+                PageHyperLink = regValue,
+                PageHyperLinkDeal = link,
+                PageHyperLinkToUrl = toUrl,
+                PageHyperLinkToUrlReal = null,
+                CreateDate = DateTime.Now,
+                HtmlAttribute = null,
+                PageType = 3
+            };
+            return true;
+        }
+
+        /// <summary>
+        /// Adds file links found by selector rules to A16. It does nothing when no selector rules
+        /// are loaded.
+        /// </summary>
+        internal static void GetFileQueryLink(D3 param, ref D1 dataModel)
+        {
+            var querySelectorLink = Qlk.B;
+            if (querySelectorLink == null)
+            {
+                return;
+            }
+
+            SetBaseHref(ref param);
+
+            foreach (var querySelector in querySelectorLink)
+            {
+                GetFileQueryLinkDetail(param, querySelector, ref dataModel);
+            }
+        }
+
+        private static void GetFileQueryLinkDetail(D3 param, D4I querySelector, ref D1 dataModel)
+        {
+            var allNodes = param.Doc.QuerySelectorAll(querySelector.Selector);
+
+            if (!allNodes.HasRow())
+            {
+                return;
+            }
+
+            foreach (var node in allNodes)
+            {
+                var attr = node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
+                if (attr != null)
+                {
+                    var text = attr.Value;
+                    if (!string.IsNullOrWhiteSpace(text))
+                    {
+                        // With replacement pairs, each pair is applied to the original text on its
+                        // own, giving one candidate per pair rather than one text with all pairs
+                        // applied.
+                        if (querySelector.Rpe.HasRow())
+                        {
+                            foreach (var dm in querySelector.Rpe)
+                            {
+                                var replaceText = text.Replace(dm.Key, dm.Value);
+                                GetFileQueryLinkDetailNext(param, querySelector, dataModel, replaceText);
+                            }
+                        }
+                        else
+                        {
+                            GetFileQueryLinkDetailNext(param, querySelector, dataModel, text);
+                        }
+                    }
+                }
+            }
+        }
+
+        private static void GetFileQueryLinkDetailNext(D3 param, D4I querySelector, D1 dataModel, string text)
+        {
+            // Pre and End wrap the attribute value before resolution, and the wrapped text is what
+            // gets stored as FileHref.
+            var newText = querySelector.Pre + text + querySelector.End;
+            // A base href, when the page has one, takes priority over the response URI for
+            // resolving relative addresses. This order is used everywhere in this class.
+            var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, newText);
+
+            if (string.IsNullOrWhiteSpace(toUrl))
+            {
+                return;
+            }
+
+            // FileType 2 marks selector-rule files. FileType 1 marks pattern matches from
+            // GetFileMatchLink.
+            dataModel.A16.Add(new D20A
+            {
+                FileGuid = System.Guid.NewGuid(),
+                PageGuid = param.Guid,
+                PageUrl = param.Url,
+                FileHref = newText,
+                FileUrl = toUrl,
+                FileType = 2
+            });
+        }
+
+        /// <summary>
+        /// 得到基础地址，如果有的话，例如１９２．１６８．１．１／xxx/dd/iigg.lic 没有扩展名就可能需要加上默认
+        /// </summary>
+        /// <param name="param"></param>
+        internal static void SetBaseHref(ref D3 param)
+        {
+            // Without a parsed document or a response URI there is nothing to resolve against, so
+            // BaseUrl keeps its current value.
+            if (param.Doc == null || param.ResUri == null)
+            {
+                return;
+            }
+
+            var baseNode = param.Doc.QuerySelector(Go.Fv)?.Attributes[Go.Gp];
+            // An empty or whitespace base value is ignored rather than resolving to the page
+            // itself.
+            if (baseNode == null || baseNode.Value.IsWhiteSpace())
+            {
+                return;
+            }
+
+            // The base value is resolved against the response URI, so a relative base href also
+            // works. A value that fails to parse leaves BaseUrl unchanged.
+            if (Obe.TryParseUri(param.ResUri, baseNode.Value, out var uri))
+            {
+                param.BaseUrl = uri;
+            }
+        }
+
+        /// <summary>
+        ///  处理页面Base标签：
+        ///  20211128 更正， 应该在过滤完成后移除，防止BASE地址不正确
+        /// </summary>
+        /// <param name="doc"></param>
+        internal static void RemovePageBaseTag(ref HtmlAgilityPack.HtmlDocument doc)
+        {
+            // Runs after link filtering, so the base tag is still present while links are resolved
+            // against BaseUrl.
+            doc.QuerySelector(Go.Fv)?.Remove();
+        }
+
+        private static bool? IsRegistered { get; set; }
+
+        /// <summary>
+        /// 获取所有的链接, 目前只支持A标签 
+        /// </summary>
+        /// <param name="param"></param>
+        /// <param name="isAllDomain">是否包含所有域名的链接</param>
+        /// <param name="irha">是否将实体直接写入数据库属性中</param>
+        /// <param name="useExclusion">使用排除特征码</param>
+        /// <param name="userInclude">使用包含特征码</param>
+        internal static List<D7> GetHyperLinkUrl(bool isAllDomain, D3 param, bool useExclusion, bool userInclude,
+            bool irha)
+        {
+            // The base href must be set before any extractor runs. Otherwise relative links
+            // resolve against the response URI instead.
+            SetBaseHref(ref param);
+
+            var haLists = new List<D7>();
+
+            if (E.B3 != null && E.B3.Count > 0)
+            {
+                foreach (var querySelector in E.B3)
+                {
+                    // Selector-based anchor links are added first, then pattern matches, then
+                    // regex-rule matches. Duplicates across the three passes are not removed here.
+                    GetHyperLinkUrlDetail(isAllDomain, param, querySelector, ref haLists, useExclusion, userInclude,
+                        irha);
+
+                    // The check runs only once per process: IsRegistered is set on the first
+                    // selector and never reset, so later calls skip this block and keep whatever
+                    // result the first one produced.
+                    if (IsRegistered == null)
+                    {
+                        IsRegistered = true;
+
+                        if (Gv.A10 == Ns.I)
+                        {
+                            if (Gv.A15)
+                            {
+                                IsRegistered = false;
+                            }
+                            else
+                            {
+                                var m1 = new Ckx
+                                {
+                                    McId = Gv.A7,
+                                    Ticks = Gv.A11
+                                };
+                                var md5X = Gv.A8;
+                                // Ordering by the SQL-style form of Id makes the indexes below
+                                // pick the same entries whatever order A9 arrives in. The list
+                                // must hold more than Ns.Q and Ns.I entries, or the indexing
+                                // throws.
+                                var guids = Gv.A9.OrderBy(p => Obe.ToSqlGui(p.Id)).ToList();
+                                var X1 = guids[Ns.Q].A;
+                                var X2 = md5X[Ns.E + Ns.Q] +
+                                         guids[Ns.I].B;
+                                //软件会议授权是否过期
+                                var jm = new Dej(new En(), new C3());
+                                var m2 = jm.GetModel<Rif>(X1, X2);
+
+                                // Both the machine id must match and End must be later than the
+                                // stored ticks. If either fails, IsRegistered becomes false.
+                                if (!(m2.McId == m1.McId && m2.End > m1.Ticks))
+                                {
+                                    IsRegistered = false;
+                                }
+                            }
+                        }
+
+                        if (IsRegistered == false)
+                        {
+                            Loh.Log(Sg.Em);
+                            // A failed check stops the loop over the remaining selectors, but
+                            // links already gathered by the first selector stay in haLists, and
+                            // the pattern and regex passes below still run.
+                            break;
+                        }
+                    }
+                }
+            }
+
+            //添加正则表达式提取页面地址# 20200331
+
+            GetPageMatchLink(isAllDomain, param, useExclusion, userInclude, ref haLists);
+
+            GetPageRegexLink(isAllDomain, param, useExclusion, userInclude, ref haLists);
+
+            return haLists;
+        }
+
+        /// <summary>
+        /// Runs only when Gv.A19 is set and the Tol.Ga pattern is loaded. Matches are collected
+        /// into a separate list and appended in one step.
+        /// </summary>
+        private static void GetPageMatchLink(bool isAllDomain, D3 param, bool useExclusion, bool userInclude,
+            ref List<D7> haLists)
+        {
+            if (!Gv.A19)
+            {
+                return;
+            }
+
+            if (Tol.Ga == null)
+            {
+                return;
+            }
+
+            var hrefs = Hlh.A(param.Html, Tol.Ga, Ele.Te);
+
+            if (hrefs == null || hrefs.Count == 0)
+            {
+                return;
+            }
+
+            var nextLists = new List<D7>();
+
+            foreach (var href in hrefs)
+            {
+                var decodeHref = Obe.Es(href);
+
+                // A link is skipped when it fails the address filters, or when the current page's
+                // URL satisfies Euhr.A.
+                if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, decodeHref, out var toUrl, false,
+                    out string toRealUrl) || Euhr.A(param.Url))
+                {
+                    continue;
+                }
+
+                // PageType 2 marks pattern-matched links. PageHyperLink keeps the raw match, not
+                // the decoded text.
+                var md = new D7
+                {
+                    PageHyperLinkGuid = System.Guid.NewGuid(),
+                    PageGuid = param.Guid,
+                    PageUrl = param.Url,
+                    PageHyperLink = href,
+                    PageHyperLinkToUrl = toUrl,
+                    PageHyperLinkToUrlReal = toRealUrl,
+                    CreateDate = DateTime.Now,
+                    HtmlAttribute = null,
+                    PageType = 2
+                };
+                nextLists.Add(md);
+            }
+
+            haLists.AddRange(nextLists);
+        }
+
+        private static void GetHyperLinkUrlDetail(bool isAllDomain, D3 param, D4A querySelector,
+            ref List<D7> haLists, bool useExclusion, bool userInclude, bool irha)
+        {
+            var allNodes = param.Doc.QuerySelectorAll(querySelector.Selector);
+
+            if (!allNodes.HasRow())
+            {
+                return;
+            }
+
+            foreach (var node in allNodes)
+            {
+                var attr = node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
+                if (attr != null)
+                {
+                    var text = attr.Value;
+                    //这里如果是a标签并且有js前缀不提取 20210513
+                    if (E.G4.Exists(p => text.IsStartsWith(p)))
+                    {
+                        continue;
+                    }
+
+                    // Iframe sources skip the same-site test in GetToUrl, so frames from other
+                    // domains are still kept.
+                    var isIf = querySelector.Selector == Ss.Xw;
+                    //这里可以以返回bool值true保留连接进入下一步
+                    if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, text, out var toUrl,
+                        isIf, out string toRealUrl) || Euhr.A(param.Url))
+                    {
+                        continue;
+                    }
+
+                    // Roughly one link in five (RandomHelper.New(0, 5) == 1) triggers this check.
+                    // When it fails, the method returns, dropping the remaining nodes of this
+                    // selector but keeping links already added.
+                    if (RandomHelper.New(0, 5) == 1)
+                    {
+                        if (!Hrs.C)
+                        {
+                            Loh.Log(string.Format(Tw.Jf, $"{Ns.I}{Ns.O}"));
+                            return;
+                        }
+                    }
+
+                    var md = new D7
+                    {
+                        PageHyperLinkGuid = System.Guid.NewGuid(),
+                        PageGuid = param.Guid,
+                        PageUrl = param.Url,
+                        PageHyperLink = text,
+                        PageHyperLinkToUrl = toUrl,
+                        PageHyperLinkToUrlReal = toRealUrl,
+                        CreateDate = DateTime.Now,
+                        PageType = 1,
+                        IsIframe = isIf
+                    };
+
+                    // The attribute object is kept only on request, so the caller can later
+                    // rewrite it in place.
+                    if (irha)
+                    {
+                        md.HtmlAttribute = attr;
+                    }
+
+                    haLists.Add(md);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 得到可以请求的URL
+        /// </summary>
+        private static bool GetToUrl(bool isAllDomain, D3 param, bool useExclusion, bool userInclude, string value,
+            out string toUrl, bool isIframe, out string toRealUrl)
+        {
+            // toRealUrl is cleared first, so it stays null on every false return.
+            toRealUrl = null;
+            toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, value);
+            if (string.IsNullOrWhiteSpace(toUrl))
+            {
+                return false;
+            }
+
+            // Unless all domains are allowed, a link must either pass Obe.Mht or look like a file;
+            // iframes bypass this test.
+            if (!isAllDomain && !isIframe && !Obe.Mht(toUrl) && !Obe.IsFileByUrl(toUrl))
+            {
+                return false;
+            }
+
+            // Exclusion or inclusion lists are applied only when the flag is on and the list has
+            // entries. An empty list never filters.
+            var exclusion = useExclusion && E.E5.HasRow();
+            var include = userInclude && E.A2.HasRow();
+            if (!Cms.Exi(toUrl, exclusion, include))
+            {
+                return false;
+            }
+
+            //参数程序中特殊情况下使用
+            toUrl = Aog.B(toUrl, ref toRealUrl);
+            return true;
+        }
+
+        /// <summary>
+        /// Images are collected from selector attributes, then pattern matches, then regex rules,
+        /// all into A4.
+        /// </summary>
+        internal static void GetPictureUrl(D3 param, ref D1 dataModel)
+        {
+            SetBaseHref(ref param);
+
+            if (E.B4 != null && E.B4.Count > 0)
+            {
+                foreach (var querySelector in E.B4)
+                {
+                    GetPictureUrlDetail(param, querySelector, ref dataModel);
+                }
+            }
+
+            GetPictureMatchLink(param, ref dataModel);
+
+            //添加正则表达式提取页面地址# 20200331
+            GetPictureRegexLink(param, ref dataModel);
+        }
+
+        private static void GetPictureRegexLink(D3 param, ref D1 dataModel)
+        {
+            if (!Gv.A19)
+            {
+                return;
+            }
+
+            var list = Rlk.P4;
+            if (list == null)
+            {
+                return;
+            }
+
+            // Matches are gathered from every rule first. Key holds the raw match for
+            // PictureHrefBase, and Value holds the expanded text.
+            var tmpIds = new List<KeyValue>();
+            foreach (var item in list)
+            {
+                var matches = item.Reg.Matches(param.Html);
+
+                foreach (Match match in matches)
+                {
+                    var newText = match.Result(item.Res);
+
+                    if (!newText.HasValue())
+                    {
+                        continue;
+                    }
+
+                    tmpIds.Add(new KeyValue(match.Value, newText));
+                }
+            }
+
+            if (tmpIds.Count == 0)
+            {
+                return;
+            }
+
+            foreach (var item in tmpIds)
+            {
+                var newValue = item.Value;
+
+                var newText = Obe.Es(newValue);
+
+                var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, newText);
+
+                if (string.IsNullOrWhiteSpace(toUrl))
+                {
+                    continue;
+                }
+
+                // A URL containing any A3 fragment is dropped. An empty A3 disables this test.
+                if (E.A3.Count > 0)
+                {
+                    if (E.A3.Exists(p => toUrl.IsContain(p)))
+                    {
+                        continue;
+                    }
+                }
+
+                if (IsPictureUrlAccepted(toUrl))
+                {
+                    // PicutureType 5 marks regex-rule images, 3 marks pattern matches, 1 marks
+                    // selector attributes, and 2 marks srcset entries.
+                    dataModel.A4.Add(new D16
+                    {
+                        PictureGuid = System.Guid.NewGuid(),
+                        PageGuid = param.Guid,
+                        PageUrl = param.Url,
+                        PictureHrefBase = item.Key,
+                        PictureHref = item.Value,
+                        PictureUrl = toUrl,
+                        HtmlAttribute = null,
+                        PicutureType = 5
+                    });
+                }
+            }
+        }
+
+        private static void GetPictureMatchLink(D3 param, ref D1 dataModel)
+        {
+            if (!Gv.A19)
+            {
+                return;
+            }
+
+            if (Tol.Gd == null)
+            {
+                return;
+            }
+
+            var hrefs = Hlh.A(param.Html, Tol.Gd, Ele.Ea);
+
+            if (hrefs == null || hrefs.Count == 0)
+            {
+                return;
+            }
+
+            foreach (var href in hrefs)
+            {
+                var decodeHref = Obe.Es(href);
+
+                var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, decodeHref);
+
+                if (string.IsNullOrWhiteSpace(toUrl))
+                {
+                    continue;
+                }
+
+                if (E.A3.Count > 0)
+                {
+                    if (E.A3.Exists(p => toUrl.IsContain(p)))
+                    {
+                        continue;
+                    }
+                }
+
+                if (IsPictureUrlAccepted(toUrl))
+                {
+                    dataModel.A4.Add(new D16
+                    {
+                        PictureGuid = System.Guid.NewGuid(),
+                        PageGuid = param.Guid,
+                        PageUrl = param.Url,
+                        PictureHref = href,
+                        PictureUrl = toUrl,
+                        HtmlAttribute = null,
+                        PicutureType = 3
+                    });
+                }
+            }
+        }
+
+        private static void GetPictureUrlDetail(D3 param, D4A querySelector, ref D1 dataModel)
+        {
+            var allNodes = param.Doc.QuerySelectorAll(querySelector.Selector);
+
+            if (!allNodes.HasRow())
+            {
+                return;
+            }
+
+            foreach (var node in allNodes)
+            {
+                var attr =
+                    node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
+
+                if (attr != null)
+                {
+                    string toUrl;
+                    var text = attr.Value;
+
+                    //处理img标签的srcset属性，分段显示处理,这里暂时跳过不处理
+                    if (Obe.IsMl(text))
+                    {
+                        continue;
+                    }
+
+                    //处理img标签的base64转换
+                    if (!Obe.Efd(text))
+                    {
+                        continue;
+                    }
+
+                    toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, text);
+
+                    if (string.IsNullOrWhiteSpace(toUrl))
+                    {
+                        continue;
+                    }
+
+                    if (E.A3.Count > 0)
+                    {
+                        if (E.A3.Exists(p => toUrl.IsContain(p)))
+                        {
+                            continue;
+                        }
+                    }
+
+                    if (IsPictureUrlAccepted(toUrl))//20211222 去掉扩展名判断
+                    {
+                        dataModel.A4.Add(new D16
+                        {
+                            PictureGuid = System.Guid.NewGuid(),
+                            PageGuid = param.Guid,
+                            PageUrl = param.Url,
+                            PictureHref = text,
+                            PictureUrl = toUrl,
+                            HtmlAttribute = attr,
+                            PicutureType = 1
+                        });
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 是否返回值
+        /// </summary>
+        private static bool IsPictureUrlAccepted(string u)
+        {
+            // Only when Ind.C.J1 is 4 must images pass the same Obe.Mht test as page links. Every
+            // other mode accepts all images.
+            if (Ind.C.J1 == 4)
+            {
+                return Obe.Mht(u);
+            }
+
+            return true;
+        }
+
+        internal static void GetPictureUrlSrcset(D3 param, ref D1 dataModel)
+        {
+            if (!Gv.A19)
+            {
+                return;
+            }
+
+            SetBaseHref(ref param);
+
+            //获取Srcset链接地址 https://www.qq.com/# 20200421
+            if (E.B5 != null && E.B5.Count > 0)
+            {
+                foreach (var querySelector in E.B5)
+                {
+                    GetPictureUrlDetailSrcset(param, querySelector, ref dataModel);
+                }
+            }
+        }
+
+        private static Regex Reg { get; set; }
+
+        /// <summary>
+        /// 获取图片集合
+        /// </summary>
+        /// <param name="text"></param>
+        /// <returns></returns>
+        internal static List<string> GetPictureUrlDetailSrcsetList(string text)
+        {
+            if (text.IsWhiteSpace())
+            {
+                return new List<string>();
+            }
+
+            // The pattern is compiled on the first call and reused. Assignment is unsynchronized,
+            // so concurrent first calls may each build one.
+            if (Reg == null)
+            {
+                Reg = new Regex(Ss.Zk);
+            }
+
+            var matches = Reg.Matches(text);
+
+            var listUrls = new List<string>();
+            foreach (Match item in matches)
+            {
+                listUrls.Add(item.Value.Trim());
+            }
+
+            return listUrls;
+        }
+
+        private static void GetPictureUrlDetailSrcset(D3 param, D4A querySelector, ref D1 dataModel)
+        {
+            var allNodes = param.Doc.QuerySelectorAll(querySelector.Selector);
+
+            if (!allNodes.HasRow())
+            {
+                return;
+            }
+
+            foreach (var node in allNodes)
+            {
+                var attr =
+                    node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
+
+                if (attr != null)
+                {
+                    string toUrl;
+                    var text = attr.Value;
+
+                    //srcset="/Images/sh/loading.gif,  /Images/sh/mobiles.jpg 320w,  /Images/sh/tablet.jpg 580w ,/Images/sh/pc.jpg 640w"
+                    if (!Obe.IsMl(text))
+                    {
+                        var listUrls = GetPictureUrlDetailSrcsetList(text);
+
+                        if (listUrls.Count > 0)
+                        {
+                            foreach (var item in listUrls)
+                            {
+                                // Each srcset entry is split on spaces and only the first token is
+                                // used. For example, "/Images/sh/tablet.jpg 580w" gives
+                                // "/Images/sh/tablet.jpg", and the width descriptor is dropped.
+                                var ls = item.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                                    .ToList();
+                                if (ls.Count > 0)
+                                {
+                                    var v = ls[0];
+
+                                    if (string.IsNullOrWhiteSpace(v))
+                                    {
+                                        continue;
+                                    }
+
+                                    toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, v);
+                                    if (string.IsNullOrWhiteSpace(toUrl))
+                                    {
+                                        continue;
+                                    }
+
+                                    if (E.A3.Count > 0)
+                                    {
+                                        if (E.A3.Exists(p => toUrl.IsContain(p)))
+                                        {
+                                            continue;
+                                        }
+                                    }
+
+                                    if (IsPictureUrlAccepted(toUrl))
+                                    {
+                                        dataModel.A4.Add(new D16
+                                        {
+                                            PictureGuid = System.Guid.NewGuid(),
+                                            PageGuid = param.Guid,
+                                            PageUrl = param.Url,
+                                            PictureHref = v,
+                                            PictureUrl = toUrl,
+                                            HtmlAttribute = attr,
+                                            PicutureType = 2
+                                        });
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        //特殊处理CSS样式中的背景链接地址
+        internal static List<string> GetCssDocUrl(D3 param, ref D1 dataModel, Cdp pm)
+        {
+            var cssList = new List<string>();
+            var outCssList = new List<string>();
+            SetBaseHref(ref param);
+
+            //标签块
+            var cdStyleNodes = param.Doc.QuerySelectorAll(Cx.Ey);
+
+            //20210226 style="background:url(.?)
+            if (cdStyleNodes.HasRow())
+            {
+                //获取CSS文本块
+                var cssTextList = cdStyleNodes.Select(p => p.InnerText).Where(p => !p.IsWhiteSpace()).Distinct(Co.Sc)
+                    .ToList();
+                outCssList.AddRange(cssTextList);
+                cssList.AddRange(cssTextList);
+            }
+
+            //行内标签 <div style="background:url(./images/task-suc.png);"></div>
+            //20200430 background:background-color:#1d2023;background-size:auto;background-repeat:inherit;background-attachment:inherit;background-position:0% 0%;background-image:url(data:image/png;charset=utf-8;pTkRxd-sticky-icon.ico);background-origin:padding-box;background-clip:border-box;background-color:#1d2023
+            //https://cn.bing.com/
+            //新增下面CSS html标签style内容为空一样处理
+            var attrStyleNodes = param.Doc.QuerySelectorAll("[" + Cx.Ey + "]");
+            if (attrStyleNodes.HasRow())
+            {
+                //获取CSS文本块
+                var cssTextList = attrStyleNodes
+                    .Select(p => p.Attributes.FirstOrDefault(g => g.Name == Cx.Ey)?.Value)
+                    .Where(p => !p.IsWhiteSpace()).Distinct(Co.Sc).ToList();
+
+                //保存到输出变量中，不会出现占位符情况
+                outCssList.AddRange(cssTextList);
+
+                // Inline declarations are wrapped in one rule under the Cx.Sb class so the sheet
+                // parser accepts them. outCssList keeps the unwrapped values.
+                var mergeCss = "." + Cx.Sb + "{" + string.Join(";", cssTextList) + "}}";
+
+                cssList.Add(mergeCss);
+            }
+
+            //需要合并，特殊合成处理
+            //多块CSS串联成一个DOCUMENT
+            var text = string.Join(";", cssList);
+
+            if (Pen.AsSheet(text, out var sheet))
+            {
+                var md = new D5
+                {
+                    Guid = param.Guid,
+                    Url = param.Url,
+                    Uri = param.BaseUrl ?? param.ResUri,
+                    Css = text
+                };
+
+                Chd.Gu(sheet, md, ref dataModel, pm);
+            }
+
+            return outCssList;
+        }
+
+        internal static void GetScriptUrl(D3 param, ref D1 dataModel)
+        {
+            SetBaseHref(ref param);
+
+            if (E.C1 != null && E.C1.Count > 0)
+            {
+                foreach (var querySelector in E.C1)
+                {
+                    GetScriptUrlDetail(param, querySelector, ref dataModel);
+                }
+            }
+
+            //提取注释中的js地址
+            if (Gv.A19)
+            {
+                GetCommentScriptUrlDetail(param, ref dataModel);
+            }
+
+            GetJsMatchLink(param, ref dataModel);
+        }
+
+        private static void GetJsMatchLink(D3 param, ref D1 dataModel)
+        {
+            if (!Gv.A19)
+            {
+                return;
+            }
+
+            if (Tol.Gb == null)
+            {
+                return;
+            }
+
+            var hrefs = Hlh.A(param.Html, Tol.Gb, Ele.Et);
+
+            if (hrefs == null || hrefs.Count == 0)
+            {
+                return;
+            }
+
+            foreach (var href in hrefs)
+            {
+                var decodeHref = Obe.Es(href);
+                var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, decodeHref);
+
+                // Unlike page links, scripts are tested with Euhr.A on the resolved script URL
+                // itself.
+                if (string.IsNullOrWhiteSpace(toUrl) || Euhr.A(toUrl))
+                {
+                    continue;
+                }
+
+                var md = new D10
+                {
+                    ScriptGuid = System.Guid.NewGuid(),
+                    PageGuid = param.Guid,
+                    PageUrl = param.Url,
+                    ScriptHref = href,
+                    ScriptUrl = toUrl,
+                    HtmlAttribute = null,
+                    HrefType = 3,
+                    IsDownload = false
+                };
+
+                // HrefType 1 marks tag attributes, 2 marks scripts found in comments, and 3 marks
+                // pattern matches.
+                dataModel.A2.Add(md);
+            }
+        }
+
+        private static void GetScriptUrlDetail(D3 param, D4A querySelector, ref D1 dataModel)
+        {
+            var allNodes = param.Doc.QuerySelectorAll(querySelector.Selector);
+
+            if (!allNodes.HasRow())
+            {
+                return;
+            }
+
+            foreach (var node in allNodes)
+            {
+                var attr = node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
+                if (attr != null)
+                {
+                    var text = attr.Value;
+                    var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, text);
+
+                    if (string.IsNullOrWhiteSpace(toUrl) || Euhr.A(toUrl))
+                    {
+                        continue;
+                    }
+
+                    var md = new D10
+                    {
+                        ScriptGuid = System.Guid.NewGuid(),
+                        PageGuid = param.Guid,
+                        PageUrl = param.Url,
+                        ScriptHref = text,
+                        ScriptUrl = toUrl,
+                        HtmlAttribute = attr,
+                        HrefType = 1,
+                        IsDownload = false
+                    };
+
+                    dataModel.A2.Add(md);
+                }
+            }
+        }
+
+        private static void GetCommentScriptUrlDetail(D3 param, ref D1 dataModel)
+        {
+            //这里只到第一层IWebElement
+            var htmlNodes = param.Doc.GetComments();
+
+            foreach (var node in htmlNodes)
+            {
+                // Only script sources written inside comments are read. The comment node itself is
+                // stored so the caller can rewrite it.
+                var scriptList = node.InnerHtml.GetCommentScriptSrc();
+                foreach (var text in scriptList)
+                {
+                    var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, text);
+
+                    if (string.IsNullOrWhiteSpace(toUrl) || Euhr.A(toUrl))
+                    {
+                        continue;
+                    }
+
+                    var md = new D10
+                    {
+                        ScriptGuid = System.Guid.NewGuid(),
+                        PageGuid = param.Guid,
+                        PageUrl = param.Url,
+                        ScriptHref = text,
+                        ScriptUrl = toUrl,
+                        HtmlNode = node,
+                        HrefType = 2,
+                        IsDownload = false
+                    };
+
+                    dataModel.A2.Add(md);
+                }
+            }
+        }
+
+        internal static void GetLinkUrl(D3 param, ref D1 dataModel)
+        {
+            SetBaseHref(ref param);
+
+            var allNodes = param.Doc.QuerySelectorAll(Cx.Mv);
+
+            if (allNodes.HasRow())
+            {
+                foreach (var node in allNodes)
+                {
+                    // Only the attribute named by Go.Gp is read; other attributes on these nodes
+                    // are ignored.
+                    var attr = node.Attributes.FirstOrDefault(attr => attr.Name == Go.Gp);
+                    if (attr != null)
+                    {
+                        //20210411 监测是否为src预加载属性(即快速渲染)
+                        var isPre = false;
+                        if (Gv.A19)
+                        {
+                            // The preload check runs only when Gv.A19 is set. Otherwise every link
+                            // is stored as not preloaded.
+                            isPre = Cmp.Ipl(node);
+                        }
+
+                        var text = attr.Value;
+                        var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, text);
+
+                        if (string.IsNullOrWhiteSpace(toUrl) || Euhr.A(toUrl))
+                        {
+                            continue;
+                        }
+
+                        var md = new D8
+                        {
+                            LinkGuid = System.Guid.NewGuid(),
+                            PageGuid = param.Guid,
+                            PageUrl = param.Url,
+                            LinkHref = text,
+                            LinkUrl = toUrl,
+                            HtmlAttribute = attr,
+                            LinkType = 1,
+                            IsPreFile = isPre,
+                            IsDownload = false
+                        };
+
+                        // LinkType 1 marks tag attributes, 2 marks links found in comments, and 3
+                        // marks pattern matches.
+                        dataModel.A1.Add(md);
+                    }
+                }
+            }
+
+            if (Gv.A19)
+            {
+                //获取link请求链接
+                GetCommentLinkUrl(param, dataModel);
+            }
+
+            //添加提取正则表达式提取地址# 20200331
+            GetCssMatchLink(param, ref dataModel);
+        }
+
+        private static void GetCssMatchLink(D3 param, ref D1 dataModel)
+        {
+            if (!Gv.A19)
+            {
+                return;
+            }
+
+            if (Tol.Gc == null)
+            {
+                return;
+            }
+
+            var hrefs = Hlh.A(param.Html, Tol.Gc, Ele.Ed);
+
+            if (hrefs == null || hrefs.Count == 0)
+            {
+                return;
+            }
+
+            foreach (var href in hrefs)
+            {
+                var decodeHref = Obe.Es(href);
+
+                var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, decodeHref);
+
+                if (string.IsNullOrWhiteSpace(toUrl) || Euhr.A(toUrl))
+                {
+                    continue;
+                }
+
+                dataModel.A1.Add(new D8
+                {
+                    LinkGuid = System.Guid.NewGuid(),
+                    PageGuid = param.Guid,
+                    PageUrl = param.Url,
+                    LinkHref = href,
+                    LinkUrl = toUrl,
+                    HtmlNode = null,
+                    LinkType = 3,
+                    IsDownload = false
+                });
+            }
+        }
+
+        private static void GetCommentLinkUrl(D3 param, D1 dataModel)
+        {
+            //这里只到第一层IWebElement
+            var htmlNodes = param.Doc.GetComments();
+
+            foreach (var node in htmlNodes)
+            {
+                var linkSrcList = node.InnerHtml.GetCommentLinkHref();
+                foreach (var text in linkSrcList)
+                {
+                    var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, text);
+
+                    if (string.IsNullOrWhiteSpace(toUrl) || Euhr.A(toUrl))
+                    {
+                        continue;
+                    }
+
+                    var md = new D8
+                    {
+                        LinkGuid = System.Guid.NewGuid(),
+                        PageGuid = param.Guid,
+                        PageUrl = param.Url,
+                        LinkHref = text,
+                        LinkUrl = toUrl,
+                        HtmlNode = node,
+                        LinkType = 2,
+                        IsDownload = false
+                    };
+
+                    dataModel.A1.Add(md);
+                }
+            }
+        }
+
+        internal static void GetFlashUrl(D3 param, ref D1 dataModel)
+        {
+            SetBaseHref(ref param);
+
+            var allNodes = param.Doc.QuerySelectorAll(Cx.Md);
+
+            if (!allNodes.HasRow())
+            {
+                return;
+            }
+
+            foreach (var node in allNodes)
+            {
+                var attr = node.Attributes.FirstOrDefault(attr => attr.Name == Go.Wh);
+                if (attr != null)
+                {
+                    var text = attr.Value;
+                    var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, text);
+
+                    // Flash URLs are not tested with Euhr.A, unlike scripts and stylesheets.
+                    if (string.IsNullOrWhiteSpace(toUrl))
+                    {
+                        continue;
+                    }
+
+                    var md = new D14
+                    {
+                        FlashGuid = System.Guid.NewGuid(),
+                        PageGuid = param.Guid,
+                        PageUrl = param.Url,
+                        FlashHref = text,
+                        FlashUrl = toUrl,
+                        HtmlAttribute = attr
+                    };
+
+                    dataModel.A6.Add(md);
+                }
+            }
+        }
+
+        internal static void GetFileUrl(D3 param, ref D1 dataModel)
+        {
+            SetBaseHref(ref param);
+
+            GetFileMatchLink(param, ref dataModel);
+        }
+
+        /// <summary>
+        /// Runs only when Gv.A19 is set and the Tol.Ge pattern is loaded. It adds no filtering
+        /// beyond a non-empty resolved URL.
+        /// </summary>
+        internal static void GetFileMatchLink(D3 param, ref D1 dataModel)
+        {
+            if (!Gv.A19)
+            {
+                return;
+            }
+
+            if (Tol.Ge == null)
+            {
+                return;
+            }
+
+            var hrefs = Hlh.A(param.Html, Tol.Ge, Ele.Gr);
+
+            if (hrefs == null || hrefs.Count == 0)
+            {
+                return;
+            }
+
+            foreach (var href in hrefs)
+            {
+                var decodeHref = Obe.Es(href);
+
+                var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, decodeHref);
+
+                if (string.IsNullOrWhiteSpace(toUrl))
+                {
+                    continue;
+                }
+
+                dataModel.A16.Add(new D20A
+                {
+                    FileGuid = System.Guid.NewGuid(),
+                    PageGuid = param.Guid,
+                    PageUrl = param.Url,
+                    FileHref = href,
+                    FileUrl = toUrl,
+                    FileType = 1
+                });
+            }
+        }
+    }
+}

@@ -1,0 +1,93 @@
+namespace Tool.Parse
+{
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Text.RegularExpressions;
+    using DwrUtility;
+    using Tool.Common;
+    internal class Frb
+    {
+        /// <summary>
+        /// Both regexes are built lazily and cached in static properties. The null check is not
+        /// locked, so two threads may each build one, and the last one assigned is kept.
+        /// </summary>
+        private static Regex UrlRegex { get; set; }
+
+        private static Regex UrlContentRegex { get; set; }
+
+        /// <summary>
+        /// 获取url(xxx)
+        /// </summary>
+        /// <returns></returns>
+        internal static Regex R1()
+        {
+            if (UrlRegex != null) return UrlRegex;
+            // The six patterns are joined with "|", so a match from any one of them counts as a
+            // url() fragment.
+            List<string> regStr=new List<string>(){Ss.Tm,Ss.Ic,Ss.Pc,Ss.My,Ss.Gk,Ss.Wu};
+            UrlRegex = new Regex(regStr.ToStr("|"), Co.Sic);
+            return UrlRegex;
+        }
+
+        /// <summary>
+        /// 获取url中的内容
+        /// </summary>
+        /// <returns></returns>
+        internal static Regex R2()
+        {
+            if (UrlContentRegex != null) return UrlContentRegex;
+            // The inner patterns pull one or more URL bodies out of each fragment found by R1.
+            var regStr = new List<string>() { Ss.Rn, Ss.Cu, Ss.Ly };
+            UrlContentRegex = new Regex(regStr.ToStr("|"), Co.Sic);
+            return UrlContentRegex;
+        }
+        /// <summary>
+        /// CSS里图片匹配正则
+        /// 2017年4月6日 18:19:45 更新
+        /// </summary>
+        /// <param name="s">CSS</param>
+        /// <returns>图片列表</returns>
+        internal static List<string> Gbl(string s)
+        {
+            if (s.IsWhiteSpace()) return new List<string>();
+            // This pass has two stages: R1 finds the url() fragments, and Gbln then extracts their
+            // contents.
+            MatchCollection mc = R1().Matches(s);
+            if (mc.Count == 0) return new List<string>();
+            List<string> paths = new List<string>();
+            foreach (Match m in mc)
+            {
+                var urlLst = Gbln(m.Value);
+                paths.AddRange(urlLst);
+            }
+            // The Obe.Efd filter matches the one used on parsed background images, so regex
+            // results follow the same rule.
+            return paths.Where(p => Obe.Efd(p)).ToList();
+        }
+
+        /// <summary>
+        /// CSS里图片匹配正则
+        /// 2017年4月6日 18:19:34 更新
+        /// </summary>
+        /// <param name="s">CSS</param>
+        /// <returns></returns>
+        internal static List<string> Gbln(string s)
+        {
+            List<string> res = new List<string>();
+            if (s == null) return res;
+            MatchCollection mc = R2().Matches(s);
+            if (mc.Count == 0) return res;
+            // p is reused on each loop, and Oms.Crq sets it only when it returns true. Only that
+            // case is added to the list.
+            string p = default;
+            foreach (Match m in mc)
+            {
+                if (Oms.Crq(m.Value,ref p))
+                {
+                    res.Add(p);
+                }
+            }
+            return res;
+        }
+    }
+}

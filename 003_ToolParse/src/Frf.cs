@@ -1,0 +1,90 @@
+namespace Tool.Parse
+{
+    using System.Collections.Generic;
+    using System.Text.RegularExpressions;
+    using DwrUtility;
+    using Tool.Common;
+
+    /// <summary>
+    /// Font解析CSS
+    /// </summary>
+    internal class Frf
+    {
+        /// <summary>
+        /// These are cached lazily in static properties, and there is no lock around the first
+        /// build.
+        /// </summary>
+        private static Regex FontUrlRegex { get; set; }
+        private static Regex FontUrlContentRegex { get; set; }
+
+        /// <summary>
+        /// 获取url(xxx)
+        /// </summary>
+        /// <returns></returns>
+        internal static Regex R1()
+        {
+            if (FontUrlRegex != null) return FontUrlRegex;
+            // Ss.Hm finds url() fragments in the raw CSS anywhere, not only inside @font-face, so
+            // this can also match image URLs.
+            FontUrlRegex = new Regex(Ss.Hm, Co.Sic);
+            return FontUrlRegex;
+        }
+
+        /// <summary>
+        /// 获取url中的内容
+        /// </summary>
+        /// <returns></returns>
+        internal static Regex R2()
+        {
+            if (FontUrlContentRegex != null) return FontUrlContentRegex;
+            FontUrlContentRegex = new Regex(Ss.Mz, Co.Sic);
+            return FontUrlContentRegex;
+        }
+        /// <summary>
+        /// CSS里字体匹配正则
+        /// 2017年4月6日 18:19:45 更新
+        /// </summary>
+        /// <param name="s">CSS</param>
+        /// <returns>字体列表</returns>
+        internal static List<string> Gfl(string s)
+        {
+            if (s.IsWhiteSpace()) return new List<string>();
+            // Blank input returns an empty list before any regex is built.
+            MatchCollection mc = R1().Matches(s);
+            if (mc.Count == 0) return new List<string>();
+            List<string> paths = new List<string>();
+            foreach (Match m in mc)
+            {
+                var urlLst = Gfln(m.Value);
+                paths.AddRange(urlLst);
+            }
+            // Results are neither filtered nor de-duplicated here, because Gfu applies Distinct
+            // and Obe.Efd afterwards.
+            return paths;
+        }
+
+        /// <summary>
+        /// CSS里字体匹配正则
+        /// 2017年4月6日 18:19:34 更新
+        /// </summary>
+        /// <param name="s">CSS</param>
+        /// <returns></returns>
+        internal static List<string> Gfln(string s)
+        {
+            List<string> res = new List<string>();
+            if (s == null) return res;
+            MatchCollection mc = R2().Matches(s);
+            if (mc.Count == 0) return res;
+            // Oms.Crq fills p, and only a true result adds p to the list.
+            string p = default;
+            foreach (Match m in mc)
+            {
+                if (Oms.Crq(m.Value,ref p))
+                {
+                    res.Add(p);
+                }
+            }
+            return res;
+        }
+    }
+}

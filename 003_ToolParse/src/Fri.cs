@@ -1,0 +1,134 @@
+namespace Tool.Parse
+{
+    using System.Collections.Generic;
+    using System.Text.RegularExpressions;
+    using DwrUtility;
+    using Tool.Common;
+    internal class Fri
+    {
+        /// <summary>
+        /// Each regex is created on first use and cached for the process, with no locking.
+        /// </summary>
+        private static Regex ImportRegex { get; set; }
+
+        /// <summary>
+        /// 获取@import(xxx)
+        /// </summary>
+        /// <returns></returns>
+        internal static Regex R1()
+        {
+            if (ImportRegex != null) return ImportRegex;
+            // R1 finds whole @import statements, and Giln then decides which inner pattern applies
+            // to each one.
+            ImportRegex = new Regex(Ss.Xo, Co.Sic);
+            return ImportRegex;
+        }
+
+        private static Regex ImportUrlRegex { get; set; }
+
+        /// <summary>
+        /// 获取"xxx"
+        /// </summary>
+        /// <returns></returns>
+        internal static Regex R2A()
+        {
+            if (ImportUrlRegex != null) return ImportUrlRegex;
+            ImportUrlRegex = new Regex(Ss.Pz, Co.Sic);
+            return ImportUrlRegex;
+        }
+        private static Regex ImportStringRegex { get; set; }
+
+        /// <summary>
+        /// 获取"xxx"
+        /// </summary>
+        /// <returns></returns>
+        internal static Regex R2B()
+        {
+            if (ImportStringRegex != null) return ImportStringRegex;
+            var regStr = new List<string>() { Ss.Lx, Ss.To };
+            // The two string-form patterns are joined, so either quoted form is matched.
+            ImportStringRegex = new Regex(string.Join("|", regStr), Co.Sic);
+            return ImportStringRegex;
+        }
+
+        /// <summary>
+        /// CSS里@import匹配正则
+        /// 2017年4月6日 18:19:45 更新
+        /// </summary>
+        /// <param name="s">CSS</param>
+        /// <returns>链接列表</returns>
+        internal static List<string> Gil(string s)
+        {
+            if (s.IsWhiteSpace()) return new List<string>();
+            MatchCollection mc = R1().Matches(s);
+            if (mc.Count == 0) return new List<string>();
+            List<string> paths = new List<string>();
+            foreach (Match m in mc)
+            {
+                var urlLst = Giln(m.Value);
+                paths.AddRange(urlLst);
+            }
+            // No Efd filter is used and duplicates are kept, since Glu removes them later.
+            return paths;
+        }
+
+        /// <summary>
+        /// CSS里@import匹配正则
+        /// 2017年4月6日 18:19:34 更新
+        /// </summary>
+        /// <param name="s">CSS url/"xxx"</param>
+        /// <returns></returns>
+        internal static List<string> Giln(string s)
+        {
+            if (s == null) return new List<string>();
+            //@import url("4c7adb.css");或 import "4c7adb.css";
+            if(!s.IsContains(Ss.Ek))return GetStringImports(s);
+            return GetUrlImports(s);
+        }
+
+        /// <summary>
+        /// @import url("4c7adb.css");
+        /// </summary>
+        /// <param name="s"></param>
+        /// <returns></returns>
+        private static  List<string> GetUrlImports(string s)
+        {
+            List<string> res = new List<string>();
+            MatchCollection mc = R2A().Matches(s);
+            if (mc.Count == 0) return res;
+            // p is only trusted when Oms.Crq returns true, and its previous value is overwritten
+            // on the next match.
+            string p = default;
+            foreach (Match m in mc)
+            {
+                if (Oms.Crq(m.Value,ref p))
+                {
+                    res.Add(p);
+                }
+            }
+            return res;
+        }
+        /// <summary>
+        /// @import "4c7adb.css";
+        /// </summary>
+        /// <param name="s"></param>
+        /// <returns></returns>
+        private static List<string> GetStringImports(string s)
+        {
+            List<string> res = new List<string>();
+            MatchCollection mc = R2B().Matches(s);
+            if (mc.Count == 0) return res;
+            // This uses the same extraction rule as GetUrlImports, so both forms give the same
+            // kind of href.
+            string p = default;
+            foreach (Match m in mc)
+            {
+                if (Oms.Crq(m.Value,ref p))
+                {
+                    res.Add(p);
+                }
+            }
+            return res;
+        }
+    }
+}

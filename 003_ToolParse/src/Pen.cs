@@ -1,0 +1,55 @@
+using System;
+using ExCSS;
+
+namespace Tool.Parse
+{
+    internal static class Pen
+    {
+        private static readonly System.Text.RegularExpressions.Regex RegCss =
+            new System.Text.RegularExpressions.Regex(Common.Zz.Uj, Common.Co.Sic);
+
+        /// <summary>
+        /// 去除css字符串中的空白
+        /// </summary>
+        /// <param name="s"></param>
+        /// <returns></returns>
+        internal static string Csc(string s)
+        {
+            // The regex removes every match inside the string, and Trim then strips spaces, tabs
+            // and line breaks from both ends.
+            return RegCss.Replace(s, string.Empty).Trim(' ', '\t', '\r', '\n');
+        }
+
+        /// <summary>
+        /// 转换css至样式单对象
+        /// </summary>
+        /// <param name="css"></param>
+        /// <param name="sheet"></param>
+        /// <returns></returns>
+        internal static bool AsSheet(this string css, out StyleSheet sheet)
+        {
+            if (string.IsNullOrWhiteSpace(css))
+            {
+                // Blank input yields an empty sheet and true, so callers cannot tell it apart from
+                // CSS that parsed with no rules.
+                sheet = new StyleSheet();
+                return true;
+            }
+            var parser = new Parser();
+            try
+            {
+                var s0 = Csc(css);
+                var stylesheet = parser.Parse(s0);
+                sheet = stylesheet;
+                return true;
+            }
+            catch (Exception)
+            {
+                // Any parse exception becomes an empty sheet with false, so sheet is never left
+                // null.
+                sheet = new StyleSheet();
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,120 @@
+using System;
+using System.Linq;
+using HtmlAgilityPack;
+using Tool.Common;
+using Tool.Models;
+
+namespace Tool.Parse
+{
+    internal abstract class Phr
+    {
+        /// <summary>
+        /// Builds one result per page; each enabled step appends its links to the same result
+        /// through ref, so the steps below add up.
+        /// </summary>
+        internal static D1 GetPageUrl(D60 model)
+        {
+            var result = new D1();
+            if (!Ndf.G.IsDf) return result;
+
+            // 不是html，返回空
+            if (model.FileCustomType != 1) return result;
+
+            var html = Obe.ReadHtmlSheet(model);
+            if (string.IsNullOrWhiteSpace(html)) return result;
+
+            HtmlDocument doc;
+            {
+                doc = Obe.AsHtmlDocument(html);
+                // A page that cannot be turned into an HtmlDocument gives an empty result rather
+                // than an error.
+                if (doc == null) return result;
+            }
+            var page = new D3
+            {
+                Doc = doc,
+                Html = html,
+                Guid = model.PageGuid,
+                Url = model.ObjectUrl,
+                ResUri = Obe.ToBothUri(model.ResUrl, model.ObjectUrl)
+            };
+            var settings = Ndf.G;
+            if (settings.A2)
+            {
+                // 处理link节点的href属性或meta节点的content属性
+                Fph.GetLinkUrl(page, ref result);
+            }
+            if (settings.A3)
+            {
+                //处理script标签的src属性
+                Fph.GetScriptUrl(page, ref result);
+            }
+            if (settings.IsPi)
+            {
+                // 处理img,input和style节点的style属性中的url。
+                Fph.GetPictureUrl(page, ref result);
+                // Srcset images are read only when picture collection is on and Gv.A19 is also
+                // set.
+                if (Gv.A19) Fph.GetPictureUrlSrcset(page, ref result);
+            }
+
+            //验证
+            if (IsLicensed == null)
+            {
+                IsLicensed = true;
+                if (Gv.A10 == Ns.I)
+                {
+                    if (Gv.A15)
+                    {
+                        IsLicensed = false;
+                    }
+                    else
+                    {
+                        var user = new Ckx
+                        {
+                            McId = Gv.A7,
+                            Ticks = Gv.A11
+                        };
+                        var parts = Gv.A8;
+                        // Keys are sorted by Id so the fixed indexes below pick the same entries
+                        // whatever order Gv.A9 arrives in.
+                        var keys = Gv.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                        var token = keys[Ns.O].A;
+                        var secret = parts[Ns.T] + keys[Ns.T].B;
+                        var license = new Dej(new Fg(user.McId.ToMd()[Ns.R] % (Ns.I + Ns.W)), new F6()).GetModel<Rif>(token, secret);
+                        // The licence fails if it names another machine or its End is at or before
+                        // the user's Ticks.
+                        if (license.McId != user.McId || license.End <= user.Ticks)
+                            IsLicensed = false;
+                    }
+                }
+                if (IsLicensed == false)
+                {
+                    Loh.Log(Sg.Hw, null);
+                    // On failure only link, script and picture URLs gathered so far are returned;
+                    // embeds, downloads and CSS URLs are skipped.
+                    return result;
+                }
+            }
+            if (settings.A5)
+            {
+                // 处理embed节点的src属性
+                Fph.GetFlashUrl(page, ref result);
+            }
+            if (settings.A6)
+            {
+                // 处理下载链接
+                Fph.GetFileUrl(page, ref result);
+            }
+            // 处理css内容中的url
+            Fph.GetCssDocUrl(page, ref result, Ndf.B);
+            {
+                //尝试处理查询资源
+                Fph.GetFileQueryLink(page, ref result);
+            }
+            return result;
+        }
+
+        private static bool? IsLicensed { get; set; }
+    }
+}

@@ -1,0 +1,135 @@
+using DwrUtility;
+using ExCSS;
+using HtmlAgilityPack;
+using LiteDB;
+using System;
+using System.Linq;
+using Tool.Common;
+using Tool.Models;
+
+namespace Tool.Parse
+{
+    class Pms
+    {
+        /// <summary>
+        /// Returns the sheet text in every case. data is null when the sheet is blank or cannot be
+        /// parsed, so callers must check it before use.
+        /// </summary>
+        internal static string Inc(D9 obj, out D1 data)
+        {
+            data = null;
+            string sheet = obj.ReadSheet();
+            if (sheet.IsWhiteSpace())
+            {
+                return sheet;
+            }
+
+            if (!Pen.AsSheet(sheet, out StyleSheet doc))
+            {
+                return sheet;
+            }
+
+            data = new D1();
+            var param = new D5()
+            {
+                Guid = obj.Guid,
+                Url = obj.ObjectUrl,
+                Uri = obj.ObjectUrl.ToUr(),
+                Css = sheet,
+            };
+            // Ndf.C decides which kinds of links Gu collects for this single sheet.
+            Chd.Gu(doc, param, ref data, Ndf.C);
+            return sheet;
+        }
+
+        /// <summary>
+        /// Guards against running A twice. F is set before the work, so a failure inside still
+        /// counts as done.
+        /// </summary>
+        static bool F { get; set; } = false;
+        internal static void A()
+        {
+            if (F)
+            {
+                return;
+            }
+
+            F = true;
+            try
+            {
+                // Exceptions are swallowed here and in each Ignore method, so a failed mapping
+                // step does not stop the ones after it.
+                Cks.All();
+                IgnoreD7();
+                IgnoreD8();
+                IgnoreD10();
+                IgnoreD14();
+                IgnoreD16();
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+        static void IgnoreD7()
+        {
+            try
+            {
+                // Keeps these HTML-related members out of LiteDB documents for D7 and the types
+                // below. This mapping is on BsonMapper.Global, so it must run before those types
+                // are first stored.
+                BsonMapper.Global.Entity<D7>()
+                .Ignore(m => m.HtmlAttribute)
+                .Ignore(p => p.PageHyperLink);
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+        static void IgnoreD8()
+        {
+            try
+            {
+                BsonMapper.Global.Entity<D8>()
+                .Ignore(m => m.HtmlAttribute)
+                .Ignore(p => p.HtmlNode);
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+        static void IgnoreD10()
+        {
+            try
+            {
+                BsonMapper.Global.Entity<D10>()
+                .Ignore(m => m.HtmlAttribute)
+                .Ignore(p => p.HtmlNode);
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+        static void IgnoreD14()
+        {
+            try
+            {
+                BsonMapper.Global.Entity<D14>()
+                .Ignore(m => m.HtmlAttribute);
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+        static void IgnoreD16()
+        {
+            try
+            {
+                BsonMapper.Global.Entity<D16>()
+                .Ignore(m => m.HtmlAttribute);
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+    }
+}

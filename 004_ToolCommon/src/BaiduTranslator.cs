@@ -1,0 +1,205 @@
+using DwrUtility;
+using System;
+using System.Linq;
+using Tool.Models;
+using RestSharp;
+
+namespace Tool.Common
+{
+    /// <summary>
+    /// 百度翻译产生的类
+    /// </summary>
+    internal class BaiduTranslator:ITranslator
+    {
+        /// <summary>
+        /// AppId and Secret are both part of every request signature.
+        /// </summary>
+        private string AppId { get; }
+        private string Secret { get; }
+
+        private string FromCode { get; set; }
+        private string TargetCode { get; set; }
+        private string LanguageCode { get; set; }
+        /// <summary>
+        /// 单次翻译的字符串长度
+        /// </summary>
+        internal int MaxLength { get; set; }
+
+
+        internal BaiduTranslator(string ki,string ru,LanguagePair lge,int ver = 1)
+        {
+            this.AppId = ki;
+            this.Secret = ru;
+            this.FromCode = lge.Fm;
+            this.TargetCode = lge.Tm;
+            // TargetCode and LanguageCode both hold lge.Tm; only FromCode holds the source.
+            this.LanguageCode = lge.Tm;
+
+            this.MaxLength = GetMaxLength(ver);
+        }
+
+        public string GetLanguageCode()
+        {
+            return this.LanguageCode;
+        }
+
+        public string GetTargetCode()
+        {
+            return this.TargetCode;
+        }
+
+        /// <summary>
+        /// Characters allowed per request: 1 gives 1000, 2 gives 100, 3 gives 10, anything else
+        /// 1000.
+        /// </summary>
+        private static int GetMaxLength(int ver)
+        {
+            switch(ver)
+            {
+                case 1:
+                    return 1000;
+                case 2: 
+                    return 100;
+                case 3:
+                    return 10;
+                default:
+                    return 1000;
+            }
+
+        }
+
+        /// <summary>
+        /// 记录上次是否提交成功
+        /// </summary>
+        private static bool? LastResult { get; set; }
+        private static string Msg { get; set; }//上次失败的原因
+
+
+        public bool TryTranslate(string text, out string result, out string msg)
+        {
+            // LastResult and Msg are static, so all instances share them: once the first recorded
+            // request fails, every later call returns the input text and that first message
+            // without contacting the service.
+            if (LastResult != null && LastResult == false)
+            {
+                msg = BaiduTranslator.Msg;
+                result = text;
+                return false;
+            }
+
+            try
+            {
+                bool go = Request(text, this.FromCode, this.TargetCode, 1, out result, out msg);
+
+                // Only the first outcome is recorded; later results, success or failure, are not
+                // remembered.
+                if (LastResult == null)
+                {
+                    if (!go)
+                    {
+                        Msg = msg;
+                    }
+
+                    LastResult = go;
+                }
+                
+
+                return go;
+            }
+            catch (Exception ex)
+            {
+                // An exception leaves result as the untouched input text.
+                result = text;
+                return Fail(SettingsCache2.SettingText152, out msg, ex);
+            }
+        }
+
+
+
+        private bool Request(string text, string from, string to, int next, out string result, out string msg)
+        {
+            // The salt changes on each call; the sign is the lowercase MD5 of app id, text, salt
+            // and secret in exactly this order.
+            string salt = DateTime.Now.Ticks.ToString();
+            string sign = (this.AppId + text + salt + this.Secret).ToMd5().ToLower();
+
+            var ks = new RestClient() { UserAgent = null };//删除UA
+            ks.ConfigureWebRequest(req => req.Accept = SettingsCache2.SettingText159);//反正如果返回不是预期的，会判断
+
+            var r = new RestRequest(ResourceText.CachedText31, Method.POST);
+            r.AddParameter(ResourceText.CachedText32, text);
+            r.AddParameter(ResourceText.CachedText33, from);
+            r.AddParameter(ResourceText.CachedText34, to);
+            r.AddParameter(ResourceText.CachedText35, this.AppId);
+            r.AddParameter(ResourceText.CachedText36, salt);
+            r.AddParameter(ResourceText.CachedText37, sign);
+
+            var k = ks.Execute(r);
+            // A non-success status or blank body fails before any parsing.
+            if (!k.IsSuccessful || k.Content.IsWhiteSpace())
+            {
+                result = text;
+                return Fail(SettingsCache2.SettingText153, out msg);
+            }
+
+            try
+            {
+                var jn = k.Content.ToDeserialize<BaiduResponse>();
+                if (jn == null)
+                {
+                    result = text;
+                    return Fail(SettingsCache2.SettingText154, out msg);
+                }
+
+                // 52000 is the success code; any other code fails, except 52001, which is retried
+                // below.
+                if (jn.error_code != 52000)
+                {
+                    //52001是服务器临时错误，需要重复请求
+                    if (jn.error_code == 52001)
+                    {
+                        // next starts at 1, so 52001 is retried immediately, with no delay, up to
+                        // four requests in total before failing.
+                        next++;
+                        if (next < 5)
+                        {
+                            return Request(text, from, to, next, out result, out msg);
+                        }
+                    }
+
+                    result = text;
+                    return Fail(string.Format(SettingsCache2.SettingText155, jn.error_code, jn.error_msg), out msg);
+                }
+
+                if (jn.trans_result == null || jn.trans_result.Count == 0)
+                {
+                    result = text;
+                    return Fail(SettingsCache2.SettingText156, out msg);
+                }
+
+                msg = null;
+                // Only the first trans_result entry's dst is returned.
+                result = jn.trans_result[0].dst;
+                return true;
+            }
+
+            catch (Exception ex)
+            {
+                result = text;
+                return Fail(SettingsCache2.SettingText157, out msg, ex);
+            }
+        }
+
+
+        /// <summary>
+        /// Formats the reason with the service label, logs it with the optional exception, and
+        /// always returns false so callers can return it directly.
+        /// </summary>
+        private static bool Fail(string a, out string msg, Exception b = null)
+        {
+            msg = string.Format(SettingsCache2.SettingText158, ResourceText.CachedText38, a);
+            Logger.Log(msg, b);
+            return false;
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using Tool.Models;
+using System.Linq;
+
+namespace Tool.Common
+{
+    internal abstract class CodeCache
+    {
+        private static bool IrKv { get; set; }
+        private static List<Arr> Kvs { get; } = new List<Arr>();
+
+        /// <summary>
+        /// A key starting with "(" matches by prefix and returns codes wrapped in parentheses.
+        /// Results come in insertion order, at most 20. A null key throws.
+        /// </summary>
+        internal static List<string> GetLike(string key)
+        {
+            if (key.StartsWith("("))
+            {
+                key = key.Substring(1, key.Length - 1);
+                lock (Kvs)
+                {
+                    return Kvs.Where(p => p.Code.StartsWith(key)).Take(20).Select(p => "(" + p.Code + ")").ToList();
+                }
+            }
+            else
+            {
+                lock (Kvs)
+                {
+                    return Kvs.Where(p => p.Code.StartsWith(key)).Take(20).Select(p => p.Code).ToList();
+                }
+            }
+        }
+
+        internal static Arr Get(string code)
+        {
+            lock (Kvs)
+            {
+                return Kvs.Find(p => p.Code == code || "(" + p.Code + ")" == code);
+            }
+        }
+
+        internal static void Add(Arr m)
+        {
+            lock (Kvs)
+            {
+                // A code counts as present whether it is stored bare or in parentheses, so neither
+                // form is added twice.
+                if (!Kvs.Exists(p => p.Code == m.Code || "(" + p.Code + ")" == m.Code))
+                {
+                    Kvs.Add(m);
+                }
+            }
+        }
+
+        /// <summary>
+        /// func runs only on the first call. IrKv is set before func runs and outside the lock, so
+        /// a func that throws is never retried.
+        /// </summary>
+        internal static void Create(System.Func<List<Arr>> func)
+        {
+            if (IrKv)
+            {
+                return;
+            }
+
+            IrKv = true;
+
+            var l = func();
+            lock (Kvs)
+            {
+                Kvs.AddRange(l);
+            }
+        }
+    }
+}

@@ -1,0 +1,111 @@
+using DwrUtility;
+using Tool.Models;
+
+namespace Tool.Common
+{
+    internal class ConfigLoader
+    {
+        private static bool M { get; set; }
+        private static GoogleTranslator G { get; set; }
+
+        /// <summary>
+        /// Every early return leaves M false and G null. Get therefore returns null unless A19,
+        /// mode 15, H6 and a non-blank H7 all hold.
+        /// </summary>
+        internal static void Load(SiteSettings md)
+        {
+            M = false;
+            G = null;
+
+            if (!AppSettings.A19)
+            {
+                return;
+            }
+
+            if (!CommonExtensions.IsMemEnabled((ActivationMode)15))
+            {
+                return;
+            }
+
+            if (!md.H6)
+            {
+                return;
+            }
+            if (md.H7.IsWhiteSpace())
+            {
+                return;
+            }
+
+            G = new GoogleTranslator(md.H7, md.H8);
+            M = true;
+        }
+
+        internal static GoogleTranslator Get()
+        {
+            if (!M)
+            {
+                return null;
+            }
+
+            return G;
+        }
+    }
+
+    internal class MappingLoader
+    {
+        private static bool M { get; set; }
+        private static BaiduTranslator Bd { get; set; }
+
+        /// <summary>
+        /// Bd is built only when H1 and H2 are set and both languages are found. In every other
+        /// case Get returns null.
+        /// </summary>
+        internal static void Load(SiteSettings md)
+        {
+            M = false;
+            Bd = null;
+
+            if (!AppSettings.A19)
+            {
+                return;
+            }
+
+            if (!md.H4)
+            {
+                return;
+            }
+            if (md.H1.IsWhiteSpace() || md.H2.IsWhiteSpace())
+            {
+                return;
+            }
+
+            string from = md.H9;
+            string to = md.H10;
+
+            // Gl(true) is the list checked for the source language, and Gl(false) the list checked
+            // for the target.
+            if (!Btl.Gl(true).Exists(p => p.Value.IsEqual(from)))
+            {
+                return;
+            }
+            if (!Btl.Gl(false).Exists(p => p.Value.IsEqual(to)))
+            {
+                return;
+            }
+
+            LanguagePair ftm = new LanguagePair { Fm = from, Tm = to };
+            Bd = new BaiduTranslator(md.H1, md.H2, ftm, md.H3);
+            M = true;
+        }
+
+        internal static BaiduTranslator Get()
+        {
+            if (!M)
+            {
+                return null;
+            }
+
+            return Bd;
+        }
+    }
+}

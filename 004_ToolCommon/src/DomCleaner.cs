@@ -1,0 +1,58 @@
+using DwrUtility;
+using HtmlAgilityPack;
+using System.Collections.Generic;
+using Tool.Models;
+
+namespace Tool.Common
+{
+    internal class DomCleaner
+    {
+        private static bool Enabled { get; set; }
+        /// <summary>
+        /// Cleared first so the feature stays off unless A19 and G8 are both set.
+        /// </summary>
+        internal static void Configure(SiteSettings m)
+        {
+            Enabled = false;
+            if (!AppSettings.A19)
+            {
+                return;
+            }
+            if (!m.G8)
+            {
+                return;
+            }
+            Enabled = true;
+        }
+        internal static void RemoveMatchingNodes(ref HtmlDocument doc)
+        {
+            if (!Enabled)
+            {
+                return;
+            }
+            if (doc == null)
+            {
+                return;
+            }
+            IList<HtmlNode> arg4s = doc.QuerySelectorAll(CachedStrings.Tq);
+            if (!arg4s.HasRow())
+            {
+                return;
+            }
+            // A node is removed only when its CachedStrings.Ms attribute matches Sm and its Yz
+            // attribute matches We by IsEqual; nodes missing either attribute stay.
+            foreach (HtmlNode hn in arg4s)
+            {
+                HtmlAttribute wqk;
+                if ((wqk = hn.Attributes[CachedStrings.Ms]) != null && wqk.Value.IsEqual(CachedStrings.Sm))
+                {
+                    HtmlAttribute xqk;
+                    if ((xqk = hn.Attributes[CachedStrings.Yz]) != null && xqk.Value.IsEqual(CachedStrings.We))
+                    {
+                        hn.Remove();
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using DeviceId.Components;
+using System;
+
+namespace Tool.Common
+{
+    internal class NetworkAdapterComponent : NetworkAdapterDeviceIdComponent
+    {
+        public NetworkAdapterComponent() : base(false, false) { }
+        /// <summary>
+        /// Returns the exception message instead of throwing, so callers always get a string,
+        /// possibly error text.
+        /// </summary>
+        internal string GetValueOrError()
+        {
+            try
+            {
+                return GetValue();
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using DwrUtility;
+using Tool.Common;
+using Tool.Models;
+
+namespace Tool.Common
+{
+    internal class ParsedPairCache
+    {
+        private static List<KeyValuePair<string, string>> _dc = null;
+
+        /// <summary>
+        /// Pairs is null, not stale, whenever A19 is off, A15 is set, or A12 is blank or fails to
+        /// parse. Otherwise it holds the parsed pairs.
+        /// </summary>
+        internal static void Load(SiteSettings m)
+        {
+            if (!AppSettings.A19 || AppSettings.A15)
+            {
+                _dc = null;
+                return;
+            }
+
+            string title1 = m.A12;
+            if (title1.IsWhiteSpace())
+            {
+                _dc = null;
+            }
+            else
+            {
+                List<KeyValuePair<string, string>> dc;
+                string msg;
+
+                bool b = CommonExtensions.TryParseKeyValueLines(title1, out dc, out msg);
+                if (!b)
+                    _dc = null;
+                else
+                    _dc = dc;
+            }
+        }
+
+        internal static List<KeyValuePair<string, string>> Pairs
+        {
+            get { return _dc; }
+        }
+    }
+}

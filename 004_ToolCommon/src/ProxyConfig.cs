@@ -1,0 +1,127 @@
+using System.Linq;
+using System.Net;
+using DwrUtility;
+using Tool.Models;
+
+namespace Tool.Common
+{
+    internal class ProxyConfig
+    {
+        private static IWebProxy Wpx { get; set; }
+
+        /// <summary>
+        /// Wpx is never cleared here, so any early return keeps the proxy set by an earlier call.
+        /// </summary>
+        internal static void Initialize(SiteSettings r)
+        {
+            if (AppSettings.A10 == IntegerValues.EighthValue)
+            {
+                if (AppSettings.A15)
+                {
+                    return;
+                }
+
+                string[] codes = AppSettings.A8;
+                var collect = AppSettings.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                if (codes[IntegerValues.ThirdValue + IntegerValues.ThirdValue].Substring(IntegerValues.SeventhValue, IntegerValues.EighthValue) != collect[IntegerValues.ThirdValue].Id.ToString().Substring(IntegerValues.TenthValue, IntegerValues.EighthValue))
+                {
+                    return;
+                }
+            }
+            else
+            {
+                return;
+            }
+
+            // An M1 of zero or less means no proxy.
+            if (r.M1 <= 0)
+            {
+                return;
+            }
+
+            if (r.M2.IsWhiteSpace())
+            {
+                return;
+            }
+            if (!r.M2.IsHttpUrl())
+            {
+                // ReportText45 is prepended to an address that fails IsHttpUrl. This writes into
+                // r.M2, so the settings object itself changes.
+                r.M2 = ReportTextCache.ReportText45 + r.M2;
+            }
+
+            // Host and port are joined as "host:port". If that does not form a URI, no proxy is
+            // set.
+            var uri = (string.Format("{0}:{1}", r.M2, r.M3)).ToUri();
+            if (uri == null)
+            {
+                return;
+            }
+
+            WebProxy wp = new WebProxy(uri);
+            // Credentials are attached when either the user or the password is given. A missing
+            // one becomes an empty string.
+            if (!r.M4.IsWhiteSpace() || !r.M5.IsWhiteSpace())
+            {
+                wp.Credentials = new NetworkCredential(r.M4 ?? "", r.M5 ?? "");
+            }
+
+            Wpx = wp;
+        }
+
+        /// <summary>
+        /// The proxy is returned only when the flag for that kind is on: M6 for Limg, M7 for Ldown,
+        /// M8 for Lget, M9 for Lpost. Any other scope gets null.
+        /// </summary>
+        internal static IWebProxy GetProxy(ProxyScope type)
+        {
+            if (Wpx == null)
+            {
+                return null;
+            }
+
+            if (AppState2.C == null)
+            {
+                return null;
+            }
+
+            if (type == ProxyScope.Limg)
+            {
+                if (!AppState2.C.M6)
+                {
+                    return null;
+                }
+                return Wpx;
+            }
+
+            if (type == ProxyScope.Ldown)
+            {
+                if (!AppState2.C.M7)
+                {
+                    return null;
+                }
+                return Wpx;
+            }
+
+            if (type == ProxyScope.Lget)
+            {
+                if (!AppState2.C.M8)
+                {
+                    return null;
+                }
+                return Wpx;
+            }
+
+            if (type == ProxyScope.Lpost)
+            {
+                if (!AppState2.C.M9)
+                {
+                    return null;
+                }
+                return Wpx;
+            }
+
+            return null;
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using System.Data.SqlTypes;
+using System.Linq;
+using DwrUtility;
+using Tool.Models;
+
+namespace Tool.Common
+{
+    internal class RuleCache
+    {
+        private static RuleSet _clt;
+        private static RuleSet _clt1;
+        private static RuleSet _clt2;
+        private static RuleSet _clt3;
+        private static RuleSet _clt4;
+
+        /// <summary>
+        /// All five rule sets are cleared first, so every early return leaves each accessor null
+        /// instead of holding the previous site's rules.
+        /// </summary>
+        internal static void Apply(SiteSettings m)
+        {
+            _clt4 = null;
+            _clt3 = null;
+            _clt2 = null;
+            _clt1 = null;
+            _clt = null;
+
+            if (m == null)
+            {
+                return;
+            }
+
+            if (AppSettings.A10 == IntegerValues.EighthValue)
+            {
+                if (AppSettings.A15)
+                {
+                    return;
+                }
+
+                // The indexed comparison below depends on this sort order. Changing the sort key
+                // changes which entities are compared.
+                List<ContentEntity> collect = AppSettings.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                if (collect[IntegerValues.SecondValue].B.Substring(IntegerValues.SeventhValue, IntegerValues.EighthValue) != collect[IntegerValues.SeventhValue].Id.ToString().Substring(IntegerValues.SeventhValue, IntegerValues.EighthValue))
+                {
+                    return;
+                }
+            }
+            else
+            {
+                return;
+            }
+
+            // When mode 18 is enabled and both C14 and C18 are on, no rules are built, so all five
+            // accessors stay null.
+            if (CommonExtensions.IsMemEnabled((ActivationMode)18) && AppState2.C.C14 && AppState2.C.C18)
+            {
+                return;
+            }
+
+            _clt = Sk(m.C2, m.C3, Ku.Uq);
+            _clt1 = Sk(m.C4, m.C5, ResourceCatalog.Resource025);
+            _clt2 = Sk(m.C6, m.C7, ResourceCatalog.Resource026);
+            _clt3 = Sk(m.C8, m.C9, ResourceCatalog.Resource027);
+            _clt4 = Sk(m.C10, m.C11, ResourceCatalog.Resource028);
+        }
+
+        internal static RuleSet Primary { get { return _clt; } }
+        internal static RuleSet Secondary { get { return _clt1; } }
+        internal static RuleSet Tertiary { get { return _clt2; } }
+        internal static RuleSet Quaternary { get { return _clt3; } }
+        internal static RuleSet Quinary { get { return _clt4; } }
+
+        /// <summary>
+        /// v picks the source. 1 uses the built-in list def and sets Ai; 2 uses the user text t.
+        /// Both are split on '|'. Any other value, including zero or negative, gives Sl 0 and a
+        /// null List.
+        /// </summary>
+        private static RuleSet Sk(int v, string t, string def)
+        {
+            if (v <= 0)
+            {
+                return new RuleSet { Sl = 0, Ai = false, List = null };
+            }
+
+            if (v == 1)
+            {
+                RuleSet alm = new RuleSet();
+                alm.Sl = 1;
+                alm.Ai = true;
+                alm.List = def.SplitNull('|');
+                return alm;
+            }
+
+            if (v == 2)
+            {
+                RuleSet alm = new RuleSet();
+                alm.Sl = 2;
+                alm.Ai = false;
+                alm.List = t.SplitNull('|');
+                return alm;
+            }
+
+            return new RuleSet { Sl = 0, Ai = false, List = null };
+        }
+    }
+}

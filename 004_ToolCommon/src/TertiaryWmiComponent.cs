@@ -1,0 +1,26 @@
+using DeviceId.Components;
+using System;
+
+namespace Tool.Common
+{
+    internal class TertiaryWmiComponent : WmiDeviceIdComponent
+    {
+        public TertiaryWmiComponent() : base(CachedModelText.Ry, CachedModelText.Zb, CachedModelText.Bq) { }
+
+        /// <summary>
+        /// Returns the exception message instead of throwing, so callers always get a string,
+        /// possibly error text.
+        /// </summary>
+        internal string GetValueOrError()
+        {
+            try
+            {
+                return GetValue();
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using DwrUtility;
+using DwrUtility.Https;
+using DwrUtility.Web;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Tool.Models;
+namespace Tool.Common
+{
+    internal class WebsiteLauncher : WebHandlerBase
+    {
+        internal static List<LaunchInfo> Launches { get; set; }
+        internal static void Launch(string dir,int dm)
+        {
+            Launch(dir, dm, null, null);
+        }
+        internal static void Launch(string dir, int dm, Action<string> at, Action ok)
+        {
+            StartServer(dir, dm, at, r => 
+            {
+                if (Launches == null) Launches = new List<LaunchInfo>();
+                Launches.Add(r);
+                ok?.Invoke();
+            });
+        }
+        private static void StartServer(string dir, int dm, Action<string> at, Action<LaunchInfo> du, int? ep = null)
+        {
+            var wb = dir;
+            if (dm == 2)
+            {
+                StaticSiteServer.Start(wb, at, du, ep, dm);
+                return;
+            }
+            if (!ParseHelper.Gup(out int up, ep))
+            {
+                at?.Invoke(ModelTextCache2.Text005);
+                return;
+            }
+            var sd = new List<string> { CachedStrings.Kt, ModelTextCache2.Text007, ModelTextCache2.Text008 };
+            if (dm < 0) dm = 0;
+            var otx = sd.Count - 1;
+            if (dm > otx) dm = otx;
+            var url = string.Format(sd[dm], up);
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            try
+            {
+                listener.Start();
+            }
+            catch (Exception)
+            {
+                at?.Invoke(TextHolder09.Text);
+                return;
+            }
+            du?.Invoke(new LaunchInfo { D = wb, U = url, Dm = dm });
+            Task.Run(async () =>
+            {
+                var dc = MimeTypeHelper.GetMimeType();
+                var sfe = WebHandlerBase.GetStaticFileExtensions();
+                var m = new List<KeyValue<Regex, string>>();
+                LoadPageRules(wb, ref m);
+
+                while (true)
+                {
+                    try
+                    {
+                        var context = await listener.GetContextAsync();
+                        HandleRequest(context, wb, dc, m, sfe);
+                    }
+                    catch (Exception) { }
+                }
+            });
+            OpenBrowser(wb, url);
+        }
+    }
+}

@@ -1,0 +1,205 @@
+using DwrUtility;
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Tool.Common;
+using Tool.Handler;
+using Tool.Models;
+
+namespace Main
+{
+    /// <summary>
+    /// 文件操作类
+    /// </summary>
+    internal class Cds
+    {
+        /// <summary>
+        /// 用于打开文件。
+        /// </summary>
+        /// <param name="df">文件路径</param>
+        internal static void Ps(string df)
+        {
+            // Opens the given path with the shell through ProcessHelper; the second argument is
+            // passed as false.
+            ProcessHelper.Open(df, false);
+        }
+
+        /// <summary>
+        /// 复制文本到剪贴板
+        /// </summary>
+        /// <param name="txt"></param>
+        /// <returns></returns>
+        internal static bool Ctc(string txt)
+        {
+            bool b = true;
+            string msg = "";
+
+            // The clipboard can briefly be held by another process, so a failed first attempt gets
+            // exactly one retry before the user is told.
+            try
+            {
+                Clipboard.Clear();
+                Clipboard.SetText(txt);
+            }
+            catch
+            {
+                try
+                {
+                    Clipboard.Clear();
+                    Clipboard.SetText(txt);
+                }
+                catch(Exception ex)
+                {
+                    msg = ex.Message;
+                    b = false;
+                }
+            }
+
+
+            // A message box is shown only when both attempts failed, and it carries the error from
+            // the second attempt.
+            if (!b)
+            {
+                MessageBox.Show(msg);
+            }
+
+            return b;
+        }
+
+        /// <summary>
+        /// 选择文件或文件夹
+        /// </summary>
+        /// <param name="btn"></param>
+        /// <param name="tbx"></param>
+        /// <param name="t"></param>
+        /// <param name="e"></param>
+        internal static void Sel(Button btn, TextBox tbx, string t,
+            string e, Action<string> action = null)
+        {
+            var dir = "";
+            // The dialog starts in E.D5 when the box is empty, holds an http address, or holds a
+            // path that Path.GetFullPath rejects.
+            if (tbx.Text.IsWhiteSpace())
+            {
+                dir = E.D5;
+            }
+            else
+            {
+                var path = tbx.Text.Trim();
+                if (path.IsHttpUrl())
+                {
+                    dir = E.D5;
+                }
+                else
+                {
+                    try
+                    {
+                        dir = Path.GetFullPath(path);
+                    }
+                    catch (Exception)
+                    {
+                        dir = E.D5;
+                    }
+                }
+            }
+
+            Oen.File(btn, dir, (p) =>
+            {
+                tbx.Text = p;
+                // The callback receives the text as it stands in the box after assignment, not the
+                // raw value picked in the dialog.
+                action?.Invoke(tbx.Text);
+            }, e, t);
+        }
+
+        /// <summary>
+        /// 获取用户选择的文件路径。
+        /// </summary>
+        /// <param name="path"> 选择的文件路径</param>
+        /// <returns></returns>
+        internal static bool Stp(out string path)
+        {
+            using (OpenFileDialog ofd = new OpenFileDialog())
+            {
+                ofd.Title = Tg.Nb;
+                ofd.InitialDirectory = E.D5;
+                ofd.Filter = Tg.Xn;
+                ofd.FilterIndex = 1;
+                // RestoreDirectory puts the process working directory back after the dialog
+                // closes.
+                ofd.RestoreDirectory = true;
+                if (ofd.ShowDialog() == DialogResult.OK)
+                {
+                    path = ofd.FileName;
+                    return true;
+                }
+                else
+                {
+                    path = null;
+                    return false;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 导入网址
+        /// </summary>
+        /// <param name="tbx"></param>
+        internal static void ImportUrls(UserControl uc, TextBoxBase tbx)
+        {
+            // Nothing happens if the user cancels the dialog.
+            if (!Stp(out var path))
+            {
+                return;
+            }
+
+            var urls = Fih.Rtl(path);
+            var errors = urls.Where(p => p.ToUri() == null).ToList();
+            // If even one line fails to parse as a Uri, nothing is imported: the bad lines are
+            // written to a file and opened, and the box keeps its old text.
+            if (errors.Count > 0)
+            {
+                var dir = E.D5 + Ro.Ui;
+                dir.CreateDirByFilePath();
+                File.WriteAllText(dir, string.Join("\r\n", errors));
+                // The existence check decides whether the success or the failure message is shown.
+                if (File.Exists(dir))
+                {
+                    Oen.Message(uc, Ro.Fv, 2000);
+                    Ps(dir);
+                }
+                else
+                {
+                    Oen.Message(uc, Ro.Fl, 2000);
+                }
+
+                return;
+            }
+
+            // When this line is reached, every entry has already parsed, so this keeps the whole
+            // list.
+            var right = urls.Where(p => p.ToUri() != null).ToList();
+            tbx.Text = string.Join("\r\n", right);
+        }
+
+
+        /// <summary>
+        /// 用户文件夹初始化
+        /// </summary>
+        internal static void Ivp()
+        {
+            // Gv.A28 is assigned between Inx.A and Rjs.A; keep this order if later steps read the
+            // delegate.
+            Inx.A();
+
+            Gv.A28 = () =>
+            {
+                return Ccb.A();
+            };
+
+            Rjs.A();
+            Smi.A();
+        }
+    }
+}

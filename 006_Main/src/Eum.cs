@@ -1,0 +1,52 @@
+using System.Windows.Forms;
+
+namespace Main
+{
+    /// <summary>
+    /// Holds the controls that Euu.A wires up for searching file contents.
+    /// </summary>
+    internal class Eum
+    {
+        /// <summary>
+        /// 文件夹路径
+        /// </summary>
+        public TextBox TbxDir { get; set; }
+
+        /// <summary>
+        /// 选择文件夹按钮
+        /// </summary>
+        public Button BtnFolder { get; set; }
+
+        /// <summary>
+        /// Each checkbox adds one file extension to the search; CbxNo adds files with no extension.
+        /// </summary>
+        public CheckBox CbxHtml { get; set; }
+
+        public CheckBox CbxCss { get; set; }
+
+        public CheckBox CbxJs { get; set; }
+
+        public CheckBox CbxNo { get; set; }
+
+        /// <summary>
+        /// Keywords are separated by '|'.
+        /// </summary>
+        public TextBox TbxWord { get; set; }
+
+        /// <summary>
+        /// 搜索按钮
+        /// </summary>
+        public Button BtnSearch { get; set; }
+
+        /// <summary>
+        /// 文字框
+        /// </summary>
+        public TextBox TbxMsg { get; set; }
+
+        /// <summary>
+        /// 是否显示相对路径
+        /// </summary>
+        public CheckBox CbxPh { get; set; }
+    }
+
+}

@@ -1,0 +1,46 @@
+using DwrUtility;
+using System.Windows.Forms;
+using Tool.Common;
+
+namespace Main
+{
+    /// <summary>
+    /// 匹配替换
+    /// </summary>
+    internal class Opl
+    {
+        /// <summary>
+        /// 匹配替换
+        /// </summary>
+        internal static void A(ComboBox cbx,
+            TextBox tbx, Label lbl, Label tip)
+        {
+            Cbe.SetLink(cbx);
+            cbx.SelectedIndexChanged += (a, b) =>
+            {
+                var sv = ((ComboBox)a).SelectedValue.ToString().ToInt();
+                B(tbx, lbl, sv, tip);
+            };
+
+            // Applies the current selection once at startup so that visibility is correct before
+            // the user changes anything.
+            B(tbx, lbl, cbx.SelectedValue.ToString().ToInt(), tip);
+            Oet.Tip(tbx, Nz.Vo);
+        }
+
+        private static void B(TextBox tbx, Label lbl, int v, Label tip)
+        {
+            // The text box and its label appear only when the selected value equals Sv; otherwise
+            // the tip label is shown instead.
+            var b = v == Sv;
+            tbx.Visible = lbl.Visible = b;
+            if (b)
+            {
+                tbx.Focus();
+            }
+            tip.Visible = !b;
+        }
+
+        internal static int Sv = 2;
+    }
+}

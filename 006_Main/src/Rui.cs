@@ -1,0 +1,130 @@
+using System;
+using System.Windows.Forms;
+using ZalmenexUtility;
+using Tool.Common;
+using Tool.Handler;
+using Models;
+using Common;
+
+namespace Main
+{
+    internal class Rui
+    {
+        /// <summary>
+        /// Field setup runs first so the handlers are attached before the labels are filled by C.
+        /// </summary>
+        internal static void A(Rgm t)
+        {
+            B(t);
+            C(t);
+        }
+
+        private static void B(Rgm t)
+        {
+            var rd = Mes.Dei;
+            t.C.Text = rd;
+            var bgw = new System.ComponentModel.BackgroundWorker { WorkerReportsProgress = true };
+            // Progress 10 is reported before AddReg and 90 after it, so the UI clears and locks
+            // before the call and reads the result only once it returns.
+            bgw.DoWork += (s, e) =>
+            {
+                bgw.ReportProgress(10);
+                new Kmb().AddReg(e.Argument.ToString());
+                bgw.ReportProgress(90, Oe.ToStirng(e));
+            };
+            // Runs on the UI thread, so controls may be touched here but not inside DoWork.
+            bgw.ProgressChanged += (s, e) =>
+            {
+                // Once any submission has started, the Q click switches to the Ym format.
+                t.Z = true;
+                if (e.ProgressPercentage == 10)
+                {
+                    t.D.Text = "";
+                    t.B.Text = Ja.Jo;
+                    t.F.Enabled = false;
+                }
+                if (e.ProgressPercentage == 90)
+                {
+                    t.B.Text = "";
+                    var result = (KeyValue<bool, string>)e.UserState;
+                    if (result.Key)
+                    {
+                        var xml = Rs.C();
+                        t.B.Text = xml;
+
+                        Spd();
+                        Tool.Common.Cmp.Pp();
+
+                        // Restart closes forms, which can raise Closing again. The counter lets
+                        // only the first call restart and exit.
+                        int cls = 0;
+                        t.Lf.Closing += (s1, e1) =>
+                        {
+                            if (++cls > 1) return;
+                            Application.Restart();
+                            Environment.Exit(0);
+                        };
+                        // Su receives the same text shown in B. Returning skips the failure alert.
+                        t.Su(xml);
+                        return;
+                    }
+                    // A failed result with an empty message shows nothing.
+                    if (result.Value.HasValue())
+                    {
+                        Oen.Alert(t.Lf, result.Value);
+                        return;
+                    }
+                }
+            };
+            bgw.RunWorkerCompleted += (s, e) =>
+            {
+                // F is re-enabled on both success and failure, because completion always fires.
+                t.F.Enabled = true;
+            };
+            t.E.Click += (s, e) =>
+            {
+                if (t.C.Text.Trim().Ctc())
+                    t.E.Text = Rs.D();
+            };
+            t.C.Click += (x, y) => { t.C.SelectAll(); };
+            t.F.Click += (s, e) =>
+            {
+                var dt = t.D.Text.Trim();
+                // A blank key never starts the worker. Focus is sent back to the input instead.
+                if (dt.IsWhiteSpace())
+                {
+                    t.D.Focus();
+                    return;
+                }
+                bgw.RunWorkerAsync(dt);
+            };
+            if (!Svth.G()) t.B.Text = string.Format(Ro.Fa, Conf.Dt);
+        }
+
+        internal static void Spd()
+        { 
+            Rh.C();
+
+            Cms.C(Ss.Ra, Ss.Av, Ss.Zy);
+
+        }
+
+        private static void C(Rgm t)
+        {
+            t.Li.Text = Zz.Az;
+            t.Lh.Text = "";
+            t.Lb.Text = Zz.Cy;
+            t.Ld.Text = Zz.Jb;
+            t.Le.Text = Zz.Ca;
+            t.Lg.Text = Zz.Tx;
+            t.Lf.Text = Zz.Kt;
+            t.Q.Click += (s, e) =>
+            {
+                Cds.Ps(string.Format(t.Z ? Srs.Ym : Srs.Sp, Tool.Common.Qk.Tn));
+            };
+            t.Q.Tip(Srs.Af);
+        }       
+
+
+    }
+}

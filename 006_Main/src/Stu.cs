@@ -1,0 +1,877 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using DwrUtility;
+using Tool.Common;
+using Tool.Handler;
+using Tool.Models;
+
+namespace Main;
+
+internal class Stu
+{
+    internal static void Rd(IFc self, Dte dte, Sts m)
+    {
+        var tm = new Tmr(m.Time);
+        Cts cts = null;
+        BackgroundWorker bgw = new() { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+        // Runs the job through Sta.R with a fresh cancel source from Ctr.A. The completion and
+        // Cancel handlers read that source through the captured cts variable. The record is
+        // updated even when the job throws, because the exception is logged rather than rethrown.
+        bgw.DoWork += (s, e) =>
+        {
+            BackgroundWorker bw = (BackgroundWorker)s;
+            Cfm set = (Cfm)e.Argument;
+            Sta.R(() =>
+            {
+                cts = Ctr.A();
+                Gv.A27 = null;
+                try
+                {
+                    self.Dw(bw, set, cts);
+                }
+                catch (Exception ex)
+                {
+                    Loh.Log(Sg.Wb, ex);
+                }
+                // 更新记录
+                Rw.Pl(set);
+            }, dte);
+        };
+        bgw.ProgressChanged += (s, e) => { self.Pc(e); };
+        bgw.RunWorkerCompleted += (s, e) =>
+        {
+            tm.Stop();
+            if (m.BtnDl != null) m.BtnDl.Enabled = Gv.A19;
+            if (m.BtnBack != null) m.BtnBack.Enabled = true;
+            if (m.BtnCc != null) m.BtnCc.Enabled = false;
+            // 取消
+            if (Cte.IsCancel(cts))
+            {
+                if (m.Pgb1 != null) m.Pgb1.Value = 0;
+                if (m.Pgb2 != null) m.Pgb2.Value = 0;
+                if (m.Msg != null) m.Msg.Text = So.Mb;
+                return;
+            }
+
+            if (m.Pgb1 != null) m.Pgb1.Value = 100;
+            if (m.Pgb2 != null) m.Pgb2.Value = 100;
+            // 完成
+            self.Rc(e);
+            // Site map, both search modes and download skip Cmp.A after completion.
+            if (!new List<Dte> { Dte.SiteMap1, Dte.PcSearch, Dte.MobileSearch, Dte.Download }.Contains(dte))
+                Cmp.A(Cds.Ps);
+
+            // 更新记录
+            Rct.Act();
+        };
+
+        if (m.BtnBack != null)
+        {
+            m.BtnBack.Image = Recs.back2;
+            m.BtnBack.ImageAlign = ContentAlignment.MiddleRight;
+            m.BtnBack.TextAlign = ContentAlignment.MiddleLeft;
+            m.BtnBack.TextImageRelation = TextImageRelation.ImageBeforeText;
+
+            m.BtnBack.Click += (a, b) =>
+            {
+                if (m.Ebb == null) return;
+                m.Self.Controls.Clear();
+                m.Self.Controls.Add(m.Ebb());
+            };
+        }
+
+        // Tip读取
+        if (!Gv.A19)
+        {
+            if (m.Urls is RichTextBox rtb)
+            {
+                if (dte == Dte.ScreenBath)
+                    Oet.Tip(rtb, Nz.Zt + Qk.He);
+                else if (dte == Dte.Prod) Oet.Tip(rtb, Ea.Pp);
+                else if (dte == Dte.Download) Oet.Tip(rtb, Nz.Zt + Qk.Ar);
+            }
+
+            var tl = Fs.Kf;
+            if (m.Include != null) Oet.Tip(m.Include, tl);
+            if (m.UserAgent != null) Oet.Tip(m.UserAgent, tl);
+            if (m.Cookie != null) Oet.Tip(m.Cookie, tl);
+        }
+
+        if (m.Depth != null)
+        {
+            // Locked from the start; only the input-limit block near the end unlocks these, and
+            // only when Gv.A19 is set.
+            m.Depth.ReadOnly = true;
+            m.Depth.MaxLength = 7;
+        }
+
+        if (m.Pn != null)
+        {
+            m.Pn.ReadOnly = true;
+            m.Pn.MaxLength = 7;
+        }
+
+        m.Cds?.SetCds();
+        m.St?.SetSt();
+        m.Ft?.SetFt();
+        m.Simulation?.SetCb(m.UserAgent);
+        m.Encoding?.SetEncoding();
+        m.To?.Set<Tms>();
+        m.Bat?.SetBat();
+
+        Mtd.Def(new Mod
+        {
+            A = m.Depth,
+            B = m.Pn,
+            C = m.Cds,
+            D = m.St,
+            E = m.Encoding,
+            F = m.To,
+            J = m.DirPath,
+            K = m.Ft
+        });
+
+        //****************** end
+
+        var p7 = R1.A2<Pv>(Key(m.Urls, dte));
+        //电脑主机调试
+        if (p7 != null && p7.Ip && Gv.A19 && p7.Depth == 3 && p7.Pn == 500)
+            p7.Pn = p7.Depth = 5000;
+
+        var host = Gul(m.Urls);
+        var dm = host.ToUri()?.Host;
+        Gv.Ht = dm;
+        if (m.Domain != null)
+        {
+            Oet.Tip(m.Domain, Vex.Eg);
+
+            if (p7 != null) m.Domain.Text = p7.Domain;
+            // 未指定则自动填充
+            if (m.Domain.Text.IsWhiteSpace() && host != null)
+                m.Domain.Text = Ind.C.A13 ? Cms.Ghs(host, true) : dm;
+        }
+
+        if (m.Include != null)
+        {
+            Oet.Tip(m.Include, Vex.En);
+            string th = null;
+            if (Gv.A19 && Cmp.Sil(host, ref th)) m.Include.Text = th;
+            // A stored record overrides the include pattern filled in by Cmp.Sil.
+            if (p7 != null) m.Include.Text = p7.IncludeUrl;
+        }
+
+        if (m.ExpUrl != null)
+        {
+            Oet.Tip(m.ExpUrl, Vex.En);
+            if (p7 != null) m.ExpUrl.Text = p7.ExpUrl;
+        }
+
+        if (m.Depth != null)
+        {
+            if (Gv.A19)
+                Oet.Tip(m.Depth, Ja.Ir);
+            else
+                Oet.Sfd(m.Self, m.Depth);
+            if (p7 != null) m.Depth.Text = p7.Depth.ToString();
+        }
+
+        if (m.Pn != null)
+        {
+            if (Gv.A19)
+                Oet.Tip(m.Pn, Ja.Ms);
+            else
+                Oet.Sfp(m.Self, m.Pn);
+            if (p7 != null) m.Pn.Text = p7.Pn.ToString();
+        }
+
+        if (m.Cds != null)
+        {
+            Oet.Tip(m.Cds, string.Format(Ss.Gz, Cof.Mv));
+            if (p7 != null) m.Cds.SelectedValue = p7.Cs;
+        }
+
+        if (m.St != null)
+        {
+            Oet.Tip(m.St, Fs.Ul);
+            if (p7 != null) m.St.SelectedIndex = p7.St ? 1 : 0;
+        }
+
+        if (m.Ft != null)
+        {
+            if (p7 != null) m.Ft.SelectedIndex = p7.Ft ? 1 : 0;
+        }
+
+        if (m.Cookie != null)
+        {
+            Oet.Tip(m.Cookie, Ja.Gl);
+            if (p7 != null)
+            {
+                m.Cookie.Text = p7.Cookie;
+            }
+            else if (Gv.A19)
+            {
+                //从目标地址读取
+                var durl = Ind.C?.A12;
+                if (!durl.IsWhiteSpace() && Obe.Grh(durl, out var dh, out _))
+                {
+                    var cki = dh.Find(p => p.Key.IsEquals("Cookie"));
+                    m.Cookie.Text = cki.Value;
+                }
+            }
+        }
+
+        if (m.Simulation != null)
+        {
+            Oet.Tip(m.Simulation, Ja.Jm);
+            if (p7 != null) m.Simulation.Text = p7.UserAgentSelected;
+            if (m.UserAgent != null)
+                m.Simulation.SelectedIndexChanged += (a, b) =>
+                {
+                    // Copying the entry's value into the UserAgent box fires its TextChanged
+                    // handler. That handler finds this same entry again, so the selected index
+                    // does not change. An entry with an empty value moves focus so the user types
+                    // a value.
+                    var cbi = (Cbi)((ComboBox)a).SelectedItem;
+                    m.UserAgent.Text = cbi.RealValue;
+                    if (string.IsNullOrWhiteSpace(cbi.RealValue)) m.UserAgent.Focus();
+
+                    if (!Gv.A19)
+                        Oet.Dec(m.Self, 200, o => { Oen.Message(o, Ss.Xh, 3000); });
+                };
+        }
+
+        if (m.UserAgent != null)
+        {
+            Oet.Tip(m.UserAgent, Ja.Jm);
+            if (p7 != null)
+            {
+                m.UserAgent.Text = p7.UserAgent;
+            }
+            else if (Gv.A19)
+            {
+                //从目标地址读取
+                var durl = Ind.C?.A12;
+                if (!durl.IsWhiteSpace() && Obe.Grh(durl, out var dh, out _))
+                {
+                    var ua = dh.Find(p => p.Key.IsEquals("User-Agent"));
+                    if (ua.Value != null) m.UserAgent.Text = ua.Value;
+                }
+            }
+
+            //自定义模拟浏览器
+            if (m.Simulation != null)
+                m.UserAgent.TextChanged += (s, e) =>
+                {
+                    // Keeps the browser dropdown in step with typed text. An exact
+                    // case-insensitive match selects that entry; otherwise the last entry is
+                    // selected. The last entry is therefore expected to stand for a custom value.
+                    var ua = ((TextBox)s).Text;
+                    if (!ua.IsWhiteSpace())
+                    {
+                        var ind = m.Simulation.Items.Count - 1;
+                        for (var i = 0; i < m.Simulation.Items.Count; i++)
+                            if ((m.Simulation.Items[i] as Cbi).RealValue.IsEquals(ua))
+                            {
+                                ind = i;
+                                break;
+                            }
+
+                        m.Simulation.SelectedIndex = ind;
+                        m.UserAgent.Text = ua;
+                    }
+                };
+        }
+
+        if (m.Pgb1 != null) Oet.Tip(m.Pgb1, Srs.Hp);
+        if (m.Pgb2 != null) Oet.Tip(m.Pgb2, Srs.Na);
+
+        if (m.Encoding != null)
+        {
+            Oet.Tip(m.Encoding, Ja.Ik);
+            if (p7 != null)
+            {
+                m.Encoding.SelectedValue = p7.Encoding;
+                m.Encoding.Text = p7.Encoding;
+            }
+        }
+
+        if (m.To != null)
+        {
+            Oet.Tip(m.To, Eu.Bm);
+            if (p7 != null)
+            {
+                m.To.SelectedValue = p7.To;
+                m.To.Text = p7.To.ToString();
+            }
+        }
+
+        if (m.DirPath != null)
+        {
+            if (p7 != null) m.DirPath.Text = p7.DirPath;
+            m.DirPath.TextChanged += (s, e) => { Oet.Cfp(m.Self, m.DirPath.Text); };
+        }
+
+        if (m.Bat != null)
+        {
+            Oet.Tip(m.Bat, string.Join("\r\n", Ea.Eh.Split('|')));
+            if (p7 != null) m.Bat.Text = p7.Bat;
+        }
+
+        //显示区域
+        if (m.WidthFrom != null && p7 != null) m.WidthFrom.Text = p7.WidthFrom.ToString();
+        // A stored upper bound of 0 or less is shown as Wa.Aw rather than as 0.
+        if (m.WidthTo != null && p7 != null) m.WidthTo.Text = p7.WidthTo > 0 ? p7.WidthTo.ToString() : Wa.Aw;
+        if (m.HeightFrom != null && p7 != null) m.HeightFrom.Text = p7.HeightFrom.ToString();
+        if (m.HeightTo != null && p7 != null) m.HeightTo.Text = p7.HeightTo > 0 ? p7.HeightTo.ToString() : Wa.Aw;
+        if (m.SizeFrom != null && p7 != null) m.SizeFrom.Text = p7.SizeFrom.ToString();
+        if (m.SizeTo != null && p7 != null) m.SizeTo.Text = p7.SizeTo > 0 ? p7.SizeTo.ToString() : Wa.Jc;
+
+        if (m.Dbg != null && p7 != null) m.Dbg.Checked = p7.Dbg;
+
+        // 读取Urls
+        if (m.BtnCu != null)
+        {
+            m.BtnCu.Click += (a, b) =>
+            {
+                if (!WebView2Helper.IsInstalledRuntime())
+                {
+                    var ok = false;
+                    Oen.Confirm(m.Self, So.Ul, () =>
+                    {
+                        ok = true;
+                        Oen.Of(m.Self, new Pls());
+                    }, () => { });
+                    // Leaves the click only if the confirm action has already run by this point,
+                    // meaning the runtime install window was opened instead of the capture window.
+                    if (ok) return;
+                }
+
+                var urls = Gml(m.Urls);
+                var form = new Cbr(urls, new Cug
+                {
+                    C = m.Cookie?.Text,
+                    U = m.UserAgent?.Text
+                }, cu =>
+                {
+                    // After the capture window returns, the dropdown is set to Wa.Ao and the
+                    // captured cookie and agent are copied in.
+                    if (m.Simulation != null) m.Simulation.Text = Wa.Ao;
+                    if (m.Cookie != null) m.Cookie.Text = cu.C;
+                    if (m.UserAgent != null) m.UserAgent.Text = cu.U;
+                }, m.Domain.Text, m.Include.Text);
+                Oen.Of(m.Self, form, f =>
+                {
+                    var size = Screen.GetWorkingArea(m.Self);
+                    form.Width = size.Width;
+                    form.Height = size.Height;
+                    f.StartPosition = FormStartPosition.CenterScreen;
+                });
+            };
+            if (!WebView2Helper.IsInstalledRuntime()) Oet.Tip(m.BtnCu, So.Ca);
+        }
+
+        // 打开结果文件
+        if (m.BtnFoled != null && m.DirPath != null) Oen.Dir(m.BtnFoled, m.DirPath);
+
+        //****************** 输入限制 end
+        if (Gv.A19)
+        {
+            if (m.Depth != null) m.Depth.ReadOnly = false;
+            if (m.Pn != null) m.Pn.ReadOnly = false;
+        }
+        else
+        {
+            // For this mode, depth and page count come from the two fields of Eb.Nk, split on '|',
+            // and the boxes are locked. This runs after the stored record is loaded, so it
+            // overrides any stored Depth and Pn. Eb.Nk must hold at least two non-empty fields or
+            // the indexing throws.
+            string[] cok = Eb.Nk.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+            if (m.Depth != null)
+            {
+                m.Depth.Text = cok[0];
+                m.Depth.ReadOnly = true;
+            }
+
+            if (m.Pn != null)
+            {
+                m.Pn.Text = cok[1];
+                m.Pn.ReadOnly = true;
+            }
+        }
+
+
+        if (Gv.A19)
+        {
+            if (m.WidthFrom != null) m.WidthFrom.ReadOnly = false;
+            if (m.WidthTo != null) m.WidthTo.ReadOnly = false;
+            if (m.HeightFrom != null) m.HeightFrom.ReadOnly = false;
+            if (m.HeightTo != null) m.HeightTo.ReadOnly = false;
+            if (m.SizeFrom != null) m.SizeFrom.ReadOnly = false;
+            if (m.SizeTo != null) m.SizeTo.ReadOnly = false;
+        }
+        else
+        {
+            if (m.WidthFrom != null)
+            {
+                Oet.Tip(m.WidthFrom, Wa.Tg);
+                m.WidthFrom.ReadOnly = true;
+                m.WidthFrom.Text = Wa.Ql;
+            }
+
+            if (m.WidthTo != null)
+            {
+                Oet.Tip(m.WidthTo, Wa.Tg);
+                m.WidthTo.ReadOnly = true;
+                m.WidthTo.Text = Wa.Aw;
+            }
+
+            if (m.HeightFrom != null)
+            {
+                Oet.Tip(m.HeightFrom, Wa.Tg);
+                m.HeightFrom.ReadOnly = true;
+                m.HeightFrom.Text = Wa.Ql;
+            }
+
+            if (m.HeightTo != null)
+            {
+                Oet.Tip(m.HeightTo, Wa.Tg);
+                m.HeightTo.ReadOnly = true;
+                m.HeightTo.Text = Wa.Aw;
+            }
+
+            if (m.SizeFrom != null)
+            {
+                Oet.Tip(m.SizeFrom, Wa.Tg);
+                m.SizeFrom.ReadOnly = true;
+                m.SizeFrom.Text = Wa.Ql;
+            }
+
+            if (m.SizeTo != null)
+            {
+                Oet.Tip(m.SizeTo, Wa.Tg);
+                m.SizeTo.ReadOnly = true;
+                m.SizeTo.Text = Wa.Jc;
+            }
+        }
+
+        //****************** 输入限制 end
+
+        if (m.BtnDl != null)
+        {
+            m.BtnDl.Image = Recs.start;
+            m.BtnDl.ImageAlign = ContentAlignment.MiddleRight;
+            m.BtnDl.TextAlign = ContentAlignment.MiddleLeft;
+            m.BtnDl.TextImageRelation = TextImageRelation.ImageBeforeText;
+            m.BtnDl.Click += (a, b) => { BtnNext(bgw, m, dte, tm); };
+        }
+
+        if (m.BtnCc != null)
+        {
+            m.BtnCc.Enabled = false;
+            m.BtnCc.Image = Recs.cancel;
+            m.BtnCc.ImageAlign = ContentAlignment.MiddleRight;
+            m.BtnCc.TextAlign = ContentAlignment.MiddleLeft;
+            m.BtnCc.TextImageRelation = TextImageRelation.ImageBeforeText;
+            m.BtnCc.Click += (a, b) =>
+            {
+                // Outside Gv.A19 mode a running job cannot be cancelled; only a message is shown.
+                if (!Gv.A19)
+                {
+                    Oen.Message(m.Self, So.Bk, 1000);
+                    return;
+                }
+
+                Oen.Confirm(m.Self, So.Cn, () =>
+                {
+                    // Cancels in three places: the job's token, Dph.Ca and the worker itself. The
+                    // buttons are reset at once rather than waiting for RunWorkerCompleted.
+                    Cte.Gts(cts)?.Cancel();
+                    Dph.Ca();
+                    bgw.CancelAsync();
+                    m.BtnCc.Enabled = false;
+                    if (m.BtnBack != null) m.BtnBack.Enabled = true;
+                    if (m.BtnDl != null) m.BtnDl.Enabled = true;
+                });
+            };
+        }
+
+        if (m.BtnAu != null)
+        {
+            m.BtnAu.Text = So.Fi;
+            Oet.Tip(m.BtnAu, Tz.Ru);
+
+            // Loads the URL list from a file and stores the path and list in Tag; Gd reads the Tag
+            // to merge the list. Does nothing outside Gv.A19 mode.
+            void Sf(string ph)
+            {
+                if (!Gv.A19) return;
+                var list = Fih.Rtl(ph);
+                m.BtnAu.Text = string.Format(Tz.Sb, list.Count);
+                m.BtnAu.Tag = new KeyValue<string, List<string>>(ph, list);
+            }
+
+            m.BtnAu.Click += (s, e) =>
+            {
+                if (!Gv.A19)
+                {
+                    m.BtnAu.Text = Tz.Nk;
+                    m.BtnAu.Enabled = false;
+                    return;
+                }
+
+                // Cancelling the file dialog clears the Tag, so Gd merges no file.
+                Cds.Stp(out var filepath);
+                if (filepath == null)
+                {
+                    m.BtnAu.Text = So.Fi;
+                    m.BtnAu.Tag = null;
+                    return;
+                }
+
+                Sf(filepath);
+            };
+
+            // A stored file path is reloaded only if that file still exists.
+            if (p7 != null && p7.Fs.HasValue() && File.Exists(p7.Fs))
+                Sf(p7.Fs);
+        }
+
+        // 打开目录
+        if (Gv.A19 && m.Msg != null)
+        {
+            m.Msg.ContextMenu = new ContextMenu();
+            m.Msg.MouseDown += (s, e) =>
+            {
+                if (e.Button != MouseButtons.Right) return;
+                // The menu opens only when the status text contains a match for Vex.Mh that names
+                // an existing directory.
+                if (!Gmd(m, out var dir)) return;
+                Sms(m, dir, e.Location);
+            };
+        }
+    }
+
+    private static void Sms(Sts m, string dir, Point ps)
+    {
+        // The numbers 0 to 2 are passed to Wsh.A with the directory to tell the three menu entries
+        // apart.
+        var ds = new Dictionary<string, int>
+        {
+            { Div.G, 0 },
+            { Uceq.P, 1 },
+            { Opb.Z, 2 }
+        };
+        var items = new List<ToolStripItem>();
+
+        foreach (var kv in ds)
+        {
+            var tss = new ToolStripMenuItem(kv.Key, Recs.chrome);
+            tss.Click += (s, e) => { Wsh.A(dir, kv.Value); };
+            items.Add(tss);
+        }
+
+        var ts = new ToolStripMenuItem(Vex.Ex, Recs.dir);
+        ts.Click += (s, e) => { ProcessHelper.Open(dir); };
+        items.Add(ts);
+
+        var cms = new ContextMenuStrip();
+        cms.Items.AddRange(items.ToArray());
+        cms.Show(m.Msg, ps);
+    }
+
+    private static bool Gmd(Sts m, out string dir)
+    {
+        var msg = m.Msg.Text.Trim();
+        var reg = new Regex(Vex.Mh);
+        var mt = reg.Match(msg);
+        if (mt.Success)
+        {
+            // Trailing slashes are removed from the matched path before the existence check.
+            var dr = mt.Value.TrimSlash();
+            if (Directory.Exists(dr))
+            {
+                dir = dr;
+                return true;
+            }
+        }
+
+        dir = null;
+        return false;
+    }
+
+    /// <summary>
+    /// Validates the inputs in order and stops at the first failure, moving focus to the offending
+    /// control. Only when every check passes does it lock the buttons, start the worker and timer,
+    /// and log the URL list.
+    /// </summary>
+    private static void BtnNext(BackgroundWorker bgw, Sts m, Dte dte, Tmr tm)
+    {
+        var self = m.Self;
+
+        if (m.DirPath != null)
+        {
+            //目录是否存在
+            var dir = m.DirPath.Text.Trim();
+            if (dir.IsWhiteSpace())
+            {
+                Oen.Message(self, Wa.Is, 1000);
+                m.DirPath.Focus();
+                return;
+            }
+
+            // A folder that is missing is created here. A failure to create it blocks the start
+            // instead of failing later in the job.
+            if (!Directory.Exists(dir))
+                try
+                {
+                    Directory.CreateDirectory(dir);
+                }
+                catch (Exception)
+                {
+                    Oen.Message(self, Wa.Ph, 1000);
+                    m.DirPath.Focus();
+                    return;
+                }
+
+            // 及时存储
+            if (!Oet.Cfp(m.Self, m.DirPath.Text))
+            {
+                m.DirPath.Focus();
+                return;
+            }
+        }
+
+        // The Eb.Si entry is let through without a check; any other name must be one
+        // Encoding.GetEncoding accepts, or that call throws and the start is blocked.
+        if (m.Encoding != null && m.Encoding.Text != Eb.Si)
+            try
+            {
+                System.Text.Encoding.GetEncoding(m.Encoding.Text);
+            }
+            catch (Exception)
+            {
+                m.Encoding.Focus();
+                return;
+            }
+
+        if (m.Domain != null)
+        {
+            var domain = m.Domain.Text;
+            // A blank domain is filled from the host of the first URL line, then the start stops
+            // so the user can confirm it before a second click.
+            if (domain.IsWhiteSpace())
+            {
+                var url = m.Urls.Lines
+                    .FirstOrDefault()
+                    ?.ToUri();
+                if (url != null) m.Domain.Text = url.Host;
+                m.Domain.Focus();
+                return;
+            }
+
+            // The domain must be a bare host; any '/' is rejected.
+            if (domain.IndexOf('/') > -1)
+            {
+                Oen.Message(self, So.Qw, 1000);
+                m.Domain.Focus();
+                return;
+            }
+        }
+
+        if (m.Depth != null && m.Depth.Text.ToInt() <= 0)
+        {
+            m.Depth.Focus();
+            return;
+        }
+
+        if (m.Pn != null && m.Pn.Text.ToInt() <= 0)
+        {
+            m.Pn.Focus();
+            return;
+        }
+
+        // A non-positive value is replaced with Ja.Xr so the next click can pass this check.
+        if (m.To != null && m.To.Text.ToInt() <= 0)
+        {
+            m.To.Text = Ja.Xr;
+            m.To.Focus();
+            return;
+        }
+
+        m.BtnDl.Enabled = false;
+        if (m.BtnBack != null) m.BtnBack.Enabled = false;
+
+        var set = Gd(dte, m);
+        //重新读取代理设置
+        Gv.A13 = set.A9;
+        Gv.A14 = set.A11;
+        if (bgw.IsBusy)
+        {
+            Oen.Message(m.Self, Ss.Re, 3000);
+            return;
+        }
+
+        Bduy.A();
+        bgw.RunWorkerAsync(set);
+        tm.Start();
+        //日志记录
+        new Clh().A3(string.Join(";", set.A1), (int)dte);
+
+        if (m.BtnCc != null) m.BtnCc.Enabled = true;
+    }
+
+    /// <summary>
+    ///     string or string[] to string
+    /// </summary>
+    /// <param name="tbb"></param>
+    /// <returns></returns>
+    private static string Gul(TextBoxBase tbb)
+    {
+        // Returns the first non-blank line, or null when every line is blank.
+        if (!tbb.Multiline) return tbb.Text.Trim();
+        return tbb.Lines
+            .FirstOrDefault(p => !p.IsWhiteSpace());
+    }
+
+    /// <summary>
+    ///     string or string[] to List[string]
+    /// </summary>
+    /// <param name="tbb"></param>
+    /// <returns></returns>
+    private static List<string> Gml(TextBoxBase tbb)
+    {
+        // A single-line box always gives a one-item list, even when the text is empty.
+        if (!tbb.Multiline) return [tbb.Text.Trim()];
+        return tbb.Lines
+            .Where(p => !p.IsWhiteSpace())
+            .ToList();
+    }
+
+    /// <summary>
+    ///     获取设定值
+    /// </summary>
+    /// <param name="dte"></param>
+    /// <param name="m"></param>
+    /// <returns></returns>
+    internal static Cfm Gd(Dte dte, Sts m)
+    {
+        var set = new Pv();
+
+        // url
+        if (m.Urls != null)
+        {
+            if (!m.Urls.Multiline)
+                set.Url = [m.Urls.Text.Trim()];
+            else
+                set.Url = m.Urls.Lines
+                    .Where(p => !p.IsWhiteSpace())
+                    .ToList();
+        }
+
+        if (m.BtnAu?.Tag is KeyValue<string, List<string>> kv)
+            if (kv.Value?.Count > 0)
+            {
+                // URLs from the chosen file are appended only if they are not already typed in,
+                // compared case-insensitively, so an address differing only in case is added once.
+                var ws = kv.Value
+                    .Except(set.Url, p => p.ToLower(), p => p.ToLower());
+                set.Url.AddRange(ws);
+                set.Fs = kv.Key;
+            }
+
+        if (m.Domain != null)
+            set.Domain = string.IsNullOrWhiteSpace(m.Domain.Text)
+                ? Cms.Ghs(set.Url.First(), true)
+                : m.Domain.Text.Trim();
+
+        if (m.Include != null) set.IncludeUrl = m.Include.Text.Trim();
+
+        if (m.ExpUrl != null) set.ExpUrl = m.ExpUrl.Text.Trim();
+
+        if (m.Depth != null) set.Depth = m.Depth.Text.Trim().ToInt();
+
+        if (m.Pn != null) set.Pn = m.Pn.Text.Trim().ToInt();
+
+        if (m.Cds != null) set.Cs = m.Cds.SelectedValue.ToString().ToInt();
+
+        if (m.St != null) set.St = m.St.Text.Trim() != Inh.Same;
+
+        if (m.Ft != null) set.Ft = m.Ft.Text.Trim() != Inh.Same;
+
+        if (m.Cookie != null) set.Cookie = m.Cookie.Text.Trim();
+
+        if (m.Simulation != null) set.UserAgentSelected = m.Simulation.Text;
+        if (m.UserAgent != null) set.UserAgent = m.UserAgent.Text.Trim();
+
+        if (m.Encoding != null)
+            set.Encoding = string.IsNullOrWhiteSpace(m.Encoding.Text)
+                ? Go.Xy
+                : m.Encoding.Text.Trim();
+
+        if (m.To != null) set.To = m.To.Text.Trim().ToInt();
+
+        if (m.DirPath != null) set.DirPath = m.DirPath.Text.Trim();
+
+        if (m.Bat != null) set.Bat = m.Bat.Text.Trim();
+
+        if (m.WidthFrom != null) set.WidthFrom = m.WidthFrom.Text.Trim().ToInt();
+        if (m.WidthTo != null) set.WidthTo = m.WidthTo.Text.Trim().ToInt();
+        if (m.HeightFrom != null) set.HeightFrom = m.HeightFrom.Text.Trim().ToInt();
+        if (m.HeightTo != null) set.HeightTo = m.HeightTo.Text.Trim().ToInt();
+        if (m.SizeFrom != null) set.SizeFrom = m.SizeFrom.Text.Trim().ToInt();
+        if (m.SizeTo != null) set.SizeTo = m.SizeTo.Text.Trim().ToInt();
+        if (m.Dbg != null) set.Dbg = m.Dbg.Checked;
+
+        // Covers the case where Encoding has no control and set.Encoding was never assigned.
+        if (set.Encoding.IsWhiteSpace())
+            set.Encoding = Go.Xy;
+
+        // Ip is true only when Gv.A10 is 0. The debug override in Rd reads this flag back from the
+        // stored record.
+        set.Ip = Gv.A10 == 0;
+        var key = Key(m.Urls, dte);
+        //记录setting
+        R1.A1(set, key);
+
+        //返回最终配置
+        return Inh.GetSetting(set, dte);
+    }
+
+    /// <summary>
+    ///     获取每次的key
+    /// </summary>
+    /// <param name="tbUrl"></param>
+    /// <param name="dte"></param>
+    /// <returns></returns>
+    internal static string Key(TextBoxBase tbUrl, Dte dte)
+    {
+        if (tbUrl.Multiline)
+        {
+            // The case-insensitive set stops the same host written in different case from
+            // producing a different key for the same site.
+            var hs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var p in tbUrl.Lines)
+            {
+                if (p.IsWhiteSpace()) continue;
+                var um = p.Trim().ToUri();
+                if (um == null) continue;
+                hs.Add(um.Host.ToLower());
+                if (hs.Count > 10) break;
+            }
+
+            var vals = hs.ToSerialize();
+            return $"{(int)dte}_{vals}";
+        }
+        // An unparsable single line still yields a key, such as "3_", so every such entry for a
+        // job type shares one stored record.
+        var url = tbUrl.Text.Trim().ToUri();
+        var val = url != null ? url.Host.ToLower() : "";
+        return $"{(int)dte}_{val}";
+    }
+}

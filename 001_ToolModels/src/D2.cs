@@ -39,7 +39,7 @@ namespace Tool.Models
         public Dictionary<string, JsLink> DcssLink { get; set; } = new Dictionary<string, JsLink>();
         public Dictionary<string, JsLink> DpageLink { get; set; } = new Dictionary<string, JsLink>();
         public Dictionary<string, string> A8ObjectUrl { get; set; } = new Dictionary<string, string>();
-        public Dictionary<string, LinkUrlItem> A10ObjectUrl { get; set; } = new Dictionary<string, LinkUrlItem>();
+        public Dictionary<string, ScriptResource> A10ObjectUrl { get; set; } = new Dictionary<string, ScriptResource>();
         public Dictionary<string, PictureResource> A11ObjectUrl { get; set; } = new Dictionary<string, PictureResource>();
         public Dictionary<string, FileResource> A15ObjectUrl { get; set; } = new Dictionary<string, FileResource>();
         public Dictionary<string, FlashResource> A14ObjectUrl { get; set; } = new Dictionary<string, FlashResource>();
@@ -65,7 +65,7 @@ namespace Tool.Models
         public List<PageReference> PageItems { get; set; } = new List<PageReference>();
         public List<PageReference> PageAliases { get; set; } = new List<PageReference>();
         public List<LinkResource> ScriptUrlItems { get; set; } = new List<LinkResource>();
-        public List<LinkUrlItem> LinkUrlItems { get; set; } = new List<LinkUrlItem>();
+        public List<ScriptResource> LinkUrlItems { get; set; } = new List<ScriptResource>();
         public List<PictureResource> FileUrlItems { get; set; } = new List<PictureResource>();
         public List<BackgroundImageResource> ImageUrlItems { get; set; } = new List<BackgroundImageResource>();
         public List<FontResource> FontUrlItems { get; set; } = new List<FontResource>();

@@ -48,8 +48,8 @@ namespace Tool.Handler
                 && AppConfig.C.C16
                )
             {
-                AppSettings.D1 = false;
-                AppSettings.D2B = 1;
+                GlobalState.D1 = false;
+                GlobalState.D2B = 1;
             }
 
             // The report callback is stored on the cancel state so that later stages can report
@@ -427,7 +427,7 @@ namespace Tool.Handler
             return new LogRecord()
             {
                 // 設置
-                E = AppSettings.E2,
+                E = GlobalState.E2,
                 C = MachineIdProvider.A,
                 B = GlobalState.A10 == IndexConstants.I,
                 A = DateTime.Now.Ticks,
@@ -442,8 +442,8 @@ namespace Tool.Handler
                 M = dt.G,
                 N = dt.H,
                 O = dt.I,
-                P = AppSettings.G18,
-                Q = AppSettings.E2A,
+                P = GlobalState.G18,
+                Q = GlobalState.E2A,
                 R = kv?.Key,
                 S = kv?.Value
             };

@@ -56,7 +56,7 @@ namespace Tool.Handler
             {
                 A = d,
                 B = a,
-                C = AppSettings.E2
+                C = GlobalState.E2
             };
             SignedEnvelope c = new SignedEnvelope()
             {
@@ -103,7 +103,7 @@ namespace Tool.Handler
                 {
                     return false;
                 }
-                string dir = AppSettings.D5;
+                string dir = GlobalState.D5;
                 string b2 = dir + LicenseFiles.A2();
                 // Old licence files are removed before the new ones are written.
                 if (File.Exists(b2))

@@ -16,9 +16,9 @@ namespace Tool.Handler
     {
         internal static bool ApplySettings(this ConfigRecord e, TaskContext m)
         {
-            AppSettings.G18 = e.F;
-            AppSettings.G19 = e.G;
-            AppSettings.G20 = e.H;
+            GlobalState.G18 = e.F;
+            GlobalState.G19 = e.G;
+            GlobalState.G20 = e.H;
 
             Rq.Rt();
             e.Dc();
@@ -29,7 +29,7 @@ namespace Tool.Handler
 
         private static void Dc(this ConfigRecord e)
         {
-            string dp = string.Format(Gv, AppSettings.D5);
+            string dp = string.Format(Gv, GlobalState.D5);
             if (!File.Exists(dp))
             {
                 Logger.Log(string.Format(FormatStrings2.Jf, IndexConstants.P));

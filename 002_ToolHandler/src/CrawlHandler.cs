@@ -29,7 +29,7 @@ namespace Tool.Handler
         internal static void StartCrawl(List<string> urls, Action<ProgressInfo> report, int d, CancelState2 dym)
         {
             //检查授权
-            if (AppSettings.G9 == CrawlMode.WholeSite)
+            if (GlobalState.G9 == CrawlMode.WholeSite)
                 if (GlobalState.A19)
                 {
                     var code = GlobalState.A8;
@@ -44,7 +44,7 @@ namespace Tool.Handler
 
             CommonHelper.Msg(report, StatusMessages.On);
             var currentUrls = new List<string>();
-            if (AppSettings.G9 == CrawlMode.SinglePage || AppSettings.G9 == CrawlMode.TargetImages)
+            if (GlobalState.G9 == CrawlMode.SinglePage || GlobalState.G9 == CrawlMode.TargetImages)
                 if (GlobalState.A19 && !GlobalState.A15)
                     currentUrls.AddRange(urls);
                 else
@@ -122,7 +122,7 @@ namespace Tool.Handler
                     {
                         CommonHelper.Msg(report, Format(FormatStrings2.Ps, s, e, ms.Count));
                         foreach (var item in items)
-                            if (!File.Exists(AppSettings.D5 + item.TempPathName + item.TempFileName))
+                            if (!File.Exists(GlobalState.D5 + item.TempPathName + item.TempFileName))
                                 movems.Add(item);
                     });
                     // Removal happens after the scan, so the list is not changed while ForBatch is
@@ -156,7 +156,7 @@ namespace Tool.Handler
 
             // Single-page mode only takes pending pages (type 1) and unknown items (type 4) at
             // depth 0 or 1, so the crawl never goes past the first level of links.
-            if (AppSettings.G9 == CrawlMode.SinglePage)
+            if (GlobalState.G9 == CrawlMode.SinglePage)
             {
                 //单页面
                 single = dym.Dls.Select(p => p.Value).Where(p =>
@@ -177,7 +177,7 @@ namespace Tool.Handler
                     return false;
                 }).ToList();
             }
-            else if (AppSettings.G9 == CrawlMode.TargetImages)
+            else if (GlobalState.G9 == CrawlMode.TargetImages)
             {
                 //目标图片，不甄别文件类型
                 single = dym.Dls.Select(p => p.Value).Where(p =>
@@ -297,7 +297,7 @@ namespace Tool.Handler
         {
             CommonHelper.Msg(report, StatusMessages.Pk ?? "");
             var pageHyperLinks = new List<PageLink>();
-            if (AppSettings.G9 != CrawlMode.TargetImages)
+            if (GlobalState.G9 != CrawlMode.TargetImages)
                 lists.ForEach(item =>
                 {
                     if (item.PageHyperLinks != null) pageHyperLinks.AddRange(item.PageHyperLinks);
@@ -382,19 +382,19 @@ namespace Tool.Handler
                             item.FileCustomType = 4;
                             item.FileExtensionName = Empty;
                         }
-                        else if (AppSettings.F10.Contains(ext))
+                        else if (GlobalState.F10.Contains(ext))
                         {
                             item.ContentType = StatusMessages.Li;
                             item.FileCustomType = 1;
                             item.FileExtensionName = FileExtensions.Uk;
                         }
-                        else if (AppSettings.F9.Contains(ext))
+                        else if (GlobalState.F9.Contains(ext))
                         {
                             item.ContentType = MimeTypes.Rb;
                             item.FileCustomType = 2;
                             item.FileExtensionName = ext.ToLower();
                         }
-                        else if (AppSettings.G5.Contains(ext))
+                        else if (GlobalState.G5.Contains(ext))
                         {
                             item.ContentType = StatusMessages.Kl;
                             item.FileCustomType = 3;
@@ -438,7 +438,7 @@ namespace Tool.Handler
             }
 
             //关联子链接表（不等于下载列表）
-            if (AppSettings.G9 == CrawlMode.LinkRelations)
+            if (GlobalState.G9 == CrawlMode.LinkRelations)
             {
                 CommonHelper.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
                 var dels = new List<DownloadHistory>();
@@ -663,7 +663,7 @@ namespace Tool.Handler
         {
             // In target-image mode the start address is stored as type 4 with no extension, so its
             // real type is set when it is fetched.
-            if (AppSettings.G9 == CrawlMode.TargetImages)
+            if (GlobalState.G9 == CrawlMode.TargetImages)
             {
                 //目标图片，固定类型，直接插库
                 var g = Guid.NewGuid();

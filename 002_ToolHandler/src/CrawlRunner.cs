@@ -38,12 +38,12 @@ namespace Tool.Handler
 
             Sp(report, i++);
 
-            CommonHelper.CreateDirectory(AppSettings.D5 + AppConfig.TempSaveDir);
+            CommonHelper.CreateDirectory(GlobalState.D5 + AppConfig.TempSaveDir);
             Prx.Ini(s);
             Cth.In();
             if (!Cd.G)
             {
-                FileHelper.DeleteFilesToRecycleBin(new string[] { AppSettings.D5 + AppConfig.TempSaveDir + Eb.Bg, AppSettings.D5 + AppConfig.TempSaveDir + Eb.Kh });
+                FileHelper.DeleteFilesToRecycleBin(new string[] { GlobalState.D5 + AppConfig.TempSaveDir + Eb.Bg, GlobalState.D5 + AppConfig.TempSaveDir + Eb.Kh });
             }
 
             Sp(report, i++);
@@ -52,13 +52,13 @@ namespace Tool.Handler
 
             Sp(report, i++);
 
-            var enc = CommonHelper.IsEqual(AppSettings.B1, Eb.Si) ? charset : AppSettings.B1;
+            var enc = CommonHelper.IsEqual(GlobalState.B1, Eb.Si) ? charset : GlobalState.B1;
             var fileEncoding = CommonHelper.IsEqual(enc, Go.Xy) ? new UTF8Encoding(false) : Encoding.GetEncoding(enc);
 
             Dictionary<string, KeyValue> cookies = new Dictionary<string, KeyValue>(StringComparer.OrdinalIgnoreCase);
-            if (ObjectExt.HasValue(AppSettings.B2))
+            if (ObjectExt.HasValue(GlobalState.B2))
             {
-                foreach (var v in AppSettings.B2.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList())
+                foreach (var v in GlobalState.B2.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList())
                 {
                     int index = v.IndexOf('=');
                     if (index > -1)
@@ -70,13 +70,13 @@ namespace Tool.Handler
                 }
             }
             var ce = Encoding.GetEncoding(charset);
-            AppConfig.RequestModel = new D2() { FileEncoding = fileEncoding, FileEncodingName = enc, Be = ce, Cookies = AppSettings.B2, Cks = cookies, UserAgent = AppSettings.C3 };
+            AppConfig.RequestModel = new D2() { FileEncoding = fileEncoding, FileEncodingName = enc, Be = ce, Cookies = GlobalState.B2, Cks = cookies, UserAgent = GlobalState.C3 };
 
             Sp(report, i++);
 
             List<string> hosts = new List<string>();
-            hosts.AddRange(AppSettings.A5);
-            if (AppSettings.A5.Count == 0)
+            hosts.AddRange(GlobalState.A5);
+            if (GlobalState.A5.Count == 0)
             {
                 string host = s.A13 ? CmsService.Ghs(url, true) : url.ToUri().Host;
                 hosts.Add(host);
@@ -139,7 +139,7 @@ namespace Tool.Handler
         private static int Cu(string url, string saveDir)
         {
             string name, tempDirRootName;
-            if (GlobalState.A19 && (AppSettings.G9 == CrawlMode.TestPageSpeed || AppSettings.G9 == CrawlMode.PagesSpeed))
+            if (GlobalState.A19 && (GlobalState.G9 == CrawlMode.TestPageSpeed || GlobalState.G9 == CrawlMode.PagesSpeed))
             {
                 bool succ = Cus.Gn(url, out string redUrl);
                 if (succ)
@@ -162,7 +162,7 @@ namespace Tool.Handler
         private static string Gpd(string url)
         {
             string res = null;
-            if (AppSettings.G9 == CrawlMode.Group)
+            if (GlobalState.G9 == CrawlMode.Group)
             {
                 res = CmpHelper.Sd(url, false);
                 if (ObjectExt.HasValue(res))
@@ -183,7 +183,7 @@ namespace Tool.Handler
         private static string Wsc(string url, Action<ProgressInfo> report, int i, out int n, CancelState cts)
         {
             n = 0;
-            string fp = AppSettings.D5 + AppConfig.TempSaveDir + CmsSettingKeys.Te;
+            string fp = GlobalState.D5 + AppConfig.TempSaveDir + CmsSettingKeys.Te;
             if (File.Exists(fp))
             {
                 try
@@ -197,7 +197,7 @@ namespace Tool.Handler
 
             string resCs;
 
-            if (AppSettings.G9 == CrawlMode.Gmn)
+            if (GlobalState.G9 == CrawlMode.Gmn)
             {
                 resCs = Go.Xy;
             }
@@ -205,7 +205,7 @@ namespace Tool.Handler
             {
                 Task<IRestResponse> t = Task.Run(() =>
                 {
-                    return ResourceFetcher.FetchPage(url, AppSettings.C3, AppSettings.B2, report, 0, -1);
+                    return ResourceFetcher.FetchPage(url, GlobalState.C3, GlobalState.B2, report, 0, -1);
                 }, CancelHelper.Gt(cts));
                 t.TaskStatus(1000, () => Sp(report, i++, FileMessages.Cr));
 

@@ -19,7 +19,7 @@ namespace Tool.Handler
 
             CommonHelper.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Ar}..");
             //影响速度在这
-            List<CrawlItem> result1 = DataAccess.GetList<CrawlItem>().Where(p => p.HttpStatusCode == 200 && p.IsDown && File.Exists(AppSettings.D5 + p.TempFilePath + p.TempFileName)).ToList();
+            List<CrawlItem> result1 = DataAccess.GetList<CrawlItem>().Where(p => p.HttpStatusCode == 200 && p.IsDown && File.Exists(GlobalState.D5 + p.TempFilePath + p.TempFileName)).ToList();
 
             List<FileResource> baseList1 = r.Join(result1, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
             {

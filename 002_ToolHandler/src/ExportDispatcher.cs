@@ -14,24 +14,24 @@ namespace Tool.Handler
         /// </summary>
         internal static void Dispatch(ProgressReport rpt)
         {
-            if (AppSettings.G9 == CrawlMode.A)
+            if (GlobalState.G9 == CrawlMode.A)
             {
                 ResourceImporter.ImportResources(rpt);
                 return;
             }
-            if (AppSettings.G9 == CrawlMode.C)
+            if (GlobalState.G9 == CrawlMode.C)
             {
                 UrlListExporter.ExportUrls(rpt);
                 return;
             }
-            if (AppSettings.G9 == CrawlMode.D)
+            if (GlobalState.G9 == CrawlMode.D)
             {
                 BrokenLinkReport.Generate(rpt);
                 return;
             }
             // Mode B produces the file list report as well, and ReportGenerator.Generate runs
             // twice in this mode, once before the report and once after it.
-            if (AppSettings.G9 == CrawlMode.B)
+            if (GlobalState.G9 == CrawlMode.B)
             {
                 ReportGenerator.Generate(rpt);
                 FileListReport.WriteReport(rpt);

@@ -173,7 +173,7 @@ namespace Tool.Handler
             {
                 return true;
             }
-            if (AppSettings.G19 < 30)
+            if (GlobalState.G19 < 30)
             {
                 return true;
             }

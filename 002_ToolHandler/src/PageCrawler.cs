@@ -35,7 +35,7 @@ namespace Tool.Handler
             // Sets the shared AppConfig.TempSaveDir as a side effect, so the per-task cache folder
             // follows the most recently built crawler.
             AppConfig.TempSaveDir = string.Format(ConfigKeys.Hv, pm.A);
-            Path = string.Format("{0}{1}/", AppSettings.D5, AppConfig.TempSaveDir);
+            Path = string.Format("{0}{1}/", GlobalState.D5, AppConfig.TempSaveDir);
             ObjectExt.CreateDir(Path);
             Entries = new EntityStore<PageEntry>();
             PageLinks = new EntityStore<PageLink2>();

@@ -24,7 +24,7 @@ namespace Tool.Handler
         {
             GetErrorUrlResult();
             
-            if (AppSettings.G9 == CrawlMode.W)
+            if (GlobalState.G9 == CrawlMode.W)
             {
                 // 生成文件的路径和文件名
                 GenerateFilePathName(rpt);
@@ -33,7 +33,7 @@ namespace Tool.Handler
                 GeneratePicturePathName(rpt);
 
                 // 生成背景图
-                if (AppSettings.G17) GenerateBgImgPathName(rpt);
+                if (GlobalState.G17) GenerateBgImgPathName(rpt);
             }
             else
             {
@@ -80,7 +80,7 @@ namespace Tool.Handler
             string result = "";
             if (state == 1)
             {
-                if (links != null && links.Length > 0 && config != null && File.Exists(string.Format(CmsSettingKeys.Al, AppSettings.D5)) && File.Exists(string.Format(CmsSettingKeys.Vv, AppSettings.D5)))
+                if (links != null && links.Length > 0 && config != null && File.Exists(string.Format(CmsSettingKeys.Al, GlobalState.D5)) && File.Exists(string.Format(CmsSettingKeys.Vv, GlobalState.D5)))
                 {
                     try
                     {
@@ -125,9 +125,9 @@ namespace Tool.Handler
 
             // D2B is fixed only once. Values other than 1 or 2 mean it is still unset, and it
             // becomes 1 when the page count reaches ConfigLimits.Mv.
-            if (AppSettings.D2B != 1 && AppSettings.D2B != 2)
+            if (GlobalState.D2B != 1 && GlobalState.D2B != 2)
             {
-                AppSettings.D2B = list.Count >= ConfigLimits.Mv ? 1 : 2;
+                GlobalState.D2B = list.Count >= ConfigLimits.Mv ? 1 : 2;
             }
 
             var linkList = DaUrl.GetList<FileResource>();
@@ -136,7 +136,7 @@ namespace Tool.Handler
             // still on disk.
             list.Join(linkList, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
             {
-                if (!File.Exists(AppSettings.D5 + q.TempFilePath + q.TempFileName)) return null;
+                if (!File.Exists(GlobalState.D5 + q.TempFilePath + q.TempFileName)) return null;
                 p.TempFilePath = q.TempFilePath;
                 p.TempFileName = q.TempFileName;
                 p.FileExtensionName = q.FileExtensionName;
@@ -145,7 +145,7 @@ namespace Tool.Handler
 
             // Pages use C5 as their extension. Because of the ObjectTypeKind.A check,
             // GeneratePathName never overwrites a page extension that is already set.
-            GeneratePathName(ref list, AssetSaver.SaveDocument, ObjectTypeKind.A, p => AppSettings.C5, rpt);
+            GeneratePathName(ref list, AssetSaver.SaveDocument, ObjectTypeKind.A, p => GlobalState.C5, rpt);
 
             // This copies the final page names back onto the matching file records. Without it,
             // the same URL would be saved under two different names.
@@ -161,7 +161,7 @@ namespace Tool.Handler
             CommonHelper.Msg(rpt, ProcessLabels.Pa);
 
             // 生成中文文件夹名
-            if (AppSettings.G9 == CrawlMode.S || AppSettings.G9 == CrawlMode.A || AppSettings.G9 == CrawlMode.T || AppSettings.G9 == CrawlMode.W2)
+            if (GlobalState.G9 == CrawlMode.S || GlobalState.G9 == CrawlMode.A || GlobalState.G9 == CrawlMode.T || GlobalState.G9 == CrawlMode.W2)
             {
                 if (AppConfig.IndexConfig.B3)
                 {
@@ -263,7 +263,7 @@ namespace Tool.Handler
                 return DefaultExtensions.Ey;
             }, rpt);
 
-            if (AppSettings.G9 == CrawlMode.W)
+            if (GlobalState.G9 == CrawlMode.W)
             {
                 // In mode W, the generated path is replaced by a flat layout of root plus hash.
                 // This replacement happens after GeneratePathName has already added the extension.
@@ -294,7 +294,7 @@ namespace Tool.Handler
                 return DefaultExtensions.Ey;
             }, rpt);
 
-            if (AppSettings.G9 == CrawlMode.W)
+            if (GlobalState.G9 == CrawlMode.W)
             {
                 GenerateImgPath(ref list);
             }
@@ -362,7 +362,7 @@ namespace Tool.Handler
                 string ext;
                 // Mode Z prefers the URL's extension over the stored one. All other modes prefer
                 // the stored extension and fall back to the URL.
-                if (AppSettings.G9 == CrawlMode.Z)
+                if (GlobalState.G9 == CrawlMode.Z)
                 {
                     var names = CommonHelper.GetUrlExtension(p.ObjectUrl);
                     ext = !string.IsNullOrWhiteSpace(names) ? names : p.FileExtensionName;
@@ -376,7 +376,7 @@ namespace Tool.Handler
                 return "";
             }, rpt);
 
-            if (AppSettings.G9 == CrawlMode.W)
+            if (GlobalState.G9 == CrawlMode.W)
             {
                 GenerateImgPath(ref list);
             }
@@ -433,7 +433,7 @@ namespace Tool.Handler
             // skips them, so they keep their blank hash or name.
             myUrls.Join(mapList, p => p.ObjectUrl, p => p.Url, (p, q) =>
             {
-                if (!File.Exists(AppSettings.D5 + q.TempPathName + q.TempFileName)) return default;
+                if (!File.Exists(GlobalState.D5 + q.TempPathName + q.TempFileName)) return default;
                 p.TempFilePath = q.TempPathName;
                 p.TempFileName = q.TempFileName;
                 if (typeEnum != ObjectTypeKind.A && p.FileExtensionName.IsWhiteSpace()) p.FileExtensionName = setNameExt(p);
@@ -452,7 +452,7 @@ namespace Tool.Handler
                     {
                         // The hash is taken from the file's content, not its URL, so identical
                         // downloads get the same Md5Value.
-                        item.Md5Value = (AppSettings.D5 + item.TempFilePath + item.TempFileName).ToFileMd5();
+                        item.Md5Value = (GlobalState.D5 + item.TempFilePath + item.TempFileName).ToFileMd5();
 
                         generatePathName(item);
 

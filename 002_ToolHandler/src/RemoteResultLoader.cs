@@ -26,7 +26,7 @@ namespace Tool.Handler
                 return Fail(ErrorMessages.Pq);
             }
 
-            var filePath = AppSettings.D5 + LicenseFiles.A2();
+            var filePath = GlobalState.D5 + LicenseFiles.A2();
 
             if (!File.Exists(filePath) || GlobalState.A10 != IndexConstants.I)
             {

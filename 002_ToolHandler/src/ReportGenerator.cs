@@ -133,7 +133,7 @@ namespace Tool.Handler
                                         AppConfig.IndexConfig.B1 == (int)Piv.MblHdormblHd;
                 // Saved paths are made relative by dropping the leading slash only when D2B is
                 // Wplj and the index setting puts the template in the root directory.
-                var flag = AppSettings.D2B == (int)D2BEnum.Wplj && flagTempToRootDir;
+                var flag = GlobalState.D2B == (int)D2BEnum.Wplj && flagTempToRootDir;
                 // Only script references of type Js are mapped. A reference whose ScriptUrl
                 // matches no downloaded script is dropped by the inner join.
                 dataModel.Djs.AddRange(DaUrl.GetList<ScriptItem>().Where(p => p.HrefType == (int)Hf.Js)

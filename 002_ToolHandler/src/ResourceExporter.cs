@@ -312,7 +312,7 @@ namespace Tool.Handler
         {
             try
             {
-                string sourcePath = AppSettings.D5 + obj.TempFilePath + obj.TempFileName;
+                string sourcePath = GlobalState.D5 + obj.TempFilePath + obj.TempFileName;
                 if (!System.IO.File.Exists(sourcePath))
                 {
                     return;
@@ -324,7 +324,7 @@ namespace Tool.Handler
                 string directoryPath = ObjectExt.CreateDir(FileNaming.GetSaveDirPath() + obj.FilePath);
                 // In mode B with RdhRewriter enabled, text types are rewritten instead of copied.
                 // The extension checks are case-handled by IsEquals.
-                if (AppSettings.G9 == CrawlMode.B && RdhRewriter.D)
+                if (GlobalState.G9 == CrawlMode.B && RdhRewriter.D)
                 {
                     if (obj.FileExtensionName.IsEquals(".html") || obj.FileExtensionName.IsEquals(".css") || obj.FileExtensionName.IsEquals(".js") || obj.FileExtensionName.IsEquals(".json"))
                     {
@@ -369,7 +369,7 @@ namespace Tool.Handler
         {
             try
             {
-                string sourcePath = AppSettings.D5 + obj.TempFilePath + obj.TempFileName;
+                string sourcePath = GlobalState.D5 + obj.TempFilePath + obj.TempFileName;
                 if (!System.IO.File.Exists(sourcePath))
                 {
                     return;

@@ -42,9 +42,9 @@ namespace Tool.Handler
             };
             // G10 is read as seconds; pages get double the allowance of resources, so G10 = 15
             // gives 30000 ms here.
-            if (AppSettings.G10 > 0)
+            if (GlobalState.G10 > 0)
             {
-                param.DownloadTimeout = AppSettings.G10 * 2000;
+                param.DownloadTimeout = GlobalState.G10 * 2000;
             }
             ApplyProxy(param, Fte.B);
             var http = new HttpRequest(param);
@@ -125,9 +125,9 @@ namespace Tool.Handler
                 CancellationTokenSource = cts,
                 SetHostFirst = true
             };
-            if (AppSettings.G10 > 0)
+            if (GlobalState.G10 > 0)
             {
-                param.DownloadTimeout = AppSettings.G10 * 1000;
+                param.DownloadTimeout = GlobalState.G10 * 1000;
             }
             ApplyProxy(param, Fte.B);
             var http = new HttpRequest(param);
@@ -262,9 +262,9 @@ namespace Tool.Handler
             {
                 param.Referer = model.PageUrl;
             }
-            if (AppSettings.G10 > 0)
+            if (GlobalState.G10 > 0)
             {
-                param.DownloadTimeout = AppSettings.G10 * 1000;
+                param.DownloadTimeout = GlobalState.G10 * 1000;
             }
             ApplyProxy(param, Fte.C);
             var http = new HttpRequest(param);
@@ -360,9 +360,9 @@ namespace Tool.Handler
             {
                 param.Referer = model.PageUrl;
             }
-            if (AppSettings.G10 > 0)
+            if (GlobalState.G10 > 0)
             {
-                param.DownloadTimeout = AppSettings.G10 * 1000;
+                param.DownloadTimeout = GlobalState.G10 * 1000;
             }
             ApplyProxy(param, Fte.D);
             var http = new HttpRequest(param);
@@ -448,10 +448,10 @@ namespace Tool.Handler
             {
                 param.Referer = model.PageUrl;
             }
-            if (AppSettings.G10 > 0)
+            if (GlobalState.G10 > 0)
             {
                 // Same doubled allowance as FetchPage: G10 = 15 gives 30000 ms.
-                param.DownloadTimeout = AppSettings.G10 * 2000;
+                param.DownloadTimeout = GlobalState.G10 * 2000;
             }
             ApplyProxy(param, Fte.E);
             var http = new HttpRequest(param);

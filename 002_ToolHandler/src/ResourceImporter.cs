@@ -44,24 +44,24 @@ namespace Tool.Handler
             {
                 // The three setting arrays are parsed from MimeTypes strings with int.Parse, so a
                 // value that is not numeric throws.
-                AppSettings.G14 = new[] { MimeTypes.Ql, MimeTypes.Aw }.Select(int.Parse).ToArray();
-                AppSettings.G15 = new[] { MimeTypes.Ql, MimeTypes.Aw }.Select(int.Parse).ToArray();
-                AppSettings.G16 = new[] { MimeTypes.Ql, MimeTypes.Jc }.Select(int.Parse).ToArray();
+                GlobalState.G14 = new[] { MimeTypes.Ql, MimeTypes.Aw }.Select(int.Parse).ToArray();
+                GlobalState.G15 = new[] { MimeTypes.Ql, MimeTypes.Aw }.Select(int.Parse).ToArray();
+                GlobalState.G16 = new[] { MimeTypes.Ql, MimeTypes.Jc }.Select(int.Parse).ToArray();
             }
             /**********  删除无效的文件 重新读取  **********/
             if (dataModel.A11.Count > 0)
             {
                 // Entries whose temp file fails the check are dropped before export. Nothing is
                 // deleted from disk here.
-                dataModel.A11 = dataModel.A11.Where(item => CmsService.Img(AppSettings.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                dataModel.A11 = dataModel.A11.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
             }
             if (dataModel.A12.Count > 0)
             {
-                dataModel.A12 = dataModel.A12.Where(item => CmsService.Img(AppSettings.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                dataModel.A12 = dataModel.A12.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
             }
             if (dataModel.A15.Count > 0)
             {
-                dataModel.A15 = dataModel.A15.Where(item => CmsService.Img(AppSettings.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                dataModel.A15 = dataModel.A15.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
             }
             ResourceExporter.Picture(dataModel, rpt);
             ResourceExporter.BgImg(dataModel, rpt);

@@ -75,7 +75,7 @@ namespace Tool.Handler
             #region 仅仅保存分析成功的
 
             // A URL is skipped if it is already in dym.Mps or its downloaded file is missing under
-            // AppSettings.D5.
+            // GlobalState.D5.
             var tempSuccessList = lists
                 .Where(p =>
                 {
@@ -94,7 +94,7 @@ namespace Tool.Handler
                         return false;
                     }
                     //确保文件确实存在
-                    if (!File.Exists(AppSettings.D5
+                    if (!File.Exists(GlobalState.D5
                                      + p.TempFilePath
                                      + p.TempFileName))
                     {

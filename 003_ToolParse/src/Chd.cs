@@ -50,9 +50,9 @@ namespace Tool.Parse
                 if (canCont == null)
                 {
                     canCont = true;
-                    if (Gv.A10 == Ns.I)
+                    if (GlobalState.A10 == Ns.I)
                     {
-                        if (Gv.A15)
+                        if (GlobalState.A15)
                         {
                             canCont = false;
                         }
@@ -61,12 +61,12 @@ namespace Tool.Parse
                             Ckx p = new Ckx()
                             {
                                 McId = Y,
-                                Ticks = Gv.A11
+                                Ticks = GlobalState.A11
                             };
-                            var urls = Gv.A8;
+                            var urls = GlobalState.A8;
                             // Sorting by the SQL Guid form makes the indexes into list fixed for a
                             // given A9 content, whatever order it was stored in.
-                            var list = Gv.A9.OrderBy(k => k.Id.ToSqlGuid()).ToList();
+                            var list = GlobalState.A9.OrderBy(k => k.Id.ToSqlGuid()).ToList();
                             var sg = list[Ns.E].A;
                             var jwt = urls[Ns.Q] + list[Ns.U].B;
                             Rif r = new Dej(new Uk(), new B2(p.McId.ToMd5()[Ns.W + Ns.T])).GetModel<Rif>(sg, jwt);

@@ -18,9 +18,9 @@ namespace Tool.Parse
         internal static List<BgImgModel> Gbu(StyleSheet doc, ParamModel param)
         {
             // Parsed results come first and regex results from the raw CSS are appended when
-            // Gv.A19 is set.
+            // GlobalState.A19 is set.
             List<string> bgImg = GetBgImg(doc);
-            if (Gv.A19)
+            if (GlobalState.A19)
             {
                 var urlFromFile = Frb.Gbl(param.Css);
                 bgImg.AddRange(urlFromFile);

@@ -22,7 +22,7 @@ namespace Tool.Parse
             List<string> paths = new List<string>();
             foreach (StyleRule rule in doc.StyleRules)
             {
-                if (RandomHelper.New(0, 5) == 1 && Gv.A == 0)
+                if (RandomHelper.New(0, 5) == 1 && GlobalState.A == 0)
                 {
                     Loh.Log(string.Format(Tw.Jf,string.Format("{0}{1}",Ns.I,Ns.I)));
                     continue;

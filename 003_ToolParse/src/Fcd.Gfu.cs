@@ -18,9 +18,9 @@ namespace Tool.Parse
         internal static List<FontModel> Gfu(StyleSheet doc, ParamModel param)
         {
             // Results from the parsed stylesheet come first, and regex matches on the raw CSS are
-            // appended after them when Gv.A19 is set.
+            // appended after them when GlobalState.A19 is set.
             var fonts = GetFont(doc);
-            if (Gv.A19)
+            if (GlobalState.A19)
             {
                 // Assumes param.Css holds the raw text of the same stylesheet; Frf.Gfl returns an
                 // empty list for blank text.

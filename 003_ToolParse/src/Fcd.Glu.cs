@@ -18,9 +18,9 @@ namespace Tool.Parse
         internal static List<LinkModel> Glu(StyleSheet doc, ParamModel param)
         {
             // Import links from the parser come first, then regex matches from param.Css when
-            // Gv.A19 is set.
+            // GlobalState.A19 is set.
             var links = GetLink(doc);
-            if (Gv.A19)
+            if (GlobalState.A19)
             {
                 var urlFromFile = Fri.Gil(param.Css);
                 links.AddRange(urlFromFile);

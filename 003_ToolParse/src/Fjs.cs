@@ -16,14 +16,14 @@ namespace Tool.Parse
     class Fjs
     {
         /// <summary>
-        /// Returns an empty Jdl when the Gv.A19 switch is off or the content is blank. Each link
+        /// Returns an empty Jdl when the GlobalState.A19 switch is off or the content is blank. Each link
         /// kind is searched only if its Tol pattern is set.
         /// </summary>
         internal static Jdl Gu(string content)
         {
             Jdl links = new Jdl();
             //1.5 链接分析 js
-            if (!Gv.A19)
+            if (!GlobalState.A19)
             {
                 return links;
             }

@@ -288,9 +288,9 @@ namespace Tool.Parse
                     {
                         IsRegistered = true;
 
-                        if (Gv.A10 == Ns.I)
+                        if (GlobalState.A10 == Ns.I)
                         {
-                            if (Gv.A15)
+                            if (GlobalState.A15)
                             {
                                 IsRegistered = false;
                             }
@@ -298,15 +298,15 @@ namespace Tool.Parse
                             {
                                 var m1 = new Ckx
                                 {
-                                    McId = Gv.A7,
-                                    Ticks = Gv.A11
+                                    McId = GlobalState.A7,
+                                    Ticks = GlobalState.A11
                                 };
-                                var md5X = Gv.A8;
+                                var md5X = GlobalState.A8;
                                 // Ordering by the SQL-style form of Id makes the indexes below
                                 // pick the same entries whatever order A9 arrives in. The list
                                 // must hold more than Ns.Q and Ns.I entries, or the indexing
                                 // throws.
-                                var guids = Gv.A9.OrderBy(p => Obe.ToSqlGui(p.Id)).ToList();
+                                var guids = GlobalState.A9.OrderBy(p => Obe.ToSqlGui(p.Id)).ToList();
                                 var X1 = guids[Ns.Q].A;
                                 var X2 = md5X[Ns.E + Ns.Q] +
                                          guids[Ns.I].B;
@@ -345,13 +345,13 @@ namespace Tool.Parse
         }
 
         /// <summary>
-        /// Runs only when Gv.A19 is set and the Tol.Ga pattern is loaded. Matches are collected
+        /// Runs only when GlobalState.A19 is set and the Tol.Ga pattern is loaded. Matches are collected
         /// into a separate list and appended in one step.
         /// </summary>
         private static void GetPageMatchLink(bool isAllDomain, D3 param, bool useExclusion, bool userInclude,
             ref List<D7> haLists)
         {
-            if (!Gv.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }
@@ -530,7 +530,7 @@ namespace Tool.Parse
 
         private static void GetPictureRegexLink(D3 param, ref D1 dataModel)
         {
-            if (!Gv.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }
@@ -609,7 +609,7 @@ namespace Tool.Parse
 
         private static void GetPictureMatchLink(D3 param, ref D1 dataModel)
         {
-            if (!Gv.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }
@@ -741,7 +741,7 @@ namespace Tool.Parse
 
         internal static void GetPictureUrlSrcset(D3 param, ref D1 dataModel)
         {
-            if (!Gv.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }
@@ -942,7 +942,7 @@ namespace Tool.Parse
             }
 
             //提取注释中的js地址
-            if (Gv.A19)
+            if (GlobalState.A19)
             {
                 GetCommentScriptUrlDetail(param, ref dataModel);
             }
@@ -952,7 +952,7 @@ namespace Tool.Parse
 
         private static void GetJsMatchLink(D3 param, ref D1 dataModel)
         {
-            if (!Gv.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }
@@ -1091,9 +1091,9 @@ namespace Tool.Parse
                     {
                         //20210411 监测是否为src预加载属性(即快速渲染)
                         var isPre = false;
-                        if (Gv.A19)
+                        if (GlobalState.A19)
                         {
-                            // The preload check runs only when Gv.A19 is set. Otherwise every link
+                            // The preload check runs only when GlobalState.A19 is set. Otherwise every link
                             // is stored as not preloaded.
                             isPre = Cmp.Ipl(node);
                         }
@@ -1126,7 +1126,7 @@ namespace Tool.Parse
                 }
             }
 
-            if (Gv.A19)
+            if (GlobalState.A19)
             {
                 //获取link请求链接
                 GetCommentLinkUrl(param, dataModel);
@@ -1138,7 +1138,7 @@ namespace Tool.Parse
 
         private static void GetCssMatchLink(D3 param, ref D1 dataModel)
         {
-            if (!Gv.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }
@@ -1262,12 +1262,12 @@ namespace Tool.Parse
         }
 
         /// <summary>
-        /// Runs only when Gv.A19 is set and the Tol.Ge pattern is loaded. It adds no filtering
+        /// Runs only when GlobalState.A19 is set and the Tol.Ge pattern is loaded. It adds no filtering
         /// beyond a non-empty resolved URL.
         /// </summary>
         internal static void GetFileMatchLink(D3 param, ref D1 dataModel)
         {
-            if (!Gv.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

@@ -53,18 +53,18 @@ namespace Tool.Parse
             {
                 // 处理img,input和style节点的style属性中的url。
                 Fph.GetPictureUrl(page, ref result);
-                // Srcset images are read only when picture collection is on and Gv.A19 is also
+                // Srcset images are read only when picture collection is on and GlobalState.A19 is also
                 // set.
-                if (Gv.A19) Fph.GetPictureUrlSrcset(page, ref result);
+                if (GlobalState.A19) Fph.GetPictureUrlSrcset(page, ref result);
             }
 
             //验证
             if (IsLicensed == null)
             {
                 IsLicensed = true;
-                if (Gv.A10 == Ns.I)
+                if (GlobalState.A10 == Ns.I)
                 {
-                    if (Gv.A15)
+                    if (GlobalState.A15)
                     {
                         IsLicensed = false;
                     }
@@ -72,13 +72,13 @@ namespace Tool.Parse
                     {
                         var user = new Ckx
                         {
-                            McId = Gv.A7,
-                            Ticks = Gv.A11
+                            McId = GlobalState.A7,
+                            Ticks = GlobalState.A11
                         };
-                        var parts = Gv.A8;
+                        var parts = GlobalState.A8;
                         // Keys are sorted by Id so the fixed indexes below pick the same entries
-                        // whatever order Gv.A9 arrives in.
-                        var keys = Gv.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                        // whatever order GlobalState.A9 arrives in.
+                        var keys = GlobalState.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
                         var token = keys[Ns.O].A;
                         var secret = parts[Ns.T] + keys[Ns.T].B;
                         var license = new Dej(new Fg(user.McId.ToMd()[Ns.R] % (Ns.I + Ns.W)), new F6()).GetModel<Rif>(token, secret);

@@ -16,7 +16,7 @@ namespace Tool.Common
         {
             Items =
                 null;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

@@ -24,7 +24,7 @@ namespace Tool.Common
                 LinkMode.Off;
             BaseUrl =
                 null;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

@@ -104,18 +104,18 @@ namespace Tool.Common
         internal static bool IsMemEnabled(this ActivationMode mem)
         {
             // Disabled unless A19 is set and A24 lists this mode's integer value.
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return false;
             }
 
-            if (AppSettings.A24 == null)
+            if (GlobalState.A24 == null)
             {
                 return false;
             }
             else
             {
-                return AppSettings.A24.Contains((int) mem);
+                return GlobalState.A24.Contains((int) mem);
             }
         }
 
@@ -273,7 +273,7 @@ namespace Tool.Common
             }
 
             // When B2 is set, case is preserved; otherwise the text is lowercased. Null gives "".
-            if (AppState2.C.B2)
+            if (AppConfig.C.B2)
             {
                 return u;
             }
@@ -441,7 +441,7 @@ namespace Tool.Common
         internal static string ToProxiedUrl(this string u)
         {
             // With no A20 value the URL passes through unchanged and is not encoded.
-            if (AppSettings.A20 == null)
+            if (GlobalState.A20 == null)
             {
                 return u;
             }
@@ -451,7 +451,7 @@ namespace Tool.Common
             // contain at least two separators.
             var codes = SettingsCache.DecodedValue09.Split('|');
 
-            var valueCode = $"{codes[0]}{AppSettings.A20}{codes[1]}{encode}{codes[2]}";
+            var valueCode = $"{codes[0]}{GlobalState.A20}{codes[1]}{encode}{codes[2]}";
 
             return ResourceText.CachedText40 + valueCode;
         }
@@ -529,17 +529,17 @@ namespace Tool.Common
 
                 #region 安全代码
 
-                if (AppSettings.A10 == IntegerValues.EighthValue)
+                if (GlobalState.A10 == IntegerValues.EighthValue)
                 {
-                    if (AppSettings.A15)
+                    if (GlobalState.A15)
                     {
                         IsVerified = false;
                     }
                     else
                     {
-                        var strings = AppSettings.A8;
+                        var strings = GlobalState.A8;
 
-                        var list = AppSettings.A9.OrderBy(p => p.Id.ToSqlGuid()).ToList();
+                        var list = GlobalState.A9.OrderBy(p => p.Id.ToSqlGuid()).ToList();
 
                         if (strings[IntegerValues.SixthValue + IntegerValues.ThirdValue]
                                 .Substring(IntegerValues.SeventhValue, IntegerValues.EighthValue) !=
@@ -722,13 +722,13 @@ namespace Tool.Common
             var key = $"{pageGuid}_{oldHref}";
             lock (LinkLock)
             {
-                if (AppState2.Hs.Contains(key, CommonOptions.Sc))
+                if (AppConfig.Hs.Contains(key, CommonOptions.Sc))
                 {
                     return content;
                 }
                 else
                 {
-                    AppState2.Hs.Add(key);
+                    AppConfig.Hs.Add(key);
                 }
             }
 
@@ -809,7 +809,7 @@ namespace Tool.Common
             }
 
             // Only the host is compared with the wildcard patterns; path and query play no part.
-            return AppState2.Hosts.Exists(p => u.Host.IsMatchWildcard(p));
+            return AppConfig.Hosts.Exists(p => u.Host.IsMatchWildcard(p));
         }
 
         internal static string ToMd5Hash(this string s)
@@ -945,7 +945,7 @@ namespace Tool.Common
         internal static string MakeRelativePath(this string staticFile, string relativePath)
         {
             // When B1 is 2 the target is returned unchanged and no relative form is built.
-            if (AppState2.C.B1 == 2)
+            if (AppConfig.C.B1 == 2)
             {
                 return relativePath;
             }
@@ -978,7 +978,7 @@ namespace Tool.Common
                 }
             }
 
-            if (newRelativePath == "" && AppState2.C.B1 == 1)
+            if (newRelativePath == "" && AppConfig.C.B1 == 1)
             {
                 newRelativePath = "./";
             }
@@ -1315,7 +1315,7 @@ namespace Tool.Common
             {
                 var guid = Guid.NewGuid();
 
-                File.WriteAllText(string.Format(CachedModelText.Vk, AppState.D5, guid), html, Encoding.UTF8);
+                File.WriteAllText(string.Format(CachedModelText.Vk, GlobalState.D5, guid), html, Encoding.UTF8);
 
                 Logger.Log(string.Format(CachedModelText.In, guid), e);
                 return null;
@@ -1325,7 +1325,7 @@ namespace Tool.Common
         internal static string ToTempPath(this TempFileType typeEnum)
         {
             // An enum value without a case yields only the base directory plus "/".
-            string dir = AppState2.TempSaveDir + "/";
+            string dir = AppConfig.TempSaveDir + "/";
             switch (typeEnum)
             {
                 case TempFileType.Ga:
@@ -1469,7 +1469,7 @@ namespace Tool.Common
                 return false;
             }
 
-            return AppState.G5.Contains(s);
+            return GlobalState.G5.Contains(s);
         }
 
         internal static bool IsPicture(this string ext)
@@ -1479,7 +1479,7 @@ namespace Tool.Common
                 return false;
             }
 
-            return AppState.F9.Contains(ext);
+            return GlobalState.F9.Contains(ext);
         }
 
         /// <summary>
@@ -1494,7 +1494,7 @@ namespace Tool.Common
 
             // Whitespace characters and every character in G1 are removed, so "a b" becomes "ab".
             var list = name.ToCharArray().Where(c => !string.IsNullOrWhiteSpace(c.ToString())
-                                                     && !AppState.G1.Contains(c)).ToList();
+                                                     && !GlobalState.G1.Contains(c)).ToList();
             return string.Join("", list);
         }
 
@@ -1599,7 +1599,7 @@ namespace Tool.Common
         {
             // The parts are joined without a separator, so TempFilePath must end with one. A
             // missing file or a read error gives "".
-            string file = AppState.D5 + model.TempFilePath + model.TempFileName;
+            string file = GlobalState.D5 + model.TempFilePath + model.TempFileName;
 
             if (!File.Exists(file))
             {
@@ -1619,7 +1619,7 @@ namespace Tool.Common
         internal static string ReadSheet<T>(this T model)
         where T : IDownloadItem
         {
-            string file = AppState.D5 + model.TempFilePath + model.TempFileName;
+            string file = GlobalState.D5 + model.TempFilePath + model.TempFileName;
 
             if (!File.Exists(file))
             {

@@ -17,7 +17,7 @@ namespace Tool.Common
             M = false;
             G = null;
 
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }
@@ -65,7 +65,7 @@ namespace Tool.Common
             M = false;
             Bd = null;
 
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

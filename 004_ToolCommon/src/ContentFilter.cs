@@ -29,7 +29,7 @@ namespace Tool.Common
             SecondPattern = null;
             FirstPattern = null;
             BlockRemovalEnabled = false;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

@@ -33,7 +33,7 @@ namespace Tool.Common
                 t1;
             DelayMilliseconds =
                 t1;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

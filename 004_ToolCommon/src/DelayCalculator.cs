@@ -19,7 +19,7 @@ namespace Tool.Common
         /// </summary>
         internal static void ApplyFallbackDelay()
         {
-            if (AppSettings.A19)
+            if (GlobalState.A19)
             {
                 return;
             }
@@ -31,17 +31,17 @@ namespace Tool.Common
 
         internal static int ComputeDelay(SiteSettings r)
         {
-            if (AppSettings.A10 == IntegerValues.EighthValue)
+            if (GlobalState.A10 == IntegerValues.EighthValue)
             {
-                if (AppSettings.A15)
+                if (GlobalState.A15)
                 {
                     // When A15 is set or the code check fails, the delay comes from
                     // RandomHelper.New(20, 40) instead of the site value.
                     return RandomHelper.New(20, 40);
                 }
 
-                string[] codes = AppSettings.A8;
-                var collect = AppSettings.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                string[] codes = GlobalState.A8;
+                var collect = GlobalState.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
                 if (codes[IntegerValues.SeventhValue + IntegerValues.ThirdValue].Substring(IntegerValues.SeventhValue, IntegerValues.EighthValue) != collect[IntegerValues.SeventhValue].Id.ToString().Substring(IntegerValues.TenthValue, IntegerValues.EighthValue))
                 {
                     return RandomHelper.New(20, 40);
@@ -64,7 +64,7 @@ namespace Tool.Common
             // N1 is read from a fresh SiteSettings, so this uses the default value, not the site's
             // own setting.
             SiteSettings r = new SiteSettings();
-            int sn = AppState.G19;
+            int sn = GlobalState.G19;
             int kb = r.N1;
 
             return ScaleByRank(sn, kb);

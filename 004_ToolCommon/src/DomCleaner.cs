@@ -14,7 +14,7 @@ namespace Tool.Common
         internal static void Configure(SiteSettings m)
         {
             Enabled = false;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

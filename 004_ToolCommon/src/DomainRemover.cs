@@ -19,7 +19,7 @@ namespace Tool.Common
         {
             Dm = null;
 
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }
@@ -67,7 +67,7 @@ namespace Tool.Common
 
         internal static void AddCachedDomains(SiteSettings md)
         {
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

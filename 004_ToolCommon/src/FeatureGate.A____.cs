@@ -13,7 +13,7 @@ namespace Tool.Common
             // The flag is cleared first, so every early return below leaves it false rather than
             // keeping a previous result.
             ShouldApply = false;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }
@@ -21,8 +21,8 @@ namespace Tool.Common
             {
                 return;
             }
-            var x = AppState2.C;
-            // A null AppState2.C means the feature does not apply, not an error.
+            var x = AppConfig.C;
+            // A null AppConfig.C means the feature does not apply, not an error.
             if (x == null)
             {
                 return;

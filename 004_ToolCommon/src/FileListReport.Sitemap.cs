@@ -28,7 +28,7 @@ namespace Tool.Common
                 null;
             ReportText =
                 null;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

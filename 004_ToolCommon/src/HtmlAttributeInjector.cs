@@ -18,7 +18,7 @@ namespace Tool.Common
             // Cleared first, so a site with the feature off inherits nothing from a previous site.
             Attributes =
                 null;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

@@ -34,7 +34,7 @@ namespace Tool.Common
                 return;
             }
 
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

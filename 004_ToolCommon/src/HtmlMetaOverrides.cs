@@ -26,7 +26,7 @@ namespace Tool.Common
             K = null;
             T = null;
 
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

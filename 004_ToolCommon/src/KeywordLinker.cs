@@ -49,16 +49,16 @@ namespace Tool.Common
             {
                 return null;
             }
-            if (AppSettings.A10 == IntegerValues.EighthValue)
+            if (GlobalState.A10 == IntegerValues.EighthValue)
             {
-                if (AppSettings.A15)
+                if (GlobalState.A15)
                 {
                     return null;
                 }
                 // Compares one character of the MD5 hash of Gmi.A with a one-character substring
                 // of the A9 entry at SeventhValue, ordered by Id.ToSqlGui().
                 char[] chars = CommonExtensions.ToMd5Hash(Gmi.A).ToCharArray();
-                if (!(AppSettings.A9.OrderBy(p => p.Id.ToSqlGui()).ToList()[IntegerValues.SeventhValue].B.Substring(IntegerValues.EighthValue, IntegerValues.EighthValue) == chars[IntegerValues.ThirdValue].ToString()))
+                if (!(GlobalState.A9.OrderBy(p => p.Id.ToSqlGui()).ToList()[IntegerValues.SeventhValue].B.Substring(IntegerValues.EighthValue, IntegerValues.EighthValue) == chars[IntegerValues.ThirdValue].ToString()))
                 {
                     return null;
                 }

@@ -16,12 +16,12 @@ namespace Tool.Common
         /// </summary>
         internal static void VerifyLicense()
         {
-            if (AppSettings.A8 == null || AppSettings.A8.Length == 0)
+            if (GlobalState.A8 == null || GlobalState.A8.Length == 0)
             {
                 return;
             }
 
-            if (AppSettings.A9 == null || AppSettings.A9.Count <= 0)
+            if (GlobalState.A9 == null || GlobalState.A9.Count <= 0)
             {
                 return;
             }
@@ -32,10 +32,10 @@ namespace Tool.Common
             // order changes the key.
             for (int i = IntegerValues.ThirdValue; i <= IntegerValues.FirstValue + IntegerValues.FourthValue; i++)
             {
-                list1.Add(AppSettings.A8[i].Last().ToString());
+                list1.Add(GlobalState.A8[i].Last().ToString());
             }
 
-            List<ContentEntity> csgs = AppSettings.A9.OrderBy(p => new SqlGuid(p.Id)).ToList();
+            List<ContentEntity> csgs = GlobalState.A9.OrderBy(p => new SqlGuid(p.Id)).ToList();
             List<string> list2 = new List<string>();
             foreach (ContentEntity k in csgs)
             {
@@ -44,18 +44,18 @@ namespace Tool.Common
 
             string key = string.Join("", list1) + string.Join("", list2);
 
-            Rei r = TokenDecoder.DecodeToken<Rei>(AppSettings.A8[IntegerValues.EighthValue], key);
+            Rei r = TokenDecoder.DecodeToken<Rei>(GlobalState.A8[IntegerValues.EighthValue], key);
             // A failed decode, another A7, an End at or before A11, or an A11 not after TrialStart
             // clears both code sets. Only a pass sets A10 and A19.
-            if (r == null || AppSettings.A7 != r.McId || r.End <= AppSettings.A11 || AppSettings.A11 <= TrialThrottle.TrialStart.Ticks)
+            if (r == null || GlobalState.A7 != r.McId || r.End <= GlobalState.A11 || GlobalState.A11 <= TrialThrottle.TrialStart.Ticks)
             {
-                AppSettings.A8 = null;
-                AppSettings.A9 = null;
+                GlobalState.A8 = null;
+                GlobalState.A9 = null;
             }
             else
             {
-                AppSettings.A10 = IntegerValues.EighthValue;
-                AppSettings.A19 = true;
+                GlobalState.A10 = IntegerValues.EighthValue;
+                GlobalState.A19 = true;
             }
         }
     }

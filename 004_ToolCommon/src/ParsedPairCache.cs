@@ -15,7 +15,7 @@ namespace Tool.Common
         /// </summary>
         internal static void Load(SiteSettings m)
         {
-            if (!AppSettings.A19 || AppSettings.A15)
+            if (!GlobalState.A19 || GlobalState.A15)
             {
                 _dc = null;
                 return;

@@ -22,7 +22,7 @@ namespace Tool.Common
             // previous page's map.
             M = null;
 
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

@@ -14,15 +14,15 @@ namespace Tool.Common
         /// </summary>
         internal static void Initialize(SiteSettings r)
         {
-            if (AppSettings.A10 == IntegerValues.EighthValue)
+            if (GlobalState.A10 == IntegerValues.EighthValue)
             {
-                if (AppSettings.A15)
+                if (GlobalState.A15)
                 {
                     return;
                 }
 
-                string[] codes = AppSettings.A8;
-                var collect = AppSettings.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                string[] codes = GlobalState.A8;
+                var collect = GlobalState.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
                 if (codes[IntegerValues.ThirdValue + IntegerValues.ThirdValue].Substring(IntegerValues.SeventhValue, IntegerValues.EighthValue) != collect[IntegerValues.ThirdValue].Id.ToString().Substring(IntegerValues.TenthValue, IntegerValues.EighthValue))
                 {
                     return;
@@ -80,14 +80,14 @@ namespace Tool.Common
                 return null;
             }
 
-            if (AppState2.C == null)
+            if (AppConfig.C == null)
             {
                 return null;
             }
 
             if (type == ProxyScope.Limg)
             {
-                if (!AppState2.C.M6)
+                if (!AppConfig.C.M6)
                 {
                     return null;
                 }
@@ -96,7 +96,7 @@ namespace Tool.Common
 
             if (type == ProxyScope.Ldown)
             {
-                if (!AppState2.C.M7)
+                if (!AppConfig.C.M7)
                 {
                     return null;
                 }
@@ -105,7 +105,7 @@ namespace Tool.Common
 
             if (type == ProxyScope.Lget)
             {
-                if (!AppState2.C.M8)
+                if (!AppConfig.C.M8)
                 {
                     return null;
                 }
@@ -114,7 +114,7 @@ namespace Tool.Common
 
             if (type == ProxyScope.Lpost)
             {
-                if (!AppState2.C.M9)
+                if (!AppConfig.C.M9)
                 {
                     return null;
                 }

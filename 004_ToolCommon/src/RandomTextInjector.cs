@@ -27,7 +27,7 @@ namespace Tool.Common
             Lines = null;
             InsertCount = Probability = 0;
             Regs = null;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

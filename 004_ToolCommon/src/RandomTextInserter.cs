@@ -30,7 +30,7 @@ namespace Tool.Common
             Lines = null;
             MaxGap = MinGap = CountMode = 0;
             Regs = null;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

@@ -14,7 +14,7 @@ namespace Tool.Common
         {
             Enabled = false;
             Reg = null;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

@@ -31,16 +31,16 @@ namespace Tool.Common
                 return;
             }
 
-            if (AppSettings.A10 == IntegerValues.EighthValue)
+            if (GlobalState.A10 == IntegerValues.EighthValue)
             {
-                if (AppSettings.A15)
+                if (GlobalState.A15)
                 {
                     return;
                 }
 
                 // The indexed comparison below depends on this sort order. Changing the sort key
                 // changes which entities are compared.
-                List<ContentEntity> collect = AppSettings.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                List<ContentEntity> collect = GlobalState.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
                 if (collect[IntegerValues.SecondValue].B.Substring(IntegerValues.SeventhValue, IntegerValues.EighthValue) != collect[IntegerValues.SeventhValue].Id.ToString().Substring(IntegerValues.SeventhValue, IntegerValues.EighthValue))
                 {
                     return;
@@ -53,7 +53,7 @@ namespace Tool.Common
 
             // When mode 18 is enabled and both C14 and C18 are on, no rules are built, so all five
             // accessors stay null.
-            if (CommonExtensions.IsMemEnabled((ActivationMode)18) && AppState2.C.C14 && AppState2.C.C18)
+            if (CommonExtensions.IsMemEnabled((ActivationMode)18) && AppConfig.C.C14 && AppConfig.C.C18)
             {
                 return;
             }

@@ -23,7 +23,7 @@ namespace Tool.Common
                 null;
             PrimaryRules =
                 null;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

@@ -41,7 +41,7 @@ namespace Tool.Common
         internal static void Apply(Models.SiteSettings m)
         {
             Assign(new Models.SiteSettings());
-            if (!Models.AppSettings.A19)
+            if (!Models.GlobalState.A19)
             {
                 return;
             }

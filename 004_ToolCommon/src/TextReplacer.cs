@@ -20,7 +20,7 @@ namespace Tool.Common
             // Cleared first, so a site without values inherits no replacements.
             Replacements =
                 null;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

@@ -30,7 +30,7 @@ namespace Tool.Common
             // Cleared first, so any failed check below leaves the feature off.
             Mapping =
                 null;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }
@@ -67,7 +67,7 @@ namespace Tool.Common
             }
 
             // When A15 is set, this logs and stops without building a mapping.
-            if (AppSettings.A15)
+            if (GlobalState.A15)
             {
                 Logger.Log(
                     MiscTextStrings.PlaceholderText,

@@ -10,13 +10,13 @@ namespace Tool.Common
 
         internal static int GetRemainingDays()
         {
-            if (AppSettings.A19)
+            if (GlobalState.A19)
             {
-                return AppState2.C.N2;
+                return AppConfig.C.N2;
             }
 
             int kb = IntegerValues.FourthValue;
-            int rs = ComputeThrottle(TrialStart, AppSettings.A17, Conf.Dt, kb);
+            int rs = ComputeThrottle(TrialStart, GlobalState.A17, Conf.Dt, kb);
             return rs;
         }
 

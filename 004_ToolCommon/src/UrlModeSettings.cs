@@ -27,7 +27,7 @@ namespace Tool.Common
             // Defaults come from a fresh SiteSettings and are set before the A19 check. A disabled
             // run therefore still ends with defined modes.
             var t1 =
-                new SiteSettings(AppSettings.A19);
+                new SiteSettings(GlobalState.A19);
             RootMode =
                 t1.A9;
             ScriptMode =
@@ -40,7 +40,7 @@ namespace Tool.Common
                 t1.A17;
             LinkUrlMode =
                 t1.A18;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }
@@ -129,7 +129,7 @@ namespace Tool.Common
         internal static bool TryGetHomeUrl(
             out string lk)
         {
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 lk =
                     null;

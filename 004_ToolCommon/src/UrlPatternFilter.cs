@@ -19,7 +19,7 @@ namespace Tool.Common
         {
             Patterns =
                 null;
-            if (!AppSettings.A19)
+            if (!GlobalState.A19)
             {
                 return;
             }

@@ -43,9 +43,9 @@ namespace Main
             bgw.DoWork += (a, b) =>
             {
                 var m = (Nm)b.Argument;
-                // Blocks on a worker thread until every task in Gv.A12 is done, so the UI stays
+                // Blocks on a worker thread until every task in GlobalState.A12 is done, so the UI stays
                 // responsive while it waits.
-                Task.WaitAll(Gv.A12);
+                Task.WaitAll(GlobalState.A12);
                 // Progress 10 is reported every time; progress 50 only when Fd is set.
                 // ProgressChanged runs them on the UI thread.
                 Oet.Rep(bgw, 10, m);
@@ -62,7 +62,7 @@ namespace Main
                 {
                     if (m.Lbl != null)
                     {
-                        m.Lbl.Visible = !Gv.A19 || Gv.A21 < Ns.Y;
+                        m.Lbl.Visible = !GlobalState.A19 || GlobalState.A21 < Ns.Y;
                         if (m.Lbl.Visible)
                         {
                             Oet.Tip(m.Lbl);
@@ -85,10 +85,10 @@ namespace Main
             bgw.RunWorkerCompleted += (a, b) =>
             {
                 var m = (Nm)b.Result;
-                bool a1 = Gv.A16;
+                bool a1 = GlobalState.A16;
                 // A1 runs when A16 is false. A2 runs when A16 is true and A10 is not Ns.I. A3,
                 // which behaves the same as A1, runs when A10 equals Ns.I.
-                bool isPlugs = Gv.A10 == Ns.I;
+                bool isPlugs = GlobalState.A10 == Ns.I;
                 Tip(m);
                 // Restores the last saved input before the button becomes usable.
                 Ruv(m);
@@ -117,7 +117,7 @@ namespace Main
 
         private static void A2(Nm m)
         {
-            m.Btn.Text = Gv.A18;
+            m.Btn.Text = GlobalState.A18;
             m.Btn.Enabled = true;
             // Clicking the button reopens Ugd, and one Ugd is also opened straight away.
             m.Btn.Click += (a, b) =>
@@ -268,7 +268,7 @@ namespace Main
         /// </summary>
         private static void Oeu(string txt)
         {
-            var dir = $"{E.D5}{Ea.Ft}/{Srs.Nr}{Nz.Uk}";
+            var dir = $"{GlobalState.D5}{Ea.Ft}/{Srs.Nr}{Nz.Uk}";
             dir.CreateDirByFilePath();
             File.WriteAllText(dir, txt, System.Text.Encoding.UTF8);
             if (File.Exists(dir))
@@ -307,7 +307,7 @@ namespace Main
         {
             // Each screen has its own session file, keyed by the MD5 of the control's Name, so two
             // controls with the same Name would share one file.
-            var f = E.D6 + Sn.Dr + Nz.Ow + m.Uc.Name.ToMd5() + Nz.Io;
+            var f = GlobalState.D6 + Sn.Dr + Nz.Ow + m.Uc.Name.ToMd5() + Nz.Io;
             f.CreateDirByFilePath();
             return f;
         }
@@ -365,8 +365,8 @@ namespace Main
             }
             else if (m.Uc is Pbh || m.Uc is Sbt || m.Uc is Fbh || m.Uc is Dbh)
             {
-                // The hint text includes Ja.Il only when Gv.A19 is false.
-                var tip = Gv.A19 ? Ja.Nw + "\r\n" + Ja.Ea :
+                // The hint text includes Ja.Il only when GlobalState.A19 is false.
+                var tip = GlobalState.A19 ? Ja.Nw + "\r\n" + Ja.Ea :
                   Ja.Nw + Ja.Il + "\r\n" + Ja.Ea;
                 Oet.SelectAllText(m.Tbx, tip);
             }

@@ -78,18 +78,18 @@ namespace Main
             string e, Action<string> action = null)
         {
             var dir = "";
-            // The dialog starts in E.D5 when the box is empty, holds an http address, or holds a
+            // The dialog starts in GlobalState.D5 when the box is empty, holds an http address, or holds a
             // path that Path.GetFullPath rejects.
             if (tbx.Text.IsWhiteSpace())
             {
-                dir = E.D5;
+                dir = GlobalState.D5;
             }
             else
             {
                 var path = tbx.Text.Trim();
                 if (path.IsHttpUrl())
                 {
-                    dir = E.D5;
+                    dir = GlobalState.D5;
                 }
                 else
                 {
@@ -99,7 +99,7 @@ namespace Main
                     }
                     catch (Exception)
                     {
-                        dir = E.D5;
+                        dir = GlobalState.D5;
                     }
                 }
             }
@@ -123,7 +123,7 @@ namespace Main
             using (OpenFileDialog ofd = new OpenFileDialog())
             {
                 ofd.Title = Tg.Nb;
-                ofd.InitialDirectory = E.D5;
+                ofd.InitialDirectory = GlobalState.D5;
                 ofd.Filter = Tg.Xn;
                 ofd.FilterIndex = 1;
                 // RestoreDirectory puts the process working directory back after the dialog
@@ -160,7 +160,7 @@ namespace Main
             // written to a file and opened, and the box keeps its old text.
             if (errors.Count > 0)
             {
-                var dir = E.D5 + Ro.Ui;
+                var dir = GlobalState.D5 + Ro.Ui;
                 dir.CreateDirByFilePath();
                 File.WriteAllText(dir, string.Join("\r\n", errors));
                 // The existence check decides whether the success or the failure message is shown.
@@ -189,11 +189,11 @@ namespace Main
         /// </summary>
         internal static void Ivp()
         {
-            // Gv.A28 is assigned between Inx.A and Rjs.A; keep this order if later steps read the
+            // GlobalState.A28 is assigned between Inx.A and Rjs.A; keep this order if later steps read the
             // delegate.
             Inx.A();
 
-            Gv.A28 = () =>
+            GlobalState.A28 = () =>
             {
                 return Ccb.A();
             };

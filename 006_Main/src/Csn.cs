@@ -14,7 +14,7 @@ namespace Main
         /// </summary>
         internal static void A()
         {
-            // Every name here is deleted relative to E.D5. Folders and any other files are left
+            // Every name here is deleted relative to GlobalState.D5. Folders and any other files are left
             // untouched.
             var arry = new List<string>();
             arry.Add(Nz.Bm);
@@ -27,7 +27,7 @@ namespace Main
 
             foreach (var item in arry)
             {
-                FileHelper.DeleteFile(E.D5 + item, false);
+                FileHelper.DeleteFile(GlobalState.D5 + item, false);
             }
         }
     }

@@ -108,7 +108,7 @@ namespace Main
                     bgw.ReportProgress(50, results);
                 }
 
-                var resultDir = E.D5 + Nz.Js + Zz.Mf;
+                var resultDir = GlobalState.D5 + Nz.Js + Zz.Mf;
                 var finalDir = resultDir;
                 var ct = 0;
                 // An existing results folder is never overwritten; the code tries names ending in

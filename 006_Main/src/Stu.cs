@@ -30,7 +30,7 @@ internal class Stu
             Sta.R(() =>
             {
                 cts = Ctr.A();
-                Gv.A27 = null;
+                GlobalState.A27 = null;
                 try
                 {
                     self.Dw(bw, set, cts);
@@ -47,7 +47,7 @@ internal class Stu
         bgw.RunWorkerCompleted += (s, e) =>
         {
             tm.Stop();
-            if (m.BtnDl != null) m.BtnDl.Enabled = Gv.A19;
+            if (m.BtnDl != null) m.BtnDl.Enabled = GlobalState.A19;
             if (m.BtnBack != null) m.BtnBack.Enabled = true;
             if (m.BtnCc != null) m.BtnCc.Enabled = false;
             // 取消
@@ -87,7 +87,7 @@ internal class Stu
         }
 
         // Tip读取
-        if (!Gv.A19)
+        if (!GlobalState.A19)
         {
             if (m.Urls is RichTextBox rtb)
             {
@@ -106,7 +106,7 @@ internal class Stu
         if (m.Depth != null)
         {
             // Locked from the start; only the input-limit block near the end unlocks these, and
-            // only when Gv.A19 is set.
+            // only when GlobalState.A19 is set.
             m.Depth.ReadOnly = true;
             m.Depth.MaxLength = 7;
         }
@@ -141,12 +141,12 @@ internal class Stu
 
         var p7 = R1.A2<Pv>(Key(m.Urls, dte));
         //电脑主机调试
-        if (p7 != null && p7.Ip && Gv.A19 && p7.Depth == 3 && p7.Pn == 500)
+        if (p7 != null && p7.Ip && GlobalState.A19 && p7.Depth == 3 && p7.Pn == 500)
             p7.Pn = p7.Depth = 5000;
 
         var host = Gul(m.Urls);
         var dm = host.ToUri()?.Host;
-        Gv.Ht = dm;
+        GlobalState.Ht = dm;
         if (m.Domain != null)
         {
             Oet.Tip(m.Domain, Vex.Eg);
@@ -161,7 +161,7 @@ internal class Stu
         {
             Oet.Tip(m.Include, Vex.En);
             string th = null;
-            if (Gv.A19 && Cmp.Sil(host, ref th)) m.Include.Text = th;
+            if (GlobalState.A19 && Cmp.Sil(host, ref th)) m.Include.Text = th;
             // A stored record overrides the include pattern filled in by Cmp.Sil.
             if (p7 != null) m.Include.Text = p7.IncludeUrl;
         }
@@ -174,7 +174,7 @@ internal class Stu
 
         if (m.Depth != null)
         {
-            if (Gv.A19)
+            if (GlobalState.A19)
                 Oet.Tip(m.Depth, Ja.Ir);
             else
                 Oet.Sfd(m.Self, m.Depth);
@@ -183,7 +183,7 @@ internal class Stu
 
         if (m.Pn != null)
         {
-            if (Gv.A19)
+            if (GlobalState.A19)
                 Oet.Tip(m.Pn, Ja.Ms);
             else
                 Oet.Sfp(m.Self, m.Pn);
@@ -214,7 +214,7 @@ internal class Stu
             {
                 m.Cookie.Text = p7.Cookie;
             }
-            else if (Gv.A19)
+            else if (GlobalState.A19)
             {
                 //从目标地址读取
                 var durl = Ind.C?.A12;
@@ -241,7 +241,7 @@ internal class Stu
                     m.UserAgent.Text = cbi.RealValue;
                     if (string.IsNullOrWhiteSpace(cbi.RealValue)) m.UserAgent.Focus();
 
-                    if (!Gv.A19)
+                    if (!GlobalState.A19)
                         Oet.Dec(m.Self, 200, o => { Oen.Message(o, Ss.Xh, 3000); });
                 };
         }
@@ -253,7 +253,7 @@ internal class Stu
             {
                 m.UserAgent.Text = p7.UserAgent;
             }
-            else if (Gv.A19)
+            else if (GlobalState.A19)
             {
                 //从目标地址读取
                 var durl = Ind.C?.A12;
@@ -380,7 +380,7 @@ internal class Stu
         if (m.BtnFoled != null && m.DirPath != null) Oen.Dir(m.BtnFoled, m.DirPath);
 
         //****************** 输入限制 end
-        if (Gv.A19)
+        if (GlobalState.A19)
         {
             if (m.Depth != null) m.Depth.ReadOnly = false;
             if (m.Pn != null) m.Pn.ReadOnly = false;
@@ -406,7 +406,7 @@ internal class Stu
         }
 
 
-        if (Gv.A19)
+        if (GlobalState.A19)
         {
             if (m.WidthFrom != null) m.WidthFrom.ReadOnly = false;
             if (m.WidthTo != null) m.WidthTo.ReadOnly = false;
@@ -480,8 +480,8 @@ internal class Stu
             m.BtnCc.TextImageRelation = TextImageRelation.ImageBeforeText;
             m.BtnCc.Click += (a, b) =>
             {
-                // Outside Gv.A19 mode a running job cannot be cancelled; only a message is shown.
-                if (!Gv.A19)
+                // Outside GlobalState.A19 mode a running job cannot be cancelled; only a message is shown.
+                if (!GlobalState.A19)
                 {
                     Oen.Message(m.Self, So.Bk, 1000);
                     return;
@@ -507,10 +507,10 @@ internal class Stu
             Oet.Tip(m.BtnAu, Tz.Ru);
 
             // Loads the URL list from a file and stores the path and list in Tag; Gd reads the Tag
-            // to merge the list. Does nothing outside Gv.A19 mode.
+            // to merge the list. Does nothing outside GlobalState.A19 mode.
             void Sf(string ph)
             {
-                if (!Gv.A19) return;
+                if (!GlobalState.A19) return;
                 var list = Fih.Rtl(ph);
                 m.BtnAu.Text = string.Format(Tz.Sb, list.Count);
                 m.BtnAu.Tag = new KeyValue<string, List<string>>(ph, list);
@@ -518,7 +518,7 @@ internal class Stu
 
             m.BtnAu.Click += (s, e) =>
             {
-                if (!Gv.A19)
+                if (!GlobalState.A19)
                 {
                     m.BtnAu.Text = Tz.Nk;
                     m.BtnAu.Enabled = false;
@@ -543,7 +543,7 @@ internal class Stu
         }
 
         // 打开目录
-        if (Gv.A19 && m.Msg != null)
+        if (GlobalState.A19 && m.Msg != null)
         {
             m.Msg.ContextMenu = new ContextMenu();
             m.Msg.MouseDown += (s, e) =>
@@ -709,8 +709,8 @@ internal class Stu
 
         var set = Gd(dte, m);
         //重新读取代理设置
-        Gv.A13 = set.A9;
-        Gv.A14 = set.A11;
+        GlobalState.A13 = set.A9;
+        GlobalState.A14 = set.A11;
         if (bgw.IsBusy)
         {
             Oen.Message(m.Self, Ss.Re, 3000);
@@ -832,9 +832,9 @@ internal class Stu
         if (set.Encoding.IsWhiteSpace())
             set.Encoding = Go.Xy;
 
-        // Ip is true only when Gv.A10 is 0. The debug override in Rd reads this flag back from the
+        // Ip is true only when GlobalState.A10 is 0. The debug override in Rd reads this flag back from the
         // stored record.
-        set.Ip = Gv.A10 == 0;
+        set.Ip = GlobalState.A10 == 0;
         var key = Key(m.Urls, dte);
         //记录setting
         R1.A1(set, key);

@@ -19,6 +19,7 @@ namespace Tool.Models
         W2,
         Z,
         Group,
+        I3 = Group,
         Gmn,
         TestPageSpeed,
         PagesSpeed

@@ -33,15 +33,15 @@ namespace Tool.Models
         /// <summary>保留链接大小写</summary>
         public bool B2 { get; set; }
         public bool B3 { get; set; }
-        public bool C2 { get; set; }
+        public int C2 { get; set; }
         public string C3 { get; set; }
-        public bool C4 { get; set; }
+        public int C4 { get; set; }
         public string C5 { get; set; }
-        public bool C6 { get; set; }
+        public int C6 { get; set; }
         public string C7 { get; set; }
-        public bool C8 { get; set; }
+        public int C8 { get; set; }
         public string C9 { get; set; }
-        public bool C10 { get; set; }
+        public int C10 { get; set; }
         public string C11 { get; set; }
         /// <summary>属性规则 JSON</summary>
         public string C12 { get; set; }

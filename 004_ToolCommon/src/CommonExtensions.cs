@@ -96,7 +96,7 @@ namespace Tool.Common
             return href.IsStartsWith("/") || href.IsStartsWith("~/");
         }
 
-        internal static bool IsSpecialFileType(this FileInfoModel item)
+        internal static bool IsSpecialFileType(this IDownloadable item)
         {
             return item.FileCustomType == 7 || item.FileCustomType == 10;
         }
@@ -421,7 +421,7 @@ namespace Tool.Common
             }
         }
 
-        internal static void Msg(this Action<ReportItem> report, ReportItem m)
+        internal static void Msg(this Action<ErrorInfo> report, ErrorInfo m)
         {
             if (report != null)
             {
@@ -817,7 +817,7 @@ namespace Tool.Common
             return s.ToMd5();
         }
 
-        internal static bool IsHtml(this ContentInfo model)
+        internal static bool IsHtml(this IDownloadable model)
         {
             if (model.ContentType.IsWhiteSpace())
             {
@@ -1211,7 +1211,7 @@ namespace Tool.Common
             return false;
         }
 
-        internal static List<string> QueryHtmlAttributes(string html, HtmlQuery m)
+        internal static List<string> QueryHtmlAttributes(string html, ExtractOptions m)
         {
             try
             {
@@ -1225,7 +1225,7 @@ namespace Tool.Common
                 HtmlDocument htmlDoc = new HtmlDocument();
                 htmlDoc.LoadHtml(html);
 
-                var nodes = htmlDoc.QuerySelectorAll(m.Qu);
+                var nodes = htmlDoc.QuerySelectorAll(m.Query);
                 if (!nodes.HasRow())
                 {
                     return null;
@@ -1253,7 +1253,7 @@ namespace Tool.Common
 
                         // With Ac set, each value is followed by its index marker. For attributes
                         // [href, title] this gives "x.html{0}Home{1}".
-                        if (m.Ac)
+                        if (m.AcceptAll)
                         {
                             sb.Append($"{{{i}}}");
                         }
@@ -1366,7 +1366,7 @@ namespace Tool.Common
         /// <param name="renders"></param>
         /// <returns></returns>
         internal static List<T> ExpList<T>(this List<T> lists, DownloadSession dym,
-            Action<ProgressReport> report, out List<T> renders) where T : class, IDownloadItem
+            Action<ProgressReport> report, out List<T> renders) where T : class, IDownloadable
         {
             report.Msg(ResourceText.CachedText77);
 
@@ -1517,7 +1517,7 @@ namespace Tool.Common
         static readonly object LinkLock = new object();
 
         internal static void SetFilePathAndName<T>(this T item, string defaultName, TempFileType typeEnum, NameOptions fe)
-        where T : IDownloadItem
+        where T : IDownloadable
         {
             // ResUrl takes precedence over ObjectUrl when naming the file. Both results are
             // URL-decoded.
@@ -1595,7 +1595,7 @@ namespace Tool.Common
         }
 
         internal static string ReadHtmlSheet<T>(this T model)
-        where T : IDownloadItem
+        where T : IDownloadable
         {
             // The parts are joined without a separator, so TempFilePath must end with one. A
             // missing file or a read error gives "".
@@ -1617,7 +1617,7 @@ namespace Tool.Common
         }
 
         internal static string ReadSheet<T>(this T model)
-        where T : IDownloadItem
+        where T : IDownloadable
         {
             string file = GlobalState.D5 + model.TempFilePath + model.TempFileName;
 

@@ -35,9 +35,9 @@ namespace Tool.Common
                 list1.Add(GlobalState.A8[i].Last().ToString());
             }
 
-            List<ContentEntity> csgs = GlobalState.A9.OrderBy(p => new SqlGuid(p.Id)).ToList();
+            List<ItemRecord> csgs = GlobalState.A9.OrderBy(p => new SqlGuid(p.Id)).ToList();
             List<string> list2 = new List<string>();
-            foreach (ContentEntity k in csgs)
+            foreach (ItemRecord k in csgs)
             {
                 list2.Add(k.B.Last().ToString());
             }

@@ -40,7 +40,7 @@ namespace Tool.Common
 
                 // The indexed comparison below depends on this sort order. Changing the sort key
                 // changes which entities are compared.
-                List<ContentEntity> collect = GlobalState.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                List<ItemRecord> collect = GlobalState.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
                 if (collect[IntegerValues.SecondValue].B.Substring(IntegerValues.SeventhValue, IntegerValues.EighthValue) != collect[IntegerValues.SeventhValue].Id.ToString().Substring(IntegerValues.SeventhValue, IntegerValues.EighthValue))
                 {
                     return;

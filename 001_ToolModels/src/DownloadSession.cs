@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+
+namespace Tool.Models
+{
+    /// <summary>
+    /// Caches of the current download run, keyed by URL: fetched temp files and failed requests.
+    /// </summary>
+    internal class DownloadSession
+    {
+        public Dictionary<string, TempFileInfo> Mps { get; set; } = new Dictionary<string, TempFileInfo>();
+        public Dictionary<string, HttpErrorInfo> Ers { get; set; } = new Dictionary<string, HttpErrorInfo>();
+    }
+
+    internal class TempFileInfo
+    {
+        public Guid Id { get; set; }
+        public string Url { get; set; }
+        public string TempPathName { get; set; }
+        public string TempFileName { get; set; }
+        public string ContentType { get; set; }
+        public string FileExtensionName { get; set; }
+        public int FileCustomType { get; set; }
+        public string ResUrl { get; set; }
+        public string FileHeaderName { get; set; }
+    }
+
+    internal class HttpErrorInfo
+    {
+        public Guid Id { get; set; }
+        public string Url { get; set; }
+        public int HttpStatusCode { get; set; }
+    }
+}

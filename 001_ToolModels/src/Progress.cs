@@ -1,0 +1,49 @@
+using System;
+
+namespace Tool.Models
+{
+    /// <summary>
+    /// 进度: a status text, or (Type 1) the state of one download slot.
+    /// </summary>
+    internal class ProgressReport
+    {
+        public string Message { get; set; }
+        public int Type { get; set; }
+        public DownloadProgress Dpm { get; set; }
+    }
+
+    /// <summary>
+    /// Download slot I: A is 0 when the slot is freed, 1 when a download starts, 2 while bytes arrive.
+    /// </summary>
+    internal class DownloadProgress
+    {
+        internal DownloadProgress(int i)
+        {
+            I = i;
+        }
+
+        internal DownloadProgress(int i, string url) : this(i)
+        {
+            A = 1;
+            Url = url;
+        }
+
+        internal DownloadProgress(int i, string url, long v, long total) : this(i, url)
+        {
+            A = 2;
+            V = v;
+            Total = total;
+        }
+
+        public int I { get; set; }
+        public int A { get; set; }
+        public string Url { get; set; }
+        public long V { get; set; }
+        public long Total { get; set; }
+    }
+
+    internal class ReportContext
+    {
+        public Action<ProgressReport> Rt { get; set; }
+    }
+}

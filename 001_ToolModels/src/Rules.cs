@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+
+namespace Tool.Models
+{
+    /// <summary>
+    /// A word list rule: Sl is the mode (0 off, 1 built-in list, 2 user list), Ai marks the built-in list.
+    /// </summary>
+    internal class RuleSet
+    {
+        public int Sl { get; set; }
+        public bool Ai { get; set; }
+        public List<string> List { get; set; }
+    }
+
+    internal class Arr
+    {
+        public string Code { get; set; }
+    }
+
+    internal class UrlMapping
+    {
+        /// <summary>Original text.</summary>
+        public string A { get; set; }
+        /// <summary>Placeholder that stands for it while the text is rewritten.</summary>
+        public string B { get; set; }
+    }
+
+    /// <summary>
+    /// File naming options: Ext is given to a name that has no extension.
+    /// </summary>
+    internal class NameOptions
+    {
+        public string Ext { get; set; }
+    }
+
+    internal enum ProxyScope
+    {
+        Limg,
+        Ldown,
+        Lget,
+        Lpost
+    }
+
+    /// <summary>
+    /// Edition features, listed by value in GlobalState.A24.
+    /// </summary>
+    internal enum ActivationMode
+    {
+        D = 1,
+        Khac = 2
+    }
+
+    /// <summary>
+    /// Kind of a downloaded resource; each kind has its own temp folder.
+    /// </summary>
+    internal enum TempFileType
+    {
+        A,
+        B,
+        C,
+        D,
+        E,
+        F,
+        G,
+        H,
+        Ga = A,
+        Ba = B,
+        Ah = C,
+        Gh = D,
+        Ha = E,
+        Ia = F,
+        Hd = G,
+        Ja = H
+    }
+}

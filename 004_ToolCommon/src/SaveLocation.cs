@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using DwrUtility;
+using Tool.Models;
+
+namespace Tool.Common
+{
+    /// <summary>
+    /// Where the copied site is saved, and the local path and name of each resource.
+    /// </summary>
+    internal class SaveLocation
+    {
+        internal static string GetSaveDirPath()
+        {
+            return (AppConfig.SaveDir ?? "").TrimEndSlash();
+        }
+
+        /// <summary>
+        /// Mends a link that has a scheme-less or backslashed form, e.g. "//a.com/x" or
+        /// "http:\\a.com\x"; true when it changed.
+        /// </summary>
+        internal static bool RepairUrl(string url, out string element)
+        {
+            element = url.Trim().Replace('\\', '/');
+            if (element.StartsWith("//")) element = "http:" + element;
+            return element != url;
+        }
+
+        /// <summary>
+        /// The folder (starting and ending with '/') and file name that the resource at url is saved
+        /// under: the URL's own path, the header's file name when given, or defaultName when the URL
+        /// names no file; fe.Ext is added to a name without extension.
+        /// </summary>
+        internal static void Gpnbu(string url, out string path, out string name, string defaultName, TempFileType type, string headerName, NameOptions fe)
+        {
+            var u = url.ToUr();
+            var p = u == null ? "/" : u.AbsolutePath;
+            var i = p.LastIndexOf('/');
+            path = i < 0 ? "/" : p.Substring(0, i + 1);
+            name = i < 0 ? p : p.Substring(i + 1);
+            if (headerName.HasValue()) name = headerName;
+            if (name.IsWhiteSpace()) name = defaultName;
+            if (fe != null && fe.Ext.HasValue() && Path.GetExtension(name ?? "").IsWhiteSpace()) name += fe.Ext;
+        }
+    }
+}

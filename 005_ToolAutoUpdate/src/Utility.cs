@@ -15,7 +15,7 @@ namespace Tool.AutoUpdate
     {
         internal static bool Decompression(string zipPath, string extractPath,out string msg)
         {
-            extractPath = Path.GetFullPath(extractPath + "\\");
+            extractPath = Path.GetFullPath(extractPath + Path.DirectorySeparatorChar);
             var tempDir = Path.GetFullPath(string.Format(Sts.Gm, extractPath, Guid.NewGuid()));
             if (!Directory.Exists(tempDir))
             {

@@ -10,6 +10,8 @@ namespace Tool.Models
     {
         public Dictionary<string, TempFileInfo> Mps { get; set; } = new Dictionary<string, TempFileInfo>();
         public Dictionary<string, HttpErrorInfo> Ers { get; set; } = new Dictionary<string, HttpErrorInfo>();
+        public System.Threading.CancellationTokenSource Cts { get; set; } = new System.Threading.CancellationTokenSource();
+        public System.Threading.CancellationTokenSource Gts() => Cts;
     }
 
     internal class TempFileInfo

@@ -71,6 +71,8 @@ namespace Tool.Models
 
         public Guid ScriptUrlGuid { get; set; }
 
+        public Guid PageGuid { get; set; }
+
         public string ObjectUrl { get; set; }
 
         public string TempFilePath { get; set; }

@@ -103,6 +103,8 @@ namespace Tool.Models
         public string H9 { get; set; }
         /// <summary>目标语言</summary>
         public string H10 { get; set; }
+        /// <summary>4: pictures too must be on the site's hosts.</summary>
+        public int J1 { get; set; }
         public bool J2 { get; set; }
         public bool J8 { get; set; }
         public string J9 { get; set; }

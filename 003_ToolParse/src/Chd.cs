@@ -1,5 +1,6 @@
 using DwrRestSharp;
 using DwrRestSharp.HtmlSheet;
+using DeviceId;
 using DwrUtility;
 using ExCSS;
 using JWT;
@@ -26,7 +27,7 @@ namespace Tool.Parse
         /// sheets that need another round. It stops when Gc reports nothing is left, when
         /// continueByR becomes false, or when the licence check fails.
         /// </summary>
-        internal static void Gcl(ref D1 dataModel, Func<IOb, Action<D22>, IRestResponse> getRequest, Action<D22> report, Action<List<D9>, Tem> cuh, Dym dym)
+        internal static void Gcl(ref AssetCatalog dataModel, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report, Action<List<LinkResource>, TempFileType> cuh, DownloadSession dym)
         {
             //3.10 获取下载视图
             bool continueByR = true;
@@ -50,7 +51,7 @@ namespace Tool.Parse
                 if (canCont == null)
                 {
                     canCont = true;
-                    if (GlobalState.A10 == Ns.I)
+                    if (GlobalState.A10 == IndexConstants.I)
                     {
                         if (GlobalState.A15)
                         {
@@ -67,9 +68,9 @@ namespace Tool.Parse
                             // Sorting by the SQL Guid form makes the indexes into list fixed for a
                             // given A9 content, whatever order it was stored in.
                             var list = GlobalState.A9.OrderBy(k => k.Id.ToSqlGuid()).ToList();
-                            var sg = list[Ns.E].A;
-                            var jwt = urls[Ns.Q] + list[Ns.U].B;
-                            Rif r = new Dej(new Uk(), new B2(p.McId.ToMd5()[Ns.W + Ns.T])).GetModel<Rif>(sg, jwt);
+                            var sg = list[IndexConstants.E].A;
+                            var jwt = urls[IndexConstants.Q] + list[IndexConstants.U].B;
+                            Rif r = new Dej(new Uk(), new B2(p.McId.ToMd5()[IndexConstants.W + IndexConstants.T])).GetModel<Rif>(sg, jwt);
                             // Continues only when the token's McId matches this device's Y and its
                             // End is later than the stored Ticks; otherwise the check fails.
                             if (!(r.McId == p.McId && r.End > p.Ticks))
@@ -84,31 +85,31 @@ namespace Tool.Parse
                 // marked IsDownload in earlier rounds stay marked.
                 if (canCont == false)
                 {
-                    Loh.Log(Sg.Id);
+                    Logger.Log(Sg.Id);
                     return;
                 }
                 #endregion
             } while (continueByR);
         }
-        private static bool Gc(ref D1 dataModel, Func<IOb, Action<D22>, IRestResponse> getRequest, Action<D22> report, Action<List<D9>, Tem> cuh, Dym dym, ref bool next)
+        private static bool Gc(ref AssetCatalog dataModel, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report, Action<List<LinkResource>, TempFileType> cuh, DownloadSession dym, ref bool next)
         {
             // Only A1 entries with IsDownload false are candidates. An empty set ends the loop
             // through next = false and a true return.
-            var a8 = dataModel.A1.Where(p => p.IsDownload == false).ToList();
+            var a8 = dataModel.LinkItems.Where(p => p.IsDownload == false).ToList();
             if (a8.Count == 0)
             {
                 next = false;
-                Obe.Msg(report, Bk.Fa);
+                CommonExtensions.Msg(report, Bk.Fa);
                 return true;
             }
-            var a8Down = dataModel.A1.Where(p => p.IsDownload == true).ToList();
+            var a8Down = dataModel.LinkItems.Where(p => p.IsDownload == true).ToList();
             // Drops pending entries whose LinkUrl was already downloaded under another entry, so
             // the same URL is not fetched twice.
             var a8Remain = a8.Except(a8Down, p => p.LinkUrl, p => p.LinkUrl).ToList();
             if (a8Remain.Count == 0)
             {
                 next = false;
-                Obe.Msg(report, Bk.Fa);
+                CommonExtensions.Msg(report, Bk.Fa);
                 return true;
             }
             // Marked before fetching so the next round skips them even if a fetch fails.
@@ -116,8 +117,8 @@ namespace Tool.Parse
 
             // ToDict keys on LinkUrl with null mapped to empty, so duplicate URLs collapse into
             // one D9 each.
-            List<D9> linkUrls = a8Remain.ToDict(p => p.LinkUrl ?? "", p => p, true, Scof.ScCss)
-                .Select(g => new D9()
+            List<LinkResource> linkUrls = a8Remain.ToDict(p => p.LinkUrl ?? "", p => p, true, Scof.ScCss)
+                .Select(g => new LinkResource()
                 {
                     LinkUrlGuid = Guid.NewGuid(),
                     ObjectUrl = g.Key,
@@ -125,9 +126,9 @@ namespace Tool.Parse
                     HrefType = g.Value.LinkType
                 }).ToList();
 
-            dataModel.A9.AddRange(linkUrls);
-            Tem typeEnum = Tem.F;
-            int taskCount = Sdc.A();
+            dataModel.ScriptUrlItems.AddRange(linkUrls);
+            TempFileType typeEnum = TempFileType.F;
+            int taskCount = ThreadSettings.A();
             string filePath = typeEnum.ToTempPath();
             var dys = linkUrls.ExpList(dym, report, out var cps);
             // ExpList returns the items still to fetch. Counting the others as done lets the
@@ -135,29 +136,29 @@ namespace Tool.Parse
             int downTotal = linkUrls.Count - dys.Count;
             CancellationTokenSource cts = dym.Gts();
 
-            Func<D9, Action<D22>, IRestResponse> fun = (item, rp) =>
+            Func<LinkResource, Action<ProgressReport>, IRestResponse> fun = (item, rp) =>
             {
                 return Rc(item, getRequest, report);
             };
             dys.RunTaskLimitedBatchProcessing(taskCount, 50, true, item =>
             {
-                item.Dah(filePath, fun, report, Tem.F);
+                item.Dah(filePath, fun, report, TempFileType.F);
             }, items =>
             {
                 cuh(items, typeEnum);
-            }, new TaskMessage<D9>
+            }, new TaskMessage<LinkResource>
             {
                 Start = () =>
                 {
-                    Obe.Msg(report, string.Format(Tw.Ch, downTotal, linkUrls.Count));
+                    CommonExtensions.Msg(report, string.Format(Tw.Ch, downTotal, linkUrls.Count));
                 },
                 Processed = (id, item, s, t) =>
                 {
-                    Obe.Msg(report, $"{Bk.Hi}{downTotal + s}~{downTotal + t}/{linkUrls.Count}：{item.ObjectUrl}");
+                    CommonExtensions.Msg(report, $"{Bk.Hi}{downTotal + s}~{downTotal + t}/{linkUrls.Count}：{item.ObjectUrl}");
                 },
             }, cts);
-            Obe.Msg(report, Ea.Jr);
-            D1 dm = new D1();
+            CommonExtensions.Msg(report, Ea.Jr);
+            AssetCatalog dm = new AssetCatalog();
             // Parses every sheet of the round, including ones skipped as already present, into the
             // local dm. That keeps shared dataModel untouched until the merge below.
             linkUrls.RunTaskLimited(20, (id, item) =>
@@ -168,7 +169,7 @@ namespace Tool.Parse
                     var uri = item.ObjectUrl.ToUr();
                     if (uri != null && Pen.AsSheet(sheet, out StyleSheet doc))
                     {
-                        var param = new D5()
+                        var param = new CssSource()
                         {
                             Guid = item.LinkUrlGuid,
                             Url = item.ObjectUrl,
@@ -178,15 +179,15 @@ namespace Tool.Parse
                         Gu(doc, param, ref dm, Ndf.B);
                     }
                 }
-            }, new TaskMessage<D9>
+            }, new TaskMessage<LinkResource>
             {
                 Processed = (id, item, s, t) =>
                 {
-                    Obe.Msg(report, $"{Bk.Sf}{s}-{t}/{linkUrls.Count} -- {item.FilePath}{item.FileName}");
+                    CommonExtensions.Msg(report, $"{Bk.Sf}{s}-{t}/{linkUrls.Count} -- {item.FilePath}{item.FileName}");
                 },
                 Start = () =>
                 {
-                    Obe.Msg(report, So.Qx);
+                    CommonExtensions.Msg(report, So.Qx);
                 },
             }, cts);
             // Adds only entries that dataModel does not already have with the same key fields. New
@@ -194,20 +195,20 @@ namespace Tool.Parse
             // list.
             lock (Obj)
             {
-                var A1 = dm.A1.Except(dataModel.A1, p => new { p.LinkType, p.LinkHref, p.LinkUrl },
+                var A1 = dm.LinkItems.Except(dataModel.LinkItems, p => new { p.LinkType, p.LinkHref, p.LinkUrl },
                     p => new { p.LinkType, p.LinkHref, p.LinkUrl }).ToList();
-                dataModel.A1.AddRange(A1);
-                var A3 = dm.A3.Except(dataModel.A3, p => new { p.HrefType, p.BgImgHref, p.BgImgUrl },
+                dataModel.LinkItems.AddRange(A1);
+                var A3 = dm.BodyItems.Except(dataModel.BodyItems, p => new { p.HrefType, p.BgImgHref, p.BgImgUrl },
                     p => new { p.HrefType, p.BgImgHref, p.BgImgUrl }).ToList();
-                dataModel.A3.AddRange(A3);
-                var A5 = dm.A5.Except(dataModel.A5, p => new { p.FontHref, p.FontUrl },
+                dataModel.BodyItems.AddRange(A3);
+                var A5 = dm.HeaderItems.Except(dataModel.HeaderItems, p => new { p.FontHref, p.FontUrl },
                     p => new { p.FontHref, p.FontUrl }).ToList();
-                dataModel.A5.AddRange(A5);
+                dataModel.HeaderItems.AddRange(A5);
             }
             // False means this round did work, so Gcl may run another round.
             return false;
         }
-        private static IRestResponse Rc(D9 item, Func<IOb, Action<D22>, IRestResponse> getRequest, Action<D22> report)
+        private static IRestResponse Rc(LinkResource item, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report)
         {
             var response = getRequest(item, report);
             var ft = response.GetFileType();
@@ -227,7 +228,7 @@ namespace Tool.Parse
                     }
                     catch (Exception ex)
                     {
-                        Loh.Log(item.ObjectUrl, ex);
+                        Logger.Log(item.ObjectUrl, ex);
                     }
                 }
                 if (Dcd.D())
@@ -243,30 +244,30 @@ namespace Tool.Parse
         /// Flags in pm choose which of links, background images and fonts are collected. Each list
         /// is appended under the shared lock, because Gu is called from parallel tasks.
         /// </summary>
-        internal static void Gu(StyleSheet doc, D5 param, ref D1 dataModel, Cdp pm)
+        internal static void Gu(StyleSheet doc, CssSource param, ref AssetCatalog dataModel, Cdp pm)
         {
             if (pm.Link)
             {
-                var links = doc.Glu(param);
+                var links = Fcd.Glu(doc, param);
                 lock (Obj)
                 {
-                    dataModel.A1.AddRange(links);
+                    dataModel.LinkItems.AddRange(links);
                 }
             }
             if (pm.BgImg)
             {
-                var bgImags = doc.Gbu(param);
+                var bgImags = Fcd.Gbu(doc, param);
                 lock (Obj)
                 {
-                    dataModel.A3.AddRange(bgImags);
+                    dataModel.BodyItems.AddRange(bgImags);
                 }
             }
             if (pm.Font)
             {
-                var fonts = doc.Gfu(param);
+                var fonts = Fcd.Gfu(doc, param);
                 lock (Obj)
                 {
-                    dataModel.A5.AddRange(fonts);
+                    dataModel.HeaderItems.AddRange(fonts);
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace Tool.Parse
         /// <param name="doc"></param>
         /// <param name="param"></param>
         /// <returns></returns>
-        internal static List<BgImgModel> Gbu(StyleSheet doc, ParamModel param)
+        internal static List<BackgroundImageReference> Gbu(StyleSheet doc, CssSource param)
         {
             // Parsed results come first and regex results from the raw CSS are appended when
             // GlobalState.A19 is set.
@@ -27,20 +27,20 @@ namespace Tool.Parse
             }
             if (bgImg.Count == 0)
             {
-                return new List<BgImgModel>();
+                return new List<BackgroundImageReference>();
             }
 
             // Duplicates are removed before Obe.Efd, and the first occurrence of each entry keeps
             // its position.
-            var resPath = bgImg.Distinct(Scof.ScCss).Where(p => Obe.Efd(p)).ToList();
-            var lst = new List<BgImgModel>();
+            var resPath = bgImg.Distinct(Scof.ScCss).Where(p => CommonExtensions.IsNotExcludedUrl(p)).ToList();
+            var lst = new List<BackgroundImageReference>();
             foreach (var res in resPath)
             {
-                string urlAbs = Obe.Tru(param.Uri,res);
+                string urlAbs = CommonExtensions.ResolveAbsoluteUrl(param.Uri,res);
                 // A reference that Obe.Tru cannot turn into an absolute URL is dropped instead of
                 // being stored with an empty address.
                 if (string.IsNullOrWhiteSpace(urlAbs)) continue;
-                lst.Add(new BgImgModel()
+                lst.Add(new BackgroundImageReference()
                 {
                     BgImgGuid=Guid.NewGuid(),
                     PageGuid = param.Guid,

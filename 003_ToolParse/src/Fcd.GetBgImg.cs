@@ -24,7 +24,7 @@ namespace Tool.Parse
             {
                 if (RandomHelper.New(0, 5) == 1 && GlobalState.A == 0)
                 {
-                    Loh.Log(string.Format(Tw.Jf,string.Format("{0}{1}",Ns.I,Ns.I)));
+                    Logger.Log(string.Format(Tw.Jf,string.Format("{0}{1}",IndexConstants.I,IndexConstants.I)));
                     continue;
                 }
                 GetBgImgNext(rule, ref paths);
@@ -38,7 +38,7 @@ namespace Tool.Parse
             }
             // Obe.Efd filters the combined list, so both the top-level and @media results must
             // pass it.
-            return paths.Where(p => Obe.Efd(p)).ToList();
+            return paths.Where(p => CommonExtensions.IsNotExcludedUrl(p)).ToList();
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace Tool.Parse
                         var bgImg = p.Value;
                         // Each URL goes through Obc.Rq before it is stored. This rule is the same
                         // for all paths in this file.
-                        paths.Add(Obc.Rq(bgImg.ToString()));
+                        paths.Add(ObjectExt.Rq(bgImg.ToString()));
                     }
                 }
                 else if (property.Term is TermList termlst)
@@ -74,7 +74,7 @@ namespace Tool.Parse
 
                     if (cssBgUrlLst.Count > 0)
                     {
-                        paths.AddRange(cssBgUrlLst.Select(url => Obc.Rq(url.ToString())));
+                        paths.AddRange(cssBgUrlLst.Select(url => ObjectExt.Rq(url.ToString())));
                     }
                 }
             }
@@ -105,7 +105,7 @@ namespace Tool.Parse
                             if (term is PrimitiveTerm p && p.PrimitiveType == UnitType.Uri &&
                                 p.Value != null && !((p.Value).ToString().IsWhiteSpace()))
                             {
-                                var cssBgUrl = Obc.Rq(p.Value.ToString());
+                                var cssBgUrl = ObjectExt.Rq(p.Value.ToString());
                                 paths.Add(cssBgUrl);
                                 // Unlike the top-level overload, only the first non-blank Uri term
                                 // of a list is taken. For example, "url(a.png), url(b.png)" inside
@@ -121,7 +121,7 @@ namespace Tool.Parse
                     // Blank URLs are skipped in @media, which the top-level overload does not do.
                     if (!(property?.Term is PrimitiveTerm t) || t.PrimitiveType != UnitType.Uri ||
                         t.Value == null || (t.Value.ToString()).IsWhiteSpace()) continue;
-                    var cssBgImg = Obc.Rq(t.Value.ToString());
+                    var cssBgImg = ObjectExt.Rq(t.Value.ToString());
                     paths.Add(cssBgImg);
                 }
             }

@@ -15,7 +15,7 @@ namespace Tool.Parse
         /// <param name="doc"></param>
         /// <param name="param"></param>
         /// <returns></returns>
-        internal static List<FontModel> Gfu(StyleSheet doc, ParamModel param)
+        internal static List<FontReference> Gfu(StyleSheet doc, CssSource param)
         {
             // Results from the parsed stylesheet come first, and regex matches on the raw CSS are
             // appended after them when GlobalState.A19 is set.
@@ -29,7 +29,7 @@ namespace Tool.Parse
             }
             if (fonts.Count == 0)
             {
-                return new List<FontModel>();
+                return new List<FontReference>();
             }
 
             // Scof.ScCss decides which references count as equal, so the parsed and regex results
@@ -37,17 +37,17 @@ namespace Tool.Parse
             var cssFonts = fonts.Distinct(Scof.ScCss).ToList();
             if (cssFonts.Count == 0)
             {
-                return new List<FontModel>();
+                return new List<FontReference>();
             }
             // Every record gets a fresh Guid, so running this again on the same page yields new
             // FontGuid values. Unlike Gbu, an empty FontUrl is not filtered out.
-            return cssFonts.Where(p => Obe.Efd(p)).Select(href => new FontModel()
+            return cssFonts.Where(p => CommonExtensions.IsNotExcludedUrl(p)).Select(href => new FontReference()
             {
                 FontGuid = Guid.NewGuid(),
                 PageGuid = param.Guid,
                 PageUrl = param.Url,
                 FontHref = href,
-                FontUrl = Obe.Tru(param.Uri,href)
+                FontUrl = CommonExtensions.ResolveAbsoluteUrl(param.Uri,href)
             }).ToList();
         }
     }

@@ -15,7 +15,7 @@ namespace Tool.Parse
         /// <param name="doc"></param>
         /// <param name="param"></param>
         /// <returns></returns>
-        internal static List<LinkModel> Glu(StyleSheet doc, ParamModel param)
+        internal static List<LinkItem> Glu(StyleSheet doc, CssSource param)
         {
             // Import links from the parser come first, then regex matches from param.Css when
             // GlobalState.A19 is set.
@@ -27,17 +27,17 @@ namespace Tool.Parse
             }
             if (links.Count == 0)
             {
-                return new List<LinkModel>();
+                return new List<LinkItem>();
             }
             // No Obe.Efd filter is applied here, unlike fonts and background images.
             var resPath = links.Distinct(Scof.ScCss).ToList();
-            var lst = new List<LinkModel>();
+            var lst = new List<LinkItem>();
             foreach (var res in resPath)
             {
-                string url = Obe.Tru(param.Uri,res);
+                string url = CommonExtensions.ResolveAbsoluteUrl(param.Uri,res);
                 // Imports that do not resolve to an absolute URL are skipped.
                 if (string.IsNullOrWhiteSpace(url)) continue;
-                lst.Add(new LinkModel()
+                lst.Add(new LinkItem()
                 {
                     LinkGuid= Guid.NewGuid(),
                     PageGuid=param.Guid,

@@ -8,8 +8,8 @@ namespace Tool.Parse
 {
     class Fhe
     {
-        static readonly Regex RegexScript = new Regex(Cx.Ip, Co.Sic);
-        static readonly Regex RegexLink = new Regex(Cx.Bm, Co.Sic);
+        static readonly Regex RegexScript = new Regex(Cx.Ip, CommonOptions.Sic);
+        static readonly Regex RegexLink = new Regex(Cx.Bm, CommonOptions.Sic);
         internal static List<HtmlNode> GetComments(HtmlDocument doc)
         {
             List<HtmlNode> list = new List<HtmlNode>();

@@ -19,9 +19,9 @@ namespace Tool.Parse
         /// Returns an empty Jdl when the GlobalState.A19 switch is off or the content is blank. Each link
         /// kind is searched only if its Tol pattern is set.
         /// </summary>
-        internal static Jdl Gu(string content)
+        internal static JsBundle Gu(string content)
         {
-            Jdl links = new Jdl();
+            JsBundle links = new JsBundle();
             //1.5 链接分析 js
             if (!GlobalState.A19)
             {
@@ -33,9 +33,9 @@ namespace Tool.Parse
                 return links;
             }
 
-            if (Tol.Gd != null)
+            if (RuleCache.Quaternary != null)
             {
-                var imgLinks = Hlh.A(content, Tol.Gd, Ele.B);
+                var imgLinks = KeywordLinker.GetKeywordLinks(content, RuleCache.Quaternary, Ele.B);
                 if (imgLinks != null)
                 {
                     // Trailing backslashes are removed because the links come from script strings.
@@ -45,9 +45,9 @@ namespace Tool.Parse
                     links.Picture.AddRange(imgLinkUrls);
                 }
             }
-            if (Tol.Gb != null)
+            if (RuleCache.Secondary != null)
             {
-                var htmlLinks = Hlh.A(content, Tol.Gb, Ele.C);
+                var htmlLinks = KeywordLinker.GetKeywordLinks(content, RuleCache.Secondary, Ele.C);
                 if (htmlLinks != null)
                 {
                     var htmlLinkUrls = htmlLinks.Distinct().Select(link => link.TrimEnd('\\').Trim())
@@ -56,19 +56,19 @@ namespace Tool.Parse
                 }
                 // The extra JSON-style search runs only when Sl is positive. It keeps only the
                 // hits whose B is not already among the plain matches.
-                if (Tol.Gb.Sl > 0)
+                if (RuleCache.Secondary.Sl > 0)
                 {
                     var htmlLinkJsonObjs = Jlrh.A(content, Lte.C);
                     if (htmlLinkJsonObjs.HasRow())
                     {
-                        var htmlLinks1 = htmlLinkJsonObjs.Except(htmlLinks, p => p.B, p => p).ToList();
-                        links.Js1 = htmlLinks1;
+                        var htmlLinks1 = htmlLinkJsonObjs.Except(htmlLinks, p => p.Value, p => p).ToList();
+                        links.JsDetails = htmlLinks1;
                     }
                 }
             }
-            if (Tol.Gc != null)
+            if (RuleCache.Tertiary != null)
             {
-                var cssLinks = Hlh.A(content, Tol.Gc, Ele.D);
+                var cssLinks = KeywordLinker.GetKeywordLinks(content, RuleCache.Tertiary, Ele.D);
                 if (cssLinks != null)
                 {
                     var cssLinkUrls = cssLinks.Distinct().Select(link => link.TrimEnd('\\').Trim())
@@ -76,21 +76,21 @@ namespace Tool.Parse
                     links.Css.AddRange(cssLinkUrls);
                 }
             }
-            if (Tol.Ga != null)
+            if (RuleCache.Primary != null)
             {
-                var aLinks = Hlh.A(content, Tol.Ga, Ele.A);
+                var aLinks = KeywordLinker.GetKeywordLinks(content, RuleCache.Primary, Ele.A);
                 if (aLinks != null)
                 {
                     var aLinkUrls = aLinks.Distinct().Select(link => link.TrimEnd('\\').Trim())
                         .OrderByDescending(p => p.Length).ToList();
                     links.Page.AddRange(aLinkUrls);
                 }
-                if (Tol.Ga.Sl > 0)
+                if (RuleCache.Primary.Sl > 0)
                 {
                     var aLinkJsonObjs = Hlrh.A(content, Lte.A);
                     if (aLinkJsonObjs.HasRow())
                     {
-                        var aLinks1 = aLinkJsonObjs.Except(aLinks, p => p.B, p => p).ToList();
+                        var aLinks1 = aLinkJsonObjs.Except(aLinks, p => p.Value, p => p).ToList();
                         links.Page1 = aLinks1;
                     }
                 }
@@ -101,7 +101,7 @@ namespace Tool.Parse
         /// A, B, C and D each append to a different Jds list. Null or empty links leave data
         /// unchanged.
         /// </summary>
-        internal static void A(D11 param, List<string> links, ref Jds data)
+        internal static void A(ScriptResource param, List<string> links, ref JsBundleByKind data)
         {
             if (links == null || links.Count == 0)
             {
@@ -109,7 +109,7 @@ namespace Tool.Parse
             }
             GetValue(param, data.Js, links);
         }
-        internal static void B(D11 param, List<string> links, ref Jds data)
+        internal static void B(ScriptResource param, List<string> links, ref JsBundleByKind data)
         {
             if (links == null || links.Count == 0)
             {
@@ -117,7 +117,7 @@ namespace Tool.Parse
             }
             GetValue(param, data.Picture, links);
         }
-        internal static void C(D11 param, List<string> links, ref Jds data)
+        internal static void C(ScriptResource param, List<string> links, ref JsBundleByKind data)
         {
             if (links == null || links.Count == 0)
             {
@@ -125,7 +125,7 @@ namespace Tool.Parse
             }
             GetValue(param, data.Css, links);
         }
-        internal static void D(D11 param, List<string> links, ref Jds data)
+        internal static void D(ScriptResource param, List<string> links, ref JsBundleByKind data)
         {
             if (links == null || links.Count == 0)
             {
@@ -133,7 +133,7 @@ namespace Tool.Parse
             }
             GetValue(param, data.Page, links);
         }
-        private static void GetValue(D11 param, List<Jdlm> data, List<string> links)
+        private static void GetValue(ScriptResource param, List<LinkReference> data, List<string> links)
         {
             // Links are resolved against the page URL, not the script URL. An unparsable page URL
             // adds nothing.
@@ -142,16 +142,16 @@ namespace Tool.Parse
             {
                 return;
             }
-            List<Jdlm> list = new List<Jdlm>();
+            List<LinkReference> list = new List<LinkReference>();
             foreach (var item in links)
             {
-                string str = item.Es();
-                string newUrl = uri.Tru(str);
+                string str = item.UnescapeUnicodeSequences();
+                string newUrl = uri.ResolveAbsoluteUrl(str);
                 // A link is skipped when it resolves to blank, or when Euhr.A rejects the script
                 // URL. In that second case, every link of the call is dropped.
-                if (!newUrl.IsWhiteSpace() && !Euhr.A(param.ObjectUrl))
+                if (!newUrl.IsWhiteSpace() && !UrlExclusionRules.A(param.ObjectUrl))
                 {
-                    list.Add(new Jdlm()
+                    list.Add(new LinkReference()
                     {
                         PageGuid = param.PageGuid,
                         PageUrl = param.PageUrl,

@@ -20,10 +20,10 @@ namespace Tool.Parse
         /// Appends links found by the configured regex rules to haLists. It does nothing when no
         /// rules are loaded, and it never clears existing entries.
         /// </summary>
-        internal static void GetPageRegexLink(bool isAllDomain, D3 param, bool useExclusion, bool userInclude,
-           ref List<D7> haLists)
+        internal static void GetPageRegexLink(bool isAllDomain, PageSource param, bool useExclusion, bool userInclude,
+           ref List<PageItem> haLists)
         {
-            var list = Rlk.P1;
+            var list = RuleSetLoader.Primary;
             if (list == null)
             {
                 return;
@@ -46,10 +46,10 @@ namespace Tool.Parse
         /// Returns false with a null list when the pattern has no match, or when no match survives
         /// filtering. Callers must only read list when true is returned.
         /// </summary>
-        private static bool GetPageRegexLinkDetail(D3 param, D4R item, bool isAllDomain, bool useExclusion,
-            bool userInclude, out List<D7> list)
+        private static bool GetPageRegexLinkDetail(PageSource param, RegexReplacer item, bool isAllDomain, bool useExclusion,
+            bool userInclude, out List<PageItem> list)
         {
-            var matches = item.Reg.Matches(param.Html);
+            var matches = item.Reg.Matches(param.Markup);
 
             if (matches.Count == 0)
             {
@@ -57,7 +57,7 @@ namespace Tool.Parse
                 return false;
             }
 
-            list = new List<D7>();
+            list = new List<PageItem>();
 
             foreach (Match match in matches)
             {
@@ -84,10 +84,10 @@ namespace Tool.Parse
         /// newText and link receive the same value from the only caller, so PageHyperLinkDeal holds
         /// the expanded, undecoded text, while toUrl comes from the decoded form.
         /// </summary>
-        private static bool GetPageRegexLinkDetailNext(D3 param, D4R item, string newText, string regValue,
-            out D7 md, bool isAllDomain, bool useExclusion, bool userInclude, string link)
+        private static bool GetPageRegexLinkDetailNext(PageSource param, RegexReplacer item, string newText, string regValue,
+            out PageItem md, bool isAllDomain, bool useExclusion, bool userInclude, string link)
         {
-            var newUrl = Obe.Es(newText ?? "");
+            var newUrl = CommonExtensions.UnescapeUnicodeSequences(newText ?? "");
 
             if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, newUrl, out var toUrl, false,
                 out string toRealUrl))
@@ -104,7 +104,7 @@ namespace Tool.Parse
 
             // This tests the current page's URL, not the extracted link, so when it holds, every
             // match found on this page is dropped.
-            if (Euhr.A(param.Url))
+            if (UrlExclusionRules.A(param.Url))
             {
                 md = null;
                 return false;
@@ -112,7 +112,7 @@ namespace Tool.Parse
 
             // PageType 3 marks regex-rule links. PageHyperLinkToUrlReal is always null here, even
             // when GetToUrl filled toRealUrl.
-            md = new D7
+            md = new PageItem
             {
                 PageHyperLinkGuid = System.Guid.NewGuid(),
                 PageGuid = param.Guid,
@@ -132,9 +132,9 @@ namespace Tool.Parse
         /// Adds file links found by selector rules to A16. It does nothing when no selector rules
         /// are loaded.
         /// </summary>
-        internal static void GetFileQueryLink(D3 param, ref D1 dataModel)
+        internal static void GetFileQueryLink(PageSource param, ref AssetCatalog dataModel)
         {
-            var querySelectorLink = Qlk.B;
+            var querySelectorLink = AttributeRuleLoader.Rules;
             if (querySelectorLink == null)
             {
                 return;
@@ -148,7 +148,7 @@ namespace Tool.Parse
             }
         }
 
-        private static void GetFileQueryLinkDetail(D3 param, D4I querySelector, ref D1 dataModel)
+        private static void GetFileQueryLinkDetail(PageSource param, ElementSelector querySelector, ref AssetCatalog dataModel)
         {
             var allNodes = param.Doc.QuerySelectorAll(querySelector.Selector);
 
@@ -168,9 +168,9 @@ namespace Tool.Parse
                         // With replacement pairs, each pair is applied to the original text on its
                         // own, giving one candidate per pair rather than one text with all pairs
                         // applied.
-                        if (querySelector.Rpe.HasRow())
+                        if (querySelector.ReplacePairs.HasRow())
                         {
-                            foreach (var dm in querySelector.Rpe)
+                            foreach (var dm in querySelector.ReplacePairs)
                             {
                                 var replaceText = text.Replace(dm.Key, dm.Value);
                                 GetFileQueryLinkDetailNext(param, querySelector, dataModel, replaceText);
@@ -185,14 +185,14 @@ namespace Tool.Parse
             }
         }
 
-        private static void GetFileQueryLinkDetailNext(D3 param, D4I querySelector, D1 dataModel, string text)
+        private static void GetFileQueryLinkDetailNext(PageSource param, ElementSelector querySelector, AssetCatalog dataModel, string text)
         {
             // Pre and End wrap the attribute value before resolution, and the wrapped text is what
             // gets stored as FileHref.
-            var newText = querySelector.Pre + text + querySelector.End;
+            var newText = querySelector.PrefixText + text + querySelector.End;
             // A base href, when the page has one, takes priority over the response URI for
             // resolving relative addresses. This order is used everywhere in this class.
-            var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, newText);
+            var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, newText);
 
             if (string.IsNullOrWhiteSpace(toUrl))
             {
@@ -201,7 +201,7 @@ namespace Tool.Parse
 
             // FileType 2 marks selector-rule files. FileType 1 marks pattern matches from
             // GetFileMatchLink.
-            dataModel.A16.Add(new D20A
+            dataModel.FileItems.Add(new FileReference
             {
                 FileGuid = System.Guid.NewGuid(),
                 PageGuid = param.Guid,
@@ -216,7 +216,7 @@ namespace Tool.Parse
         /// 得到基础地址，如果有的话，例如１９２．１６８．１．１／xxx/dd/iigg.lic 没有扩展名就可能需要加上默认
         /// </summary>
         /// <param name="param"></param>
-        internal static void SetBaseHref(ref D3 param)
+        internal static void SetBaseHref(ref PageSource param)
         {
             // Without a parsed document or a response URI there is nothing to resolve against, so
             // BaseUrl keeps its current value.
@@ -235,7 +235,7 @@ namespace Tool.Parse
 
             // The base value is resolved against the response URI, so a relative base href also
             // works. A value that fails to parse leaves BaseUrl unchanged.
-            if (Obe.TryParseUri(param.ResUri, baseNode.Value, out var uri))
+            if (CommonExtensions.TryParseUri(param.ResUri, baseNode.Value, out var uri))
             {
                 param.BaseUrl = uri;
             }
@@ -263,18 +263,18 @@ namespace Tool.Parse
         /// <param name="irha">是否将实体直接写入数据库属性中</param>
         /// <param name="useExclusion">使用排除特征码</param>
         /// <param name="userInclude">使用包含特征码</param>
-        internal static List<D7> GetHyperLinkUrl(bool isAllDomain, D3 param, bool useExclusion, bool userInclude,
+        internal static List<PageItem> GetHyperLinkUrl(bool isAllDomain, PageSource param, bool useExclusion, bool userInclude,
             bool irha)
         {
             // The base href must be set before any extractor runs. Otherwise relative links
             // resolve against the response URI instead.
             SetBaseHref(ref param);
 
-            var haLists = new List<D7>();
+            var haLists = new List<PageItem>();
 
-            if (E.B3 != null && E.B3.Count > 0)
+            if (LinkRules.B3 != null && LinkRules.B3.Count > 0)
             {
-                foreach (var querySelector in E.B3)
+                foreach (var querySelector in LinkRules.B3)
                 {
                     // Selector-based anchor links are added first, then pattern matches, then
                     // regex-rule matches. Duplicates across the three passes are not removed here.
@@ -288,7 +288,7 @@ namespace Tool.Parse
                     {
                         IsRegistered = true;
 
-                        if (GlobalState.A10 == Ns.I)
+                        if (GlobalState.A10 == IndexConstants.I)
                         {
                             if (GlobalState.A15)
                             {
@@ -306,10 +306,10 @@ namespace Tool.Parse
                                 // pick the same entries whatever order A9 arrives in. The list
                                 // must hold more than Ns.Q and Ns.I entries, or the indexing
                                 // throws.
-                                var guids = GlobalState.A9.OrderBy(p => Obe.ToSqlGui(p.Id)).ToList();
-                                var X1 = guids[Ns.Q].A;
-                                var X2 = md5X[Ns.E + Ns.Q] +
-                                         guids[Ns.I].B;
+                                var guids = GlobalState.A9.OrderBy(p => CommonExtensions.ToSqlGui(p.Id)).ToList();
+                                var X1 = guids[IndexConstants.Q].A;
+                                var X2 = md5X[IndexConstants.E + IndexConstants.Q] +
+                                         guids[IndexConstants.I].B;
                                 //软件会议授权是否过期
                                 var jm = new Dej(new En(), new C3());
                                 var m2 = jm.GetModel<Rif>(X1, X2);
@@ -325,7 +325,7 @@ namespace Tool.Parse
 
                         if (IsRegistered == false)
                         {
-                            Loh.Log(Sg.Em);
+                            Logger.Log(Sg.Em);
                             // A failed check stops the loop over the remaining selectors, but
                             // links already gathered by the first selector stay in haLists, and
                             // the pattern and regex passes below still run.
@@ -348,43 +348,43 @@ namespace Tool.Parse
         /// Runs only when GlobalState.A19 is set and the Tol.Ga pattern is loaded. Matches are collected
         /// into a separate list and appended in one step.
         /// </summary>
-        private static void GetPageMatchLink(bool isAllDomain, D3 param, bool useExclusion, bool userInclude,
-            ref List<D7> haLists)
+        private static void GetPageMatchLink(bool isAllDomain, PageSource param, bool useExclusion, bool userInclude,
+            ref List<PageItem> haLists)
         {
             if (!GlobalState.A19)
             {
                 return;
             }
 
-            if (Tol.Ga == null)
+            if (RuleCache.Primary == null)
             {
                 return;
             }
 
-            var hrefs = Hlh.A(param.Html, Tol.Ga, Ele.Te);
+            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Primary, Ele.Te);
 
             if (hrefs == null || hrefs.Count == 0)
             {
                 return;
             }
 
-            var nextLists = new List<D7>();
+            var nextLists = new List<PageItem>();
 
             foreach (var href in hrefs)
             {
-                var decodeHref = Obe.Es(href);
+                var decodeHref = CommonExtensions.UnescapeUnicodeSequences(href);
 
                 // A link is skipped when it fails the address filters, or when the current page's
                 // URL satisfies Euhr.A.
                 if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, decodeHref, out var toUrl, false,
-                    out string toRealUrl) || Euhr.A(param.Url))
+                    out string toRealUrl) || UrlExclusionRules.A(param.Url))
                 {
                     continue;
                 }
 
                 // PageType 2 marks pattern-matched links. PageHyperLink keeps the raw match, not
                 // the decoded text.
-                var md = new D7
+                var md = new PageItem
                 {
                     PageHyperLinkGuid = System.Guid.NewGuid(),
                     PageGuid = param.Guid,
@@ -402,8 +402,8 @@ namespace Tool.Parse
             haLists.AddRange(nextLists);
         }
 
-        private static void GetHyperLinkUrlDetail(bool isAllDomain, D3 param, D4A querySelector,
-            ref List<D7> haLists, bool useExclusion, bool userInclude, bool irha)
+        private static void GetHyperLinkUrlDetail(bool isAllDomain, PageSource param, AttributeSelector querySelector,
+            ref List<PageItem> haLists, bool useExclusion, bool userInclude, bool irha)
         {
             var allNodes = param.Doc.QuerySelectorAll(querySelector.Selector);
 
@@ -419,7 +419,7 @@ namespace Tool.Parse
                 {
                     var text = attr.Value;
                     //这里如果是a标签并且有js前缀不提取 20210513
-                    if (E.G4.Exists(p => text.IsStartsWith(p)))
+                    if (LinkRules.G4.Exists(p => text.IsStartsWith(p)))
                     {
                         continue;
                     }
@@ -429,7 +429,7 @@ namespace Tool.Parse
                     var isIf = querySelector.Selector == Ss.Xw;
                     //这里可以以返回bool值true保留连接进入下一步
                     if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, text, out var toUrl,
-                        isIf, out string toRealUrl) || Euhr.A(param.Url))
+                        isIf, out string toRealUrl) || UrlExclusionRules.A(param.Url))
                     {
                         continue;
                     }
@@ -441,12 +441,12 @@ namespace Tool.Parse
                     {
                         if (!Hrs.C)
                         {
-                            Loh.Log(string.Format(Tw.Jf, $"{Ns.I}{Ns.O}"));
+                            Logger.Log(string.Format(Tw.Jf, $"{IndexConstants.I}{IndexConstants.O}"));
                             return;
                         }
                     }
 
-                    var md = new D7
+                    var md = new PageItem
                     {
                         PageHyperLinkGuid = System.Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -474,12 +474,12 @@ namespace Tool.Parse
         /// <summary>
         /// 得到可以请求的URL
         /// </summary>
-        private static bool GetToUrl(bool isAllDomain, D3 param, bool useExclusion, bool userInclude, string value,
+        private static bool GetToUrl(bool isAllDomain, PageSource param, bool useExclusion, bool userInclude, string value,
             out string toUrl, bool isIframe, out string toRealUrl)
         {
             // toRealUrl is cleared first, so it stays null on every false return.
             toRealUrl = null;
-            toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, value);
+            toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, value);
             if (string.IsNullOrWhiteSpace(toUrl))
             {
                 return false;
@@ -487,16 +487,16 @@ namespace Tool.Parse
 
             // Unless all domains are allowed, a link must either pass Obe.Mht or look like a file;
             // iframes bypass this test.
-            if (!isAllDomain && !isIframe && !Obe.Mht(toUrl) && !Obe.IsFileByUrl(toUrl))
+            if (!isAllDomain && !isIframe && !CommonExtensions.MatchesHostPattern(toUrl) && !CommonExtensions.IsFileByUrl(toUrl))
             {
                 return false;
             }
 
             // Exclusion or inclusion lists are applied only when the flag is on and the list has
             // entries. An empty list never filters.
-            var exclusion = useExclusion && E.E5.HasRow();
-            var include = userInclude && E.A2.HasRow();
-            if (!Cms.Exi(toUrl, exclusion, include))
+            var exclusion = useExclusion && LinkRules.E5.HasRow();
+            var include = userInclude && LinkRules.A2.HasRow();
+            if (!CmsService.Exi(toUrl, exclusion, include))
             {
                 return false;
             }
@@ -510,13 +510,13 @@ namespace Tool.Parse
         /// Images are collected from selector attributes, then pattern matches, then regex rules,
         /// all into A4.
         /// </summary>
-        internal static void GetPictureUrl(D3 param, ref D1 dataModel)
+        internal static void GetPictureUrl(PageSource param, ref AssetCatalog dataModel)
         {
             SetBaseHref(ref param);
 
-            if (E.B4 != null && E.B4.Count > 0)
+            if (LinkRules.B4 != null && LinkRules.B4.Count > 0)
             {
-                foreach (var querySelector in E.B4)
+                foreach (var querySelector in LinkRules.B4)
                 {
                     GetPictureUrlDetail(param, querySelector, ref dataModel);
                 }
@@ -528,14 +528,14 @@ namespace Tool.Parse
             GetPictureRegexLink(param, ref dataModel);
         }
 
-        private static void GetPictureRegexLink(D3 param, ref D1 dataModel)
+        private static void GetPictureRegexLink(PageSource param, ref AssetCatalog dataModel)
         {
             if (!GlobalState.A19)
             {
                 return;
             }
 
-            var list = Rlk.P4;
+            var list = RuleSetLoader.Secondary;
             if (list == null)
             {
                 return;
@@ -546,7 +546,7 @@ namespace Tool.Parse
             var tmpIds = new List<KeyValue>();
             foreach (var item in list)
             {
-                var matches = item.Reg.Matches(param.Html);
+                var matches = item.Reg.Matches(param.Markup);
 
                 foreach (Match match in matches)
                 {
@@ -570,9 +570,9 @@ namespace Tool.Parse
             {
                 var newValue = item.Value;
 
-                var newText = Obe.Es(newValue);
+                var newText = CommonExtensions.UnescapeUnicodeSequences(newValue);
 
-                var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, newText);
+                var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, newText);
 
                 if (string.IsNullOrWhiteSpace(toUrl))
                 {
@@ -580,9 +580,9 @@ namespace Tool.Parse
                 }
 
                 // A URL containing any A3 fragment is dropped. An empty A3 disables this test.
-                if (E.A3.Count > 0)
+                if (LinkRules.A3.Count > 0)
                 {
-                    if (E.A3.Exists(p => toUrl.IsContain(p)))
+                    if (LinkRules.A3.Exists(p => toUrl.IsContain(p)))
                     {
                         continue;
                     }
@@ -592,7 +592,7 @@ namespace Tool.Parse
                 {
                     // PicutureType 5 marks regex-rule images, 3 marks pattern matches, 1 marks
                     // selector attributes, and 2 marks srcset entries.
-                    dataModel.A4.Add(new D16
+                    dataModel.PictureItems.Add(new PictureReference
                     {
                         PictureGuid = System.Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -607,19 +607,19 @@ namespace Tool.Parse
             }
         }
 
-        private static void GetPictureMatchLink(D3 param, ref D1 dataModel)
+        private static void GetPictureMatchLink(PageSource param, ref AssetCatalog dataModel)
         {
             if (!GlobalState.A19)
             {
                 return;
             }
 
-            if (Tol.Gd == null)
+            if (RuleCache.Quaternary == null)
             {
                 return;
             }
 
-            var hrefs = Hlh.A(param.Html, Tol.Gd, Ele.Ea);
+            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Quaternary, Ele.Ea);
 
             if (hrefs == null || hrefs.Count == 0)
             {
@@ -628,18 +628,18 @@ namespace Tool.Parse
 
             foreach (var href in hrefs)
             {
-                var decodeHref = Obe.Es(href);
+                var decodeHref = CommonExtensions.UnescapeUnicodeSequences(href);
 
-                var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, decodeHref);
+                var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, decodeHref);
 
                 if (string.IsNullOrWhiteSpace(toUrl))
                 {
                     continue;
                 }
 
-                if (E.A3.Count > 0)
+                if (LinkRules.A3.Count > 0)
                 {
-                    if (E.A3.Exists(p => toUrl.IsContain(p)))
+                    if (LinkRules.A3.Exists(p => toUrl.IsContain(p)))
                     {
                         continue;
                     }
@@ -647,7 +647,7 @@ namespace Tool.Parse
 
                 if (IsPictureUrlAccepted(toUrl))
                 {
-                    dataModel.A4.Add(new D16
+                    dataModel.PictureItems.Add(new PictureReference
                     {
                         PictureGuid = System.Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -661,7 +661,7 @@ namespace Tool.Parse
             }
         }
 
-        private static void GetPictureUrlDetail(D3 param, D4A querySelector, ref D1 dataModel)
+        private static void GetPictureUrlDetail(PageSource param, AttributeSelector querySelector, ref AssetCatalog dataModel)
         {
             var allNodes = param.Doc.QuerySelectorAll(querySelector.Selector);
 
@@ -681,27 +681,27 @@ namespace Tool.Parse
                     var text = attr.Value;
 
                     //处理img标签的srcset属性，分段显示处理,这里暂时跳过不处理
-                    if (Obe.IsMl(text))
+                    if (CommonExtensions.IsSkippedUrl(text))
                     {
                         continue;
                     }
 
                     //处理img标签的base64转换
-                    if (!Obe.Efd(text))
+                    if (!CommonExtensions.IsNotExcludedUrl(text))
                     {
                         continue;
                     }
 
-                    toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, text);
+                    toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
                     if (string.IsNullOrWhiteSpace(toUrl))
                     {
                         continue;
                     }
 
-                    if (E.A3.Count > 0)
+                    if (LinkRules.A3.Count > 0)
                     {
-                        if (E.A3.Exists(p => toUrl.IsContain(p)))
+                        if (LinkRules.A3.Exists(p => toUrl.IsContain(p)))
                         {
                             continue;
                         }
@@ -709,7 +709,7 @@ namespace Tool.Parse
 
                     if (IsPictureUrlAccepted(toUrl))//20211222 去掉扩展名判断
                     {
-                        dataModel.A4.Add(new D16
+                        dataModel.PictureItems.Add(new PictureReference
                         {
                             PictureGuid = System.Guid.NewGuid(),
                             PageGuid = param.Guid,
@@ -731,15 +731,15 @@ namespace Tool.Parse
         {
             // Only when Ind.C.J1 is 4 must images pass the same Obe.Mht test as page links. Every
             // other mode accepts all images.
-            if (Ind.C.J1 == 4)
+            if (AppConfig.C.J1 == 4)
             {
-                return Obe.Mht(u);
+                return CommonExtensions.MatchesHostPattern(u);
             }
 
             return true;
         }
 
-        internal static void GetPictureUrlSrcset(D3 param, ref D1 dataModel)
+        internal static void GetPictureUrlSrcset(PageSource param, ref AssetCatalog dataModel)
         {
             if (!GlobalState.A19)
             {
@@ -749,9 +749,9 @@ namespace Tool.Parse
             SetBaseHref(ref param);
 
             //获取Srcset链接地址 https://www.qq.com/# 20200421
-            if (E.B5 != null && E.B5.Count > 0)
+            if (LinkRules.B5 != null && LinkRules.B5.Count > 0)
             {
-                foreach (var querySelector in E.B5)
+                foreach (var querySelector in LinkRules.B5)
                 {
                     GetPictureUrlDetailSrcset(param, querySelector, ref dataModel);
                 }
@@ -790,7 +790,7 @@ namespace Tool.Parse
             return listUrls;
         }
 
-        private static void GetPictureUrlDetailSrcset(D3 param, D4A querySelector, ref D1 dataModel)
+        private static void GetPictureUrlDetailSrcset(PageSource param, AttributeSelector querySelector, ref AssetCatalog dataModel)
         {
             var allNodes = param.Doc.QuerySelectorAll(querySelector.Selector);
 
@@ -810,7 +810,7 @@ namespace Tool.Parse
                     var text = attr.Value;
 
                     //srcset="/Images/sh/loading.gif,  /Images/sh/mobiles.jpg 320w,  /Images/sh/tablet.jpg 580w ,/Images/sh/pc.jpg 640w"
-                    if (!Obe.IsMl(text))
+                    if (!CommonExtensions.IsSkippedUrl(text))
                     {
                         var listUrls = GetPictureUrlDetailSrcsetList(text);
 
@@ -832,15 +832,15 @@ namespace Tool.Parse
                                         continue;
                                     }
 
-                                    toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, v);
+                                    toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, v);
                                     if (string.IsNullOrWhiteSpace(toUrl))
                                     {
                                         continue;
                                     }
 
-                                    if (E.A3.Count > 0)
+                                    if (LinkRules.A3.Count > 0)
                                     {
-                                        if (E.A3.Exists(p => toUrl.IsContain(p)))
+                                        if (LinkRules.A3.Exists(p => toUrl.IsContain(p)))
                                         {
                                             continue;
                                         }
@@ -848,7 +848,7 @@ namespace Tool.Parse
 
                                     if (IsPictureUrlAccepted(toUrl))
                                     {
-                                        dataModel.A4.Add(new D16
+                                        dataModel.PictureItems.Add(new PictureReference
                                         {
                                             PictureGuid = System.Guid.NewGuid(),
                                             PageGuid = param.Guid,
@@ -868,7 +868,7 @@ namespace Tool.Parse
         }
 
         //特殊处理CSS样式中的背景链接地址
-        internal static List<string> GetCssDocUrl(D3 param, ref D1 dataModel, Cdp pm)
+        internal static List<string> GetCssDocUrl(PageSource param, ref AssetCatalog dataModel, Cdp pm)
         {
             var cssList = new List<string>();
             var outCssList = new List<string>();
@@ -881,7 +881,7 @@ namespace Tool.Parse
             if (cdStyleNodes.HasRow())
             {
                 //获取CSS文本块
-                var cssTextList = cdStyleNodes.Select(p => p.InnerText).Where(p => !p.IsWhiteSpace()).Distinct(Co.Sc)
+                var cssTextList = cdStyleNodes.Select(p => p.InnerText).Where(p => !p.IsWhiteSpace()).Distinct(CommonOptions.Sc)
                     .ToList();
                 outCssList.AddRange(cssTextList);
                 cssList.AddRange(cssTextList);
@@ -897,7 +897,7 @@ namespace Tool.Parse
                 //获取CSS文本块
                 var cssTextList = attrStyleNodes
                     .Select(p => p.Attributes.FirstOrDefault(g => g.Name == Cx.Ey)?.Value)
-                    .Where(p => !p.IsWhiteSpace()).Distinct(Co.Sc).ToList();
+                    .Where(p => !p.IsWhiteSpace()).Distinct(CommonOptions.Sc).ToList();
 
                 //保存到输出变量中，不会出现占位符情况
                 outCssList.AddRange(cssTextList);
@@ -915,7 +915,7 @@ namespace Tool.Parse
 
             if (Pen.AsSheet(text, out var sheet))
             {
-                var md = new D5
+                var md = new CssSource
                 {
                     Guid = param.Guid,
                     Url = param.Url,
@@ -929,13 +929,13 @@ namespace Tool.Parse
             return outCssList;
         }
 
-        internal static void GetScriptUrl(D3 param, ref D1 dataModel)
+        internal static void GetScriptUrl(PageSource param, ref AssetCatalog dataModel)
         {
             SetBaseHref(ref param);
 
-            if (E.C1 != null && E.C1.Count > 0)
+            if (LinkRules.C1 != null && LinkRules.C1.Count > 0)
             {
-                foreach (var querySelector in E.C1)
+                foreach (var querySelector in LinkRules.C1)
                 {
                     GetScriptUrlDetail(param, querySelector, ref dataModel);
                 }
@@ -950,19 +950,19 @@ namespace Tool.Parse
             GetJsMatchLink(param, ref dataModel);
         }
 
-        private static void GetJsMatchLink(D3 param, ref D1 dataModel)
+        private static void GetJsMatchLink(PageSource param, ref AssetCatalog dataModel)
         {
             if (!GlobalState.A19)
             {
                 return;
             }
 
-            if (Tol.Gb == null)
+            if (RuleCache.Secondary == null)
             {
                 return;
             }
 
-            var hrefs = Hlh.A(param.Html, Tol.Gb, Ele.Et);
+            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Secondary, Ele.Et);
 
             if (hrefs == null || hrefs.Count == 0)
             {
@@ -971,17 +971,17 @@ namespace Tool.Parse
 
             foreach (var href in hrefs)
             {
-                var decodeHref = Obe.Es(href);
-                var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, decodeHref);
+                var decodeHref = CommonExtensions.UnescapeUnicodeSequences(href);
+                var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, decodeHref);
 
                 // Unlike page links, scripts are tested with Euhr.A on the resolved script URL
                 // itself.
-                if (string.IsNullOrWhiteSpace(toUrl) || Euhr.A(toUrl))
+                if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
                 {
                     continue;
                 }
 
-                var md = new D10
+                var md = new ScriptReference
                 {
                     ScriptGuid = System.Guid.NewGuid(),
                     PageGuid = param.Guid,
@@ -995,11 +995,11 @@ namespace Tool.Parse
 
                 // HrefType 1 marks tag attributes, 2 marks scripts found in comments, and 3 marks
                 // pattern matches.
-                dataModel.A2.Add(md);
+                dataModel.ScriptItems.Add(md);
             }
         }
 
-        private static void GetScriptUrlDetail(D3 param, D4A querySelector, ref D1 dataModel)
+        private static void GetScriptUrlDetail(PageSource param, AttributeSelector querySelector, ref AssetCatalog dataModel)
         {
             var allNodes = param.Doc.QuerySelectorAll(querySelector.Selector);
 
@@ -1014,14 +1014,14 @@ namespace Tool.Parse
                 if (attr != null)
                 {
                     var text = attr.Value;
-                    var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, text);
+                    var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
-                    if (string.IsNullOrWhiteSpace(toUrl) || Euhr.A(toUrl))
+                    if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
                     {
                         continue;
                     }
 
-                    var md = new D10
+                    var md = new ScriptReference
                     {
                         ScriptGuid = System.Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -1033,31 +1033,31 @@ namespace Tool.Parse
                         IsDownload = false
                     };
 
-                    dataModel.A2.Add(md);
+                    dataModel.ScriptItems.Add(md);
                 }
             }
         }
 
-        private static void GetCommentScriptUrlDetail(D3 param, ref D1 dataModel)
+        private static void GetCommentScriptUrlDetail(PageSource param, ref AssetCatalog dataModel)
         {
             //这里只到第一层IWebElement
-            var htmlNodes = param.Doc.GetComments();
+            var htmlNodes = Fhe.GetComments(param.Doc);
 
             foreach (var node in htmlNodes)
             {
                 // Only script sources written inside comments are read. The comment node itself is
                 // stored so the caller can rewrite it.
-                var scriptList = node.InnerHtml.GetCommentScriptSrc();
+                var scriptList = Fhe.GetCommentScriptSrc(node.InnerHtml);
                 foreach (var text in scriptList)
                 {
-                    var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, text);
+                    var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
-                    if (string.IsNullOrWhiteSpace(toUrl) || Euhr.A(toUrl))
+                    if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
                     {
                         continue;
                     }
 
-                    var md = new D10
+                    var md = new ScriptReference
                     {
                         ScriptGuid = System.Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -1069,12 +1069,12 @@ namespace Tool.Parse
                         IsDownload = false
                     };
 
-                    dataModel.A2.Add(md);
+                    dataModel.ScriptItems.Add(md);
                 }
             }
         }
 
-        internal static void GetLinkUrl(D3 param, ref D1 dataModel)
+        internal static void GetLinkUrl(PageSource param, ref AssetCatalog dataModel)
         {
             SetBaseHref(ref param);
 
@@ -1095,18 +1095,18 @@ namespace Tool.Parse
                         {
                             // The preload check runs only when GlobalState.A19 is set. Otherwise every link
                             // is stored as not preloaded.
-                            isPre = Cmp.Ipl(node);
+                            isPre = CmpHelper.Ipl(node);
                         }
 
                         var text = attr.Value;
-                        var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, text);
+                        var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
-                        if (string.IsNullOrWhiteSpace(toUrl) || Euhr.A(toUrl))
+                        if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
                         {
                             continue;
                         }
 
-                        var md = new D8
+                        var md = new LinkItem
                         {
                             LinkGuid = System.Guid.NewGuid(),
                             PageGuid = param.Guid,
@@ -1121,7 +1121,7 @@ namespace Tool.Parse
 
                         // LinkType 1 marks tag attributes, 2 marks links found in comments, and 3
                         // marks pattern matches.
-                        dataModel.A1.Add(md);
+                        dataModel.LinkItems.Add(md);
                     }
                 }
             }
@@ -1136,19 +1136,19 @@ namespace Tool.Parse
             GetCssMatchLink(param, ref dataModel);
         }
 
-        private static void GetCssMatchLink(D3 param, ref D1 dataModel)
+        private static void GetCssMatchLink(PageSource param, ref AssetCatalog dataModel)
         {
             if (!GlobalState.A19)
             {
                 return;
             }
 
-            if (Tol.Gc == null)
+            if (RuleCache.Tertiary == null)
             {
                 return;
             }
 
-            var hrefs = Hlh.A(param.Html, Tol.Gc, Ele.Ed);
+            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Tertiary, Ele.Ed);
 
             if (hrefs == null || hrefs.Count == 0)
             {
@@ -1157,16 +1157,16 @@ namespace Tool.Parse
 
             foreach (var href in hrefs)
             {
-                var decodeHref = Obe.Es(href);
+                var decodeHref = CommonExtensions.UnescapeUnicodeSequences(href);
 
-                var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, decodeHref);
+                var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, decodeHref);
 
-                if (string.IsNullOrWhiteSpace(toUrl) || Euhr.A(toUrl))
+                if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
                 {
                     continue;
                 }
 
-                dataModel.A1.Add(new D8
+                dataModel.LinkItems.Add(new LinkItem
                 {
                     LinkGuid = System.Guid.NewGuid(),
                     PageGuid = param.Guid,
@@ -1180,24 +1180,24 @@ namespace Tool.Parse
             }
         }
 
-        private static void GetCommentLinkUrl(D3 param, D1 dataModel)
+        private static void GetCommentLinkUrl(PageSource param, AssetCatalog dataModel)
         {
             //这里只到第一层IWebElement
-            var htmlNodes = param.Doc.GetComments();
+            var htmlNodes = Fhe.GetComments(param.Doc);
 
             foreach (var node in htmlNodes)
             {
-                var linkSrcList = node.InnerHtml.GetCommentLinkHref();
+                var linkSrcList = Fhe.GetCommentLinkHref(node.InnerHtml);
                 foreach (var text in linkSrcList)
                 {
-                    var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, text);
+                    var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
-                    if (string.IsNullOrWhiteSpace(toUrl) || Euhr.A(toUrl))
+                    if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
                     {
                         continue;
                     }
 
-                    var md = new D8
+                    var md = new LinkItem
                     {
                         LinkGuid = System.Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -1209,12 +1209,12 @@ namespace Tool.Parse
                         IsDownload = false
                     };
 
-                    dataModel.A1.Add(md);
+                    dataModel.LinkItems.Add(md);
                 }
             }
         }
 
-        internal static void GetFlashUrl(D3 param, ref D1 dataModel)
+        internal static void GetFlashUrl(PageSource param, ref AssetCatalog dataModel)
         {
             SetBaseHref(ref param);
 
@@ -1231,7 +1231,7 @@ namespace Tool.Parse
                 if (attr != null)
                 {
                     var text = attr.Value;
-                    var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, text);
+                    var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
                     // Flash URLs are not tested with Euhr.A, unlike scripts and stylesheets.
                     if (string.IsNullOrWhiteSpace(toUrl))
@@ -1239,7 +1239,7 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    var md = new D14
+                    var md = new FlashReference
                     {
                         FlashGuid = System.Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -1249,12 +1249,12 @@ namespace Tool.Parse
                         HtmlAttribute = attr
                     };
 
-                    dataModel.A6.Add(md);
+                    dataModel.MetaItems.Add(md);
                 }
             }
         }
 
-        internal static void GetFileUrl(D3 param, ref D1 dataModel)
+        internal static void GetFileUrl(PageSource param, ref AssetCatalog dataModel)
         {
             SetBaseHref(ref param);
 
@@ -1265,19 +1265,19 @@ namespace Tool.Parse
         /// Runs only when GlobalState.A19 is set and the Tol.Ge pattern is loaded. It adds no filtering
         /// beyond a non-empty resolved URL.
         /// </summary>
-        internal static void GetFileMatchLink(D3 param, ref D1 dataModel)
+        internal static void GetFileMatchLink(PageSource param, ref AssetCatalog dataModel)
         {
             if (!GlobalState.A19)
             {
                 return;
             }
 
-            if (Tol.Ge == null)
+            if (RuleCache.Quinary == null)
             {
                 return;
             }
 
-            var hrefs = Hlh.A(param.Html, Tol.Ge, Ele.Gr);
+            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Quinary, Ele.Gr);
 
             if (hrefs == null || hrefs.Count == 0)
             {
@@ -1286,16 +1286,16 @@ namespace Tool.Parse
 
             foreach (var href in hrefs)
             {
-                var decodeHref = Obe.Es(href);
+                var decodeHref = CommonExtensions.UnescapeUnicodeSequences(href);
 
-                var toUrl = Obe.Tru(param.BaseUrl ?? param.ResUri, decodeHref);
+                var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, decodeHref);
 
                 if (string.IsNullOrWhiteSpace(toUrl))
                 {
                     continue;
                 }
 
-                dataModel.A16.Add(new D20A
+                dataModel.FileItems.Add(new FileReference
                 {
                     FileGuid = System.Guid.NewGuid(),
                     PageGuid = param.Guid,

@@ -25,7 +25,7 @@ namespace Tool.Parse
             // The six patterns are joined with "|", so a match from any one of them counts as a
             // url() fragment.
             List<string> regStr=new List<string>(){Ss.Tm,Ss.Ic,Ss.Pc,Ss.My,Ss.Gk,Ss.Wu};
-            UrlRegex = new Regex(regStr.ToStr("|"), Co.Sic);
+            UrlRegex = new Regex(regStr.ToStr("|"), CommonOptions.Sic);
             return UrlRegex;
         }
 
@@ -38,7 +38,7 @@ namespace Tool.Parse
             if (UrlContentRegex != null) return UrlContentRegex;
             // The inner patterns pull one or more URL bodies out of each fragment found by R1.
             var regStr = new List<string>() { Ss.Rn, Ss.Cu, Ss.Ly };
-            UrlContentRegex = new Regex(regStr.ToStr("|"), Co.Sic);
+            UrlContentRegex = new Regex(regStr.ToStr("|"), CommonOptions.Sic);
             return UrlContentRegex;
         }
         /// <summary>
@@ -62,7 +62,7 @@ namespace Tool.Parse
             }
             // The Obe.Efd filter matches the one used on parsed background images, so regex
             // results follow the same rule.
-            return paths.Where(p => Obe.Efd(p)).ToList();
+            return paths.Where(p => CommonExtensions.IsNotExcludedUrl(p)).ToList();
         }
 
         /// <summary>

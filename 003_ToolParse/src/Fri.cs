@@ -20,7 +20,7 @@ namespace Tool.Parse
             if (ImportRegex != null) return ImportRegex;
             // R1 finds whole @import statements, and Giln then decides which inner pattern applies
             // to each one.
-            ImportRegex = new Regex(Ss.Xo, Co.Sic);
+            ImportRegex = new Regex(Ss.Xo, CommonOptions.Sic);
             return ImportRegex;
         }
 
@@ -33,7 +33,7 @@ namespace Tool.Parse
         internal static Regex R2A()
         {
             if (ImportUrlRegex != null) return ImportUrlRegex;
-            ImportUrlRegex = new Regex(Ss.Pz, Co.Sic);
+            ImportUrlRegex = new Regex(Ss.Pz, CommonOptions.Sic);
             return ImportUrlRegex;
         }
         private static Regex ImportStringRegex { get; set; }
@@ -47,7 +47,7 @@ namespace Tool.Parse
             if (ImportStringRegex != null) return ImportStringRegex;
             var regStr = new List<string>() { Ss.Lx, Ss.To };
             // The two string-form patterns are joined, so either quoted form is matched.
-            ImportStringRegex = new Regex(string.Join("|", regStr), Co.Sic);
+            ImportStringRegex = new Regex(string.Join("|", regStr), CommonOptions.Sic);
             return ImportStringRegex;
         }
 

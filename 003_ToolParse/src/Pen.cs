@@ -6,7 +6,7 @@ namespace Tool.Parse
     internal static class Pen
     {
         private static readonly System.Text.RegularExpressions.Regex RegCss =
-            new System.Text.RegularExpressions.Regex(Common.Zz.Uj, Common.Co.Sic);
+            new System.Text.RegularExpressions.Regex(Common.Zz.Uj, Common.CommonOptions.Sic);
 
         /// <summary>
         /// 去除css字符串中的空白

@@ -12,31 +12,31 @@ namespace Tool.Parse
         /// Builds one result per page; each enabled step appends its links to the same result
         /// through ref, so the steps below add up.
         /// </summary>
-        internal static D1 GetPageUrl(D60 model)
+        internal static AssetCatalog GetPageUrl(CrawlItem model)
         {
-            var result = new D1();
+            var result = new AssetCatalog();
             if (!Ndf.G.IsDf) return result;
 
             // 不是html，返回空
             if (model.FileCustomType != 1) return result;
 
-            var html = Obe.ReadHtmlSheet(model);
+            var html = CommonExtensions.ReadHtmlSheet(model);
             if (string.IsNullOrWhiteSpace(html)) return result;
 
             HtmlDocument doc;
             {
-                doc = Obe.AsHtmlDocument(html);
+                doc = CommonExtensions.AsHtmlDocument(html);
                 // A page that cannot be turned into an HtmlDocument gives an empty result rather
                 // than an error.
                 if (doc == null) return result;
             }
-            var page = new D3
+            var page = new PageSource
             {
                 Doc = doc,
-                Html = html,
+                Markup = html,
                 Guid = model.PageGuid,
                 Url = model.ObjectUrl,
-                ResUri = Obe.ToBothUri(model.ResUrl, model.ObjectUrl)
+                ResUri = CommonExtensions.ToBothUri(model.ResUrl, model.ObjectUrl)
             };
             var settings = Ndf.G;
             if (settings.A2)
@@ -62,7 +62,7 @@ namespace Tool.Parse
             if (IsLicensed == null)
             {
                 IsLicensed = true;
-                if (GlobalState.A10 == Ns.I)
+                if (GlobalState.A10 == IndexConstants.I)
                 {
                     if (GlobalState.A15)
                     {
@@ -79,9 +79,9 @@ namespace Tool.Parse
                         // Keys are sorted by Id so the fixed indexes below pick the same entries
                         // whatever order GlobalState.A9 arrives in.
                         var keys = GlobalState.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
-                        var token = keys[Ns.O].A;
-                        var secret = parts[Ns.T] + keys[Ns.T].B;
-                        var license = new Dej(new Fg(user.McId.ToMd()[Ns.R] % (Ns.I + Ns.W)), new F6()).GetModel<Rif>(token, secret);
+                        var token = keys[IndexConstants.O].A;
+                        var secret = parts[IndexConstants.T] + keys[IndexConstants.T].B;
+                        var license = new Dej(new Fg(user.McId.ToMd5Hash()[IndexConstants.R] % (IndexConstants.I + IndexConstants.W)), new F6()).GetModel<Rif>(token, secret);
                         // The licence fails if it names another machine or its End is at or before
                         // the user's Ticks.
                         if (license.McId != user.McId || license.End <= user.Ticks)
@@ -90,7 +90,7 @@ namespace Tool.Parse
                 }
                 if (IsLicensed == false)
                 {
-                    Loh.Log(Sg.Hw, null);
+                    Logger.Log(Sg.Hw, null);
                     // On failure only link, script and picture URLs gathered so far are returned;
                     // embeds, downloads and CSS URLs are skipped.
                     return result;

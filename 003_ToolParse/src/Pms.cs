@@ -15,7 +15,7 @@ namespace Tool.Parse
         /// Returns the sheet text in every case. data is null when the sheet is blank or cannot be
         /// parsed, so callers must check it before use.
         /// </summary>
-        internal static string Inc(D9 obj, out D1 data)
+        internal static string Inc(LinkResource obj, out AssetCatalog data)
         {
             data = null;
             string sheet = obj.ReadSheet();
@@ -29,8 +29,8 @@ namespace Tool.Parse
                 return sheet;
             }
 
-            data = new D1();
-            var param = new D5()
+            data = new AssetCatalog();
+            var param = new CssSource()
             {
                 Guid = obj.Guid,
                 Url = obj.ObjectUrl,
@@ -77,7 +77,7 @@ namespace Tool.Parse
                 // Keeps these HTML-related members out of LiteDB documents for D7 and the types
                 // below. This mapping is on BsonMapper.Global, so it must run before those types
                 // are first stored.
-                BsonMapper.Global.Entity<D7>()
+                BsonMapper.Global.Entity<PageItem>()
                 .Ignore(m => m.HtmlAttribute)
                 .Ignore(p => p.PageHyperLink);
             }
@@ -89,7 +89,7 @@ namespace Tool.Parse
         {
             try
             {
-                BsonMapper.Global.Entity<D8>()
+                BsonMapper.Global.Entity<LinkItem>()
                 .Ignore(m => m.HtmlAttribute)
                 .Ignore(p => p.HtmlNode);
             }
@@ -101,7 +101,7 @@ namespace Tool.Parse
         {
             try
             {
-                BsonMapper.Global.Entity<D10>()
+                BsonMapper.Global.Entity<ScriptReference>()
                 .Ignore(m => m.HtmlAttribute)
                 .Ignore(p => p.HtmlNode);
             }
@@ -113,7 +113,7 @@ namespace Tool.Parse
         {
             try
             {
-                BsonMapper.Global.Entity<D14>()
+                BsonMapper.Global.Entity<FlashReference>()
                 .Ignore(m => m.HtmlAttribute);
             }
             catch (Exception ex)
@@ -124,7 +124,7 @@ namespace Tool.Parse
         {
             try
             {
-                BsonMapper.Global.Entity<D16>()
+                BsonMapper.Global.Entity<PictureReference>()
                 .Ignore(m => m.HtmlAttribute);
             }
             catch (Exception ex)

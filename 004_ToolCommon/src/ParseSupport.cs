@@ -1,0 +1,173 @@
+using System;
+using System.IO;
+using System.Linq;
+using DwrUtility;
+using HtmlAgilityPack;
+using JWT;
+using JWT.Algorithms;
+using JWT.Serializers;
+using RestSharp;
+using Tool.Models;
+
+namespace Tool.Common
+{
+    /// <summary>
+    /// Fixed numbers of the licence checks and limits (Ns in Tool.Parse): the keyboard row, Q=1 ... O=9, P=10.
+    /// </summary>
+    internal class IndexConstants
+    {
+        internal const int Q = 1;
+        internal const int W = 2;
+        internal const int E = 3;
+        internal const int R = 4;
+        internal const int T = 5;
+        internal const int Y = 6;
+        internal const int U = 7;
+        internal const int I = 8;
+        internal const int O = 9;
+        internal const int P = 10;
+    }
+
+    /// <summary>Tag and attribute names and the encoding name the parsers compare with.</summary>
+    internal class Go
+    {
+        internal const string Wh = "src";
+        internal const string Gp = "href";
+        internal const string Fv = "base";
+        internal const string Xy = "utf-8";
+    }
+
+    /// <summary>Patterns of the CSS and page parsers.</summary>
+    internal class Ss
+    {
+        // url() fragments: double, single and no quotes, image-set() entries and the filter src= form.
+        internal const string Tm = @"url\(\s*""[^""]*""\s*\)";
+        internal const string Ic = @"url\(\s*'[^']*'\s*\)";
+        internal const string Pc = @"url\(\s*[^'""\s\)][^\)]*\)";
+        internal const string My = @"image-set\(\s*""[^""]*""";
+        internal const string Gk = @"image-set\(\s*'[^']*'";
+        internal const string Wu = @"src\s*=\s*['""][^'""]+['""]";
+        // The address inside a fragment, quotes kept for Oms.Crq to strip.
+        internal const string Rn = @"(?<=url\(\s*)[^\)]+(?=\))";
+        internal const string Cu = @"(?<=image-set\(\s*)(""[^""]*""|'[^']*')";
+        internal const string Ly = @"(?<=src\s*=\s*)(""[^""]*""|'[^']*')";
+        internal const string Hm = @"url\([^\)]*\)";
+        internal const string Mz = @"(?<=url\(\s*)[^\)]+(?=\))";
+        // @import url("a.css"); or @import "a.css";
+        internal const string Xo = @"@import\s[^;]*;?";
+        internal const string Ek = "url(";
+        internal const string Pz = @"(?<=url\(\s*)[^\)]+(?=\))";
+        internal const string Lx = @"""[^""]+""";
+        internal const string To = @"'[^']+'";
+        internal const string Xw = "iframe[src]";
+        // One srcset entry: an address and its descriptor, up to the next comma.
+        internal const string Zk = @"[^,\s][^,]*";
+    }
+
+    internal class Zz
+    {
+        // Comments and line breaks in a style sheet.
+        internal const string Uj = @"/\*.*?\*/|[\r\n\t]+";
+    }
+
+    /// <summary>Comparers of the link lists.</summary>
+    internal class Scof
+    {
+        internal static readonly StringComparer ScCss = StringComparer.OrdinalIgnoreCase;
+    }
+
+    /// <summary>Integrity state that the anti-tamper checks read; nothing in the present code sets it.</summary>
+    internal class Hrs
+    {
+        internal static bool C { get; set; }
+    }
+
+    internal class ThreadSettings
+    {
+        /// <summary>Downloads run at the same time.</summary>
+        internal static int A() => 10;
+    }
+
+    internal static class CmpHelper
+    {
+        /// <summary>A link tag that preloads its resource.</summary>
+        internal static bool Ipl(HtmlNode node)
+        {
+            return node.GetAttributeValue("rel", "").IsContains("preload");
+        }
+    }
+
+    internal static class CmsService
+    {
+        /// <summary>False when the URL holds an exclude string (LinkRules.E5) or, with include on, none of the include strings (LinkRules.A2).</summary>
+        internal static bool Exi(string u, bool exclusion, bool include)
+        {
+            if (exclusion && LinkRules.E5.Exists(p => u.IsContains(p))) return false;
+            if (include && !LinkRules.A2.Exists(p => u.IsContains(p))) return false;
+            return true;
+        }
+
+        /// <summary>Fetches item through fun and saves its body under filePath in the data folder.</summary>
+        internal static void Dah<T>(this T item, string filePath, Func<T, Action<ProgressReport>, IRestResponse> fun, Action<ProgressReport> report, TempFileType type) where T : IDownloadable
+        {
+            var r = fun(item, report);
+            item.IsDown = true;
+            if (r == null) return;
+            item.HttpStatusCode = (int)r.StatusCode;
+            item.ContentType = r.ContentType;
+            item.ResUrl = r.ResponseUri?.AbsoluteUri;
+            if (!r.IsSuccessful || r.RawBytes == null) return;
+            var ext = item.ObjectUrl.GetUrlExtension();
+            var name = Guid.NewGuid().ToString("N") + ext;
+            Directory.CreateDirectory(GlobalState.D5 + filePath);
+            File.WriteAllBytes(GlobalState.D5 + filePath + "/" + name, r.RawBytes);
+            item.TempFilePath = filePath + "/";
+            item.TempFileName = name;
+            item.FileExtensionName = ext;
+        }
+    }
+
+    /// <summary>Licence token payload.</summary>
+    internal class Rif
+    {
+        public string McId { get; set; }
+        public long End { get; set; }
+    }
+
+    /// <summary>Reads a signed (HS256) licence token with the given serializer and encoder.</summary>
+    internal class Dej
+    {
+        private readonly IJsonSerializer _serializer;
+        private readonly IBase64UrlEncoder _encoder;
+
+        internal Dej(IJsonSerializer serializer, IBase64UrlEncoder encoder)
+        {
+            _serializer = serializer;
+            _encoder = encoder;
+        }
+
+        internal T GetModel<T>(string token, string key)
+        {
+            var decoder = new JwtDecoder(_serializer, new JwtValidator(_serializer, new UtcDateTimeProvider()), _encoder, new HMACSHA256Algorithm());
+            return decoder.DecodeToObject<T>(token, key, true);
+        }
+    }
+
+    // The serializers and encoders the licence checks pass to Dej; their arguments are not used.
+    internal class En : IJsonSerializer
+    {
+        private readonly JsonNetSerializer _s = new JsonNetSerializer();
+        public string Serialize(object obj) => _s.Serialize(obj);
+        public object Deserialize(Type type, string json) => _s.Deserialize(type, json);
+    }
+    internal class Uk : En { }
+    internal class Fg : En { internal Fg(int n) { } }
+    internal class C3 : IBase64UrlEncoder
+    {
+        private readonly JwtBase64UrlEncoder _e = new JwtBase64UrlEncoder();
+        public string Encode(byte[] input) => _e.Encode(input);
+        public byte[] Decode(string input) => _e.Decode(input);
+    }
+    internal class F6 : C3 { }
+    internal class B2 : C3 { internal B2(char c) { } }
+}

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using RestSharp;
+using Tool.Common;
+using Tool.Models;
+using Tool.Parse;
+using Xunit;
+
+namespace Tool.Tests
+{
+    [Collection("state")]
+    public class ParseTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "parse" + Guid.NewGuid().ToString("N")) + "/";
+        private readonly string _d5 = GlobalState.D5;
+
+        private const string Sheet = "@charset \"utf-8\";\n@import url(\"base.css\");\n@import \"/print.css\";\n@import \"\";\n" +
+            "body { background: url(../img/bg.png) no-repeat; color: red }\n" +
+            ".x { background-image: url('a.png'), url(b.png) }\n" +
+            "@media screen { .m { background: url(\"m.png\") } }\n" +
+            "@supports (display: grid) { .s { background: url(s.png) } }\n" +
+            "@font-face { font-family: f; src: url(f.woff2) format(\"woff2\"), url(\"/fonts/f.ttf\") }\n";
+
+        public ParseTests()
+        {
+            Directory.CreateDirectory(_dir);
+            GlobalState.D5 = _dir;
+            // The anti-tamper check skips a random style rule unless this state is set.
+            GlobalState.A = 1;
+        }
+
+        public void Dispose()
+        {
+            GlobalState.D5 = _d5;
+            GlobalState.A = 0;
+            GlobalState.A19 = false;
+            Directory.Delete(_dir, true);
+        }
+
+        private AssetCatalog ParseSheet(string css)
+        {
+            File.WriteAllText(_dir + "site.css", css);
+            Pms.Inc(new LinkResource { ObjectUrl = "http://a.com/css/site.css", TempFilePath = "", TempFileName = "site.css" }, out var data);
+            return data;
+        }
+
+        [Fact]
+        public void StyleSheetGivesImportsBackgroundImagesAndFonts()
+        {
+            var data = ParseSheet(Sheet);
+            Assert.Equal(new[] { "http://a.com/css/base.css", "http://a.com/print.css" }, data.LinkItems.Select(p => p.LinkUrl));
+            Assert.All(data.LinkItems, p => Assert.Equal(4, p.LinkType));
+            Assert.Equal(new[] { "http://a.com/img/bg.png", "http://a.com/css/a.png", "http://a.com/css/b.png", "http://a.com/css/m.png" },
+                data.BodyItems.Select(p => p.BgImgUrl));
+            Assert.Equal(new[] { "http://a.com/css/f.woff2", "http://a.com/fonts/f.ttf" }, data.HeaderItems.Select(p => p.FontUrl));
+        }
+
+        [Fact]
+        public void RegisteredRunAlsoSearchesTheSheetText()
+        {
+            // Rules the parser does not read (@supports) are found only by the registered text search.
+            Assert.DoesNotContain(ParseSheet(Sheet).BodyItems, p => p.BgImgHref == "s.png");
+            GlobalState.A19 = true;
+            var data = ParseSheet(Sheet);
+            Assert.Contains(data.BodyItems, p => p.BgImgUrl == "http://a.com/css/s.png");
+            Assert.Equal(2, data.LinkItems.Count);
+            Assert.Contains(data.HeaderItems, p => p.FontUrl == "http://a.com/fonts/f.ttf");
+        }
+
+        [Fact]
+        public void FollowsImportedSheetsRoundByRound()
+        {
+            var sheets = new Dictionary<string, string>
+            {
+                ["http://a.com/css/site.css"] = "@import \"base.css\"; .a { background: url(a.png) }",
+                ["http://a.com/css/base.css"] = "@import \"site.css\"; @font-face { src: url(f.woff) }",
+            };
+            var fetched = new List<string>();
+            var model = new AssetCatalog();
+            model.LinkItems.Add(new LinkItem { LinkUrl = "http://a.com/css/site.css", PageUrl = "http://a.com/", LinkType = 1 });
+            Chd.Gcl(ref model, (item, rp) =>
+            {
+                lock (fetched) fetched.Add(item.ObjectUrl);
+                return new RestResponse
+                {
+                    StatusCode = HttpStatusCode.OK, ResponseStatus = ResponseStatus.Completed, ContentType = "text/css",
+                    Content = sheets[item.ObjectUrl], RawBytes = Encoding.UTF8.GetBytes(sheets[item.ObjectUrl])
+                };
+            }, r => { }, (items, t) => { }, new DownloadSession());
+            // base.css imports site.css again: it is not fetched twice.
+            Assert.Equal(new[] { "http://a.com/css/site.css", "http://a.com/css/base.css" }, fetched);
+            Assert.Equal(new[] { "http://a.com/css/a.png" }, model.BodyItems.Select(p => p.BgImgUrl));
+            Assert.Equal(new[] { "http://a.com/css/f.woff" }, model.HeaderItems.Select(p => p.FontUrl));
+        }
+    }
+}

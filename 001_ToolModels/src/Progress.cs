@@ -45,5 +45,6 @@ namespace Tool.Models
     internal class ReportContext
     {
         public Action<ProgressReport> Rt { get; set; }
+        public System.Threading.CancellationTokenSource Cts { get; set; }
     }
 }

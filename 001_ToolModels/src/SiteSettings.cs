@@ -73,6 +73,9 @@ namespace Tool.Models
         public string E22 { get; set; }
         public string E23 { get; set; }
         public bool E24 { get; set; }
+        /// <summary>Per-domain rows (E26, HtmlMetaOverrides.ParseRows format) are on.</summary>
+        public bool E25 { get; set; }
+        public string E26 { get; set; }
         public bool E27 { get; set; }
         public bool E30 { get; set; }
         public string E31 { get; set; }

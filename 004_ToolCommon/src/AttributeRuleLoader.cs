@@ -10,7 +10,7 @@ namespace Tool.Common
     /// </summary>
     internal class AttributeRuleLoader
     {
-        private static List<AttributeRule> Items { get; set; }
+        private static List<ElementSelector> Items { get; set; }
 
         internal static void Configure(SiteSettings m)
         {
@@ -39,14 +39,14 @@ namespace Tool.Common
                 rs
                 .Select(p =>
                 {
-                    AttributeRule i =
-                        new AttributeRule
+                    ElementSelector i =
+                        new ElementSelector
                         {
                             Selector =
                                 p.A + "[" + p.B + "]",
                             Attribute =
                                 p.B,
-                            Pre =
+                            PrefixText =
                                 p.C,
                             End =
                                 p.D
@@ -63,7 +63,7 @@ namespace Tool.Common
                         if (ps.Count >
                             0)
                         {
-                            i.Rpe =
+                            i.ReplacePairs =
                                 ps
                                 .Select(g => new KeyValue(p.E, g))
                                 .ToList();
@@ -75,7 +75,7 @@ namespace Tool.Common
                 .ToList();
         }
 
-        internal static List<AttributeRule> Rules =>
+        internal static List<ElementSelector> Rules =>
             Items;
     }
 }

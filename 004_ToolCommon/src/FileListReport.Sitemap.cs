@@ -138,7 +138,7 @@ namespace Tool.Common
         /// Writes whatever Prepare left behind. Each step is skipped when its field is null.
         /// </summary>
         internal static void Export(
-            List<FileItem> list,
+            List<IDownloadable> list,
             ReportContext rpt)
         {
             string dirPath =
@@ -170,7 +170,7 @@ namespace Tool.Common
         /// files go through the batching path.
         /// </summary>
         private static void WriteSitemaps(
-            List<FileItem> rs,
+            List<IDownloadable> rs,
             string dir,
             int num,
             string dm)
@@ -253,7 +253,7 @@ namespace Tool.Common
         /// mark.
         /// </summary>
         private static void WriteUrlSet(
-            List<FileItem> list,
+            List<IDownloadable> list,
             string dt,
             string ph,
             string dm)

@@ -57,7 +57,7 @@ namespace Tool.Common
                 }
                 // Compares one character of the MD5 hash of Gmi.A with a one-character substring
                 // of the A9 entry at SeventhValue, ordered by Id.ToSqlGui().
-                char[] chars = CommonExtensions.ToMd5Hash(Gmi.A).ToCharArray();
+                char[] chars = CommonExtensions.ToMd5Hash(GlobalState.A7).ToCharArray();
                 if (!(GlobalState.A9.OrderBy(p => p.Id.ToSqlGui()).ToList()[IntegerValues.SeventhValue].B.Substring(IntegerValues.EighthValue, IntegerValues.EighthValue) == chars[IntegerValues.ThirdValue].ToString()))
                 {
                     return null;

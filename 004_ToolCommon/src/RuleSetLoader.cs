@@ -12,9 +12,9 @@ namespace Tool.Common
     /// </summary>
     internal class RuleSetLoader
     {
-        private static List<RegexRule> PrimaryRules { get; set; }
+        private static List<RegexReplacer> PrimaryRules { get; set; }
 
-        private static List<RegexRule> SecondaryRules { get; set; }
+        private static List<RegexReplacer> SecondaryRules { get; set; }
 
         internal static void Configure(SiteSettings m)
         {
@@ -50,7 +50,7 @@ namespace Tool.Common
                 Filter(rs, 4);
         }
 
-        private static List<RegexRule> Filter(
+        private static List<RegexReplacer> Filter(
             List<RuleRecord> list,
             int n)
         {
@@ -61,7 +61,7 @@ namespace Tool.Common
                 .Where(p => p
                     .B ==
                         n)
-                .Select(p => new RegexRule
+                .Select(p => new RegexReplacer
                 {
                     Reg =
                         new Regex(p.A),
@@ -80,10 +80,10 @@ namespace Tool.Common
             return null;
         }
 
-        internal static List<RegexRule> Primary =>
+        internal static List<RegexReplacer> Primary =>
             PrimaryRules;
 
-        internal static List<RegexRule> Secondary =>
+        internal static List<RegexReplacer> Secondary =>
             SecondaryRules;
     }
 }

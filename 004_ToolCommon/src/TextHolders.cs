@@ -66,6 +66,7 @@ namespace Tool.Common
         internal static string CatalogText02 => "CatalogStrings.CatalogText02";
         internal static string CatalogText03 => "CatalogStrings.CatalogText03";
         internal static string CatalogText04 => "CatalogStrings.CatalogText04";
+        internal static string CatalogText05 => "CatalogStrings.CatalogText05";
         internal static string CatalogText06 => "CatalogStrings.CatalogText06";
         internal static string CatalogText07 => "CatalogStrings.CatalogText07";
         internal static string CatalogText08 => "CatalogStrings.CatalogText08";
@@ -471,5 +472,46 @@ namespace Tool.Common
         /// Stand-in for the hidden-text decoder: returns a placeholder built from its arguments.
         /// </summary>
         internal static string T(this int[] table, int a, int b) => $"T({a},{b})";
+    }
+
+    /// <summary>
+    /// Stand-in for a holder of hidden text: each member returns its own qualified name.
+    /// </summary>
+    internal class Egug
+    {
+        internal static string CachedText => "Egug.CachedText";
+    }
+
+    /// <summary>
+    /// Stand-in for a holder of hidden text: each member returns its own qualified name.
+    /// </summary>
+    internal class Vief
+    {
+        internal static string Text => "Vief.Text";
+    }
+
+    /// <summary>
+    /// Stand-in for a holder of hidden text: each member returns its own qualified name.
+    /// </summary>
+    internal class Husc
+    {
+        internal static string Text => "Husc.Text";
+    }
+
+    /// <summary>
+    /// Stand-in for a holder of hidden text: each member returns its own qualified name.
+    /// </summary>
+    internal class Bgas
+    {
+        internal static string Text => "Bgas.Text";
+    }
+
+    /// <summary>
+    /// Stand-in for the program's resource texts (not in the first commit): each member returns its own qualified name.
+    /// </summary>
+    internal class Resx
+    {
+        internal static string ExcUrlPre => "Resx.ExcUrlPre";
+        internal static string ExcUrlMatch => "Resx.ExcUrlMatch";
     }
 }

@@ -81,7 +81,7 @@ namespace Tool.Common
             if (!DwrUtility
                 .ObjectExt
                 .IsContains(
-                    AppSettings
+                    GlobalState
                     .A9
                     .OrderBy(
                         p => p

@@ -27,5 +27,13 @@ namespace Tool.Common
                                .Where(p => p.HasValue() && p.IsStartsWith("//") == false).ToList());
         }
 
+        /// <summary>
+        /// True when url starts with an excluded prefix or matches an excluded wildcard pattern.
+        /// </summary>
+        internal static bool A(string url)
+        {
+            return url.HasValue() && (GetExcludedPrefixes().Exists(p => url.IsStartsWith(p)) || GetExcludedPatterns().Exists(p => url.IsMatchWildcard(p)));
+        }
+
     }
 }

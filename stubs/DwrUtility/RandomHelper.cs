@@ -17,5 +17,13 @@ namespace DwrUtility.Randoms
                 return Rnd.Next(min, max);
             }
         }
+
+        /// <summary>
+        /// A random number from 0 up to but not including max.
+        /// </summary>
+        public static int New(int max)
+        {
+            return New(0, max);
+        }
     }
 }

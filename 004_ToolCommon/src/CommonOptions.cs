@@ -19,7 +19,7 @@ namespace Tool.Common
         internal const int FifthValue = 5;
         internal const int SixthValue = 6;
         internal const int SeventhValue = 7;
-        internal const int EighthValue = 8;
+        internal const int EighthValue = 1;
         internal const int NinthValue = 9;
         internal const int TenthValue = 10;
     }

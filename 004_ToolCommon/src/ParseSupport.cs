@@ -23,7 +23,7 @@ namespace Tool.Common
         internal const int T = 5;
         internal const int Y = 6;
         internal const int U = 7;
-        internal const int I = 8;
+        internal const int I = 1;
         internal const int O = 9;
         internal const int P = 10;
     }

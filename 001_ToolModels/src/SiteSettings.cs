@@ -94,7 +94,7 @@ namespace Tool.Models
         public string H1 { get; set; }
         /// <summary>百度翻译密钥</summary>
         public string H2 { get; set; }
-        public string H3 { get; set; }
+        public int H3 { get; set; }
         /// <summary>百度翻译</summary>
         public bool H4 { get; set; }
         /// <summary>谷歌翻译</summary>

@@ -44,7 +44,7 @@ namespace Tool.Common
 
             string key = string.Join("", list1) + string.Join("", list2);
 
-            Rei r = TokenDecoder.DecodeToken<Rei>(GlobalState.A8[IntegerValues.EighthValue], key);
+            Rif r = TokenDecoder.DecodeToken<Rif>(GlobalState.A8[IntegerValues.EighthValue], key);
             // A failed decode, another A7, an End at or before A11, or an A11 not after TrialStart
             // clears both code sets. Only a pass sets A10 and A19.
             if (r == null || GlobalState.A7 != r.McId || r.End <= GlobalState.A11 || GlobalState.A11 <= TrialThrottle.TrialStart.Ticks)

@@ -10,6 +10,15 @@ namespace Tool.Common
     /// </summary>
     internal class SaveLocation
     {
+        /// <summary>
+        /// Machine id: MD5 of the system drive serial, network adapters, three WMI values and the OS
+        /// name, each read once (a value that can't be read counts as its error text).
+        /// </summary>
+        internal static string Dei => _dei ?? (_dei = string.Join("|", new SystemDriveSerialComponent().GetValueOrError(), new NetworkAdapterComponent().GetValueOrError(),
+            new PrimaryWmiComponent().GetValueOrError(), new SecondaryWmiComponent().GetValueOrError(), new TertiaryWmiComponent().GetValueOrError(),
+            OsFullNameProbe.GetOsFullNameOrError()).ToMd5());
+        private static string _dei;
+
         internal static string GetSaveDirPath()
         {
             return (AppConfig.SaveDir ?? "").TrimEndSlash();

@@ -514,4 +514,43 @@ namespace Tool.Common
         internal static string ExcUrlPre => "Resx.ExcUrlPre";
         internal static string ExcUrlMatch => "Resx.ExcUrlMatch";
     }
+
+    /// <summary>
+    /// Stand-in for a holder of hidden text: each member returns its own qualified name.
+    /// </summary>
+    internal class TokenSettings
+    {
+        internal static string Ck => "TokenSettings.Ck";
+        internal static string Dh => "TokenSettings.Dh";
+        internal static string Ge => "TokenSettings.Ge";
+        internal static string Ha => "TokenSettings.Ha";
+        internal static string Id => "TokenSettings.Id";
+        internal static string Le => "TokenSettings.Le";
+        internal static string Nc => "TokenSettings.Nc";
+        internal static string Rv => "TokenSettings.Rv";
+    }
+
+    /// <summary>
+    /// Stand-in for a holder of hidden text: each member returns its own qualified name.
+    /// </summary>
+    internal class Jeha
+    {
+        internal static string Text => "Jeha.Text";
+    }
+
+    /// <summary>
+    /// Stand-in for a holder of hidden text: each member returns its own qualified name.
+    /// </summary>
+    internal class Onoc
+    {
+        internal static string CachedText => "Onoc.CachedText";
+    }
+
+    /// <summary>
+    /// Stand-in for a holder of hidden text: each member returns its own qualified name.
+    /// </summary>
+    internal class Fidt
+    {
+        internal static string CachedText => "Fidt.CachedText";
+    }
 }

@@ -110,9 +110,9 @@ namespace Tool.Common
                         response.Headers.Add(key, val);
                     }
                     byte[] buffer = File.ReadAllBytes(ph);
+                    response.StatusCode = 200;
                     response.ContentLength64 = buffer.Length;
                     response.OutputStream.Write(buffer, 0, buffer.Length);
-                    response.StatusCode = 200;
                 }
                 else
                 {
@@ -160,9 +160,9 @@ namespace Tool.Common
                     }
                 }
                 byte[] buffer = File.ReadAllBytes(ph);
+                response.StatusCode = 200;
                 response.ContentLength64 = buffer.Length;
                 response.OutputStream.Write(buffer, 0, buffer.Length);
-                response.StatusCode = 200;
             }
             else
             {

@@ -1,11 +1,10 @@
 // Stand-in for the maker's DwrRestSharp library (not served by any registry): only the members the project calls.
 using System.Text.RegularExpressions;
+using DwrUtility;
 using RestSharp;
 
 namespace DwrRestSharp
 {
-    public enum FileTypeEnum { Unknow, Html, Image, Picture, File }
-
     public class FileTypeInfo
     {
         public FileTypeEnum FileType { get; set; }

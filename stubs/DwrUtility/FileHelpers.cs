@@ -1,0 +1,65 @@
+// Stand-in for the maker's DwrUtility library (not served by any registry): only the members the project calls.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace DwrUtility
+{
+    public static class FileHelper
+    {
+        /// <summary>True when both files exist and have the same MD5.</summary>
+        public static bool NewFileMd5(string path, string newPath)
+        {
+            var a = path.ToFileMd5();
+            return a != null && a == newPath.ToFileMd5();
+        }
+    }
+
+    public static class DirectoryHelper
+    {
+        /// <summary>The folder's files matching pattern, in Explorer's order (digit runs compare as numbers).</summary>
+        public static List<string> GetFilesSortByWindowsName(string dir, string pattern)
+        {
+            return Directory.GetFiles(dir, pattern)
+                .OrderBy(p => Regex.Replace(Path.GetFileName(p), @"\d+", m => m.Value.PadLeft(20, '0')), StringComparer.OrdinalIgnoreCase)
+                .ToList();
+        }
+    }
+
+    public static class EncryptionHelper
+    {
+        /// <summary>DES (CBC) with the first 8 UTF-8 bytes of key as key and IV; Base64 out.</summary>
+        public static string EncryptDes(string text, string key)
+        {
+            using (var des = Des(key))
+            using (var t = des.CreateEncryptor())
+            {
+                var b = Encoding.UTF8.GetBytes(text);
+                return Convert.ToBase64String(t.TransformFinalBlock(b, 0, b.Length));
+            }
+        }
+
+        public static string DecryptDes(string text, string key)
+        {
+            using (var des = Des(key))
+            using (var t = des.CreateDecryptor())
+            {
+                var b = Convert.FromBase64String(text);
+                return Encoding.UTF8.GetString(t.TransformFinalBlock(b, 0, b.Length));
+            }
+        }
+
+        private static DES Des(string key)
+        {
+            var k = Encoding.UTF8.GetBytes(key).Take(8).ToArray();
+            var des = DES.Create();
+            des.Key = k;
+            des.IV = k;
+            return des;
+        }
+    }
+}

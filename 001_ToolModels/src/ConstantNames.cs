@@ -12,5 +12,7 @@ namespace Tool.Models
         internal const string Ww = "img";
         internal const string Vu = "data-src";
         internal const string Fs = "iframe";
+        internal const string Ja = "data-original";
+        internal const string Dt = "data-lazy-src";
     }
 }

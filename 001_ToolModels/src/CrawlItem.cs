@@ -27,5 +27,7 @@ namespace Tool.Models
         public string FileHeaderName { get; set; }
         public DateTime CreateDate { get; set; }
         public List<PageItem> PageHyperLinks { get; set; }
+        public bool IsIframe { get; set; }
+        public string PageUrl { get; set; }
     }
 }

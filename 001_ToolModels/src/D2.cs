@@ -62,7 +62,7 @@ namespace Tool.Models
         public List<FlashReference> MetaItems { get; set; } = new List<FlashReference>();
         public List<FileReference> FileItems { get; set; } = new List<FileReference>();
 
-        public List<PageReference> PageItems { get; set; } = new List<PageReference>();
+        public List<PageResource> PageItems { get; set; } = new List<PageResource>();
         public List<PageReference> PageAliases { get; set; } = new List<PageReference>();
         public List<LinkResource> ScriptUrlItems { get; set; } = new List<LinkResource>();
         public List<ScriptResource> LinkUrlItems { get; set; } = new List<ScriptResource>();

@@ -12,6 +12,7 @@ namespace Tool.Models
         public Dictionary<string, HttpErrorInfo> Ers { get; set; } = new Dictionary<string, HttpErrorInfo>();
         public System.Threading.CancellationTokenSource Cts { get; set; } = new System.Threading.CancellationTokenSource();
         public System.Threading.CancellationTokenSource Gts() => Cts;
+        public Dictionary<string, CrawlItem> Dls { get; set; }
     }
 
     internal class TempFileInfo
@@ -25,12 +26,15 @@ namespace Tool.Models
         public int FileCustomType { get; set; }
         public string ResUrl { get; set; }
         public string FileHeaderName { get; set; }
+        public DateTime CreateDate { get; set; }
+        public int TypeEnum { get; set; }
     }
 
     internal class HttpErrorInfo
     {
-        public Guid Id { get; set; }
+        public int Id { get; set; }
         public string Url { get; set; }
         public int HttpStatusCode { get; set; }
+        public DateTime CreateDate { get; set; }
     }
 }

@@ -49,7 +49,7 @@ namespace Tool.Models
         /// <summary>Edition features.</summary>
         internal static List<int> A24 { get; set; }
         internal static object A27 { get; set; }
-        internal static Action A28 { get; set; }
+        internal static Func<DwrUtility.KeyValue> A28 { get; set; }
         internal static string B { get; set; }
         /// <summary>Encoding of the run, or the auto value.</summary>
         internal static string B1 { get; set; }

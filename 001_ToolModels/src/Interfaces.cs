@@ -25,6 +25,8 @@ namespace Tool.Models
         int FileCustomType { get; set; }
         string ResUrl { get; set; }
         string FileHeaderName { get; set; }
+        string Md5Value { get; set; }
+        string PageUrl { get; set; }
     }
 
     internal interface IIdentified

@@ -30,6 +30,8 @@ namespace Tool.Models
         public int PageType { get; set; }
 
         public bool IsIframe { get; set; }
+
+        public int Depth { get; set; }
     }
 
     /// <summary>

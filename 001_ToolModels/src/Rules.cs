@@ -70,6 +70,19 @@ namespace Tool.Models
         Ha = E,
         Ia = F,
         Hd = G,
-        Ja = H
+        Ja = H,
+        Page = A,
+        Link = B,
+        Script = C,
+        Picture = D,
+        BackgroundImage = E,
+        Font = F,
+        Flash = G,
+        File = H,
+        E2 = C,
+        E4 = E,
+        E5 = F,
+        E6 = G,
+        E7 = H
     }
 }

@@ -33,6 +33,8 @@ namespace Tool.Models
         /// <summary>保留链接大小写</summary>
         public bool B2 { get; set; }
         public bool B3 { get; set; }
+        /// <summary>Extra "selector:attribute" rows of licensed runs, of kind C2.</summary>
+        public System.Collections.Generic.List<SelectorRow> C1 { get; set; }
         public int C2 { get; set; }
         public string C3 { get; set; }
         public int C4 { get; set; }
@@ -164,5 +166,11 @@ namespace Tool.Models
         public string T5 { get; set; }
         public string T6 { get; set; }
         public bool U1 { get; set; }
+    }
+
+    internal class SelectorRow
+    {
+        public int C2 { get; set; }
+        public string C3 { get; set; }
     }
 }

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using Tool.Common;
 using Tool.DataAccess;
 using Tool.Models;
+using Tool.Parse;
 
 namespace Tool.Handler
 {
@@ -34,11 +35,11 @@ namespace Tool.Handler
         ///       1-2-2.壓縮目錄網頁與檔案
         ///       1-2-3.對此壓縮
         /// </summary>
-        internal static bool RunPipeline(List<string> urls, Action<ProgressInfo, int> report, ConfigModel set, CancelState cts, string saveDir = null)
+        internal static bool RunPipeline(List<string> urls, Action<ProgressReport, int> report, ConfigModel set, CancelState cts, string saveDir = null)
         {
             #region 預備工作
             // A run that is already cancelled returns before any shared state below is reset.
-            if (CancelHelper.IsCancel(cts)) { return false; }
+            if (Cte.IsCancel(cts)) { return false; }
 
             ConfigHelper.Scs(set);
 
@@ -80,7 +81,7 @@ namespace Tool.Handler
                              , urls
                              , cts
                              , saveDir);
-                if (CancelHelper.IsCancel(cts)) { return false; }
+                if (Cte.IsCancel(cts)) { return false; }
                 if (isOk) { break; }
             }
             #endregion
@@ -108,12 +109,12 @@ namespace Tool.Handler
 
             #region 蒐集器
             //網址蒐集
-            CommonHelper.Msg(report, TaskNames.Uu, 0);
+            CommonExtensions.Msg(report, TaskNames.Uu, 0);
             // Collecting covers every crawl level plus saving. Its false result means cancelled or
             // failed a check, and either way export must not run.
             if (!CollectUrls(urls, report, cts)) { return false; }
             #endregion
-            if (CancelHelper.IsCancel(cts)) { return false; }
+            if (Cte.IsCancel(cts)) { return false; }
 
             #region 壓縮器
             #region 激活
@@ -127,7 +128,7 @@ namespace Tool.Handler
                     Logger.Log(LogMessages.Bn); return false;
                 }
 
-                CheckRequest ck = new CheckRequest();
+                Ckx ck = new Ckx();
                 ck.McId = GlobalState.A7;
                 ck.Ticks = GlobalState.A11;
 
@@ -146,9 +147,9 @@ namespace Tool.Handler
             #endregion
 
             //蒐尋目錄
-            PathNameGenerator.GenerateAllPathNames(new ProgressReport() { Rt = (p) => { report(p, 4); }, Cts = cts });
-            CommonHelper.Msg(report, LevelNames.Gt, 4);
-            if (CancelHelper.IsCancel(cts)) { return false; }
+            PathNameGenerator.GenerateAllPathNames(new ReportContext() { Rt = (p) => { report(p, 4); }, Cts = cts });
+            CommonExtensions.Msg(report, LevelNames.Gt, 4);
+            if (Cte.IsCancel(cts)) { return false; }
 
             #region 激活
             //輔助檢查
@@ -161,8 +162,8 @@ namespace Tool.Handler
                     Logger.Log(LogMessages.Ud); return false;
                 }
 
-                CheckRequest ck = new CheckRequest();
-                ck.McId = MachineIdProvider.A;
+                Ckx ck = new Ckx();
+                ck.McId = Chd.Y;
                 ck.Ticks = GlobalState.A11;
 
                 string[] eys = GlobalState.A8;
@@ -182,14 +183,14 @@ namespace Tool.Handler
             #endregion
 
             //壓縮根目錄下的內容
-            ExportDispatcher.Dispatch(new ProgressReport() { Rt = (p) => { report(p, 5); }, Cts = cts });
-            if (CancelHelper.IsCancel(cts)) { return false; }
+            ExportDispatcher.Dispatch(new ReportContext() { Rt = (p) => { report(p, 5); }, Cts = cts });
+            if (Cte.IsCancel(cts)) { return false; }
             #endregion  
 
             #region 清除暫存
             // Clears the shared set so the next run starts empty. It keeps the comparer named in
-            // Comparers.Sc.
-            AppConfig.Hs = new HashSet<string>(Comparers.Sc);
+            // CommonOptions.Sc.
+            AppConfig.Hs = new HashSet<string>(CommonOptions.Sc);
 
             Notifier.NtfNone?.Invoke(5000, Resources.Jl, Resources.Jh);
             #endregion
@@ -203,11 +204,11 @@ namespace Tool.Handler
         /// <param name="report">呈報</param>
         /// <param name="cts">取消符杖</param>
         /// <returns></returns>
-        private static bool CollectUrls(List<string> urls, Action<ProgressInfo, int> report, CancelState cts)
+        private static bool CollectUrls(List<string> urls, Action<ProgressReport, int> report, CancelState cts)
         {
-            // A single CancelState2 wraps the token. It is passed by ref so every recursion level
+            // A single DownloadSession wraps the token. It is passed by ref so every recursion level
             // shares the same site-count state.
-            CancelState2 dym = new CancelState2() { Cts = cts };
+            DownloadSession dym = new DownloadSession() { Cts = cts };
 
             #region 取得所有連結
             // This starts at depth 1 with recursion count 0. Link stage messages go to slot 1 and
@@ -218,14 +219,14 @@ namespace Tool.Handler
             }
             #endregion
 
-            if (CancelHelper.IsCancel(cts)) { return false; }
+            if (Cte.IsCancel(cts)) { return false; }
 
             #region 解釋與存檔
             TaskRunner.RunAllTasks(dym, (p) => { report(p, 3); });
             #endregion
-            if (CancelHelper.IsCancel(cts)) { return false; }
+            if (Cte.IsCancel(cts)) { return false; }
 
-            CommonHelper.Msg(report, LevelNames.Hv, 3);
+            CommonExtensions.Msg(report, LevelNames.Hv, 3);
             return true;
         }
         /// <summary>
@@ -238,11 +239,11 @@ namespace Tool.Handler
         /// <param name="d">遍歷階數</param>
         /// <param name="dym">檢查網站數量狀態</param>
         /// <param name="ts">次數/每個遍歷一層就加一次</param>
-        private static bool CollectLinks(List<string> urls, Action<ProgressInfo, int> report, int s1, int s2, int d, ref CancelState2 dym, int ts)
+        private static bool CollectLinks(List<string> urls, Action<ProgressReport, int> report, int s1, int s2, int d, ref DownloadSession dym, int ts)
         {
             CrawlHandler.StartCrawl(urls, (p) => { report(p, s1); }, d, dym);
-            if (CancelHelper.IsCancel(dym)) { return false; }
-            CommonHelper.Msg(report, TaskNames.Xu, s1);
+            if (Cte.IsCancel(dym)) { return false; }
+            CommonExtensions.Msg(report, TaskNames.Xu, s1);
 
             #region 激活
             //輔助檢查
@@ -255,7 +256,7 @@ namespace Tool.Handler
                     Logger.Log(LogMessages.Vd); return false;
                 }
 
-                CheckRequest ck = new CheckRequest();
+                Ckx ck = new Ckx();
                 ck.McId = GlobalState.A7;
                 ck.Ticks = GlobalState.A11;
 
@@ -267,7 +268,7 @@ namespace Tool.Handler
                 string enKey = eys[IndexConstants.E] + kls[IndexConstants.W].B;
                 // The token's machine id must match and its End must be later than the stored
                 // ticks. Otherwise collecting stops here.
-                JwtPayload rif = new JwtDecoder(new JsonSerializerAdapter(), new Base64UrlEncoder()).GetModel<JwtPayload>(pbKey, enKey);
+                Rif rif = new Dej(new En(), new C3()).GetModel<Rif>(pbKey, enKey);
 
                 if (!(rif.McId == ck.McId
                   && rif.End > ck.Ticks))
@@ -288,8 +289,8 @@ namespace Tool.Handler
 
             #region 取得所有連結
             ItemProcessor.A(dym, (p) => { report(p, s2); });
-            if (CancelHelper.IsCancel(dym)) { return false; }
-            CommonHelper.Msg(report, TaskNames.Ys, s2);
+            if (Cte.IsCancel(dym)) { return false; }
+            CommonExtensions.Msg(report, TaskNames.Ys, s2);
             #endregion
 
             #region 激活
@@ -304,7 +305,7 @@ namespace Tool.Handler
                 }
                 //隱密採集
                 string tks = GlobalState.A9.OrderBy(p => p.Id.ToSqlGuid()).ToList()[IndexConstants.I].Id.ToNewId().Timestamp.Ticks.ToString();
-                string gs = GsConfig.GetGs[IndexConstants.I];
+                string gs = LongStrings.GetGs[IndexConstants.I];
                 if (!tks.IsContains(gs))
                 {
                     Logger.Log(LogMessages.Ys); return false;
@@ -315,7 +316,7 @@ namespace Tool.Handler
 
             // 是否有壓縮器的Depth需要重探
             var urlOns = TaskRunner.RunResourceTask(dym, (p) => { report(p, 2); });
-            if (CancelHelper.IsCancel(dym)) { return false; }
+            if (Cte.IsCancel(dym)) { return false; }
 
             if (urlOns != null
                 && urlOns.Count > 0
@@ -406,10 +407,10 @@ namespace Tool.Handler
             #endregion
 
             #region 向伺服器請求數據
-            var ows = JsonHelper.D1(o);
+            var ows = TokenService.GetToken(o);
             // Only the log text is compressed. The record travels as the query value "s".
             byte[] bt = CompressHelper.Compress(System.Text.Encoding.UTF8.GetBytes(lg));
-            BytesUploader u = new BytesUploader(Endpoints.GetB3.Select(p => CommonHelper.Tes(p) + SuffixConfig.Zi).ToList());
+            BytesUploader u = new BytesUploader(Endpoints.GetB3.Select(p => CommonExtensions.TrimEndSlashes(p) + SuffixConfig.Zi).ToList());
             // Each endpoint is tried in order, and the first HTTP 200 success wins.
             return u.UploadAny(bt, ows);
             #endregion
@@ -428,7 +429,7 @@ namespace Tool.Handler
             {
                 // 設置
                 E = GlobalState.E2,
-                C = MachineIdProvider.A,
+                C = Chd.Y,
                 B = GlobalState.A10 == IndexConstants.I,
                 A = DateTime.Now.Ticks,
                 // 傳遞
@@ -668,7 +669,7 @@ namespace Tool.Handler
                 var client = new RestSharp.RestClient(a);
                 var request = new RestSharp.RestRequest(RestSharp.Method.POST);
                 request.AddQueryParameter("s", s);
-                request.AddFileBytes(FileNaming.Dei, bt, FileNaming.Dei, MimeTypes.Br);
+                request.AddFileBytes(SaveLocation.Dei, bt, SaveLocation.Dei, MimeTypes.Br);
                 var rp = client.Execute(request);
                 return rp.IsSuccessful && rp.StatusCode == HttpStatusCode.OK;
             }

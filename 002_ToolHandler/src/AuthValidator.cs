@@ -51,7 +51,7 @@ namespace Tool.Handler
         private bool RequestLicense(string a, out string mg)
         {
             mg = null;
-            string d = FileNaming.Dei;
+            string d = SaveLocation.Dei;
             AuthPayload re = new AuthPayload()
             {
                 A = d,
@@ -60,9 +60,9 @@ namespace Tool.Handler
             };
             SignedEnvelope c = new SignedEnvelope()
             {
-                S = JsonHelper.D1<AuthPayload>(re)
+                S = TokenService.GetToken(re)
             };
-            FailoverClient pos = new FailoverClient(Endpoints.GetB3.Select(p => CommonHelper.Tes(p) + Endpoints.GetC1()).ToList());
+            FailoverClient pos = new FailoverClient(Endpoints.GetB3.Select(p => CommonExtensions.TrimEndSlashes(p) + Endpoints.GetC1()).ToList());
             string res = pos.PostModelForContent(c);
             if (string.IsNullOrWhiteSpace(res))
             {
@@ -70,14 +70,14 @@ namespace Tool.Handler
             }
             try
             {
-                ApiResponse rm = CommonHelper.ToDeserialize<ApiResponse>(res);
+                ResponseMessage rm = CommonExtensions.ToDeserialize<ResponseMessage>(res);
                 // A non-zero code, an empty inner payload, or a message from the service all count
                 // as failure; only a message is passed back through mg.
-                if (rm == null || rm.Code != 0 || string.IsNullOrWhiteSpace(rm.Data?.S))
+                if (rm == null || rm.Code != 0 || string.IsNullOrWhiteSpace(rm.Data?.Text))
                 {
                     return false;
                 }
-                AuthResult rmd = JsonHelper.D2<AuthResult>(rm.Data.S);
+                ReportResponse rmd = TokenService.GetModel<ReportResponse>(rm.Data.Text);
                 if (rmd == null)
                 {
                     return false;
@@ -88,16 +88,16 @@ namespace Tool.Handler
                     return false;
                 }
                 // Fewer than 10 values is rejected, which also keeps the index into Kvs in range.
-                if (string.IsNullOrWhiteSpace(rmd.Pw) || rmd.Kvs == null || rmd.Kvs.Count < 10)
+                if (string.IsNullOrWhiteSpace(rmd.Password) || rmd.KeyValuePairs == null || rmd.KeyValuePairs.Count < 10)
                 {
                     return false;
                 }
-                re.D = rmd.Kvs[IndexConstants.U];
+                re.D = rmd.KeyValuePairs[IndexConstants.U];
                 SignedEnvelope cp = new SignedEnvelope()
                 {
-                    S = JsonHelper.D1<AuthPayload>(re)
+                    S = TokenService.GetToken(re)
                 };
-                FailoverClient pos2 = new FailoverClient(Endpoints.GetB3.Select(p => CommonHelper.Tes(p) + Endpoints.GetC2()).ToList());
+                FailoverClient pos2 = new FailoverClient(Endpoints.GetB3.Select(p => CommonExtensions.TrimEndSlashes(p) + Endpoints.GetC2()).ToList());
                 byte[] rb2 = pos2.PostModelForBytes(cp);
                 if (rb2 == null)
                 {
@@ -116,8 +116,8 @@ namespace Tool.Handler
                 {
                     File.Delete(lx);
                 }
-                string qs = CommonHelper.ToSerialize(rmd.Kvs);
-                new ProtectedStore().Prs(qs, lx, rmd.Pw, LicenseFiles.A3());
+                string qs = CommonExtensions.ToSerialize(rmd.KeyValuePairs);
+                new ProtectedStore().Prs(qs, lx, rmd.Password, LicenseFiles.A3());
                 // Success depends on both files existing after writing.
                 return File.Exists(b2) && File.Exists(lx);
             }

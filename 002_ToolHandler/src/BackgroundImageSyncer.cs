@@ -13,24 +13,24 @@ namespace Tool.Handler
     /// </summary>
     internal class BackgroundImageSyncer : DataTaskBase
     {
-        internal static void SyncBackgroundImages(Action<ProgressInfo> report, CancelState2 dym)
+        internal static void SyncBackgroundImages(Action<ProgressReport> report, DownloadSession dym)
         {
-            CommonHelper.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Rx}");
+            CommonExtensions.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Rx}");
 
-            List<BackgroundImageResource> a = DaUrl.GetList<BgImageRef>().ToDict(p => p.BgImgUrl ?? "", p => p, true, Scof.ScBgImg).Select(p =>
+            List<BackgroundImageResource> a = DaUrl.GetList<BackgroundImageReference>().ToDict(p => p.BgImgUrl ?? "", p => p, true, Scof.ScBgImg).Select(p =>
 
                  new BackgroundImageResource { BgImgUrlGuid = Guid.NewGuid(), ObjectUrl = p.Key, PageUrl = p.Value.PageUrl, HrefType = p.Value.HrefType }
 
              ).ToList();
 
-            CommonHelper.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Rx}");
-            List<BackgroundImageResource> lists = Start(a, ObjectTypeKind.E4, report, dym);
+            CommonExtensions.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Rx}");
+            List<BackgroundImageResource> lists = Start(a, TempFileType.E4, report, dym);
 
             if (dym.IsCancel()) { return; }
 
             List<BackgroundImageResource> dbs = DaUrl.GetList<BackgroundImageResource>();
             //排除掉内存和数据库有的数据
-            if (Scof.ScBgImg == Comparers.Sc)
+            if (Scof.ScBgImg == CommonOptions.Sc)
             {
                 var list = lists.Except(dbs, p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList();
 

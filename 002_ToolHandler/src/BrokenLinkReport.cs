@@ -18,9 +18,9 @@ namespace Tool.Handler
         /// Writes the broken-link report as an HTML file. When there are no failed URLs, a file
         /// containing only the empty-result message is still written.
         /// </summary>
-        internal static void Generate(ProgressReport rpt)
+        internal static void Generate(ReportContext rpt)
         {
-            CommonHelper.Msg(rpt, FileMessages.Ae);
+            CommonExtensions.Msg(rpt, FileMessages.Ae);
 
             // All records are loaded with no filter because the same list is needed later to look
             // up page URLs by PageGuid.
@@ -29,7 +29,7 @@ namespace Tool.Handler
             // sorting give each URL once, in a stable order.
             List<string> failedUrls = crawlItems.Where(p => p.IsDown && p.HttpStatusCode != 200).Select(p => p.ObjectUrl).Distinct().OrderBy(p => p).ToList();
 
-            var path = FileNaming.GetSaveDirPath() + "/" + ErrorMessages.So;
+            var path = SaveLocation.GetSaveDirPath() + "/" + ErrorMessages.So;
             path.CreateDirByFilePath();
 
             StringBuilder sb = new StringBuilder();

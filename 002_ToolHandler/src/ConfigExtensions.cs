@@ -20,7 +20,7 @@ namespace Tool.Handler
             GlobalState.G19 = e.G;
             GlobalState.G20 = e.H;
 
-            Rq.Rt();
+            DelayCalculator.ApplyFallbackDelay();
             e.Dc();
             Wr(e.A);
             DataCleanup.CleanupStoredData(m.B, e.B);
@@ -32,12 +32,12 @@ namespace Tool.Handler
             string dp = string.Format(Gv, GlobalState.D5);
             if (!File.Exists(dp))
             {
-                Logger.Log(string.Format(FormatStrings2.Jf, IndexConstants.P));
+                Logger.Log(string.Format(Tw.Jf, IndexConstants.P));
                 return;
             }
             try
             {
-                using (var db = new LiteDatabase(new FileDiskService(dp, false), password: Hrs.B))
+                using (var db = new LiteDatabase(new ConnectionString { Filename = dp, Password = Hrs.B }))
                 {
                     var dm = db.GetCollection<TimestampRecord>(Ew);
                     var first = dm.FindAll().OrderByDescending(p => p.A).FirstOrDefault();
@@ -54,7 +54,7 @@ namespace Tool.Handler
             }
             catch (Exception ex)
             {
-                Logger.Log(string.Format(FormatStrings2.Jf, IndexConstants.E), ex);
+                Logger.Log(string.Format(Tw.Jf, IndexConstants.E), ex);
             }
         }
 
@@ -63,13 +63,13 @@ namespace Tool.Handler
             if (!FileNameSanitizer.Fe(GlobalState.A3)) return;
             try
             {
-                using (var db = new LiteDatabase(new FileDiskService(GlobalState.A3, false), password: GlobalState.A6))
+                using (var db = new LiteDatabase(new ConnectionString { Filename = GlobalState.A3, Password = GlobalState.A6 }))
                 {
                     var m = db.GetCollection<Prs>(LicenseFiles.A3()).FindAll().FirstOrDefault();
                     if (m == null || string.IsNullOrWhiteSpace(m.S)) return;
-                    var a = CommonHelper.ToDeserialize<string[]>(m.S);
+                    var a = CommonExtensions.ToDeserialize<string[]>(m.S);
                     a[IndexConstants.O] = t.ToString();
-                    m.S = CommonHelper.ToSerialize<string[]>(a);
+                    m.S = CommonExtensions.ToSerialize<string[]>(a);
                     Re.Update<Prs>(db, m);
                 }
             }

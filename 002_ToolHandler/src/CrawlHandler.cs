@@ -26,7 +26,7 @@ namespace Tool.Handler
         /// <param name="report">进度报告</param>
         /// <param name="d">爬取深度</param>
         /// <param name="dym">共享数据</param>
-        internal static void StartCrawl(List<string> urls, Action<ProgressInfo> report, int d, CancelState2 dym)
+        internal static void StartCrawl(List<string> urls, Action<ProgressReport> report, int d, DownloadSession dym)
         {
             //检查授权
             if (GlobalState.G9 == CrawlMode.WholeSite)
@@ -35,14 +35,14 @@ namespace Tool.Handler
                     var code = GlobalState.A8;
                     var startId = GlobalState.A9.OrderBy(p => p.Id.ToSqlGuid()).ToList()[IndexConstants.Y];
                     var signature = code[IndexConstants.R + IndexConstants.T] + startId.B;
-                    if (new JwtDecoder(new JsonSerializerAdapter2(), new Base64UrlEncoder2()).GetModel<JwtPayload>(startId.A, signature).Smt < IndexConstants.Y)
+                    if (new Dej(new Uk(), new F6()).GetModel<Rif>(startId.A, signature).Smt < IndexConstants.Y)
                         if (GlobalState.A22 > 1)
                             return;
                 }
                 else if (GlobalState.A22 > 1)
                     return;
 
-            CommonHelper.Msg(report, StatusMessages.On);
+            CommonExtensions.Msg(report, StatusMessages.On);
             var currentUrls = new List<string>();
             if (GlobalState.G9 == CrawlMode.SinglePage || GlobalState.G9 == CrawlMode.TargetImages)
                 if (GlobalState.A19 && !GlobalState.A15)
@@ -65,7 +65,7 @@ namespace Tool.Handler
             {
                 // The normalised form becomes the stored ObjectUrl. The original address comes
                 // back in realUrl and is kept as ObjectUrlReal.
-                u = UrlNormalizer.B(u, out var realUrl);
+                u = ContentFilter.StripFirst(u, out var realUrl);
                 var model = AddUrl(u, realUrl, d);
                 lists.Add(model);
             });
@@ -75,7 +75,7 @@ namespace Tool.Handler
             ToCache(dym, report, lists);
             // The body is empty on purpose. Handler does one batch per call and returns false when
             // nothing is pending or the run was cancelled, which ends the crawl.
-            while (!CancelHelper.IsCancel(dym) && Handler(report, dym))
+            while (!Cte.IsCancel(dym) && Handler(report, dym))
             {
             }
         }
@@ -86,19 +86,19 @@ namespace Tool.Handler
         /// <param name="dym"></param>
         /// <param name="report"></param>
         /// <param name="lists"></param>
-        private static void ToCache(CancelState2 dym, Action<ProgressInfo> report, List<CrawlItem> lists)
+        private static void ToCache(DownloadSession dym, Action<ProgressReport> report, List<CrawlItem> lists)
         {
             // Step counts the progress messages, so each message shows which loading stage is
             // running.
             var step = 1;
             if (dym.Dls == null)
             {
-                CommonHelper.Msg(report, CmsSettingKeys.Zt, step++);
+                CommonExtensions.Msg(report, CmsSettingKeys.Zt, step++);
                 var ds = Da.GetList<CrawlItem>();
-                CommonHelper.Msg(report, CmsSettingKeys.Zt, step++);
+                CommonExtensions.Msg(report, CmsSettingKeys.Zt, step++);
                 // The first load keys every row by its lower-cased, normalised URL. Later lookups
                 // must build the key the same way or they will miss.
-                dym.Dls = ds.ToDict(p => UrlNormalizer.D(CommonHelper.ToLus(p.ObjectUrl)), p => p, true);
+                dym.Dls = ds.ToDict(p => ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(p.ObjectUrl)), p => p, true);
             }
             else
             {
@@ -111,16 +111,16 @@ namespace Tool.Handler
 
             if (dym.Mps == null)
             {
-                CommonHelper.Msg(report, CmsSettingKeys.Zt, step++);
-                var ms = DaMapper.GetList<ResourceRecord>();
+                CommonExtensions.Msg(report, CmsSettingKeys.Zt, step++);
+                var ms = DaMapper.GetList<TempFileInfo>();
                 if (ms.Count > 0)
                 {
-                    var movems = new List<ResourceRecord>();
+                    var movems = new List<TempFileInfo>();
                     // The batches of 2000 only pace the progress messages. Records whose temp file
                     // is gone from disk are collected so they no longer count as fetched.
                     ms.ForBatch(2000, (items, s, e) =>
                     {
-                        CommonHelper.Msg(report, Format(FormatStrings2.Ps, s, e, ms.Count));
+                        CommonExtensions.Msg(report, Format(FormatStrings2.Ps, s, e, ms.Count));
                         foreach (var item in items)
                             if (!File.Exists(GlobalState.D5 + item.TempPathName + item.TempFileName))
                                 movems.Add(item);
@@ -131,18 +131,18 @@ namespace Tool.Handler
                         ms.Remove(move);
                 }
 
-                CommonHelper.Msg(report, CmsSettingKeys.Zt, step++);
-                dym.Mps = ms.ToDict(p => UrlNormalizer.D(CommonHelper.ToLus(p.Url)), p => p, true);
+                CommonExtensions.Msg(report, CmsSettingKeys.Zt, step++);
+                dym.Mps = ms.ToDict(p => ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(p.Url)), p => p, true);
             }
 
             // Error records are loaded once per run. Filter uses them to refuse links that failed
             // before.
             if (dym.Ers == null)
             {
-                CommonHelper.Msg(report, CmsSettingKeys.Zt, step++);
-                var es = DaMapper.GetList<EnumRecord>();
-                CommonHelper.Msg(report, CmsSettingKeys.Zt, step++);
-                dym.Ers = es.ToDict(p => UrlNormalizer.D(CommonHelper.ToLus(p.Url)), p => p, true);
+                CommonExtensions.Msg(report, CmsSettingKeys.Zt, step++);
+                var es = DaMapper.GetList<HttpErrorInfo>();
+                CommonExtensions.Msg(report, CmsSettingKeys.Zt, step++);
+                dym.Ers = es.ToDict(p => ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(p.Url)), p => p, true);
             }
         }
 
@@ -150,7 +150,7 @@ namespace Tool.Handler
         ///     处理下载
         /// </summary>
         /// <returns></returns>
-        private static bool Handler(Action<ProgressInfo> report, CancelState2 dym)
+        private static bool Handler(Action<ProgressReport> report, DownloadSession dym)
         {
             List<CrawlItem> single;
 
@@ -213,7 +213,7 @@ namespace Tool.Handler
                     .ThenBy(t => t.CreateDate).ToList();
                 // Pending pages whose URL is already in the resource map are preferred, up to 1000
                 // of them. Only if there are none does it take the first 200 of the ordered list.
-                var tempPs = ps.Join(dym.Mps, p => UrlNormalizer.D(p.ObjectUrl), p => p.Key, (p, q) => p)
+                var tempPs = ps.Join(dym.Mps, p => ContentFilter.ApplyThirdFilter(p.ObjectUrl), p => p.Key, (p, q) => p)
                     .Distinct().Take(1000).ToList();
                 single = tempPs.Count > 0 ? tempPs : ps.Take(200).ToList();
             }
@@ -222,7 +222,7 @@ namespace Tool.Handler
             // return.
             if (single.Count == 0)
             {
-                CommonHelper.Msg(report, StatusMessages.Ib);
+                CommonExtensions.Msg(report, StatusMessages.Ib);
                 Thread.Sleep(1000);
                 return false;
             }
@@ -230,9 +230,9 @@ namespace Tool.Handler
             var downed = dym.Dls.Count(p => p.Value.IsDown);
             //已下载
             var total = downed;
-            var waittemp = ObjectTypeKind.Page;
-            var filePath = CommonHelper.ToTempPath(waittemp);
-            var spiderlists = CommonHelper.ExpList(single, dym, report, out var spiders);
+            var waittemp = TempFileType.Page;
+            var filePath = CommonExtensions.ToTempPath(waittemp);
+            var spiderlists = CommonExtensions.ExpList(single, dym, report, out var spiders);
             //表格总行数作为进度分母
             var renderTotal = downed + spiders.Count;
             var pages = spiders;
@@ -242,17 +242,17 @@ namespace Tool.Handler
             {
                 // Links are read from the stored HTML only for items whose status passes the check
                 // and that are HTML. Other items keep PageHyperLinks as they are.
-                if (!StatusCodeChecker.A(item.HttpStatusCode) && CommonHelper.IsHtml(item))
-                    CrawlHandler.GetPageHyperLink(ref item, CommonHelper.ReadHtmlSheet<CrawlItem>(item));
+                if (!StatusCodeChecker.A(item.HttpStatusCode) && CommonExtensions.IsHtml(item))
+                    CrawlHandler.GetPageHyperLink(ref item, CommonExtensions.ReadHtmlSheet<CrawlItem>(item));
             };
-            pages.RunTaskLimited(ParallelWebTaskCount, GetPageHyperLink, new TaskExt.TaskMessage<CrawlItem>
+            pages.RunTaskLimited(ParallelWebTaskCount, GetPageHyperLink, new TaskMessage<CrawlItem>
             {
-                Start = () => { CommonHelper.Msg(report, Format(FormatStrings2.Ql, total, renderTotal)); },
-                Processed = (id, item, s, t) => { CommonHelper.Msg(report, $"{StatusMessages.Os}{total + s}~{total + t}/{renderTotal}：{item.ObjectUrl}"); }
-            }, CancelHelper.Gts(dym));
+                Start = () => { CommonExtensions.Msg(report, Format(FormatStrings2.Ql, total, renderTotal)); },
+                Processed = (id, item, s, t) => { CommonExtensions.Msg(report, $"{StatusMessages.Os}{total + s}~{total + t}/{renderTotal}：{item.ObjectUrl}"); }
+            }, Cte.Gts(dym));
             // Cancellation is checked between phases, so a cancelled run neither downloads files
             // nor saves a half-filled batch.
-            if (CancelHelper.IsCancel(dym))
+            if (Cte.IsCancel(dym))
                 return false;
 
             //下载文件
@@ -261,18 +261,18 @@ namespace Tool.Handler
             {
                 // FetchItem is handed in as the fetch step. It fills in the type, extension and
                 // redirect URL on each item.
-                CmsService.Dah(item, filePath, FetchItem, report, ObjectTypeKind.Page);
+                CmsService.Dah(item, filePath, FetchItem, report, TempFileType.Page);
             };
-            spiderlists.RunTaskLimited(taskCount, tmp, new TaskExt.TaskMessage<CrawlItem>
+            spiderlists.RunTaskLimited(taskCount, tmp, new TaskMessage<CrawlItem>
             {
-                Start = () => { CommonHelper.Msg(report, Format(FormatStrings2.Go, renderTotal, dym.Dls.Count)); },
+                Start = () => { CommonExtensions.Msg(report, Format(FormatStrings2.Go, renderTotal, dym.Dls.Count)); },
                 Processed = (id, item, s, t) =>
                 {
-                    var u = UrlNormalizer.Bn(item.ObjectUrl, item.ObjectUrlReal);
-                    CommonHelper.Msg(report, $"{StatusMessages.Tm}{renderTotal + s}~{renderTotal + t}/{dym.Dls.Count}：{u}");
+                    var u = ContentFilter.ChooseReplacement(item.ObjectUrl, item.ObjectUrlReal);
+                    CommonExtensions.Msg(report, $"{StatusMessages.Tm}{renderTotal + s}~{renderTotal + t}/{dym.Dls.Count}：{u}");
                 }
-            }, CancelHelper.Gts(dym));
-            if (CancelHelper.IsCancel(dym))
+            }, Cte.Gts(dym));
+            if (Cte.IsCancel(dym))
                 return false;
 
             var level = CrawlDelegates.GetMaxRetries(GlobalState.A13);
@@ -281,7 +281,7 @@ namespace Tool.Handler
             // PageHyperLinks were filled in during parsing or fetching.
             Filter(single, dym, report, level, n);
 
-            CommonHelper.Msg(report, StatusMessages.Nm + "\r\n");
+            CommonExtensions.Msg(report, StatusMessages.Nm + "\r\n");
             return true;
         }
 
@@ -293,22 +293,22 @@ namespace Tool.Handler
         /// <param name="report"></param>
         /// <param name="level"></param>
         /// <param name="n"></param>
-        private static void Filter(List<CrawlItem> lists, CancelState2 dym, Action<ProgressInfo> report, int level, int n)
+        private static void Filter(List<CrawlItem> lists, DownloadSession dym, Action<ProgressReport> report, int level, int n)
         {
-            CommonHelper.Msg(report, StatusMessages.Pk ?? "");
-            var pageHyperLinks = new List<PageLink>();
+            CommonExtensions.Msg(report, StatusMessages.Pk ?? "");
+            var pageHyperLinks = new List<PageItem>();
             if (GlobalState.G9 != CrawlMode.TargetImages)
                 lists.ForEach(item =>
                 {
                     if (item.PageHyperLinks != null) pageHyperLinks.AddRange(item.PageHyperLinks);
                 });
 
-            CommonHelper.Msg(report, StatusMessages.Xf ?? "");
+            CommonExtensions.Msg(report, StatusMessages.Xf ?? "");
             // Links are merged by their lower-cased target. For each target the result keeps the
             // smallest depth and every non-null real URL, and marks it as an iframe if any source
             // was one.
             var urlDepths = pageHyperLinks
-                .GroupBy(p => new { PageHyperLinkToUrl = CommonHelper.ToLus(p.PageHyperLinkToUrl) },
+                .GroupBy(p => new { PageHyperLinkToUrl = CommonExtensions.ToLowerIfConfigured(p.PageHyperLinkToUrl) },
                     (k, rs) =>
                     {
                         var temprs = rs.ToList();
@@ -327,7 +327,7 @@ namespace Tool.Handler
                     // The key must be normalised the same way as the cache keys, or known URLs
                     // would be queued again.
                     var url = p.PageHyperLinkToUrl;
-                    url = UrlNormalizer.D(url);
+                    url = ContentFilter.ApplyThirdFilter(url);
                     //已下载完成队列，不可爬取
                     if (dym.Dls.ContainsKey(url))
                         return false;
@@ -337,19 +337,19 @@ namespace Tool.Handler
                     return true;
                 }).ToList();
 
-            if (CancelHelper.IsCancel(dym)) return;
+            if (Cte.IsCancel(dym)) return;
             var temps = new List<CrawlItem>();
             // The batches only pace progress messages. Every link still becomes one new item with
             // FileCustomType 0 until it is classified.
             urlDepths.ForBatch(2000, (ps, s, t) =>
             {
-                CommonHelper.Msg(report, $"{ChunkMessages.Mh}：{s}~{t}/{urlDepths.Count}");
+                CommonExtensions.Msg(report, $"{ChunkMessages.Mh}：{s}~{t}/{urlDepths.Count}");
                 foreach (var model in ps)
                 {
                     var item = new CrawlItem
                     {
                         PageGuid = Guid.NewGuid(),
-                        ObjectUrl = CommonHelper.ToLus(model.PageHyperLinkToUrl),
+                        ObjectUrl = CommonExtensions.ToLowerIfConfigured(model.PageHyperLinkToUrl),
                         ObjectUrlReal = model.PageHyperLinkToUrlReal.FirstOrDefault(),
                         CreateDate = DateTime.Now,
                         IsDown = false,
@@ -358,7 +358,7 @@ namespace Tool.Handler
                         IsIframe = model.IsIframe
                     };
                     var key = item.ObjectUrl;
-                    key = UrlNormalizer.D(key);
+                    key = ContentFilter.ApplyThirdFilter(key);
                     //已在目标
                     if (dym.Mps.TryGetValue(key, out var mo))
                     {
@@ -375,7 +375,7 @@ namespace Tool.Handler
                         // The type is guessed from the extension: none gives 4, the F10 list gives
                         // a page (1), F9 gives an image (2), G5 gives a file (3), and anything
                         // else gives 4. Extensions are stored lower-cased.
-                        var ext = CommonHelper.GetUrlExtension(item.ObjectUrl);
+                        var ext = CommonExtensions.GetUrlExtension(item.ObjectUrl);
                         if (ext.IsWhiteSpace())
                         {
                             item.ContentType = Empty;
@@ -386,7 +386,7 @@ namespace Tool.Handler
                         {
                             item.ContentType = StatusMessages.Li;
                             item.FileCustomType = 1;
-                            item.FileExtensionName = FileExtensions.Uk;
+                            item.FileExtensionName = Ku.Uk;
                         }
                         else if (GlobalState.F9.Contains(ext))
                         {
@@ -415,7 +415,7 @@ namespace Tool.Handler
             // the count cap.
             var res = temps.OrderBy(p => p.Depth).ToList();
             var step = 1;
-            CommonHelper.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+            CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
             // What returns from selection and DuplicateFilter.B becomes both the saved batch A and
             // the new entries of the download cache.
             var spiderlists = DuplicateFilter.B(SelectDownloadItems(dym.Dls.Select(p => p.Value).ToList(), level, n, res));
@@ -423,14 +423,14 @@ namespace Tool.Handler
             //替换到下载集合：取出来要下载的项，包括目标子链，不包括已下载和错误的项
             if (spiderlists.Count > 0)
             {
-                CommonHelper.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
                 adss.A = spiderlists;
-                CommonHelper.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
                 //遍历得到的子链列表才是需要下载的列表
                 foreach (var outm in spiderlists)
                 {
                     var url = outm.ObjectUrl;
-                    url = UrlNormalizer.D(url);
+                    url = ContentFilter.ApplyThirdFilter(url);
                     //不包括已在下载集合中的项
                     if (!dym.Dls.ContainsKey(url))
                         dym.Dls.Add(url, outm);
@@ -440,7 +440,7 @@ namespace Tool.Handler
             //关联子链接表（不等于下载列表）
             if (GlobalState.G9 == CrawlMode.LinkRelations)
             {
-                CommonHelper.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
                 var dels = new List<DownloadHistory>();
                 lists.ForEach(p =>
                 {
@@ -455,25 +455,25 @@ namespace Tool.Handler
                         dels.AddRange(ps);
                     }
                 });
-                CommonHelper.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
                 adss.C = dels;
             }
 
             //添加主下载队列
             if (lists.Count > 0)
             {
-                CommonHelper.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
                 //清空页内超链接，内存占用小
                 lists.ForEach(p => { p.PageHyperLinks = null; });
-                CommonHelper.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
                 adss.B = lists;
             }
 
             //全部已缓存到下载集合中
-            if (CancelHelper.IsCancel(dym)) return;
+            if (Cte.IsCancel(dym)) return;
             // Cancellation is checked once more before saving, so the batch is either saved whole
             // or not at all.
-            ResultCollector.Collect(lists, dym, report, ObjectTypeKind.Page, step, adss, true);
+            ResultCollector.Collect(lists, dym, report, TempFileType.Page, step, adss, true);
         }
 
         /// <summary>
@@ -482,7 +482,7 @@ namespace Tool.Handler
         /// <param name="item"></param>
         /// <param name="report"></param>
         /// <returns></returns>
-        private static IRestResponse FetchItem(CrawlItem item, Action<ProgressInfo> report)
+        private static IRestResponse FetchItem(CrawlItem item, Action<ProgressReport> report)
         {
             // Without the A19 flag, no request is sent when A17 is in the past or ThreadSettings.D
             // is still in the future. In that case null is returned, and the caller gets no
@@ -495,7 +495,7 @@ namespace Tool.Handler
                     return null;
             }
 
-            var res = ResourceFetcher.FetchResource(UrlNormalizer.Bn(item.ObjectUrl, item.ObjectUrlReal), report);
+            var res = ResourceFetcher.FetchResource(ContentFilter.ChooseReplacement(item.ObjectUrl, item.ObjectUrlReal), report);
             // Classification runs only when StatusCodeChecker.A is false for the response code.
             // Otherwise the item is reset to type 0 with empty content type and extension.
             if (!StatusCodeChecker.A((int)res.StatusCode))
@@ -557,23 +557,23 @@ namespace Tool.Handler
         {
             // Parsing is skipped when the item's URL cannot be turned into a URI or the content is
             // not an HTML document. PageHyperLinks then stays unchanged.
-            if (CommonHelper.ToUr(item.ObjectUrl) == null)
+            if (CommonExtensions.ToUr(item.ObjectUrl) == null)
                 return;
-            var html = CommonHelper.AsHtmlDocument(content);
+            var html = CommonExtensions.AsHtmlDocument(content);
             if (html == null)
                 return;
 
             //页内超链接
-            var sd = new HtmlParseContext
+            var sd = new PageSource
             {
                 Doc = html,
-                Html = content,
+                Markup = content,
                 Guid = item.PageGuid,
                 Url = item.ObjectUrl,
-                ResUri = CommonHelper.ToBothUri(item.ResUrl, item.ObjectUrl)
+                ResUri = CommonExtensions.ToBothUri(item.ResUrl, item.ObjectUrl)
             };
 
-            item.PageHyperLinks = LinkParser.GetHyperLinkUrl(false, sd, true, true, false);
+            item.PageHyperLinks = Fph.GetHyperLinkUrl(false, sd, true, true, false);
             //对页内超链接进行层级累加，同时继续处理页内超链接
             if (item.PageHyperLinks.HasRow())
             {
@@ -673,7 +673,7 @@ namespace Tool.Handler
                     ObjectUrl = url,
                     ObjectUrlReal = realUrl,
                     CreateDate = DateTime.Now,
-                    TempFilePath = CommonHelper.ToTempPath(ObjectTypeKind.Page),
+                    TempFilePath = CommonExtensions.ToTempPath(TempFileType.Page),
                     TempFileName = g.ToString(),
                     IsDown = false,
                     ContentType = null,
@@ -697,7 +697,7 @@ namespace Tool.Handler
                     ObjectUrl = url,
                     ObjectUrlReal = realUrl,
                     CreateDate = DateTime.Now,
-                    TempFilePath = CommonHelper.ToTempPath(ObjectTypeKind.Page),
+                    TempFilePath = CommonExtensions.ToTempPath(TempFileType.Page),
                     TempFileName = g.ToString(),
                     IsDown = false,
                     ContentType = null,
@@ -705,7 +705,7 @@ namespace Tool.Handler
                     Depth = depth,
                     //默认是Html页，一定是个页面。注意：在下载时会计算网页类型并更新为下载的真实类型
                     FileCustomType = 1,
-                    FileExtensionName = FileExtensions.Uk
+                    FileExtensionName = Ku.Uk
                 };
                 //插入本地库
                 Da.Insert(mod);

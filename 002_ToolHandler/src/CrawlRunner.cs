@@ -1,4 +1,3 @@
-using DataAccess;
 using DwrRestSharp;
 using DwrRestSharp.HtmlSheet;
 using DwrUtility;
@@ -22,26 +21,26 @@ namespace Tool.Handler
         static readonly MapperDataAccess DaTemp = new MapperDataAccess();
         internal static readonly string Same = Eb.Si;
 
-        internal static bool CrawlSite(string url, Action<ProgressInfo> report, List<string> urls, CancelState cts, string saveDir)
+        internal static bool CrawlSite(string url, Action<ProgressReport> report, List<string> urls, CancelState cts, string saveDir)
         {
             int i = 0;
             Sp(report, i++);
-            PageParser.A();
-            Swz.A(url);
+            Pms.A();
+            PlaceholderReplacer.InitReplacements(url);
 
             var s = AppConfig.IndexConfig;
-            Cd.A(s);
-            Rhs.A(s);
+            FeatureGate.Evaluate(s);
+            ParsedPairCache.Load(s);
 
             var newDir = Cu(url, saveDir) == 1;
-            UrlNormalizer.A(s, newDir);
+            ContentFilter.Configure(s, newDir);
 
             Sp(report, i++);
 
-            CommonHelper.CreateDirectory(GlobalState.D5 + AppConfig.TempSaveDir);
-            Prx.Ini(s);
-            Cth.In();
-            if (!Cd.G)
+            CommonExtensions.CreateDirectory(GlobalState.D5 + AppConfig.TempSaveDir);
+            ProxyConfig.Initialize(s);
+            TransferCounter.Reset();
+            if (!FeatureGate.ShouldApply)
             {
                 FileHelper.DeleteFilesToRecycleBin(new string[] { GlobalState.D5 + AppConfig.TempSaveDir + Eb.Bg, GlobalState.D5 + AppConfig.TempSaveDir + Eb.Kh });
             }
@@ -52,8 +51,8 @@ namespace Tool.Handler
 
             Sp(report, i++);
 
-            var enc = CommonHelper.IsEqual(GlobalState.B1, Eb.Si) ? charset : GlobalState.B1;
-            var fileEncoding = CommonHelper.IsEqual(enc, Go.Xy) ? new UTF8Encoding(false) : Encoding.GetEncoding(enc);
+            var enc = CommonExtensions.IsEqual(GlobalState.B1, Eb.Si) ? charset : GlobalState.B1;
+            var fileEncoding = CommonExtensions.IsEqual(enc, Go.Xy) ? new UTF8Encoding(false) : Encoding.GetEncoding(enc);
 
             Dictionary<string, KeyValue> cookies = new Dictionary<string, KeyValue>(StringComparer.OrdinalIgnoreCase);
             if (ObjectExt.HasValue(GlobalState.B2))
@@ -70,7 +69,7 @@ namespace Tool.Handler
                 }
             }
             var ce = Encoding.GetEncoding(charset);
-            AppConfig.RequestModel = new D2() { FileEncoding = fileEncoding, FileEncodingName = enc, Be = ce, Cookies = GlobalState.B2, Cks = cookies, UserAgent = GlobalState.C3 };
+            AppConfig.RequestModel = new HttpSettings() { FileEncoding = fileEncoding, FileEncodingName = enc, DefaultEncoding = ce, Cookies = GlobalState.B2, CookieMap = cookies, UserAgent = GlobalState.C3 };
 
             Sp(report, i++);
 
@@ -92,42 +91,42 @@ namespace Tool.Handler
             BrdRewriter.A(s);
             LineCleaner.Ini(s);
             ContentTrimmer.A(s);
-            CdiResolver.A(s);
+            UrlModeSettings.Load(s);
             MarkupCleaner.Ini(s);
             Sp(report, i++);
-            Rq.Ini(s);
+            DelayCalculator.InitializeDelay(s);
             ReplaceConfig.Int(s);
-            Tol.Si(s);
+            RuleCache.Apply(s);
             AttributeFlagHelper.A(s);
             DvnRewriter.A(s);
-            DocumentCleaner.A(s);
-            RdhRewriter.A(s, urls);
-            KalRewriter.A(s);
+            DomCleaner.Configure(s);
+            DomainRemover.LoadDomains(s, urls);
+            TokenReplacer.Configure(s);
             TaaRewriter.A(s);
-            IaaRewriter.A(s);
-            ResultFormatter.A(s, url);
-            TkdRewriter.A(s);
-            TksRewriter.A(s, url);
-            RpaRewriter.A(s);
-            RitRewriter.A(s);
-            IceRewriter.A(s, url);
-            InkRewriter.A(s, url);
-            Cfp.X(s);
-            Nfm.A(s);
-            CommentStripper.A(s);
+            HtmlAttributeInjector.Configure(s);
+            Tool.Common.FileListReport.Prepare(s, url);
+            HtmlMetaOverride.Configure(s);
+            HtmlMetaOverrides.LoadOverrides(s, url);
+            RandomTextInjector.Load(s);
+            RandomTextInserter.Load(s);
+            TextReplacer.Configure(s, url);
+            BaseUrlRewriter.Configure(s, url);
+            SiteTagSettings.Apply(s);
+            FileHashGuard.Configure(s);
+            RegexStripper.Configure(s);
             StatusCodeChecker.Si(s);
-            Mlk.A(s);
+            UrlPatternFilter.Configure(s);
             RreRewriter.A(s);
             GxcRewriter.A(s);
             RrtRewriter.A(s);
-            Qlk.A(s);
-            Rlk.A(s);
+            AttributeRuleLoader.Configure(s);
+            RuleSetLoader.Configure(s);
             CftRewriter.A(s);
             RpyRewriter.A(s);
             CpyRewriter.A(s);
-            SecondaryProviderFactory.A(s);
-            PrimaryProviderFactory.A(s);
-            Rry.A(s);
+            ConfigLoader.Load(s);
+            MappingLoader.Load(s);
+            ContentRetryPolicy.Configure(s);
             Bar.A(s);
             Bacf.A(s);
             RtrrRewriter.A(s);
@@ -144,7 +143,7 @@ namespace Tool.Handler
                 bool succ = Cus.Gn(url, out string redUrl);
                 if (succ)
                 {
-                    var host = CommonHelper.ToUr(redUrl).Host;
+                    var host = CommonExtensions.ToUr(redUrl).Host;
                     AppConfig.TempSaveDir = Dms.Gtd(host);
                     AppConfig.SaveDir = Dms.Gsd(host);
                     return 1;
@@ -180,7 +179,7 @@ namespace Tool.Handler
         /// <summary>
         /// 写入charset到utf-8文件
         /// </summary>
-        private static string Wsc(string url, Action<ProgressInfo> report, int i, out int n, CancelState cts)
+        private static string Wsc(string url, Action<ProgressReport> report, int i, out int n, CancelState cts)
         {
             n = 0;
             string fp = GlobalState.D5 + AppConfig.TempSaveDir + CmsSettingKeys.Te;
@@ -206,7 +205,7 @@ namespace Tool.Handler
                 Task<IRestResponse> t = Task.Run(() =>
                 {
                     return ResourceFetcher.FetchPage(url, GlobalState.C3, GlobalState.B2, report, 0, -1);
-                }, CancelHelper.Gt(cts));
+                }, Cte.Gt(cts));
                 t.TaskStatus(1000, () => Sp(report, i++, FileMessages.Cr));
 
                 var x = t.Result;
@@ -231,28 +230,28 @@ namespace Tool.Handler
             return resCs;
         }
 
-        private static void Sp(Action<ProgressInfo> report, int i)
+        private static void Sp(Action<ProgressReport> report, int i)
         {
-            string s = CommonHelper.Gp(i);
-            CommonHelper.Msg(report, Dg.Og + s);
+            string s = CommonExtensions.RepeatDots(i);
+            CommonExtensions.Msg(report, Dg.Og + s);
         }
 
-        private static void Sp(Action<ProgressInfo> report, int i, string mg)
+        private static void Sp(Action<ProgressReport> report, int i, string mg)
         {
-            string s = CommonHelper.Gp(i);
-            CommonHelper.Msg(report, mg + s);
+            string s = CommonExtensions.RepeatDots(i);
+            CommonExtensions.Msg(report, mg + s);
         }
 
         private static void DeleteErrorRecord()
         {
-            var list = DaTemp.GetList<EnumRecord>();
+            var list = DaTemp.GetList<HttpErrorInfo>();
             if (list == null) return;
             List<int> ids = new List<int>();
             list.ForEach(p =>
             {
-                if (!StatusCodeChecker.A(p.HttpStatusCode)) ids.Add(p._id);
+                if (!StatusCodeChecker.A(p.HttpStatusCode)) ids.Add(p.Id);
             });
-            DaTemp.Delete<EnumRecord>(ids);
+            DaTemp.Delete<HttpErrorInfo>(ids);
         }
 
         internal static ConfigModel GetSetting(Pv pv, CrawlMode pl)
@@ -262,9 +261,9 @@ namespace Tool.Handler
                 A1 = pv.Url,
                 A2 = pv.Domain,
                 A4 = pv.Encoding,
-                A5 = CommonHelper.Rcp(pv.Cookie).EncodeNotAsciiChar(),
+                A5 = CommonExtensions.TrimShortPrefix(pv.Cookie).EncodeNotAsciiChar(),
                 A3 = pv.ExpUrl,
-                A6 = CommonHelper.Rua(pv.UserAgent),
+                A6 = CommonExtensions.TrimLongPrefix(pv.UserAgent),
                 A9 = pv.Depth,
                 A11 = pv.Pn,
                 A17B = pv.Cs,
@@ -292,13 +291,13 @@ namespace Tool.Handler
                 }
                 else
                 {
-                    CheckRequest cc = new CheckRequest { McId = GlobalState.A7, Ticks = GlobalState.A11 };
+                    Ckx cc = new Ckx { McId = GlobalState.A7, Ticks = GlobalState.A11 };
                     string[] ss = GlobalState.A8;
                     var res = GlobalState.A9.OrderBy(p => p.Id.ToSqlGuid()).ToList();
                     var d = res[IndexConstants.R].A;
                     var key = ss[IndexConstants.W] + res[IndexConstants.R].B;
 
-                    var re = new JwtDecoder(new It(), new C1()).GetModel<JwtPayload>(d, key);
+                    var re = new Dej(new En(), new C3()).GetModel<Rif>(d, key);
 
                     if (!(re.McId == cc.McId && re.End > cc.Ticks))
                     {
@@ -306,8 +305,8 @@ namespace Tool.Handler
                     }
                     else
                     {
-                        xm.A14.Add(new D4A(Vms.Ww, Vms.Ja));
-                        xm.A14.Add(new D4A(Vms.Ww, Vms.Dt));
+                        xm.A14.Add(new AttributeSelector(ConstantNames.Ww, ConstantNames.Ja));
+                        xm.A14.Add(new AttributeSelector(ConstantNames.Ww, ConstantNames.Dt));
 
                         var lessCols = AppConfig.IndexConfig?.C1;
                         if (lessCols != null && lessCols.Count > 0)
@@ -339,7 +338,7 @@ namespace Tool.Handler
             return xm;
         }
 
-        private static void SetSelector(List<D4A> list, List<string> page)
+        private static void SetSelector(List<AttributeSelector> list, List<string> page)
         {
             if (page.Count <= 0) return;
             foreach (var p in page)
@@ -347,9 +346,9 @@ namespace Tool.Handler
                 string[] w = p.Split(new[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
                 if (w.Length == IndexConstants.O)
                 {
-                    var t = new D4A(w[0], w[1]);
+                    var t = new AttributeSelector(w[0], w[1]);
                     bool exists = false;
-                    foreach (D4A pp in list)
+                    foreach (AttributeSelector pp in list)
                     {
                         if (ObjectExt.IsEquals(pp.Selector, t.Selector) && ObjectExt.IsEquals(pp.Attribute, t.Attribute))
                         {

@@ -16,7 +16,7 @@ namespace Tool.Handler
 
             try
             {
-                using (var db = new LiteDatabase(new FileDiskService(GlobalState.A4, false), password: GlobalState.A8[IndexConstants.P]))
+                using (var db = new LiteDatabase(new ConnectionString { Filename = GlobalState.A4, Password = GlobalState.A8[IndexConstants.P] }))
                 {
                     var lc = db.GetCollection<ItemRecord>(LicenseFiles.A4());
                     var list = lc.FindAll().OrderBy(p => p.Id.ToSqlGuid()).ToList();

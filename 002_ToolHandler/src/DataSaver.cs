@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Tool.DataAccess;
 using DwrUtility;
-using DwrUtility.TaskExt;
 using Tool.Models;
 using RestSharp;
 using Tool.Common;
@@ -16,7 +15,7 @@ namespace Tool.Handler
 
         private static Task LastTask { get; set; }
 
-        internal static void Save(ResultBatch m, Action<ProgressInfo> report, bool isAsync)
+        internal static void Save(ResultBatch m, Action<ProgressReport> report, bool isAsync)
         {
             //等待上一个任务执行完毕，在执行下一个任务
             //task.Wait 在一个线程内部等待另外一个线程完成任务,如果给task.Wait()设置时间为0xffffffff与task.Wait()等价
@@ -53,8 +52,8 @@ namespace Tool.Handler
                 dtDa.InsertBulk<DownloadHistory>(m.C);
 
                 MapperDataAccess dmDa3 = new MapperDataAccess();
-                dmDa3.InsertBulk<ResourceRecord>(m.D);
-                dmDa3.InsertBulk<EnumRecord>(m.E);
+                dmDa3.InsertBulk<TempFileInfo>(m.D);
+                dmDa3.InsertBulk<HttpErrorInfo>(m.E);
             }
         }
     }

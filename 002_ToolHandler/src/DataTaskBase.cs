@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DwrUtility.TaskExt;
 using Tool.Common;
 
 using Tool.Models;
@@ -18,14 +17,14 @@ namespace Tool.Handler
         protected static readonly UrlDataAccess DaUrl = new UrlDataAccess();
         private static Task CurrentTask { get; set; }
 
-        internal static void ReportTaskStatus(Action<ProgressInfo> report)
+        internal static void ReportTaskStatus(Action<ProgressReport> report)
         {
             Task cs = CurrentTask;
             if (cs == null) { return; }
             cs.TaskStatus(1000, num => { report.Msg(string.Format(CmsSettingKeys.Bj, num)); });
         }
 
-        protected static void InsertData<T>(List<T> list, Action<ProgressInfo> report) where T : IStorable, new()
+        protected static void InsertData<T>(List<T> list, Action<ProgressReport> report) where T : IRecord, new()
         {
             if (list.Count == 0) { return; }
 
@@ -35,7 +34,7 @@ namespace Tool.Handler
             CurrentTask = Task.Run(() => { DaUrl.InsertBulk(list); });
         }
 
-        protected static void UpdateData<T>(List<T> list, Action<ProgressInfo> report) where T : IStorable, new()
+        protected static void UpdateData<T>(List<T> list, Action<ProgressReport> report) where T : IRecord, new()
         {
             //等待上一次任务结束，保证插入的顺序
             ReportTaskStatus(report);
@@ -43,7 +42,7 @@ namespace Tool.Handler
             CurrentTask = Task.Run(() => { DaUrl.Updates(list); });
         }
 
-        protected static List<T> Start<T>(List<T> lists, ObjectTypeKind typeEnum, Action<ProgressInfo> report, CancelState2 dym) where T : class, IDownloadTarget
+        protected static List<T> Start<T>(List<T> lists, TempFileType typeEnum, Action<ProgressReport> report, DownloadSession dym) where T : class, IDownloadable
         {
             List<T> ds = lists.Where(p => p.IsDown == false).ToList();
 
@@ -59,7 +58,7 @@ namespace Tool.Handler
             return ds;
         }
 
-        private static void DownLoad<T>(List<T> lists, ObjectTypeKind typeEnum, int total, Action<ProgressInfo> report, CancelState2 dym) where T : class, IDownloadTarget
+        private static void DownLoad<T>(List<T> lists, TempFileType typeEnum, int total, Action<ProgressReport> report, DownloadSession dym) where T : class, IDownloadable
         {
             List<T> rs = lists.ExpList(dym, report, out List<T> errLists);
 
@@ -79,10 +78,10 @@ namespace Tool.Handler
 
             int maxThread = ThreadSettings.A();
 
-            Func<T, Action<ProgressInfo>, IRestResponse> func = (item, rp) =>
+            Func<T, Action<ProgressReport>, IRestResponse> func = (item, rp) =>
             {
                 //根据后缀设置请求的
-                return typeEnum == ObjectTypeKind.E2 ? ResourceFetcher.FetchModelResource(item, 0, rp, -1) : ResourceFetcher.FetchModelStrict(item, 0, rp, -1);
+                return typeEnum == TempFileType.E2 ? ResourceFetcher.FetchModelResource(item, 0, rp, -1) : ResourceFetcher.FetchModelStrict(item, 0, rp, -1);
             };
 
             rs.RunTaskLimitedBatchProcessing(maxThread, 50, true, item =>

@@ -11,13 +11,13 @@ namespace Tool.Handler
 {
     internal class DownloadStateUpdater : DataTaskBase
     {
-        internal static void UpdateDownloadState(Action<ProgressInfo> report, CancelState2 dym)
+        internal static void UpdateDownloadState(Action<ProgressReport> report, DownloadSession dym)
         {
-            CommonHelper.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Ar}");
+            CommonExtensions.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Ar}");
             //这里用D_URL是为了缓存页面在插入时；若D_URL已经有了则不会下载里面包含的文件
             List<FileResource> r = DaUrl.GetList<FileResource>();
 
-            CommonHelper.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Ar}..");
+            CommonExtensions.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Ar}..");
             //影响速度在这
             List<CrawlItem> result1 = DataAccess.GetList<CrawlItem>().Where(p => p.HttpStatusCode == 200 && p.IsDown && File.Exists(GlobalState.D5 + p.TempFilePath + p.TempFileName)).ToList();
 
@@ -38,8 +38,8 @@ namespace Tool.Handler
                 return p;
             }).ToList();
 
-            CommonHelper.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Ar}");
-            List<FileResource> lists = Start(r, ObjectTypeKind.E7, report, dym);
+            CommonExtensions.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Ar}");
+            List<FileResource> lists = Start(r, TempFileType.E7, report, dym);
 
             if (dym.IsCancel()) { return; }
 

@@ -12,7 +12,7 @@ namespace Tool.Handler
         /// <summary>
         /// 开始执行
         /// </summary>
-        internal static void Dispatch(ProgressReport rpt)
+        internal static void Dispatch(ReportContext rpt)
         {
             if (GlobalState.G9 == CrawlMode.A)
             {

@@ -83,11 +83,11 @@ namespace Tool.Handler
             if (res != null && res.Cookies.HasRow())
             {
                 var ind = AppConfig.RequestModel;
-                if (ind.Cks == null)
+                if (ind.CookieMap == null)
                 {
-                    ind.Cks = new Dictionary<string, KeyValue>();
+                    ind.CookieMap = new Dictionary<string, KeyValue>();
                 }
-                var dic = ind.Cks;
+                var dic = ind.CookieMap;
                 // Locks the dictionary because parallel fetches update the same cookie store.
                 lock (dic)
                 {
@@ -125,7 +125,7 @@ namespace Tool.Handler
                 // model's Be encoding.
                 if (ct)
                 {
-                    gpr.Content = AppConfig.RequestModel.Be.GetString(bt);
+                    gpr.Content = AppConfig.RequestModel.DefaultEncoding.GetString(bt);
                 }
                 return true;
             }
@@ -147,13 +147,13 @@ namespace Tool.Handler
             {
                 return;
             }
-            Cth.Ad(res.RawBytes.Length);
+            TransferCounter.AddBytes(res.RawBytes.Length);
         }
 
-        protected static void ApplyProxy(HttpParam param, Fte type)
+        protected static void ApplyProxy(HttpParam param, ProxyScope type)
         {
             // A null proxy for this fetch type leaves the request's default proxy in place.
-            var pc = Prx.Gwp(type);
+            var pc = ProxyConfig.GetProxy(type);
             if (pc != null)
             {
                 param.WebProxy = pc;

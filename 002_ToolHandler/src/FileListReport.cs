@@ -22,10 +22,10 @@ namespace Tool.Handler
         /// <summary>
         /// 保存统计信息页面
         /// </summary>
-        internal static void WriteReport(ProgressReport rpt)
+        internal static void WriteReport(ReportContext rpt)
         {
-            CommonHelper.Msg(rpt, FileMessages.Cd);
-            string directoryPath = FileNaming.GetSaveDirPath();
+            CommonExtensions.Msg(rpt, FileMessages.Cd);
+            string directoryPath = SaveLocation.GetSaveDirPath();
             var tasList = CrawlData.GetList<CrawlItem>();
             var assList = UrlData.GetList<FileResource>();
             // A download counts as successful only when IsDown is set and the status was exactly
@@ -47,7 +47,7 @@ namespace Tool.Handler
                 string filePath = directoryPath + model.FilePath + model.FileName;
                 // Shows "-" when the recorded file is no longer on disk, so the size column never
                 // throws for missing files.
-                string size = File.Exists(filePath) ? DirectoryHelper.HumanFilesize((decimal)FileHelper.GetFileSize(filePath), 1) : "-";
+                string size = File.Exists(filePath) ? ObjectExt.HumanFilesize((decimal)FileHelper.GetFileSize(filePath), 1) : "-";
                 sb.Append(string.Format(FileMessages.Kc, index, model.ObjectUrl, model.FileName, size));
             }
             sb.AppendLine(FileMessages.Yo);

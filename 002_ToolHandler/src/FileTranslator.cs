@@ -2,6 +2,7 @@ namespace Tool.Handler
 {
     using Models;
     using Common;
+    using Parse;
     using DwrUtility;
     using System;
     using System.Collections.Generic;
@@ -22,7 +23,7 @@ namespace Tool.Handler
         /// </summary>
         /// <param name="list"></param>
         /// <param name="rpt"></param>
-        internal static void TranslateFiles(List<PageResource> list, ProgressReport rpt)
+        internal static void TranslateFiles(List<PageResource> list, ReportContext rpt)
         {
             // A null or empty list returns before the licence state is read, so an empty batch
             // never touches any provider.
@@ -38,10 +39,10 @@ namespace Tool.Handler
                 {
                     return;
                 }
-                var temp = new CheckRequest
+                var temp = new Ckx
                 {
                     //翻译可用机器码
-                    McId = MachineIdProvider.A,
+                    McId = Chd.Y,
                     Ticks = GlobalState.A11
                 };
                 //根据机器码综合算法判断是否通过验证
@@ -60,13 +61,13 @@ namespace Tool.Handler
             }
             // Providers run in a fixed order, each over the whole list, so a file the first
             // provider rewrote is read again and passed to the second.
-            var pmList = new List<ITranslationProvider>();
-            var baiDuM = PrimaryProviderFactory.B();
+            var pmList = new List<ITranslator>();
+            var baiDuM = MappingLoader.Get();
             if (baiDuM != null)
             {
                 pmList.Add(baiDuM);
             }
-            var tenCentM = SecondaryProviderFactory.B();
+            var tenCentM = ConfigLoader.Get();
             if (tenCentM != null)
             {
                 pmList.Add(tenCentM);
@@ -83,7 +84,7 @@ namespace Tool.Handler
         /// <param name="list"></param>
         /// <param name="rpt"></param>
         /// <param name="pm"></param>
-        internal static void ToNext(List<PageResource> list, ProgressReport rpt, ITranslationProvider pm)
+        internal static void ToNext(List<PageResource> list, ReportContext rpt, ITranslator pm)
         {
             var fileTranslate = new TextTranslator(pm);
             var tenCentTransMs = 0;
@@ -100,7 +101,7 @@ namespace Tool.Handler
 
                 var z = index + 1;
 
-                CommonHelper.Msg(rpt,
+                CommonExtensions.Msg(rpt,
                     string.Format(Resources.Vt,
                         list.Count,
                         z,
@@ -108,7 +109,7 @@ namespace Tool.Handler
 
                 // The path is the save directory with the resource's path and name joined by plain
                 // concatenation, so FilePath must carry its own separators.
-                var fileSaveDirPath = FileNaming.GetSaveDirPath() + temp.FilePath + temp.FileName;
+                var fileSaveDirPath = SaveLocation.GetSaveDirPath() + temp.FilePath + temp.FileName;
 
                 if (File.Exists(fileSaveDirPath))
                 {
@@ -125,7 +126,7 @@ namespace Tool.Handler
                     if (fileTranslate.Translate(text, out tran, tenCentTransMs,
                         g =>
                         {
-                            CommonHelper.Msg(rpt, string.Format(Resources.Bg, list.Count, z, g,
+                            CommonExtensions.Msg(rpt, string.Format(Resources.Bg, list.Count, z, g,
                                 temp.FilePath + temp.FileName));
                         }))
                     {

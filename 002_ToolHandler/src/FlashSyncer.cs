@@ -12,22 +12,22 @@ namespace Tool.Handler
     /// </summary>
     internal class FlashSyncer : DataTaskBase
     {
-        internal static void SyncFlashes(Action<ProgressInfo> report, CancelState2 dym)
+        internal static void SyncFlashes(Action<ProgressReport> report, DownloadSession dym)
         {
-            CommonHelper.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Ed}");
+            CommonExtensions.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Ed}");
 
-            List<FlashItem2> a = DaUrl.GetList<FlashItem>().ToDict(p => p.FlashUrl ?? "", p => p, true, Scof.ScFlash).Select(p =>
-                new FlashItem2
+            List<FlashResource> a = DaUrl.GetList<FlashReference>().ToDict(p => p.FlashUrl ?? "", p => p, true, Scof.ScFlash).Select(p =>
+                new FlashResource
                 { FlashUrlGuid = Guid.NewGuid(), ObjectUrl = p.Key, PageUrl = p.Value.PageUrl }).ToList();
 
-            CommonHelper.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Ed}");
-            List<FlashItem2> lists = Start(a, ObjectTypeKind.E6, report, dym);
+            CommonExtensions.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Ed}");
+            List<FlashResource> lists = Start(a, TempFileType.E6, report, dym);
 
             if (dym.IsCancel()) { return; }
 
-            List<FlashItem2> databaseList = DaUrl.GetList<FlashItem2>();
+            List<FlashResource> databaseList = DaUrl.GetList<FlashResource>();
 
-            if (Scof.ScFlash == Comparers.Sc)
+            if (Scof.ScFlash == CommonOptions.Sc)
             {
                 var list = lists.Except(databaseList, p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList();
 

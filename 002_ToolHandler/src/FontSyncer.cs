@@ -12,20 +12,20 @@ namespace Tool.Handler
     /// </summary>
     internal class FontSyncer : DataTaskBase
     {
-        internal static void SyncFonts(Action<ProgressInfo> report, CancelState2 dym)
+        internal static void SyncFonts(Action<ProgressReport> report, DownloadSession dym)
         {
-            CommonHelper.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Yh}");
+            CommonExtensions.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Yh}");
 
-            List<FlashResource> a = DaUrl.GetList<FontItem>().ToDict(p => p.FontUrl ?? "", p => p, true, Scof.ScFont).Select(p =>
-                 new FlashResource { FontUrlGuid = Guid.NewGuid(), ObjectUrl = p.Key, PageUrl = p.Value?.PageUrl }).ToList();
-            CommonHelper.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Yh}");
-            List<FlashResource> lists = Start(a, ObjectTypeKind.E5, report, dym);
+            List<FontResource> a = DaUrl.GetList<FontReference>().ToDict(p => p.FontUrl ?? "", p => p, true, Scof.ScFont).Select(p =>
+                 new FontResource { FontUrlGuid = Guid.NewGuid(), ObjectUrl = p.Key, PageUrl = p.Value?.PageUrl }).ToList();
+            CommonExtensions.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Yh}");
+            List<FontResource> lists = Start(a, TempFileType.E5, report, dym);
 
             if (dym.IsCancel()) { return; }
 
-            List<FlashResource> databaseList = DaUrl.GetList<FlashResource>();
+            List<FontResource> databaseList = DaUrl.GetList<FontResource>();
 
-            if (Scof.ScFont == Comparers.Sc)
+            if (Scof.ScFont == CommonOptions.Sc)
             {
                 var list = lists.Except(databaseList, p => p.ObjectUrl?.ToLower(), p => p.ObjectUrl?.ToLower()).ToList();
 

@@ -18,7 +18,7 @@ namespace Tool.Handler
         /// time. Parsing runs outside the lock.
         /// </summary>
         private static readonly object Obj = new object();
-        internal static void RewriteFiles(List<PageResource> rs, ProgressReport rpt)
+        internal static void RewriteFiles(List<PageResource> rs, ReportContext rpt)
         {
             if (rs == null || rs.Count == 0) { return; }
             // Any L1 outside 1 to 4 means no rewrite, so the method returns before reading a file.
@@ -31,7 +31,7 @@ namespace Tool.Handler
             // index.
             for (int i = 0; i < CharMapping.Ar.Length; i++)
             {
-                ccp.Add(new CharPair() { A = CharMapping.Ar[i], B = CharMapping.In[i] });
+                ccp.Add(new CharPair() { First = CharMapping.Ar[i], Second = CharMapping.In[i] });
             }
             // Files are handled in batches of 100, so 250 pages make three batches. ib and ie are
             // used only in the progress text.
@@ -39,7 +39,7 @@ namespace Tool.Handler
             {
                 items.ForeachAsync((item) =>
                 {
-                    var physicalPath = FileNaming.GetSaveDirPath() + item.FilePath + item.FileName;
+                    var physicalPath = SaveLocation.GetSaveDirPath() + item.FilePath + item.FileName;
                     // A page that was listed but never saved is skipped without a message.
                     if (!File.Exists(physicalPath)) { return; }
 
@@ -75,7 +75,7 @@ namespace Tool.Handler
                         #endregion
                     }
                     #endregion
-                    CommonHelper.Msg(rpt, string.Format(FileMessages.Da, ib, ie, rs.Count, psw, item.FilePath, item.FileName));
+                    CommonExtensions.Msg(rpt, string.Format(FileMessages.Da, ib, ie, rs.Count, psw, item.FilePath, item.FileName));
                 });
             }, null);
         }

@@ -16,7 +16,7 @@ namespace Tool.Handler
             if (!FileNameSanitizer.Fe(GlobalState.A4)) return null;
             try
             {
-                using (var db = new LiteDatabase(new FileDiskService(GlobalState.A4, false), password: GlobalState.A8[IndexConstants.P]))
+                using (var db = new LiteDatabase(new ConnectionString { Filename = GlobalState.A4, Password = GlobalState.A8[IndexConstants.P] }))
                     return db.GetCollection<ItemRecord>(LicenseFiles.A4()).FindAll().OrderBy(p => p.Id.ToSqlGuid()).ToList();
             }
             catch (Exception)

@@ -5,6 +5,7 @@ using DwrUtility;
 using Tool.Common;
 using Tool.DataAccess;
 using Tool.Models;
+using Tool.Parse;
 using System;
 
 
@@ -21,7 +22,7 @@ namespace Tool.Handler
         }
         private Dictionary<string, string> A8ObjectUrl { get; } = new Dictionary<string, string>();
         private Dictionary<string, ScriptResource> A10ObjectUrl { get; } = new Dictionary<string, ScriptResource>();
-        private Dictionary<string, LinkTarget> A9ObjectUrl { get; } = new Dictionary<string, LinkTarget>();
+        private Dictionary<string, LinkResource> A9ObjectUrl { get; } = new Dictionary<string, LinkResource>();
         private Dictionary<string, PictureResource> A11ObjectUrl { get; } = new Dictionary<string, PictureResource>();
         private Dictionary<string, FileResource> A15ObjectUrl { get; } = new Dictionary<string, FileResource>();
         internal LinkMatcher(Dict dict)
@@ -38,11 +39,11 @@ namespace Tool.Handler
             // returns nothing.
             if (GlobalState.A10 == IndexConstants.I && !GlobalState.A15)
             {
-                var machineHash = CommonHelper.ToMd(MachineIdProvider.A).ToArray();
+                var machineHash = CommonExtensions.ToMd5Hash(Chd.Y).ToArray();
                 // The stored records are sorted by their Id converted to a GUID before one is
                 // picked by index, so the choice does not depend on the order in which
                 // GlobalState.A9 was loaded.
-                if (GlobalState.A9.OrderBy(p => CommonHelper.ToSqlGui(p.Id)).ToList()[IndexConstants.W].B.Substring(IndexConstants.I, IndexConstants.I) == machineHash[IndexConstants.U].ToString())
+                if (GlobalState.A9.OrderBy(p => CommonExtensions.ToSqlGui(p.Id)).ToList()[IndexConstants.W].B.Substring(IndexConstants.I, IndexConstants.I) == machineHash[IndexConstants.U].ToString())
                 {
                     isMatchLink = true;
                 }
@@ -68,7 +69,7 @@ namespace Tool.Handler
         /// target has a local copy. Links without a local copy are left out, and nothing at all is
         /// returned when rewriting is switched off.
         /// </summary>
-        internal List<KeyValue> MatchLink(PageResource obj, HtmlLinks ml)
+        internal List<KeyValue> MatchLink(PageResource obj, PageAssets ml)
         {
             List<KeyValue> links = new List<KeyValue>();
             if (!IsMatchLink)
@@ -76,7 +77,7 @@ namespace Tool.Handler
                 return links;
             }
 
-            // For these content types, links that CommonHelper.Irsw accepts keep the stored target
+            // For these content types, links that CommonExtensions.IsRootRelative accepts keep the stored target
             // as it is; every other link is made relative to this page's own saved path.
             var keepAbsolute = obj.ContentType.IsContains(ConfigKeys.Wg) || obj.ContentType.IsContains(ConfigKeys.Mw) || obj.ContentType.IsContains(ConfigKeys.Kw) || obj.ContentType.IsContains(ConfigKeys.Gn);
 
@@ -90,7 +91,7 @@ namespace Tool.Handler
                     var key = mark.PageHyperLinkToUrl;
                     if (A8ObjectUrl.TryGetValue(key, out var valueOut))
                     {
-                        var replacement = keepAbsolute && CommonHelper.Irsw(mark.PageHyperLink) ? valueOut : CommonHelper.Trp(obj.FilePath + obj.FileName, valueOut);
+                        var replacement = keepAbsolute && CommonExtensions.IsRootRelative(mark.PageHyperLink) ? valueOut : CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, valueOut);
 
                         links.Add(new KeyValue(mark.PageHyperLink, replacement));
                     }
@@ -107,7 +108,7 @@ namespace Tool.Handler
                         // Page2 entries wrap the link in surrounding text, so only the
                         // PageHyperLinkDeal part is swapped and the pair covers the whole
                         // PageHyperLink text.
-                        var replacement = keepAbsolute && CommonHelper.Irsw(mark2.PageHyperLinkDeal) ? valueOut : CommonHelper.Trp(obj.FilePath + obj.FileName, valueOut);
+                        var replacement = keepAbsolute && CommonExtensions.IsRootRelative(mark2.PageHyperLinkDeal) ? valueOut : CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, valueOut);
                         var val = mark2.PageHyperLink.Replace(mark2.PageHyperLinkDeal, replacement);
 
                         links.Add(new KeyValue(mark2.PageHyperLink, val));
@@ -125,7 +126,7 @@ namespace Tool.Handler
                     if (A10ObjectUrl.TryGetValue(key, out var valueOut) && valueOut?.FilePath != null && valueOut.FileName != null)
                     {
                         var targetLink = valueOut.FilePath + valueOut.FileName;
-                        var replacement = keepAbsolute && CommonHelper.Irsw(mark.ScriptHref) ? targetLink : CommonHelper.Trp(obj.FilePath + obj.FileName, targetLink);
+                        var replacement = keepAbsolute && CommonExtensions.IsRootRelative(mark.ScriptHref) ? targetLink : CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, targetLink);
 
                         links.Add(new KeyValue(mark.ScriptHref, replacement));
                     }
@@ -140,7 +141,7 @@ namespace Tool.Handler
                     if (A9ObjectUrl.TryGetValue(key, out var valueOut) && valueOut?.FilePath != null && valueOut.FileName != null)
                     {
                         var targetLink = valueOut.FilePath + valueOut.FileName;
-                        var replacement = keepAbsolute && CommonHelper.Irsw(mark.LinkHref) ? targetLink : CommonHelper.Trp(obj.FilePath + obj.FileName, targetLink);
+                        var replacement = keepAbsolute && CommonExtensions.IsRootRelative(mark.LinkHref) ? targetLink : CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, targetLink);
 
                         links.Add(new KeyValue(mark.LinkHref, replacement));
                     }
@@ -155,7 +156,7 @@ namespace Tool.Handler
                     if (A11ObjectUrl.TryGetValue(key, out var valueOut) && valueOut?.FilePath != null && valueOut.FileName != null)
                     {
                         var targetLink = valueOut.FilePath + valueOut.FileName;
-                        var replacement = keepAbsolute && CommonHelper.Irsw(mark.PictureHref) ? targetLink : CommonHelper.Trp(obj.FilePath + obj.FileName, targetLink);
+                        var replacement = keepAbsolute && CommonExtensions.IsRootRelative(mark.PictureHref) ? targetLink : CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, targetLink);
 
                         links.Add(new KeyValue(mark.PictureHref, replacement));
                     }
@@ -171,7 +172,7 @@ namespace Tool.Handler
                     {
                         var targetLink = valueOut.FilePath + valueOut.FileName;
 
-                        var replacement = keepAbsolute && CommonHelper.Irsw(mark.PictureHref) ? targetLink : CommonHelper.Trp(obj.FilePath + obj.FileName, targetLink);
+                        var replacement = keepAbsolute && CommonExtensions.IsRootRelative(mark.PictureHref) ? targetLink : CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, targetLink);
 
                         // Picture2 entries are matched on the bare href but replaced inside
                         // PictureHrefBase, so the pair keeps the surrounding markup. Every place
@@ -191,7 +192,7 @@ namespace Tool.Handler
                     if (A15ObjectUrl.TryGetValue(key, out var valueOut) && valueOut?.FilePath != null && valueOut.FileName != null)
                     {
                         var targetLink = valueOut.FilePath + valueOut.FileName;
-                        var replacement = keepAbsolute && CommonHelper.Irsw(mark.FileHref) ? targetLink : CommonHelper.Trp(obj.FilePath + obj.FileName, targetLink);
+                        var replacement = keepAbsolute && CommonExtensions.IsRootRelative(mark.FileHref) ? targetLink : CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, targetLink);
 
                         links.Add(new KeyValue(mark.FileHref, replacement));
                     }

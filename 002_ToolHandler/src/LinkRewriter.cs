@@ -10,17 +10,17 @@ namespace Tool.Handler
 {
     internal class LinkRewriter
     {
-        internal static void RewriteLinks(Dict dict, LinkTarget obj, ProgressReport report)
+        internal static void RewriteLinks(Dict dict, LinkResource obj, ReportContext report)
         {
-            DataModel boundaryHeader = null;
-            string str = PageParser.Inc(obj, ref boundaryHeader);
+            AssetCatalog boundaryHeader = null;
+            string str = Pms.Inc(obj, out boundaryHeader);
             if (str.HasValue())
             {
                 if (boundaryHeader != null)
                 {
                     var list = new System.Collections.Generic.List<KeyValue>();
 
-                    foreach (BgImageRef bgImg in boundaryHeader.A3)
+                    foreach (BackgroundImageReference bgImg in boundaryHeader.BodyItems)
                     {
                         try
                         {
@@ -30,14 +30,14 @@ namespace Tool.Handler
                             {
                                 string itemPath = bgImgHt.FilePath + bgImgHt.FileName;
 
-                                string a = CommonHelper.Trp(obj.FilePath + obj.FileName, itemPath);
+                                string a = CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, itemPath);
 
                                 list.Add(new KeyValue(bgImg.BgImgHref, a));
                             }
                             //图片可能是跨域引用的不在资源库中
                             else if (ShouldReplace(bgImg.BgImgHref))
                             {
-                                if (CdiResolver.E(itemUrl, out string itemPath))
+                                if (UrlModeSettings.TryGetImageUrl(itemUrl, out string itemPath))
                                 {
                                     list.Add(new KeyValue(bgImg.BgImgHref, itemPath));
                                 }
@@ -46,17 +46,17 @@ namespace Tool.Handler
                         catch (Exception) { }
                     }
 
-                    foreach (FontItem ft in boundaryHeader.A5)
+                    foreach (FontReference ft in boundaryHeader.HeaderItems)
                     {
                         try
                         {
                             string itemUrl = ft.FontUrl;
 
-                            if (dict.A13ObjectUrl.TryGetValue(itemUrl, out FlashResource fontHt) && fontHt?.FilePath != null && fontHt.FileName != null)
+                            if (dict.A13ObjectUrl.TryGetValue(itemUrl, out FontResource fontHt) && fontHt?.FilePath != null && fontHt.FileName != null)
                             {
                                 string itemPath = fontHt.FilePath + fontHt.FileName;
 
-                                string a = CommonHelper.Trp(obj.FilePath + obj.FileName, itemPath);
+                                string a = CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, itemPath);
 
                                 list.Add(new KeyValue(ft.FontHref, a));
                             }
@@ -64,7 +64,7 @@ namespace Tool.Handler
                             else if (ShouldReplace(ft.FontHref))
                             {
                                 string a = null;
-                                if (CdiResolver.G(itemUrl, ref a))
+                                if (UrlModeSettings.TryGetLinkUrl(itemUrl, out a))
                                 {
                                     list.Add(new KeyValue(ft.FontHref, a));
                                 }
@@ -73,24 +73,24 @@ namespace Tool.Handler
                         catch (Exception) { }
                     }
 
-                    foreach (LinkElement a in boundaryHeader.A1)
+                    foreach (LinkItem a in boundaryHeader.LinkItems)
                     {
                         try
                         {
                             string itemUrl = a.LinkUrl;
 
-                            if (dict.A9ObjectUrl.TryGetValue(itemUrl, out LinkTarget linkHt) && linkHt?.FilePath != null && linkHt.FileName != null)
+                            if (dict.A9ObjectUrl.TryGetValue(itemUrl, out LinkResource linkHt) && linkHt?.FilePath != null && linkHt.FileName != null)
                             {
                                 string linkPath = linkHt.FilePath + linkHt.FileName;
 
-                                string b = CommonHelper.Trp(obj.FilePath + obj.FileName, linkPath);
+                                string b = CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, linkPath);
 
                                 list.Add(new KeyValue(a.LinkHref, b));
                             }
                             //CSS样式表可能是跨域引用的不在资源库中
                             else if (ShouldReplace(a.LinkHref))
                             {
-                                if (CdiResolver.C(itemUrl, out string linkPath))
+                                if (UrlModeSettings.TryGetStyleUrl(itemUrl, out string linkPath))
                                 {
                                     list.Add(new KeyValue(a.LinkHref, linkPath));
                                 }
@@ -104,9 +104,9 @@ namespace Tool.Handler
                     str = str.ReplaceNew(true, dicts);
                 }
 
-                if (RdhRewriter.D)
+                if (DomainRemover.HasDomains)
                 {
-                    str = RdhRewriter.B(str, report);
+                    str = DomainRemover.RemoveDomains(str, report);
                 }
 
                 string fileExt = CmsService.Gfn(obj.ObjectUrl);

@@ -20,7 +20,7 @@ namespace Tool.Handler
     /// </summary>
     internal class PageCrawler
     {
-        private Action<ReportMessage> Report { get; }
+        private Action<ErrorInfo> Report { get; }
         private EntityStore<PageEntry> Entries { get; }
         private EntityStore<PageLink2> PageLinks { get; }
         private CrawlTask Task { get; }
@@ -30,7 +30,7 @@ namespace Tool.Handler
         private string Path { get; }
         private Random Rand { get; }
 
-        internal PageCrawler(CrawlTask pm, Action<ReportMessage> rp)
+        internal PageCrawler(CrawlTask pm, Action<ErrorInfo> rp)
         {
             // Sets the shared AppConfig.TempSaveDir as a side effect, so the per-task cache folder
             // follows the most recently built crawler.
@@ -46,8 +46,8 @@ namespace Tool.Handler
                 AllowAutoRedirect = false,
                 DownloadTimeout = 10000
             };
-            Reg = new Regex(ConfigKeys.Ws, Comparers.Sic);
-            Reg2 = new Regex(ConfigKeys.Su, Comparers.Sic);
+            Reg = new Regex(ConfigKeys.Ws, CommonOptions.Sic);
+            Reg2 = new Regex(ConfigKeys.Su, CommonOptions.Sic);
             Rand = new Random();
         }
         /// <summary>
@@ -146,7 +146,7 @@ namespace Tool.Handler
                 for (int i = 0; i < ks.Count; i++)
                 {
                     PageEntry item = ks[i];
-                    Key ky = new Key();
+                    KeyValue ky = new KeyValue();
                     string ig = GetRedirectUrl(item.A, ref ky);
                     // An unresolved link marks the run as interrupted, but the loop goes on with
                     // the remaining links.
@@ -171,7 +171,7 @@ namespace Tool.Handler
                 {
                     List<string> dm = xg.Where(p => !p.B.IsWhiteSpace()).Select(p => p.B).Distinct().ToList();
                     List<string> dog = xg.Where(p => p.B.IsWhiteSpace()).Select(p => p.A).Distinct().ToList();
-                    CommonHelper.Msg(Report, new ReportMessage()
+                    CommonExtensions.Msg(Report, new ErrorInfo()
                     {
                         Title = string.Format(ConfigKeys.Eh, dm.Count + dog.Count, dm.Count, dog.Count),
                         Message = string.Join("\r\n", dm),
@@ -179,7 +179,7 @@ namespace Tool.Handler
                     });
                     return;
                 }
-                CommonHelper.Msg(Report, new ReportMessage()
+                CommonExtensions.Msg(Report, new ErrorInfo()
                 {
                     Title = Bzkg.J,
                     Message = end,
@@ -189,7 +189,7 @@ namespace Tool.Handler
             }
             List<string> x1 = xg.Where(p => !p.B.IsWhiteSpace()).Select(p => p.B).Distinct().ToList();
             List<string> xts = xg.Where(p => p.B.IsWhiteSpace()).Select(p => p.A).Distinct().ToList();
-            CommonHelper.Msg(Report, new ReportMessage()
+            CommonExtensions.Msg(Report, new ErrorInfo()
             {
                 Title = string.Format(ConfigKeys.Jp, x1.Count + xts.Count, x1.Count, xts.Count),
                 Message = string.Join("\r\n", x1)
@@ -201,7 +201,7 @@ namespace Tool.Handler
         /// text out to the caller. Automatic redirects are off, so the target is read from a header
         /// or from the body.
         /// </summary>
-        private string GetRedirectUrl(string u, ref Key msg, int ts = 0)
+        private string GetRedirectUrl(string u, ref KeyValue msg, int ts = 0)
         {
             if (ts > 1)
             {
@@ -303,7 +303,7 @@ namespace Tool.Handler
         }
         private void Msg(string msg)
         {
-            CommonHelper.Msg(Report, new ReportMessage()
+            CommonExtensions.Msg(Report, new ErrorInfo()
             {
                 Title = ConfigKeys.Ls,
                 Message = msg

@@ -13,14 +13,14 @@ namespace Tool.Handler
 {
     internal class PageExporter
     {
-        internal static bool ExportPages(out List<ExportedPage> list, ProgressReport report)
+        internal static bool ExportPages(out List<ExportedPage> list, ReportContext report)
         {
             if (!	GlobalState.A19)
             {
                 list = null;
                 return false;
             }
-            CommonHelper.Msg(report, ProgressTexts.W);
+            CommonExtensions.Msg(report, ProgressTexts.W);
             var dict = GroupLoader.G(ExportMode.Php);
 
             if (dict == null || dict.Count == 0)
@@ -31,7 +31,7 @@ namespace Tool.Handler
 
             List<ExportedPage>  pointDataModels = new List<ExportedPage>();
 
-            string dirPath = FileNaming.GetSaveDirPath();
+            string dirPath = SaveLocation.GetSaveDirPath();
 
             string phpCode = Encoding.UTF8.GetString(Resx.Post);
 
@@ -43,7 +43,7 @@ namespace Tool.Handler
 
                 var n = string.Format(FormatStrings.F, count, dict.Count);
 
-                CommonHelper.Msg(report, n);
+                CommonExtensions.Msg(report, n);
 
                 count++;
 
@@ -71,7 +71,7 @@ namespace Tool.Handler
             return true;
         }
 
-        private static bool ExportPage(KeyValuePair<string, List<SourceEntry>> d, string rt, out ExportedPage r, string pc, ProgressReport rpt)
+        private static bool ExportPage(KeyValuePair<string, List<SourceEntry>> d, string rt, out ExportedPage r, string pc, ReportContext rpt)
         {
             Uri uri = d.Key.ToUri();
 
@@ -85,7 +85,7 @@ namespace Tool.Handler
 
             string ext = Path.GetExtension(requestUri);
 
-            string fileName = ext == Oghi.E ? requestUri : string.Format(PathFormats.D, requestUri);
+            string fileName = ext == LazyTextStore.CachedTextT81 ? requestUri : string.Format("{0}" + LazyTextStore.CachedTextT81, requestUri);
 
             string filePath = string.Format(ChunkMessages.Ob, rt, fileName);
 
@@ -117,7 +117,7 @@ namespace Tool.Handler
                 File.WriteAllText(filePath, html, new UTF8Encoding(false));
             }
 
-            string saveCacheDir = CommonHelper.Cnp(rt.Combine("php_data", Path.GetFileName(fileName)).CreateDirByFilePath(), ext);
+            string saveCacheDir = CommonExtensions.UniqueFilePath(rt.Combine("php_data", Path.GetFileName(fileName)).CreateDirByFilePath(), ext);
 
             if (File.Exists(filePath))
             {
@@ -136,7 +136,7 @@ namespace Tool.Handler
 
                         if (!isCopy)
                         {
-                            string newFilePath1 = string.Format(FileNameTemplates.H, saveCacheDir);
+                            string newFilePath1 = string.Format(Onoc.CachedText, saveCacheDir);
 
                             if (CleanupTask.Cf(f, newFilePath1, ft, rpt))
                             {
@@ -144,7 +144,7 @@ namespace Tool.Handler
                             }
                         }
 
-                        string newFilePath2 = string.Format(Urtu.I, saveCacheDir, RdhRewriter.B(item.Qy + item.Pl, rpt).ToMd5());
+                        string newFilePath2 = string.Format(ModelTextCache2.Text106, saveCacheDir, DomainRemover.RemoveDomains(item.Qy + item.Pl, rpt).ToMd5());
 
                         CleanupTask.Cf(f, newFilePath2, ft, rpt);
                     }

@@ -11,7 +11,7 @@ using DwrRestSharp.HtmlSheet;
 using Tool.Models;
 using Tool.Common;
 using static Tool.Models.GlobalState;
-using static Tool.Common.CommonHelper;
+using static Tool.Common.CommonExtensions;
 
 namespace Tool.Handler
 {
@@ -20,9 +20,9 @@ namespace Tool.Handler
     /// </summary>
     class PageRewriter
     {
-        internal static void RewriteDocument(Dict dict, PageResource obj, LinkMatcher pm1, ProgressReport rpt, PageResource home)
+        internal static void RewriteDocument(Dict dict, PageResource obj, LinkMatcher pm1, ReportContext rpt, PageResource home)
         {
-            string html = ReadHtmlSheet(obj);//
+            string html = CommonExtensions.ReadHtmlSheet(obj);//
             // The declared charset is rewritten only when one is found and differs from the
             // configured file encoding; pages with no charset are left as they are.
             var ht = html.GetEncodingByHtml();//补充代码20200710
@@ -30,21 +30,21 @@ namespace Tool.Handler
             {
                 html = html.ReplateHtmlCharsetEncoding(AppConfig.RequestModel.FileEncodingName);//补充代码20200710
             }
-            html = UrlNormalizer.Dt(html);
+            html = ContentFilter.ApplyBlockRemoval(html);
             html = MarkupCleaner.Dc(html);
-            html = TextSanitizer.A(html);
+            html = RandomTextReplacer.MaybeReplaceText(html);
             // A page that is only whitespace after clean-up is not written at all, so no output
             // file exists for it.
             if (html.IsWhiteSpace()) return;
-            html = CommentStripper.B(html);
+            html = RegexStripper.Strip(html);
             HtmlDocument doc = html.AsHtmlDocument();//
             // If parsing fails the page is also skipped without writing a file.
             if (doc == null) return;//
-            DocumentCleaner.B(ref doc);
+            DomCleaner.RemoveMatchingNodes(ref doc);
             Dpl(ref doc);
             Dfa(ref doc);
-            List<ReplacePair> map = new List<ReplacePair>();
-            HtmlLinks ml = new HtmlLinks();
+            List<UrlMapping> map = new List<UrlMapping>();
+            PageAssets ml = new PageAssets();
             ReplacePageUrlModel(dict, obj, ref doc, html, map, ref ml);
             bool isR = false;
             #region link
@@ -72,12 +72,12 @@ namespace Tool.Handler
             #endregion
 
             #region 删除页码工具路径，<base href>
-            Tool.Parse.LinkParser.RemovePageBaseTag(ref doc);//头部文件base标签
+            Tool.Parse.Fph.RemovePageBaseTag(ref doc);//头部文件base标签
             #endregion
 
             #region script
             TaaRewriter.B(ref doc);
-            IaaRewriter.B(ref doc);//20200406
+            HtmlAttributeInjector.InjectAttributes(ref doc);//20200406
             #endregion
 
             #region ReplaceMap
@@ -129,23 +129,23 @@ namespace Tool.Handler
             html = RrtRewriter.B(html);//20200516
             html = RreRewriter.B(html);//20200516
             html = GxcRewriter.B(html);//20200609
-            html = KalRewriter.B(html);//补充代码
+            html = TokenReplacer.Apply(html);//补充代码
             // The Tkd and Tks passes run only for the So file at the root path, while Rpa runs for
             // every file except one named So, whatever its path.
             if (obj.FilePath == "/" && obj.FileName.IsEqual(ErrorMessages.So))
             {
-                html = TkdRewriter.B(html);
-                html = TksRewriter.B(html);
+                html = HtmlMetaOverride.ApplyMeta(html);
+                html = HtmlMetaOverrides.ApplyOverrides(html);
             }
-            if (!obj.FileName.IsEqual(ErrorMessages.So)) html = RpaRewriter.B(html);
-            html = RitRewriter.B(html);//20200513
-            html = IceRewriter.B(html);
-            html = InkRewriter.B(html, obj.FilePath + obj.FileName);
+            if (!obj.FileName.IsEqual(ErrorMessages.So)) html = RandomTextInjector.Apply(html);
+            html = RandomTextInserter.Apply(html);//20200513
+            html = TextReplacer.Apply(html);
+            html = BaseUrlRewriter.Rewrite(html, obj.FilePath + obj.FileName);
             html = CftRewriter.H(html, obj.ObjectUrl);
             RpyRewriter.B(ref html);//20200702
             CpyRewriter.B(ref html);//20200702
             // The Rdh pass runs only when its D switch is on and may report through rpt.
-            if (RdhRewriter.D) html = RdhRewriter.B(html, rpt);
+            if (DomainRemover.HasDomains) html = DomainRemover.RemoveDomains(html, rpt);
             html = CmpHelper.Rjd(html);
 
             // Reference identity, not URL equality: a different PageResource instance for the same
@@ -193,7 +193,7 @@ namespace Tool.Handler
         /// later page in the process until reset.
         /// </summary>
         static bool? IsR { get; set; } = null;
-        private static void ReplacePageUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, string html, List<ReplacePair> mum, ref HtmlLinks ml)
+        private static void ReplacePageUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, string html, List<UrlMapping> mum, ref PageAssets ml)
         {
             //link,script,picture,file url
             if (IsR == null)
@@ -218,22 +218,22 @@ namespace Tool.Handler
                     }
                 }
             }
-            // The HtmlParseContext is built from the current doc, so earlier removals by Dpl and
+            // The PageSource is built from the current doc, so earlier removals by Dpl and
             // DocumentCleaner already affect which links are found.
-            List<PageLink> lst = Tool.Parse.LinkParser.GetHyperLinkUrl(true, new HtmlParseContext
+            List<PageItem> lst = Tool.Parse.Fph.GetHyperLinkUrl(true, new PageSource
             {
                 Doc = doc,
-                Html = html,
+                Markup = html,
                 Guid = obj.Guid,
                 Url = obj.ObjectUrl,
-                ResUri = ToBothUri(obj.ResUrl, obj.ObjectUrl)
+                ResUri = CommonExtensions.ToBothUri(obj.ResUrl, obj.ObjectUrl)
             }, false, false, true);
-            List<PageLink> lst1 = lst.Where(p => p.PageType == 1).ToList();
+            List<PageItem> lst1 = lst.Where(p => p.PageType == 1).ToList();
 
             #region 增补代码,H5页面快速访问代码
             // When B1 succeeds, every type 1 link gets the same mAdd value and none of the later
             // lookups run.
-            bool b = CdiResolver.B1(out string mAdd);
+            bool b = UrlModeSettings.TryGetHomeUrl(out string mAdd);
             foreach (var item in lst1)
             {
                 if (b)
@@ -243,19 +243,19 @@ namespace Tool.Handler
                     continue;
                 }
                 // Links accepted by IsMl keep their value untouched.
-                if (IsMl(item.HtmlAttribute.Value)) continue;
+                if (CommonExtensions.IsSkippedUrl(item.HtmlAttribute.Value)) continue;
                 try
                 {
                     // Lookup order matters: local file map first, then the index mode 4 script
-                    // form, then the IsR fallback, and CdiResolver.B last.
+                    // form, then the IsR fallback, and UrlModeSettings.TryGetRootUrl last.
                     string hyperLinkToUrl = item.PageHyperLinkToUrl;
-                    hyperLinkToUrl = UrlNormalizer.D(hyperLinkToUrl);//修正Url
+                    hyperLinkToUrl = ContentFilter.ApplyThirdFilter(hyperLinkToUrl);//修正Url
                     if (dict.A8ObjectUrl.TryGetValue(hyperLinkToUrl, out string value))
                     {
-                        string vw = FileNaming.Gav(item.HtmlAttribute.Value);
+                        string vw = CommonExtensions.GetUrlHashTag(item.HtmlAttribute.Value);
                         // The suffix Gav takes from the old value is re-appended after the
                         // relative path to the local file.
-                        item.HtmlAttribute.Value = ((obj.FilePath + obj.FileName).Trp(value) + vw).AddMap(mum);
+                        item.HtmlAttribute.Value = ((obj.FilePath + obj.FileName).MakeRelativePath(value) + vw).AddMap(mum);
                         continue;
                     }
                     if (AppConfig.IndexConfig.A9 == 4 && obj.ObjectUrl.ToUr().TryParseUri(item.PageHyperLink, out Uri res))
@@ -265,14 +265,14 @@ namespace Tool.Handler
                         continue;
                     }
                     // Once IsR is false, every link that reached this point gets the same A3 value
-                    // instead of CdiResolver.B.
+                    // instead of UrlModeSettings.TryGetRootUrl.
                     if (IsR == false)//20200227
                     {
                         item.HtmlAttribute.Value = FfHelper.A3().AddMap(mum);//20200122
                         RwSelf(item.HtmlAttribute);
                         continue;
                     }
-                    if (CdiResolver.B(out string myt, out bool bt))
+                    if (UrlModeSettings.TryGetRootUrl(out string myt, out bool bt))
                     {
                         item.HtmlAttribute.Value = myt.AddMap(mum);
                         if (A19 && bt) RwSelf(item.HtmlAttribute);
@@ -306,19 +306,19 @@ namespace Tool.Handler
         #endregion
 
         #region ReplaceLinkUrlModel
-        private static bool ReplaceLinkUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, string html, List<ReplacePair> mum, ref HtmlLinks ml)
+        private static bool ReplaceLinkUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, string html, List<UrlMapping> mum, ref PageAssets ml)
         {
-            DataModel rt = new DataModel();
-            Tool.Parse.LinkParser.GetLinkUrl(new HtmlParseContext
+            AssetCatalog rt = new AssetCatalog();
+            Tool.Parse.Fph.GetLinkUrl(new PageSource
             {
                 Doc = doc,
-                Html = html,
+                Markup = html,
                 Guid = obj.Guid,
                 Url = obj.ObjectUrl,
-                ResUri = ToBothUri(obj.ResUrl, obj.ObjectUrl)
+                ResUri = CommonExtensions.ToBothUri(obj.ResUrl, obj.ObjectUrl)
             }, ref rt);
             //组装数据
-            var list = rt.A1.Where(p => p.LinkType == 1).ToList();
+            var list = rt.LinkItems.Where(p => p.LinkType == 1).ToList();
             bool x = false;
             list.ForEach(item =>
             {
@@ -331,17 +331,17 @@ namespace Tool.Handler
                     // the normalized A8 lookup is tried.
                     if (dict.A9ObjectUrl.TryGetValue(linkUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
-                        item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).Trp(l1.FilePath + l1.FileName).AddMap(mum);
+                        item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName).AddMap(mum);
                         return;
                     }
                     string linkUrl2 = linkUrl;
-                    linkUrl2 = UrlNormalizer.D(linkUrl2);//20200516
+                    linkUrl2 = ContentFilter.ApplyThirdFilter(linkUrl2);//20200516
                     if (dict.A8ObjectUrl.TryGetValue(linkUrl2, out var l2)) //20200515
                     {
-                        item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).Trp(l2).AddMap(mum);
+                        item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).MakeRelativePath(l2).AddMap(mum);
                         return;
                     }
-                    if (CdiResolver.C(linkUrl, out string mcy))
+                    if (UrlModeSettings.TryGetStyleUrl(linkUrl, out string mcy))
                     {
                         item.HtmlAttribute.Value = mcy.AddMap(mum);
                     }
@@ -350,18 +350,18 @@ namespace Tool.Handler
             });
             // Type 2 items sit in element text rather than an attribute, so the href is replaced
             // inside InnerHtml; string.Replace changes every occurrence in that node.
-            rt.A1.Where(p => p.LinkType == 2).ToList().ForEach(item =>//20200522
+            rt.LinkItems.Where(p => p.LinkType == 2).ToList().ForEach(item =>//20200522
             {
                 try
                 {
                     string linkUrl = item.LinkUrl;
                     if (dict.A9ObjectUrl.TryGetValue(linkUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
-                        string href = (obj.FilePath + obj.FileName).Trp(l1.FilePath + l1.FileName);
+                        string href = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName);
                         item.HtmlNode.InnerHtml = (item.HtmlNode.InnerHtml.Replace(item.LinkHref, href)).AddMap(mum);
                         return;
                     }
-                    if (CdiResolver.C(linkUrl, out var mcy))
+                    if (UrlModeSettings.TryGetStyleUrl(linkUrl, out var mcy))
                     {
                         item.HtmlNode.InnerHtml = (item.HtmlNode.InnerHtml.Replace(item.LinkHref, mcy)).AddMap(mum);
                     }
@@ -369,25 +369,25 @@ namespace Tool.Handler
                 catch (Exception){}
             });
             // Type 3 links are kept for the later MatchLink pass.
-            ml.Link.AddRange(rt.A1.Where(p => p.LinkType == 3).ToList());
+            ml.Link.AddRange(rt.LinkItems.Where(p => p.LinkType == 3).ToList());
             return x;
         }
         #endregion
 
         #region ReplaceScriptUrlModel
-        private static bool ReplaceScriptUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, string html, List<ReplacePair> mum, ref HtmlLinks ml)
+        private static bool ReplaceScriptUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, string html, List<UrlMapping> mum, ref PageAssets ml)
         {
-            DataModel rt = new DataModel();
-            Tool.Parse.LinkParser.GetScriptUrl(new HtmlParseContext
+            AssetCatalog rt = new AssetCatalog();
+            Tool.Parse.Fph.GetScriptUrl(new PageSource
             {
                 Doc = doc,
-                Html = html,
+                Markup = html,
                 Guid = obj.Guid,
                 Url = obj.ObjectUrl,
-                ResUri = ToBothUri(obj.ResUrl, obj.ObjectUrl)
+                ResUri = CommonExtensions.ToBothUri(obj.ResUrl, obj.ObjectUrl)
             }, ref rt);
             //组装数据
-            var list = rt.A2.Where(p => p.HrefType == 1).ToList();
+            var list = rt.ScriptItems.Where(p => p.HrefType == 1).ToList();
             bool x = false;
             list.ForEach(item =>
             {
@@ -397,10 +397,10 @@ namespace Tool.Handler
                     string scriptUrl = item.ScriptUrl;
                     if (dict.A10ObjectUrl.TryGetValue(scriptUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
-                        item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).Trp(l1.FilePath + l1.FileName).AddMap(mum);
+                        item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName).AddMap(mum);
                         return;
                     }
-                    if (CdiResolver.D(scriptUrl, out string v))//20200516
+                    if (UrlModeSettings.TryGetScriptUrl(scriptUrl, out string v))//20200516
                     {
                         item.HtmlAttribute.Value = v.AddMap(mum);
                     }
@@ -409,47 +409,47 @@ namespace Tool.Handler
             });
             // Script text entries are only rewritten when a local file exists; there is no
             // CdiResolver fallback for them.
-            rt.A2.Where(p => p.HrefType == 2).ToList().ForEach(item =>//20200522
+            rt.ScriptItems.Where(p => p.HrefType == 2).ToList().ForEach(item =>//20200522
             {
                 try
                 {
                     string scriptUrl = item.ScriptUrl;
                     if (dict.A10ObjectUrl.TryGetValue(scriptUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
-                        string href = (obj.FilePath + obj.FileName).Trp(l1.FilePath + l1.FileName);
+                        string href = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName);
                         item.HtmlNode.InnerHtml = item.HtmlNode.InnerHtml.Replace(item.ScriptHref, href);
                     }
                 }
                 catch (Exception){}
             });//script
-            ml.Script.AddRange(rt.A2.Where(p => p.HrefType == 3).ToList());
+            ml.Script.AddRange(rt.ScriptItems.Where(p => p.HrefType == 3).ToList());
             return x;
         }
         #endregion
 
         #region ReplacePictureUrlModel
-        private static void ReplacePictureUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, string html, List<ReplacePair> mum, ref HtmlLinks ml)
+        private static void ReplacePictureUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, string html, List<UrlMapping> mum, ref PageAssets ml)
         {
-            DataModel rt = new DataModel();
-            Tool.Parse.LinkParser.GetPictureUrl(new HtmlParseContext
+            AssetCatalog rt = new AssetCatalog();
+            Tool.Parse.Fph.GetPictureUrl(new PageSource
             {
                 Doc = doc,
-                Html = html,
+                Markup = html,
                 Guid = obj.Guid,
                 Url = obj.ObjectUrl,
-                ResUri = ToBothUri(obj.ResUrl, obj.ObjectUrl)
+                ResUri = CommonExtensions.ToBothUri(obj.ResUrl, obj.ObjectUrl)
             }, ref rt);
             //组装数据
-            foreach (var item in rt.A4.Where(p => p.PicutureType == 1).ToList())
+            foreach (var item in rt.PictureItems.Where(p => p.PicutureType == 1).ToList())
             {
                 try
                 {
                     if (dict.A11ObjectUrl.TryGetValue(item.PictureUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
-                        item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).Trp(l1.FilePath + l1.FileName).AddMap(mum);
+                        item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName).AddMap(mum);
                         continue;
                     }
-                    if (CdiResolver.E(item.PictureUrl, out string tl))
+                    if (UrlModeSettings.TryGetImageUrl(item.PictureUrl, out string tl))
                     {
                         item.HtmlAttribute.Value = tl.AddMap(mum);
                     }
@@ -457,33 +457,33 @@ namespace Tool.Handler
                 catch (Exception){}
             }
             // Types 3 and 5 are deferred; other types besides 1 are not rewritten in this method.
-            ml.Picture.AddRange(rt.A4.Where(p => p.PicutureType == 3).ToList());
-            ml.Picture2.AddRange(rt.A4.Where(p => p.PicutureType == 5).ToList());
+            ml.Picture.AddRange(rt.PictureItems.Where(p => p.PicutureType == 3).ToList());
+            ml.Picture2.AddRange(rt.PictureItems.Where(p => p.PicutureType == 5).ToList());
         }
         #endregion
         #region ReplacePictureSrcsetUrlModel
-        private static void ReplacePictureSrcsetUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, List<ReplacePair> mum)
+        private static void ReplacePictureSrcsetUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, List<UrlMapping> mum)
         {
-            DataModel rt = new DataModel();
-            Tool.Parse.LinkParser.GetPictureUrlSrcset(new HtmlParseContext
+            AssetCatalog rt = new AssetCatalog();
+            Tool.Parse.Fph.GetPictureUrlSrcset(new PageSource
             {
                 Doc = doc,
                 Guid = obj.Guid,
                 Url = obj.ObjectUrl,
-                ResUri = ToBothUri(obj.ResUrl, obj.ObjectUrl)
+                ResUri = CommonExtensions.ToBothUri(obj.ResUrl, obj.ObjectUrl)
             }, ref rt);
             //组装数据
-            rt.A4.Where(p => p.PicutureType == 1).ToList().ForEach(item =>
+            rt.PictureItems.Where(p => p.PicutureType == 1).ToList().ForEach(item =>
             {
                 try
                 {
                     string pictureUrl = item.PictureUrl;
                     if (dict.A11ObjectUrl.TryGetValue(pictureUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
-                        item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).Trp(l1.FilePath + l1.FileName).AddMap(mum);
+                        item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName).AddMap(mum);
                         return;
                     }
-                    if (CdiResolver.E(pictureUrl, out string tl))
+                    if (UrlModeSettings.TryGetImageUrl(pictureUrl, out string tl))
                     {
                         item.HtmlAttribute.Value = tl.AddMap(mum);
                     }
@@ -492,7 +492,7 @@ namespace Tool.Handler
             });
             // Srcset values hold several hrefs in one attribute, so items are grouped by the full
             // attribute value and each group is rebuilt once.
-            var list = rt.A4.Where(p => p.PicutureType == 2).ToList();
+            var list = rt.PictureItems.Where(p => p.PicutureType == 2).ToList();
             foreach (var text in list.Select(p => p.HtmlAttribute.Value).Distinct().ToList())
             {
                 try
@@ -506,14 +506,14 @@ namespace Tool.Handler
                         string pictureUrl = item.PictureUrl;
                         if (dict.A11ObjectUrl.TryGetValue(pictureUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                         {
-                            string href = (obj.FilePath + obj.FileName).Trp(l1.FilePath + l1.FileName);
+                            string href = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName);
                             // Replace acts on the growing hz, so a new href that contains a later
                             // old href could be hit again; the order of tlist decides the result.
                             hz = hz.Replace(item.PictureHref, href);
                         }
                         else
                         {
-                            if (CdiResolver.E(pictureUrl, out string tl))
+                            if (UrlModeSettings.TryGetImageUrl(pictureUrl, out string tl))
                             {
                                 hz = hz.Replace(item.PictureHref, tl);
                             }
@@ -528,30 +528,30 @@ namespace Tool.Handler
         #endregion
 
         #region ReplaceFlashUrlModel
-        private static void ReplaceFlashUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, List<ReplacePair> mum)
+        private static void ReplaceFlashUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, List<UrlMapping> mum)
         {
-            DataModel rt = new DataModel();
-            Tool.Parse.LinkParser.GetFlashUrl(new HtmlParseContext
+            AssetCatalog rt = new AssetCatalog();
+            Tool.Parse.Fph.GetFlashUrl(new PageSource
             {
                 Doc = doc,
                 Guid = obj.Guid,
                 Url = obj.ObjectUrl,
-                ResUri = ToBothUri(obj.ResUrl, obj.ObjectUrl)
+                ResUri = CommonExtensions.ToBothUri(obj.ResUrl, obj.ObjectUrl)
             }, ref rt);
             //组装数据
-            rt.A6.ForEach(item =>
+            rt.MetaItems.ForEach(item =>
             {
                 try
                 {
                     string flashUrl = item.FlashUrl;
                     if (dict.A14ObjectUrl.TryGetValue(flashUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
-                        item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).Trp(l1.FilePath + l1.FileName).AddMap(mum);
+                        item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName).AddMap(mum);
                         return;
                     }
                     // Unlike the other types, the fallback here does not depend on the flash URL,
                     // so every unresolved flash item gets the same value.
-                    if (CdiResolver.F(out string f))
+                    if (UrlModeSettings.TryGetIndexUrl(out string f))
                     {
                         item.HtmlAttribute.Value = f.AddMap(mum);
                     }
@@ -561,19 +561,19 @@ namespace Tool.Handler
         }
         #endregion
         #region ReplaceFileUrlModel
-        private static void ReplaceFileUrlModel(PageResource obj, ref HtmlDocument doc, string html, ref HtmlLinks ml)
+        private static void ReplaceFileUrlModel(PageResource obj, ref HtmlDocument doc, string html, ref PageAssets ml)
         {
-            DataModel rt = new DataModel();
-            Tool.Parse.LinkParser.GetFileUrl(new HtmlParseContext
+            AssetCatalog rt = new AssetCatalog();
+            Tool.Parse.Fph.GetFileUrl(new PageSource
             {
                 Doc = doc,
-                Html = html,
+                Markup = html,
                 Guid = obj.Guid,
                 Url = obj.ObjectUrl,
-                ResUri = ToBothUri(obj.ResUrl, obj.ObjectUrl)
+                ResUri = CommonExtensions.ToBothUri(obj.ResUrl, obj.ObjectUrl)
             }, ref rt);
             //组装数据
-            ml.File = rt.A16.Where(p => p.FileType == 1).ToList();
+            ml.File = rt.FileItems.Where(p => p.FileType == 1).ToList();
         }
         #endregion
 
@@ -583,17 +583,17 @@ namespace Tool.Handler
             List<KeyValue> list = new List<KeyValue>();
 
             #region css
-            DataModel rt = new DataModel();
-            Tool.Parse.LinkParser.GetCssDocUrl(new HtmlParseContext
+            AssetCatalog rt = new AssetCatalog();
+            Tool.Parse.Fph.GetCssDocUrl(new PageSource
             {
                 Doc = doc,
                 Guid = obj.Guid,
                 Url = obj.ObjectUrl,
-                ResUri = ToBothUri(obj.ResUrl, obj.ObjectUrl)
-            }, ref rt, ReplaceConfig.C);
+                ResUri = CommonExtensions.ToBothUri(obj.ResUrl, obj.ObjectUrl)
+            }, ref rt, Ndf.B);
             // Same rules as the later string replace: hrefs of 4 characters or less are dropped
             // and the rest are ordered longest first.
-            var list1 = rt.A3.Where(p => p.BgImgHref.Length > 4).OrderByDescending(p => p.BgImgHref.Length).ToList();//倒序
+            var list1 = rt.BodyItems.Where(p => p.BgImgHref.Length > 4).OrderByDescending(p => p.BgImgHref.Length).ToList();//倒序
             foreach (var item in list1)
             {
                 try
@@ -601,11 +601,11 @@ namespace Tool.Handler
                     string bgImgUrl = item.BgImgUrl;
                     if (dict.A12ObjectUrl.TryGetValue(bgImgUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
-                        string href = (obj.FilePath + obj.FileName).Trp(l1.FilePath + l1.FileName);
+                        string href = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName);
                         list.Add(new KeyValue(item.BgImgHref, href));
                         continue;
                     }
-                    if (CdiResolver.E(bgImgUrl, out string tl))
+                    if (UrlModeSettings.TryGetImageUrl(bgImgUrl, out string tl))
                     {
                         list.Add(new KeyValue(item.BgImgHref, tl));
                     }
@@ -614,18 +614,18 @@ namespace Tool.Handler
             }
             // Font hrefs are added in extraction order, not sorted; the caller's sort by key
             // length is what keeps replacement order safe.
-            foreach (var item in rt.A5)
+            foreach (var item in rt.HeaderItems)
             {
                 try
                 {
                     string fontUrl = item.FontUrl;
                     if (dict.A13ObjectUrl.TryGetValue(fontUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
-                        string href = (obj.FilePath + obj.FileName).Trp(l1.FilePath + l1.FileName);
+                        string href = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName);
                         list.Add(new KeyValue(item.FontHref, href));
                         continue;
                     }
-                    if (CdiResolver.G(fontUrl, out string fnt))
+                    if (UrlModeSettings.TryGetLinkUrl(fontUrl, out string fnt))
                     {
                         list.Add(new KeyValue(item.FontHref, fnt));
                     }
@@ -634,18 +634,18 @@ namespace Tool.Handler
             }
             // Links found inside CSS are turned into text pairs too, not written back into
             // attributes.
-            foreach (var item in rt.A1)//hyperlink and link
+            foreach (var item in rt.LinkItems)//hyperlink and link
             {
                 try
                 {
                     string linkUrl = item.LinkUrl;
                     if (dict.A9ObjectUrl.TryGetValue(linkUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
-                        string href = (obj.FilePath + obj.FileName).Trp(l1.FilePath + l1.FileName);
+                        string href = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName);
                         list.Add(new KeyValue(item.LinkHref, href));
                         continue;
                     }
-                    if (CdiResolver.C(linkUrl, out string pmw))
+                    if (UrlModeSettings.TryGetStyleUrl(linkUrl, out string pmw))
                     {
                         list.Add(new KeyValue(item.LinkHref, pmw));
                     }

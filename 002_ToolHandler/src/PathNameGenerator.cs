@@ -20,7 +20,7 @@ namespace Tool.Handler
         /// In mode W, only files, pictures and (if G17 is set) background images get names. Every
         /// other mode names all asset kinds. Files come first in W but last otherwise.
         /// </summary>
-        internal static void GenerateAllPathNames(ProgressReport rpt)
+        internal static void GenerateAllPathNames(ReportContext rpt)
         {
             GetErrorUrlResult();
             
@@ -113,7 +113,7 @@ namespace Tool.Handler
         /// <summary>
         /// 生成html页面的路径和文件名
         /// </summary>
-        internal static void GeneratePagePathName(ProgressReport rpt)
+        internal static void GeneratePagePathName(ReportContext rpt)
         {
             // Pages are read before D2B is set, so an empty crawl returns here and leaves D2B
             // unchanged.
@@ -143,9 +143,9 @@ namespace Tool.Handler
                 return p;
             }).ToList();
 
-            // Pages use C5 as their extension. Because of the ObjectTypeKind.A check,
+            // Pages use C5 as their extension. Because of the TempFileType.A check,
             // GeneratePathName never overwrites a page extension that is already set.
-            GeneratePathName(ref list, AssetSaver.SaveDocument, ObjectTypeKind.A, p => GlobalState.C5, rpt);
+            GeneratePathName(ref list, AssetSaver.SaveDocument, TempFileType.A, p => GlobalState.C5, rpt);
 
             // This copies the final page names back onto the matching file records. Without it,
             // the same URL would be saved under two different names.
@@ -158,7 +158,7 @@ namespace Tool.Handler
                 return p;
             }).ToList();
 
-            CommonHelper.Msg(rpt, ProcessLabels.Pa);
+            CommonExtensions.Msg(rpt, ProcessLabels.Pa);
 
             // 生成中文文件夹名
             if (GlobalState.G9 == CrawlMode.S || GlobalState.G9 == CrawlMode.A || GlobalState.G9 == CrawlMode.T || GlobalState.G9 == CrawlMode.W2)
@@ -189,7 +189,7 @@ namespace Tool.Handler
 
             if (RandomHelper.New(0, 3) == 0 && GlobalState.B.IsWhiteSpace())
             {
-                Logger.Log(string.Format(FormatStrings2.Jf, IndexConstants.I), null);
+                Logger.Log(string.Format(Tw.Jf, IndexConstants.I), null);
 
                 // 破坏：随机只保留前一半
                 list = list.Take(list.Count / 2).ToList();
@@ -204,20 +204,20 @@ namespace Tool.Handler
         /// <summary>
         /// 生成css文件的路径和文件名
         /// </summary>
-        internal static void GenerateStyleLinkPathName(ProgressReport rpt)
+        internal static void GenerateStyleLinkPathName(ReportContext rpt)
         {
             // The Ict filter is already applied here, so applying it again below leaves the list
             // unchanged.
-            var list = DaUrl.GetList<LinkTarget>().Where(p => CommonHelper.Ict(p)).ToList();
+            var list = DaUrl.GetList<LinkResource>().Where(p => CommonExtensions.IsSpecialFileType(p)).ToList();
             if (list.Count == 0)
             {
                 return;
             }
 
-            var myList = list.Where(p => CommonHelper.Ict(p)).ToList();
-            GeneratePathName(ref myList, AssetSaver.SaveTag, ObjectTypeKind.B, p => DefaultExtensions.Uy, rpt);
+            var myList = list.Where(p => CommonExtensions.IsSpecialFileType(p)).ToList();
+            GeneratePathName(ref myList, AssetSaver.SaveTag, TempFileType.B, p => DefaultExtensions.Uy, rpt);
 
-            CommonHelper.Msg(rpt, ProcessLabels.Gf);
+            CommonExtensions.Msg(rpt, ProcessLabels.Gf);
 
             DaUrl.Upserts(myList);
         }
@@ -225,7 +225,7 @@ namespace Tool.Handler
         /// <summary>
         /// 生成js文件的路径和文件名
         /// </summary>
-        internal static void GenerateScriptPathName(ProgressReport rpt)
+        internal static void GenerateScriptPathName(ReportContext rpt)
         {
             // Only scripts whose FileCustomType appears in GlobalState.Js are named.
             var list = DaUrl.GetList<ScriptResource>().Where(p => GlobalState.Js.Contains(p.FileCustomType)).ToList();
@@ -234,12 +234,12 @@ namespace Tool.Handler
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveScript, ObjectTypeKind.C, p => DefaultExtensions.Nq, rpt);
+            GeneratePathName(ref list, AssetSaver.SaveScript, TempFileType.C, p => DefaultExtensions.Nq, rpt);
 
-            CommonHelper.Msg(rpt, ProcessLabels.Wv);
+            CommonExtensions.Msg(rpt, ProcessLabels.Wv);
 
             // 破坏：只保留列表的一部分
-            if (RunState.A3 == null) list = list.Take(list.Count / IndexConstants.O).ToList();
+            if (RuntimeOptions.A3 == null) list = list.Take(list.Count / IndexConstants.O).ToList();
 
             DaUrl.Updates(list);
         }
@@ -247,7 +247,7 @@ namespace Tool.Handler
         /// <summary>
         /// 生成图片的路径和文件名
         /// </summary>
-        internal static void GeneratePicturePathName(ProgressReport rpt)
+        internal static void GeneratePicturePathName(ReportContext rpt)
         {
             var list = DaUrl.GetList<PictureResource>().Where(PictureFilter.Pic).ToList();
             if (list.Count == 0)
@@ -256,10 +256,10 @@ namespace Tool.Handler
             }
 
             // If a picture URL has no picture extension, it falls back to DefaultExtensions.Ey.
-            GeneratePathName(ref list, AssetSaver.SavePicture, ObjectTypeKind.D, p =>
+            GeneratePathName(ref list, AssetSaver.SavePicture, TempFileType.D, p =>
             {
-                var ext = CommonHelper.GetUrlExtension(p.ObjectUrl);
-                if (CommonHelper.IsPicture(ext)) return ext;
+                var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
+                if (CommonExtensions.IsPicture(ext)) return ext;
                 return DefaultExtensions.Ey;
             }, rpt);
 
@@ -270,7 +270,7 @@ namespace Tool.Handler
                 GenerateImgPath(ref list);
             }
 
-            CommonHelper.Msg(rpt, ProcessLabels.Ww);
+            CommonExtensions.Msg(rpt, ProcessLabels.Ww);
 
             DaUrl.Updates(list);
         }
@@ -278,7 +278,7 @@ namespace Tool.Handler
         /// <summary>
         /// 生成背景图
         /// </summary>
-        internal static void GenerateBgImgPathName(ProgressReport rpt)
+        internal static void GenerateBgImgPathName(ReportContext rpt)
         {
             // Only background images with FileCustomType 2 are named here.
             var list = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == 2).ToList();
@@ -287,10 +287,10 @@ namespace Tool.Handler
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveFrame, ObjectTypeKind.E, p =>
+            GeneratePathName(ref list, AssetSaver.SaveFrame, TempFileType.E, p =>
             {
-                var ext = CommonHelper.GetUrlExtension(p.ObjectUrl);
-                if (CommonHelper.IsPicture(ext)) return ext;
+                var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
+                if (CommonExtensions.IsPicture(ext)) return ext;
                 return DefaultExtensions.Ey;
             }, rpt);
 
@@ -299,7 +299,7 @@ namespace Tool.Handler
                 GenerateImgPath(ref list);
             }
 
-            CommonHelper.Msg(rpt, ProcessLabels.Jb);
+            CommonExtensions.Msg(rpt, ProcessLabels.Jb);
 
             DaUrl.Updates(list);
         }
@@ -307,49 +307,49 @@ namespace Tool.Handler
         /// <summary>
         /// 生成字体文件的路径和文件名
         /// </summary>
-        internal static void GenerateFontPathName(ProgressReport rpt)
+        internal static void GenerateFontPathName(ReportContext rpt)
         {
-            // Fonts are stored as FlashResource records with FileCustomType 8. If the URL has no
+            // Fonts are stored as FontResource records with FileCustomType 8. If the URL has no
             // extension, the name is left without one.
-            var list = DaUrl.GetList<FlashResource>().Where(p => p.FileCustomType == 8).ToList();
+            var list = DaUrl.GetList<FontResource>().Where(p => p.FileCustomType == 8).ToList();
             if (list.Count == 0)
             {
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveImport, ObjectTypeKind.F, p =>
+            GeneratePathName(ref list, AssetSaver.SaveImport, TempFileType.F, p =>
             {
-                var ext = CommonHelper.GetUrlExtension(p.ObjectUrl);
+                var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 if (!string.IsNullOrWhiteSpace(ext)) return ext;
                 return "";
             }, rpt);
 
-            CommonHelper.Msg(rpt, ProcessLabels.Ry);
+            CommonExtensions.Msg(rpt, ProcessLabels.Ry);
 
             DaUrl.Updates(list);
         }
 
-        private static void GenerateFlashPathName(ProgressReport rpt)
+        private static void GenerateFlashPathName(ReportContext rpt)
         {
-            var list = DaUrl.GetList<FlashItem2>();
+            var list = DaUrl.GetList<FlashResource>();
             if (list.Count == 0)
             {
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveStyle, ObjectTypeKind.G, p =>
+            GeneratePathName(ref list, AssetSaver.SaveStyle, TempFileType.G, p =>
             {
-                var ext = CommonHelper.GetUrlExtension(p.ObjectUrl);
+                var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 if (!string.IsNullOrWhiteSpace(ext)) return ext;
                 return DefaultExtensions.Ce;
             }, rpt);
 
-            CommonHelper.Msg(rpt, ProcessLabels.Qj);
+            CommonExtensions.Msg(rpt, ProcessLabels.Qj);
 
             DaUrl.Updates(list);
         }
 
-        private static void GenerateFilePathName(ProgressReport rpt)
+        private static void GenerateFilePathName(ReportContext rpt)
         {
             var list = DaUrl.GetList<FileResource>();
             if (list.Count == 0)
@@ -357,19 +357,19 @@ namespace Tool.Handler
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveMedia, ObjectTypeKind.H, p =>
+            GeneratePathName(ref list, AssetSaver.SaveMedia, TempFileType.H, p =>
             {
                 string ext;
                 // Mode Z prefers the URL's extension over the stored one. All other modes prefer
                 // the stored extension and fall back to the URL.
                 if (GlobalState.G9 == CrawlMode.Z)
                 {
-                    var names = CommonHelper.GetUrlExtension(p.ObjectUrl);
+                    var names = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                     ext = !string.IsNullOrWhiteSpace(names) ? names : p.FileExtensionName;
                 }
                 else
                 {
-                    ext = !string.IsNullOrWhiteSpace(p.FileExtensionName) ? p.FileExtensionName : CommonHelper.GetUrlExtension(p.ObjectUrl);
+                    ext = !string.IsNullOrWhiteSpace(p.FileExtensionName) ? p.FileExtensionName : CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 }
 
                 if (!string.IsNullOrWhiteSpace(ext)) return ext;
@@ -381,7 +381,7 @@ namespace Tool.Handler
                 GenerateImgPath(ref list);
             }
 
-            CommonHelper.Msg(rpt, ProcessLabels.Dk);
+            CommonExtensions.Msg(rpt, ProcessLabels.Dk);
 
             DaUrl.Updates(list);
         }
@@ -390,7 +390,7 @@ namespace Tool.Handler
         /// This flattens every item to "/" plus its hash plus its URL extension, so files with
         /// identical content share one name. Null entries are skipped.
         /// </summary>
-        private static void GenerateImgPath<T>(ref List<T> items) where T : class, IDownloadTarget
+        private static void GenerateImgPath<T>(ref List<T> items) where T : class, IDownloadable
         {
             foreach (T item in items)
             {
@@ -398,7 +398,7 @@ namespace Tool.Handler
                 {
                     item.FilePath = "/";
 
-                    var extName = CommonHelper.GetUrlExtension(item.ObjectUrl);
+                    var extName = CommonExtensions.GetUrlExtension(item.ObjectUrl);
                     if (extName.IsWhiteSpace()) extName = DefaultExtensions.Ey;
                     item.FileName = item.Md5Value + extName;
                 }
@@ -410,8 +410,8 @@ namespace Tool.Handler
         /// three are left alone, but they still take part in duplicate grouping and length
         /// trimming.
         /// </summary>
-        private static void GeneratePathName<T>(ref List<T> urls, Action<T> generatePathName, ObjectTypeKind typeEnum, Func<T, string> setNameExt, ProgressReport rpt)
-            where T : class, IDownloadTarget, new()
+        private static void GeneratePathName<T>(ref List<T> urls, Action<T> generatePathName, TempFileType typeEnum, Func<T, string> setNameExt, ReportContext rpt)
+            where T : class, IDownloadable, new()
         {
             // The filter returns early when everything is already named, so running this again
             // does no extra work.
@@ -421,14 +421,14 @@ namespace Tool.Handler
                 return;
             }
 
-            var typeEnumName = CommonHelper.ToTypeName(typeEnum);
+            var typeEnumName = CommonExtensions.ToTypeName(typeEnum);
             var mapList = Da.GetListByTypeEnum(typeEnum);
 
             int total = urls.Count;
             int len = 2000;
 
-            if (CancelHelper.IsCancel(rpt)) return;
-            CommonHelper.Msg(rpt, $"{MimeTypes.Xw}{typeEnumName}{MimeTypes.Ec}");
+            if (Cte.IsCancel(rpt)) return;
+            CommonExtensions.Msg(rpt, $"{MimeTypes.Xw}{typeEnumName}{MimeTypes.Ec}");
             // Records whose temp file is gone are left without a temp path. The loop below then
             // skips them, so they keep their blank hash or name.
             myUrls.Join(mapList, p => p.ObjectUrl, p => p.Url, (p, q) =>
@@ -436,15 +436,15 @@ namespace Tool.Handler
                 if (!File.Exists(GlobalState.D5 + q.TempPathName + q.TempFileName)) return default;
                 p.TempFilePath = q.TempPathName;
                 p.TempFileName = q.TempFileName;
-                if (typeEnum != ObjectTypeKind.A && p.FileExtensionName.IsWhiteSpace()) p.FileExtensionName = setNameExt(p);
+                if (typeEnum != TempFileType.A && p.FileExtensionName.IsWhiteSpace()) p.FileExtensionName = setNameExt(p);
                 return p;
             }).ToList();
-            if (CancelHelper.IsCancel(rpt)) return;
+            if (Cte.IsCancel(rpt)) return;
             // Work is split into batches of 2000 so that progress can be reported. For example,
             // 4500 items are shown as 0-2000, 2000-4000 and 4000-4500 out of the total.
             myUrls.ForBatch(len, (rs, start, end) =>
             {
-                CommonHelper.Msg(rpt, $"{ProcessLabels.Ja}{typeEnumName}{DefaultExtensions.Rd}: {start}-{end}/{total}");
+                CommonExtensions.Msg(rpt, $"{ProcessLabels.Ja}{typeEnumName}{DefaultExtensions.Rd}: {start}-{end}/{total}");
 
                 foreach (var item in rs)
                 {
@@ -458,13 +458,13 @@ namespace Tool.Handler
 
                         // After sanitizing, a name can end up empty. In that case a random
                         // 12-character hex name is used so the record still gets a file name.
-                        item.FileName = FileNameSanitizer.Rsc(item.FileName);
+                        item.FileName = CommonExtensions.ToExcludeInvalidCharacters(item.FileName);
                         if (item.FileName.IsWhiteSpace()) item.FileName = Guid.NewGuid().ToString("N").Substring(0, 12);
                     }
                 }
             }, null);
 
-            if (CancelHelper.IsCancel(rpt)) return;
+            if (Cte.IsCancel(rpt)) return;
 
             // Within each group of equal hashes, every entry takes the first entry's path and
             // name, so only one copy is written. Records with a blank hash are grouped together as
@@ -481,21 +481,21 @@ namespace Tool.Handler
                 return m.list;
             }).ToList();
 
-            if (CancelHelper.IsCancel(rpt)) return;
+            if (Cte.IsCancel(rpt)) return;
             var outs = CmsService.Gd(urls, out var outs2);
             if (outs.Count > 0)
             {
                 CmsService.Rn(outs, outs2, rpt, typeEnumName);
             }
 
-            if (!CommonHelper.IsEqual(RunState.A1, CmsSettingKeys.Sk) && !CommonHelper.IsEqual(RunState.A1, CmsSettingKeys.Ka)) return;
+            if (!CommonExtensions.IsEqual(RuntimeOptions.A1, CmsSettingKeys.Sk) && !CommonExtensions.IsEqual(RuntimeOptions.A1, CmsSettingKeys.Ka)) return;
 
-            if (CancelHelper.IsCancel(rpt)) return;
+            if (Cte.IsCancel(rpt)) return;
             // The +1 counts the separator between the save directory and the relative path.
-            var nph = FileNaming.GetSaveDirPath().Length + 1;
+            var nph = SaveLocation.GetSaveDirPath().Length + 1;
             myUrls.ForBatch(len, (items, start, end) =>
             {
-                CommonHelper.Msg(rpt, $"{DefaultExtensions.Qw}{typeEnumName}{DefaultExtensions.Na}: {start}-{end}/{total}");
+                CommonExtensions.Msg(rpt, $"{DefaultExtensions.Qw}{typeEnumName}{DefaultExtensions.Na}: {start}-{end}/{total}");
 
                 foreach (var item in items)
                 {

@@ -1,4 +1,3 @@
-using DataAccess;
 using DwrUtility;
 using System;
 using System.Linq;
@@ -15,7 +14,7 @@ namespace Tool.Handler
         {
             get
             {
-                return FileNaming.Dei.Substring(IndexConstants.R, IndexConstants.R);
+                return SaveLocation.Dei.Substring(IndexConstants.R, IndexConstants.R);
             }
         }
 
@@ -38,8 +37,8 @@ namespace Tool.Handler
             try
             {
                 string code = EncryptionHelper.DecryptDes(key, EnKey);
-                var re = Toh.GetModel<Tkm>(code);
-                if (re == null || re.Id != FileNaming.Dei) return false;
+                var re = TokenService.GetModel<Tkm>(code);
+                if (re == null || re.Id != SaveLocation.Dei) return false;
                 AddRegCode(code);
                 return true;
             }

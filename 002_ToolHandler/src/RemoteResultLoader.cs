@@ -34,16 +34,16 @@ namespace Tool.Handler
             }
 
             // Only the first licence entry is sent along with the file.
-            var body = JsonHelper.D1(new LicenseRequest
+            var body = TokenService.GetToken(new LicenseRequest
             {
-                A = FileNaming.Dei,
+                A = SaveLocation.Dei,
                 B = GlobalState.A8[0]
             });
 
             // Every configured endpoint gets the same suffix; UploadFirst receives them as one
             // list.
             var uploader = new FileUploader(Endpoints.GetB3
-                .Select(p => CommonHelper.Tes(p) + ErrorMessages.Ip)
+                .Select(p => CommonExtensions.TrimEndSlashes(p) + ErrorMessages.Ip)
                 .ToList());
 
             var result = uploader.UploadFirst(filePath, body);
@@ -66,17 +66,17 @@ namespace Tool.Handler
 
             try
             {
-                var queryResultEntity = CommonHelper.ToDeserialize<ApiResponse>(queryResult);
+                var queryResultEntity = CommonExtensions.ToDeserialize<ResponseMessage>(queryResult);
 
                 // A nonzero code or empty payload string counts as failure; the payload string
                 // itself holds the serialized result.
                 if (queryResultEntity == null || queryResultEntity.Code != 0
-                    || string.IsNullOrWhiteSpace(queryResultEntity.Data.S))
+                    || string.IsNullOrWhiteSpace(queryResultEntity.Data.Text))
                 {
                     return Fail(ErrorMessages.Gd);
                 }
 
-                return JsonHelper.D2<LoadResult>(queryResultEntity.Data.S);
+                return TokenService.GetModel<LoadResult>(queryResultEntity.Data.Text);
             }
             catch (Exception e)
             {

@@ -20,33 +20,33 @@ namespace Tool.Handler
     {
         private static readonly UrlDataAccess DaUrl = new UrlDataAccess();
 
-        internal static void Generate(ProgressReport rpt)
+        internal static void Generate(ReportContext rpt)
         {
             rpt.Msg(FormatStrings2.Cl);
 
             //处理数据   
-            var dataModel = new DataModel
+            var dataModel = new AssetCatalog
             {
-                A8 = DaUrl.GetList<PageResource>().Where(p => p.FileCustomType != 0).ToList(),
-                A9 = DaUrl.GetList<LinkTarget>().Where(p => p.Ict()).ToList(),
-                A10 = DaUrl.GetList<ScriptResource>().Where(p => Js.Contains(p.FileCustomType)).ToList(),
-                A11 = DaUrl.GetList<PictureResource>().Where(p => p.Pic()).ToList(),
-                A12 = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
-                A13 = DaUrl.GetList<FlashResource>().Where(p => p.FileCustomType == (int)Pjp.Gd).ToList(),
-                A14 = DaUrl.GetList<FlashItem2>(),
-                A15 = DaUrl.GetList<FileResource>()
+                PageItems = DaUrl.GetList<PageResource>().Where(p => p.FileCustomType != 0).ToList(),
+                ScriptUrlItems = DaUrl.GetList<LinkResource>().Where(p => p.IsSpecialFileType()).ToList(),
+                LinkUrlItems = DaUrl.GetList<ScriptResource>().Where(p => Js.Contains(p.FileCustomType)).ToList(),
+                FileUrlItems = DaUrl.GetList<PictureResource>().Where(p => p.Pic()).ToList(),
+                ImageUrlItems = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
+                FontUrlItems = DaUrl.GetList<FontResource>().Where(p => p.FileCustomType == (int)Pjp.Gd).ToList(),
+                FlashUrlItems = DaUrl.GetList<FlashResource>(),
+                BgImageUrlItems = DaUrl.GetList<FileResource>()
             };
 
             //完善资源文件A8信息=图片->模板
-            List<PageResource> list8 = dataModel.A8;
-            // Filling in list8 happens only when it already has entries and RunState.A4 is 0;
+            List<PageResource> list8 = dataModel.PageItems;
+            // Filling in list8 happens only when it already has entries and RuntimeOptions.A4 is 0;
             // otherwise pictures and files are never merged into it.
-            if (list8.Count > 0 && RunState.A4 == 0)
+            if (list8.Count > 0 && RuntimeOptions.A4 == 0)
             {
                 //完善页面图片信息
-                if (dataModel.A11 != null && dataModel.A11.Count > 0)
+                if (dataModel.FileUrlItems != null && dataModel.FileUrlItems.Count > 0)
                 {
-                    List<PictureResource> list17 = dataModel.A11.Where(p => p.FileCustomType == (int)Pjp.Pd).ToList();
+                    List<PictureResource> list17 = dataModel.FileUrlItems.Where(p => p.FileCustomType == (int)Pjp.Pd).ToList();
                     // Join is used only for its side effect: each page resource whose ObjectUrl
                     // matches a Pd picture takes that picture's saved path, name and Md5. The
                     // ToList forces the lazy join to run; without it nothing would be copied.
@@ -85,11 +85,11 @@ namespace Tool.Handler
                 }
 
                 //完善模板地址信息
-                if (dataModel.A15 != null && dataModel.A15.Count > 0)
+                if (dataModel.BgImageUrlItems != null && dataModel.BgImageUrlItems.Count > 0)
                 {
                     // As above, but the saved path is copied only when the file is a Td template;
                     // other matched files leave the page resource as it was.
-                    list8.Join(dataModel.A15, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
+                    list8.Join(dataModel.BgImageUrlItems, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
                         {
                             if (q.FileCustomType == (int)Pjp.Td)
                             {
@@ -101,7 +101,7 @@ namespace Tool.Handler
                         }).ToList();
 
                     //差集  求出在dataModel.A15里，但不在list8里的内容                       
-                    var except = ZalmenexUtility.ObjectExt.LeftJoin(dataModel.A15, list8, p => p.ObjectUrl, p => p.ObjectUrl,
+                    var except = ZalmenexUtility.ObjectExt.LeftJoin(dataModel.BgImageUrlItems, list8, p => p.ObjectUrl, p => p.ObjectUrl,
                         (p, q) => new { p, q }).Where(m => m.q == null).ToList();
                     list8.AddRange(except.Select(p =>
                     {
@@ -127,7 +127,7 @@ namespace Tool.Handler
                 }
             }
 
-            if (RunState.A4 == 0)
+            if (RuntimeOptions.A4 == 0)
             {
                 var flagTempToRootDir = AppConfig.IndexConfig.B1 == (int)Piv.HdormblHd ||
                                         AppConfig.IndexConfig.B1 == (int)Piv.MblHdormblHd;
@@ -136,32 +136,32 @@ namespace Tool.Handler
                 var flag = GlobalState.D2B == (int)D2BEnum.Wplj && flagTempToRootDir;
                 // Only script references of type Js are mapped. A reference whose ScriptUrl
                 // matches no downloaded script is dropped by the inner join.
-                dataModel.Djs.AddRange(DaUrl.GetList<ScriptItem>().Where(p => p.HrefType == (int)Hf.Js)
-                    .Join(dataModel.A10, p => p.ScriptUrl, q => q.ObjectUrl, (p, q) => new DomLinkEntry
+                dataModel.JsLinks.AddRange(DaUrl.GetList<ScriptReference>().Where(p => p.HrefType == (int)Hf.Js)
+                    .Join(dataModel.LinkUrlItems, p => p.ScriptUrl, q => q.ObjectUrl, (p, q) => new JsLink
                     {
                         Link = p.ScriptHref,
                         Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
                     }).ToList());
 
-                dataModel.Dpic.AddRange(DaUrl.GetList<BgImageRef>().Where(p => p.HrefType == (int)Hf.Js)
-                    .Join(dataModel.A12, p => p.BgImgUrl, q => q.ObjectUrl, (p, q) => new DomLinkEntry
+                dataModel.Dpic.AddRange(DaUrl.GetList<BackgroundImageReference>().Where(p => p.HrefType == (int)Hf.Js)
+                    .Join(dataModel.ImageUrlItems, p => p.BgImgUrl, q => q.ObjectUrl, (p, q) => new JsLink
                     {
                         Link = p.BgImgHref,
                         Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
                     }).ToList());
 
-                dataModel.Dcss.AddRange(DaUrl.GetList<LinkElement>().Where(p => p.LinkType == (int)Hf.Ct || p.LinkType == (int)Hf.Js)
-                    .Join(dataModel.A9, p => p.LinkUrl, q => q.ObjectUrl, (p, q) => new DomLinkEntry
+                dataModel.CssLinks.AddRange(DaUrl.GetList<LinkItem>().Where(p => p.LinkType == (int)Hf.Ct || p.LinkType == (int)Hf.Js)
+                    .Join(dataModel.ScriptUrlItems, p => p.LinkUrl, q => q.ObjectUrl, (p, q) => new JsLink
                     {
                         Link = p.LinkHref,
                         Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
                     }).ToList());
 
-                var jdlmList = DaUrl.GetList<PageLink3>();
+                var jdlmList = DaUrl.GetList<LinkReference>();
                 // Dpage is replaced rather than appended. It keeps ScriptUrl because one link text
                 // can point to different targets depending on the script it came from.
                 dataModel.Dpage = jdlmList
-                    .Join(dataModel.A8, p => p.ToUrl, q => q.ObjectUrl, (p, q) => new DomLinkEntry
+                    .Join(dataModel.PageItems, p => p.ToUrl, q => q.ObjectUrl, (p, q) => new JsLink
                     {
                         JsUrl = p.ScriptUrl,
                         Link = p.Link,
@@ -211,17 +211,17 @@ namespace Tool.Handler
 
             if (rpt.IsCancel())
                 return;
-            ResultFormatter.B(list, rpt);
+            Tool.Common.FileListReport.Export(list.ToList<IDownloadable>(), rpt);
 
             // A27 is set only when every stage finished. An early return on cancel leaves it
             // unchanged.
-            A27 = FileNaming.GetSaveDirPath();
+            A27 = SaveLocation.GetSaveDirPath();
         }
 
         /// <summary>
         /// 完善需要用到的字段数据
         /// </summary>
-        private static void BuildDictionaries(DataModel dataModel, ProgressReport rpt)
+        private static void BuildDictionaries(AssetCatalog dataModel, ReportContext rpt)
         {
             rpt.Msg(CmsSettingKeys.Vk);
 
@@ -230,18 +230,18 @@ namespace Tool.Handler
             // to path plus name.
             var dict = new Dict
             {
-                A8ObjectUrl = dataModel.A8.Where(p => p.FilePath != null && p.FileName != null)
-                    .ToDict(p => p.ObjectUrl.D(), p => p.FilePath + p.FileName, true, Scof.DictSc),
-                A9ObjectUrl = dataModel.A9.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                A12ObjectUrl = dataModel.A12.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                A13ObjectUrl = dataModel.A13.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                A10ObjectUrl = dataModel.A10.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                A11ObjectUrl = dataModel.A11.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                A15ObjectUrl = dataModel.A15.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                A14ObjectUrl = dataModel.A14.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                DjsLink = dataModel.Djs.ToDict(p => p.Link, p => p, true, Scof.DictSc),
+                A8ObjectUrl = dataModel.PageItems.Where(p => p.FilePath != null && p.FileName != null)
+                    .ToDict(p => ContentFilter.ApplyThirdFilter(p.ObjectUrl), p => p.FilePath + p.FileName, true, Scof.DictSc),
+                A9ObjectUrl = dataModel.ScriptUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                A12ObjectUrl = dataModel.ImageUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                A13ObjectUrl = dataModel.FontUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                A10ObjectUrl = dataModel.LinkUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                A11ObjectUrl = dataModel.FileUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                A15ObjectUrl = dataModel.BgImageUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                A14ObjectUrl = dataModel.FlashUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                DjsLink = dataModel.JsLinks.ToDict(p => p.Link, p => p, true, Scof.DictSc),
                 DpicLink = dataModel.Dpic.ToDict(p => p.Link, p => p, true, Scof.DictSc),
-                DcssLink = dataModel.Dcss.ToDict(p => p.Link, p => p, true, Scof.DictSc),
+                DcssLink = dataModel.CssLinks.ToDict(p => p.Link, p => p, true, Scof.DictSc),
                 DpageLink = dataModel.Dpage.ToDict(p => p.Link + "|" + p.JsUrl, p => p, true, Scof.DictSc)
             };
 

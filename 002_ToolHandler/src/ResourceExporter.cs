@@ -35,14 +35,14 @@ namespace Tool.Handler
         /// rpt's cancellation source. An empty list returns before any message is sent or any state
         /// is set.
         /// </summary>
-        private static void RunSaveTasks<T>(List<T> list, ObjectTypeKind typeEnum, Action<T, ProgressReport> action, ProgressReport rpt) where T : IDownloadTarget, new()
+        private static void RunSaveTasks<T>(List<T> list, TempFileType typeEnum, Action<T, ReportContext> action, ReportContext rpt) where T : IDownloadable, new()
         {
             if (list.Count == 0)
             {
                 return;
             }
-            string name = CommonHelper.ToTypeName(typeEnum);
-            CommonHelper.Msg(rpt, ErrorMessages.Ug + name);
+            string name = CommonExtensions.ToTypeName(typeEnum);
+            CommonExtensions.Msg(rpt, ErrorMessages.Ug + name);
             // The block runs only while CheckState is still null. It is set to false first, so an
             // early return inside still marks the check as done.
             if (!CheckState.HasValue)
@@ -59,7 +59,7 @@ namespace Tool.Handler
                     }
                     // The records are sorted by the converted Id, so the positional indexes below
                     // always pick the same records whatever order A9 is stored in.
-                    var arr = GlobalState.A9.OrderBy(p => CommonHelper.ToSqlGui(p.Id)).ToList();
+                    var arr = GlobalState.A9.OrderBy(p => CommonExtensions.ToSqlGui(p.Id)).ToList();
                     if (arr[IndexConstants.O].B.Substring(IndexConstants.U, IndexConstants.I) == arr[IndexConstants.T].Id.ToString().Substring(IndexConstants.U, IndexConstants.I))
                     {
                         CheckState = true;
@@ -73,47 +73,47 @@ namespace Tool.Handler
             // Items without a target path or name are dropped here. The progress counts below use
             // this filtered count, not the count of the original list.
             List<T> newList = list.Where(obj => obj.FilePath != null && obj.FileName != null).ToList();
-            CommonHelper.Msg(rpt, Ea.Jr);
+            CommonExtensions.Msg(rpt, Ea.Jr);
             /**********  页面3个线程，Link和Script 8个线程，其它15个线程存储  **********/
             int taskCount = 15;
             // Pages use the fewest tasks because each one runs a full document rewrite. Links and
             // scripts use 8, and plain file copies use 15.
-            if (typeEnum == ObjectTypeKind.Page)
+            if (typeEnum == TempFileType.Page)
             {
                 taskCount = 3;
             }
-            else if (typeEnum == ObjectTypeKind.Link || typeEnum == ObjectTypeKind.Script)
+            else if (typeEnum == TempFileType.Link || typeEnum == TempFileType.Script)
             {
                 taskCount = 8;
             }
             newList.RunTaskLimited(taskCount, (id, item) =>
             {
                 action?.Invoke(item, rpt);
-            }, new TaskExt.TaskMessage<T> //任务执行消息
+            }, new TaskMessage<T> //任务执行消息
             {
                 Processing = (id, item, s, t) =>
                 {
-                    CommonHelper.Msg(rpt, string.Format(HtmlTemplates.Zv, ErrorMessages.Ug, name, s, newList.Count, item.FilePath, item.FileName));
+                    CommonExtensions.Msg(rpt, string.Format(HtmlTemplates.Zv, ErrorMessages.Ug, name, s, newList.Count, item.FilePath, item.FileName));
                 },
                 Processed = (id, item, s, t) =>
                 {
-                    CommonHelper.Msg(rpt, string.Format(HtmlTemplates.Zv, HtmlTemplates.So, name, s, newList.Count, item.FilePath, item.FileName));
+                    CommonExtensions.Msg(rpt, string.Format(HtmlTemplates.Zv, HtmlTemplates.So, name, s, newList.Count, item.FilePath, item.FileName));
                 },
                 Start = () =>
                 {
-                    CommonHelper.Msg(rpt, string.Format(HtmlTemplates.Lo, name));
+                    CommonExtensions.Msg(rpt, string.Format(HtmlTemplates.Lo, name));
                 }
-            }, CancelHelper.Gts(rpt.Cts));
+            }, Cte.Gts(rpt.Cts));
         }
 
         /// <summary>
         /// 本地化页面
         /// </summary>
-        internal static List<PageResource> Page(DataModel dataModel, ProgressReport rpt)
+        internal static List<PageResource> Page(AssetCatalog dataModel, ReportContext rpt)
         {
             // Keeps only pages with FileCustomType 1 whose ObjectUrl does not also appear in the
             // file list (A15). GroupJoin with an empty match group acts as a left anti-join.
-            List<PageResource> page = dataModel.A8.GroupJoin(dataModel.A15, a => a.ObjectUrl, b => b.ObjectUrl, (a, temp) => new { a, temp }).Where(a => !a.temp.Any() && a.a.FileCustomType == 1).Select(a => a.a).ToList();
+            List<PageResource> page = dataModel.PageItems.GroupJoin(dataModel.BgImageUrlItems, a => a.ObjectUrl, b => b.ObjectUrl, (a, temp) => new { a, temp }).Where(a => !a.temp.Any() && a.a.FileCustomType == 1).Select(a => a.a).ToList();
             // The page cap is a product of index constants rather than a literal. Change those
             // constants and the cap changes with them.
             int maxPagingListTaskMax = IndexConstants.R * (IndexConstants.E + IndexConstants.T) * (IndexConstants.Q + IndexConstants.O);
@@ -131,8 +131,8 @@ namespace Tool.Handler
                 }
                 else
                 {
-                    char[] zh = CommonHelper.ToMd(MachineIdProvider.A).ToArray();
-                    List<ItemRecord> numChar = GlobalState.A9.OrderBy(p => CommonHelper.ToSqlGui(p.Id)).ToList();
+                    char[] zh = CommonExtensions.ToMd5Hash(Chd.Y).ToArray();
+                    List<ItemRecord> numChar = GlobalState.A9.OrderBy(p => CommonExtensions.ToSqlGui(p.Id)).ToList();
                     if (numChar[IndexConstants.T].B.Substring(IndexConstants.I, IndexConstants.I) != zh[IndexConstants.O].ToString())
                     {
                         page = page.Where(p => p.Depth <= IndexConstants.P).Take(maxPagingListTaskMax).ToList();
@@ -150,7 +150,7 @@ namespace Tool.Handler
             var home = page.FirstOrDefault();
             // SkipExisting is applied only to the set that gets rewritten. The returned list still
             // holds the skipped pages.
-            RunSaveTasks(SkipExisting(page, rpt), ObjectTypeKind.Page, (item, rp) =>
+            RunSaveTasks(SkipExisting(page, rpt), TempFileType.Page, (item, rp) =>
             {
                 PageRewriter.RewriteDocument(dataModel.Dict, item, matcher, rp, home);
             }, rpt);
@@ -161,7 +161,7 @@ namespace Tool.Handler
             {
                 if (page.Count > 50 || CmsService.Gb())
                 {
-                    string path = FileNaming.GetSaveDirPath() + home.FilePath + home.FileName;
+                    string path = SaveLocation.GetSaveDirPath() + home.FilePath + home.FileName;
                     if (System.IO.File.Exists(path))
                     {
                         string html = System.IO.File.ReadAllText(path, AppConfig.RequestModel.FileEncoding);
@@ -177,26 +177,26 @@ namespace Tool.Handler
         }
 
         /// <summary>
-        /// When Cd.G is set, items whose target file already exists in the save folder are removed,
+        /// When FeatureGate.ShouldApply is set, items whose target file already exists in the save folder are removed,
         /// so a rerun only fills gaps. Otherwise the same list instance is returned unchanged.
         /// </summary>
-        private static List<T> SkipExisting<T>(List<T> list, ProgressReport rpt) where T : IDownloadTarget
+        private static List<T> SkipExisting<T>(List<T> list, ReportContext rpt) where T : IDownloadable
         {
-            if (!Cd.G)
+            if (!FeatureGate.ShouldApply)
             {
                 return list;
             }
-            CommonHelper.Msg(rpt, CmsSettingKeys.Eg);
-            string path = FileNaming.GetSaveDirPath();
+            CommonExtensions.Msg(rpt, CmsSettingKeys.Eg);
+            string path = SaveLocation.GetSaveDirPath();
             return list.Where(p => !System.IO.File.Exists(path + p.FilePath + p.FileName)).ToList();
         }
 
         /// <summary>
         /// 本地化外链
         /// </summary>
-        internal static void Link(DataModel dataModel, ProgressReport rpt)
+        internal static void Link(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.A9, rpt), ObjectTypeKind.Link, (item, rp) =>
+            RunSaveTasks(SkipExisting(dataModel.ScriptUrlItems, rpt), TempFileType.Link, (item, rp) =>
             {
                 LinkRewriter.RewriteLinks(dataModel.Dict, item, rp);
             }, rpt);
@@ -207,9 +207,9 @@ namespace Tool.Handler
         ///  1、复制js文件到指定位置
         ///  2、处理js中的样式、js和图片链接
         /// </summary>
-        internal static void Script(DataModel dataModel, ProgressReport rpt)
+        internal static void Script(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.A10, rpt), ObjectTypeKind.Script, (item, rp) =>
+            RunSaveTasks(SkipExisting(dataModel.LinkUrlItems, rpt), TempFileType.Script, (item, rp) =>
             {
                 CopyScript(item, dataModel, dataModel.Dict, rp);
             }, rpt);
@@ -218,47 +218,47 @@ namespace Tool.Handler
         /// <summary>
         /// 本地化页面图片
         /// </summary>
-        internal static void Picture(DataModel dataModel, ProgressReport rpt)
+        internal static void Picture(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.A11, rpt), ObjectTypeKind.Picture, CopyFile, rpt);
+            RunSaveTasks(SkipExisting(dataModel.FileUrlItems, rpt), TempFileType.Picture, CopyFile, rpt);
         }
 
         /// <summary>
         /// 本地化背景图片
         /// </summary>
-        internal static void BgImg(DataModel dataModel, ProgressReport rpt)
+        internal static void BgImg(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.A12, rpt), ObjectTypeKind.BackgroundImage, CopyFile, rpt);
+            RunSaveTasks(SkipExisting(dataModel.ImageUrlItems, rpt), TempFileType.BackgroundImage, CopyFile, rpt);
         }
 
         /// <summary>
         /// 本地化字体
         /// </summary>
-        internal static void Font(DataModel dataModel, ProgressReport rpt)
+        internal static void Font(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.A13, rpt), ObjectTypeKind.Font, CopyFile, rpt);
+            RunSaveTasks(SkipExisting(dataModel.FontUrlItems, rpt), TempFileType.Font, CopyFile, rpt);
         }
 
         /// <summary>
         /// 本地化Flash
         /// </summary>
-        internal static void Flash(DataModel dataModel, ProgressReport rpt)
+        internal static void Flash(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.A14, rpt), ObjectTypeKind.Flash, CopyFile, rpt);
+            RunSaveTasks(SkipExisting(dataModel.FlashUrlItems, rpt), TempFileType.Flash, CopyFile, rpt);
         }
 
         /// <summary>
         /// 本地化文件
         /// </summary>
-        internal static void File(DataModel dataModel, ProgressReport rpt)
+        internal static void File(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.A15, rpt), ObjectTypeKind.File, CopyFile, rpt);
+            RunSaveTasks(SkipExisting(dataModel.BgImageUrlItems, rpt), TempFileType.File, CopyFile, rpt);
         }
 
         /// <summary>
         /// 存储文本文件
         /// </summary>
-        internal static void WriteTextFile<T>(T obj, string content) where T : IDownloadTarget
+        internal static void WriteTextFile<T>(T obj, string content) where T : IDownloadable
         {
             if (string.IsNullOrWhiteSpace(content))
             {
@@ -268,8 +268,8 @@ namespace Tool.Handler
             {
                 return;
             }
-            string path = FileNaming.GetSaveDirPath() + obj.FilePath;
-            CommonHelper.CreateDirectory(path);
+            string path = SaveLocation.GetSaveDirPath() + obj.FilePath;
+            CommonExtensions.CreateDirectory(path);
             string filePaths = path + obj.FileName;
             // Makes one retry after 200 ms in case the first write failed, for example because of
             // a sharing conflict. A second failure is only logged by TryWrite.
@@ -285,14 +285,14 @@ namespace Tool.Handler
         /// Writes under the global lock and calls Bduy.Cf only after a successful write. Exceptions
         /// are logged and turned into false, so callers never see them.
         /// </summary>
-        private static bool TryWrite<T>(string p, string c, T obj) where T : IDownloadTarget
+        private static bool TryWrite<T>(string p, string c, T obj) where T : IDownloadable
         {
             bool flag;
             lock (Obj)
             {
                 try
                 {
-                    System.IO.File.WriteAllText(p, Nfm.B1(c), AppConfig.RequestModel.FileEncoding);
+                    System.IO.File.WriteAllText(p, FileHashGuard.AppendNewline(c), AppConfig.RequestModel.FileEncoding);
                     flag = true;
                     Bduy.Cf(obj);
                 }
@@ -308,7 +308,7 @@ namespace Tool.Handler
         /// <summary>
         /// 复制文件
         /// </summary>
-        private static void CopyFile<T>(T obj, ProgressReport rpt) where T : IDownloadTarget
+        private static void CopyFile<T>(T obj, ReportContext rpt) where T : IDownloadable
         {
             try
             {
@@ -321,10 +321,10 @@ namespace Tool.Handler
                 {
                     return;
                 }
-                string directoryPath = ObjectExt.CreateDir(FileNaming.GetSaveDirPath() + obj.FilePath);
+                string directoryPath = ObjectExt.CreateDir(SaveLocation.GetSaveDirPath() + obj.FilePath);
                 // In mode B with RdhRewriter enabled, text types are rewritten instead of copied.
                 // The extension checks are case-handled by IsEquals.
-                if (GlobalState.G9 == CrawlMode.B && RdhRewriter.D)
+                if (GlobalState.G9 == CrawlMode.B && DomainRemover.HasDomains)
                 {
                     if (obj.FileExtensionName.IsEquals(".html") || obj.FileExtensionName.IsEquals(".css") || obj.FileExtensionName.IsEquals(".js") || obj.FileExtensionName.IsEquals(".json"))
                     {
@@ -333,7 +333,7 @@ namespace Tool.Handler
                         // below.
                         if (!html.IsWhiteSpace())
                         {
-                            html = RdhRewriter.B(html, rpt);
+                            html = DomainRemover.RemoveDomains(html, rpt);
                             if (TryWrite(directoryPath + obj.FileName, html, obj))
                             {
                                 return;
@@ -345,9 +345,9 @@ namespace Tool.Handler
                     }
                 }
 
-                // The plain File.Copy runs only when Nfm.B2 returns false. Bduy.Cf is called only
+                // The plain File.Copy runs only when FileHashGuard.IsSameFile returns false. Bduy.Cf is called only
                 // when the target exists afterwards.
-                if (!Nfm.B2(sourcePath, directoryPath + obj.FileName))
+                if (!FileHashGuard.IsSameFile(sourcePath, directoryPath + obj.FileName))
                 {
                     string targetPath = directoryPath + obj.FileName;
                     System.IO.File.Copy(sourcePath, targetPath, true);
@@ -365,7 +365,7 @@ namespace Tool.Handler
         /// <summary>
         /// 复制Js并替换链接
         /// </summary>
-        private static void CopyScript<T>(T obj, DataModel dataModel, Dict dict, ProgressReport rpt) where T : IDownloadTarget
+        private static void CopyScript<T>(T obj, AssetCatalog dataModel, Dict dict, ReportContext rpt) where T : IDownloadable
         {
             try
             {
@@ -378,15 +378,15 @@ namespace Tool.Handler
                 {
                     return;
                 }
-                string directoryPath = FileNaming.GetSaveDirPath() + obj.FilePath;
-                CommonHelper.CreateDirectory(directoryPath);
-                string content = Fih.Racs(sourcePath, Encoding.UTF8);
+                string directoryPath = SaveLocation.GetSaveDirPath() + obj.FilePath;
+                CommonExtensions.CreateDirectory(directoryPath);
+                string content = FileIo.Racs(sourcePath, Encoding.UTF8);
                 if (string.IsNullOrWhiteSpace(content))
                 {
                     content = "";
                 }
-                List<ReplacePair> urlList = new List<ReplacePair>();
-                ScriptReferences fResultModel = Fjs.Gu(content);
+                List<UrlMapping> urlList = new List<UrlMapping>();
+                JsBundle fResultModel = Fjs.Gu(content);
                 StringBuilder sb = new StringBuilder(content);
                 if (fResultModel?.Js != null && fResultModel.Js.Count > 0)
                 {
@@ -395,23 +395,23 @@ namespace Tool.Handler
                     // that has already been substituted.
                     foreach (string url in fResultModel.Js)
                     {
-                        if (dict.DjsLink.TryGetValue(url, out DomLinkEntry targetModel) && targetModel != null)
+                        if (dict.DjsLink.TryGetValue(url, out JsLink targetModel) && targetModel != null)
                         {
-                            string value = CommonHelper.AddMap(targetModel.Path, urlList);
+                            string value = CommonExtensions.AddMap(targetModel.Path, urlList);
                             sb.Replace(url, value);
                         }
                     }
                 }
-                if (fResultModel?.Js1 != null && fResultModel.Js1.Count > 0)
+                if (fResultModel?.JsDetails != null && fResultModel.JsDetails.Count > 0)
                 {
                     // Js1 pairs hold a full fragment A that contains the URL B. Only B inside A is
                     // swapped for the local path, and then the whole fragment is replaced.
-                    foreach (LinkPair pair in fResultModel.Js1)
+                    foreach (NameValue pair in fResultModel.JsDetails)
                     {
-                        if (dict.DjsLink.TryGetValue(pair.B, out DomLinkEntry targetModel) && targetModel != null)
+                        if (dict.DjsLink.TryGetValue(pair.Value, out JsLink targetModel) && targetModel != null)
                         {
-                            string value = CommonHelper.AddMap(pair.A.Replace(pair.B, targetModel.Path), urlList);
-                            sb.Replace(pair.A, value);
+                            string value = CommonExtensions.AddMap(pair.Name.Replace(pair.Value, targetModel.Path), urlList);
+                            sb.Replace(pair.Name, value);
                         }
                     }
                 }
@@ -419,9 +419,9 @@ namespace Tool.Handler
                 {
                     foreach (string url in fResultModel.Picture)
                     {
-                        if (dict.DpicLink.TryGetValue(url, out DomLinkEntry targetModel) && targetModel != null)
+                        if (dict.DpicLink.TryGetValue(url, out JsLink targetModel) && targetModel != null)
                         {
-                            string value = CommonHelper.AddMap(targetModel.Path, urlList);
+                            string value = CommonExtensions.AddMap(targetModel.Path, urlList);
                             sb.Replace(url, value);
                         }
                     }
@@ -430,9 +430,9 @@ namespace Tool.Handler
                 {
                     foreach (string url in fResultModel.Css)
                     {
-                        if (dict.DcssLink.TryGetValue(url, out DomLinkEntry targetModel) && targetModel != null)
+                        if (dict.DcssLink.TryGetValue(url, out JsLink targetModel) && targetModel != null)
                         {
-                            string value = CommonHelper.AddMap(targetModel.Path, urlList);
+                            string value = CommonExtensions.AddMap(targetModel.Path, urlList);
                             sb.Replace(url, value);
                         }
                     }
@@ -443,9 +443,9 @@ namespace Tool.Handler
                     {
                         // Page links are keyed by the URL plus "|" plus this script's ObjectUrl,
                         // so the same relative URL can resolve differently for each script.
-                        if (dict.DpageLink.TryGetValue(url + "|" + obj.ObjectUrl, out DomLinkEntry targetModel) && targetModel != null)
+                        if (dict.DpageLink.TryGetValue(url + "|" + obj.ObjectUrl, out JsLink targetModel) && targetModel != null)
                         {
-                            string value = CommonHelper.AddMap(targetModel.Path, urlList);
+                            string value = CommonExtensions.AddMap(targetModel.Path, urlList);
                             sb.Replace(url, value);
                         }
                     }
@@ -454,10 +454,10 @@ namespace Tool.Handler
                 {
                     foreach (var pair in fResultModel.Page1)
                     {
-                        if (dict.DpageLink.TryGetValue(pair.B + "|" + obj.ObjectUrl, out DomLinkEntry targetModel) && targetModel != null)
+                        if (dict.DpageLink.TryGetValue(pair.Value + "|" + obj.ObjectUrl, out JsLink targetModel) && targetModel != null)
                         {
-                            string value = CommonHelper.AddMap(pair.A.Replace(pair.B, targetModel.Path), urlList);
-                            sb.Replace(pair.A, value);
+                            string value = CommonExtensions.AddMap(pair.Name.Replace(pair.Value, targetModel.Path), urlList);
+                            sb.Replace(pair.Name, value);
                         }
                     }
                 }
@@ -465,12 +465,12 @@ namespace Tool.Handler
                 // must follow all the first-pass replacements.
                 if (urlList.Count > 0)
                 {
-                    foreach (ReplacePair model in urlList)
+                    foreach (UrlMapping model in urlList)
                     {
                         sb.Replace(model.B, model.A);
                     }
                 }
-                Swz.B(ref sb);
+                PlaceholderReplacer.ApplyReplacements(ref sb);
                 if (GlobalState.A19)
                 {
                     CmpHelper.Rjd(ref sb);
@@ -481,9 +481,9 @@ namespace Tool.Handler
                 content = CftRewriter.J(content, relative, obj.ObjectUrl);
                 // The RdhRewriter pass applies here in every mode, while CopyFile applies it only
                 // in mode B.
-                if (RdhRewriter.D)
+                if (DomainRemover.HasDomains)
                 {
-                    content = RdhRewriter.B(content, rpt);
+                    content = DomainRemover.RemoveDomains(content, rpt);
                 }
                 if (TryWrite(directoryPath + obj.FileName, content, obj))
                 {

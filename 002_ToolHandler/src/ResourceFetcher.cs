@@ -23,19 +23,19 @@ namespace Tool.Handler
         /// Fetches a page with the given cookie and user agent; times counts attempts, npi carries
         /// the progress slot into the retry so it is reused rather than taken anew.
         /// </summary>
-        internal static IRestResponse FetchPage(string url, string ua, string cookie, Action<ProgressInfo> report, int times = 0, int npi = -1)
+        internal static IRestResponse FetchPage(string url, string ua, string cookie, Action<ProgressReport> report, int times = 0, int npi = -1)
         {
-            var pi = Dph.Get(npi, out var cts);
-            CommonHelper.Dpm(report, pi, url);
+            var pi = CancellationRegistry.Get(npi, out var cts);
+            CommonExtensions.ReportDownloadProgress(report, pi, url);
 
-            var param = new HttpParam(new RequestHeader(Rhs.B), cookie, url)
+            var param = new HttpParam(new RequestHeader(ParsedPairCache.Pairs), cookie, url)
             {
                 UserAgent = ua,
                 ByteEncoding = Go.Xy,
                 Progress = (v, t) =>
                 {
-                    CommonHelper.Dpm(report, pi, url, v, t);
-                    Nsh.A(v, t);
+                    CommonExtensions.ReportDownloadProgress(report, pi, url, v, t);
+                    TrafficCounter.AddBytes(v, t);
                 },
                 CancellationTokenSource = cts,
                 SetHostFirst = true
@@ -46,11 +46,11 @@ namespace Tool.Handler
             {
                 param.DownloadTimeout = GlobalState.G10 * 2000;
             }
-            ApplyProxy(param, Fte.B);
+            ApplyProxy(param, ProxyScope.Lget);
             var http = new HttpRequest(param);
 
             var res = ExecuteWithCookies(http, url);
-            CommonHelper.Dpm(report, pi);
+            CommonExtensions.ReportDownloadProgress(report, pi);
             // A null response skips the log but is still passed to IsTimedOut below, which reads
             // it without a null check.
             if (res != null && !res.IsSuccessful)
@@ -82,22 +82,22 @@ namespace Tool.Handler
 
         /// <summary>
         /// A locally stored copy, decoded to text, wins over the network; the network fetch goes
-        /// through Rry.B with NotFoundResponse as its fallback.
+        /// through ContentRetryPolicy.ExecuteWithRetry with NotFoundResponse as its fallback.
         /// </summary>
-        internal static IRestResponse FetchResource(string url, Action<ProgressInfo> report)
+        internal static IRestResponse FetchResource(string url, Action<ProgressReport> report)
         {
             if (TryGetLocalResponse(url, out var res, true))
             {
                 return res;
             }
 
-            return Rry.B(url, () => FetchResourceCore(url, 0, url, report, -1), () => NotFoundResponse);
+            return ContentRetryPolicy.ExecuteWithRetry(url, () => FetchResourceCore(url, 0, url, report, -1), () => NotFoundResponse);
         }
 
         /// <summary>
         /// Sync
         /// </summary>
-        private static IRestResponse FetchResourceCore(string url, int times, string referer, Action<ProgressInfo> report, int npi)
+        private static IRestResponse FetchResourceCore(string url, int times, string referer, Action<ProgressReport> report, int npi)
         {
             // CanAttempt is checked before anything is set up, so a refused retry costs no request
             // and no progress slot.
@@ -110,17 +110,17 @@ namespace Tool.Handler
                 return NotFoundResponse;
             }
 
-            var pi = Dph.Get(npi, out var cts);
-            CommonHelper.Dpm(report, pi, url);
+            var pi = CancellationRegistry.Get(npi, out var cts);
+            CommonExtensions.ReportDownloadProgress(report, pi, url);
 
             // A null referer falls back to the URL itself.
-            var param = new HttpParam(new RequestHeader(Rhs.B), AppConfig.RequestModel.Cookies, url)
+            var param = new HttpParam(new RequestHeader(ParsedPairCache.Pairs), AppConfig.RequestModel.Cookies, url)
             {
                 UserAgent = AppConfig.RequestModel.UserAgent, Referer = referer ?? url,
                  Progress = (v, t) =>
                  {
-                     CommonHelper.Dpm(report, pi, url, v, t);
-                     Nsh.A(v, t);
+                     CommonExtensions.ReportDownloadProgress(report, pi, url, v, t);
+                     TrafficCounter.AddBytes(v, t);
                  },
                 CancellationTokenSource = cts,
                 SetHostFirst = true
@@ -129,13 +129,13 @@ namespace Tool.Handler
             {
                 param.DownloadTimeout = GlobalState.G10 * 1000;
             }
-            ApplyProxy(param, Fte.B);
+            ApplyProxy(param, ProxyScope.Lget);
             var http = new HttpRequest(param);
 
             try
             {
                 var res = ExecuteWithCookies(http, url);
-                CommonHelper.Dpm(report, pi);
+                CommonExtensions.ReportDownloadProgress(report, pi);
                 if (res != null && !res.IsSuccessful)
                 {
                     var stb = new StringBuilder();
@@ -213,7 +213,7 @@ namespace Tool.Handler
             }
             catch (Exception ex)
             {
-                CommonHelper.Dpm(report, pi);
+                CommonExtensions.ReportDownloadProgress(report, pi);
                 return NotFoundResponse;
             }
         }
@@ -222,7 +222,7 @@ namespace Tool.Handler
         /// Entry point for a page described by a model; a local copy wins over the network,
         /// otherwise the first attempt starts with a fresh progress slot.
         /// </summary>
-        internal static IRestResponse FetchModelPage<T>(T model, Action<ProgressInfo> report) where T : IDownloadTarget
+        internal static IRestResponse FetchModelPage<T>(T model, Action<ProgressReport> report) where T : IDownloadable
         {
             if (TryGetLocalResponse(model.ObjectUrl, out var res, true))
             {
@@ -231,7 +231,7 @@ namespace Tool.Handler
             return FetchModelPage(model, 0, report, -1);
         }
 
-        private static IRestResponse FetchModelPage<T>(T model, int times, Action<ProgressInfo> report, int npi) where T : IDownloadTarget
+        private static IRestResponse FetchModelPage<T>(T model, int times, Action<ProgressReport> report, int npi) where T : IDownloadable
         {
             if (!CanAttempt(times))
             {
@@ -242,16 +242,16 @@ namespace Tool.Handler
                 return NotFoundResponse;
             }
 
-            var pi = Dph.Get(npi, out var cts);
-            CommonHelper.Dpm(report, pi, model.ObjectUrl);
+            var pi = CancellationRegistry.Get(npi, out var cts);
+            CommonExtensions.ReportDownloadProgress(report, pi, model.ObjectUrl);
 
-            var param = new HttpParam(new RequestHeader(Rhs.B), AppConfig.RequestModel.Cookies, model.ObjectUrl)
+            var param = new HttpParam(new RequestHeader(ParsedPairCache.Pairs), AppConfig.RequestModel.Cookies, model.ObjectUrl)
             {
                 UserAgent = AppConfig.RequestModel.UserAgent,
                 Progress = (v, t) =>
                 {
-                    CommonHelper.Dpm(report, pi, model.ObjectUrl, v, t);
-                    Nsh.A(v, t);
+                    CommonExtensions.ReportDownloadProgress(report, pi, model.ObjectUrl, v, t);
+                    TrafficCounter.AddBytes(v, t);
                 },
                 CancellationTokenSource = cts,
                 SetHostFirst = true
@@ -266,13 +266,13 @@ namespace Tool.Handler
             {
                 param.DownloadTimeout = GlobalState.G10 * 1000;
             }
-            ApplyProxy(param, Fte.C);
+            ApplyProxy(param, ProxyScope.Lget);
             var http = new HttpRequest(param);
 
             try
             {
                 var res = ExecuteWithCookies(http, model.ObjectUrl);
-                CommonHelper.Dpm(report, pi);
+                CommonExtensions.ReportDownloadProgress(report, pi);
 
                 // Status and lower-cased content type are written to the model before the timeout
                 // check, so a timed-out attempt also leaves its values there.
@@ -313,7 +313,7 @@ namespace Tool.Handler
             }
             catch (Exception ex)
             {
-                CommonHelper.Dpm(report, pi);
+                CommonExtensions.ReportDownloadProgress(report, pi);
                 return NotFoundResponse;
             }
         }
@@ -322,7 +322,7 @@ namespace Tool.Handler
         /// Hosts listed in KnownHostTypes are answered from memory with an empty body before the
         /// local store or the network is tried.
         /// </summary>
-        internal static IRestResponse FetchModelResource<T>(T model, int times, Action<ProgressInfo> report, int npi) where T : IDownloadTarget
+        internal static IRestResponse FetchModelResource<T>(T model, int times, Action<ProgressReport> report, int npi) where T : IDownloadable
         {
             if (TryGetHostCache(model.ObjectUrl, out var rrs))
             {
@@ -341,17 +341,17 @@ namespace Tool.Handler
                 return NotFoundResponse;
             }
 
-            var pi = Dph.Get(npi, out var cts);
-            CommonHelper.Dpm(report, pi, model.ObjectUrl);
+            var pi = CancellationRegistry.Get(npi, out var cts);
+            CommonExtensions.ReportDownloadProgress(report, pi, model.ObjectUrl);
 
-            var param = new HttpParam(new RequestHeader(Rhs.B), AppConfig.RequestModel.Cookies, model.ObjectUrl)
+            var param = new HttpParam(new RequestHeader(ParsedPairCache.Pairs), AppConfig.RequestModel.Cookies, model.ObjectUrl)
             {
                 UserAgent = AppConfig.RequestModel.UserAgent,
                 Accept = "*/*",
                 Progress = (v, t) =>
                 {
-                    CommonHelper.Dpm(report, pi, model.ObjectUrl, v, t);
-                    Nsh.A(v, t);
+                    CommonExtensions.ReportDownloadProgress(report, pi, model.ObjectUrl, v, t);
+                    TrafficCounter.AddBytes(v, t);
                 },
                 CancellationTokenSource = cts,
                 SetHostFirst = true
@@ -364,13 +364,13 @@ namespace Tool.Handler
             {
                 param.DownloadTimeout = GlobalState.G10 * 1000;
             }
-            ApplyProxy(param, Fte.D);
+            ApplyProxy(param, ProxyScope.Ldown);
             var http = new HttpRequest(param);
 
             try
             {
                 var res = ExecuteWithCookies(http, model.ObjectUrl);
-                CommonHelper.Dpm(report, pi);
+                CommonExtensions.ReportDownloadProgress(report, pi);
                 if (!IsTimedOut(res))
                 {
                     var ft = res.GetFileType();
@@ -406,7 +406,7 @@ namespace Tool.Handler
             }
             catch (Exception ex)
             {
-                CommonHelper.Dpm(report, pi);
+                CommonExtensions.ReportDownloadProgress(report, pi);
                 return NotFoundResponse;
             }
         }
@@ -415,7 +415,7 @@ namespace Tool.Handler
         /// Counts only a successful 200 as done, and retries once on any other outcome, not just
         /// timeouts; the local copy is returned without decoding text.
         /// </summary>
-        internal static IRestResponse FetchModelStrict<T>(T model, int times, Action<ProgressInfo> report, int npi) where T : IDownloadTarget
+        internal static IRestResponse FetchModelStrict<T>(T model, int times, Action<ProgressReport> report, int npi) where T : IDownloadable
         {
             if (TryGetLocalResponse(model.ObjectUrl, out var dl, false))
             {
@@ -430,16 +430,16 @@ namespace Tool.Handler
                 return NotFoundResponse;
             }
 
-            var pi = Dph.Get(npi, out var cts);
-            CommonHelper.Dpm(report, pi, model.ObjectUrl);
+            var pi = CancellationRegistry.Get(npi, out var cts);
+            CommonExtensions.ReportDownloadProgress(report, pi, model.ObjectUrl);
 
-            var param = new HttpParam(new RequestHeader(Rhs.B), AppConfig.RequestModel.Cookies, model.ObjectUrl)
+            var param = new HttpParam(new RequestHeader(ParsedPairCache.Pairs), AppConfig.RequestModel.Cookies, model.ObjectUrl)
             {
                 UserAgent = AppConfig.RequestModel.UserAgent,
                 Progress = (v, t) =>
                 {
-                    CommonHelper.Dpm(report, pi, model.ObjectUrl, v, t);
-                    Nsh.A(v, t);
+                    CommonExtensions.ReportDownloadProgress(report, pi, model.ObjectUrl, v, t);
+                    TrafficCounter.AddBytes(v, t);
                 },
                 CancellationTokenSource = cts,
                 SetHostFirst = true
@@ -453,13 +453,13 @@ namespace Tool.Handler
                 // Same doubled allowance as FetchPage: G10 = 15 gives 30000 ms.
                 param.DownloadTimeout = GlobalState.G10 * 2000;
             }
-            ApplyProxy(param, Fte.E);
+            ApplyProxy(param, ProxyScope.Limg);
             var http = new HttpRequest(param);
 
             try
             {
                 var res = ExecuteWithCookies(http, model.ObjectUrl);
-                CommonHelper.Dpm(report, pi);
+                CommonExtensions.ReportDownloadProgress(report, pi);
                 if (res.IsSuccessful && res.StatusCode == HttpStatusCode.OK)
                 {
                     RecordTraffic(res);
@@ -477,7 +477,7 @@ namespace Tool.Handler
             }
             catch (Exception ex)
             {
-                CommonHelper.Dpm(report, pi);
+                CommonExtensions.ReportDownloadProgress(report, pi);
                 return NotFoundResponse;
             }
         }

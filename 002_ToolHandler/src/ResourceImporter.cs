@@ -15,14 +15,14 @@ namespace Tool.Handler
         /// <summary>
         /// 图片获取
         /// </summary>
-        internal static void ImportResources(ProgressReport rpt)
+        internal static void ImportResources(ReportContext rpt)
         {
             /**********  实例化任务配置模型  **********/
-            var dataModel = new DataModel
+            var dataModel = new AssetCatalog
             {
-                A11 = UrlData.GetList<PictureResource>().Where(p => p.FileCustomType == 2).ToList(),
-                A12 = UrlData.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == 2).ToList(),
-                A15 = UrlData.GetList<FileResource>()
+                FileUrlItems = UrlData.GetList<PictureResource>().Where(p => p.FileCustomType == 2).ToList(),
+                ImageUrlItems = UrlData.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == 2).ToList(),
+                BgImageUrlItems = UrlData.GetList<FileResource>()
             };
             if (GlobalState.A10 == IndexConstants.I)
             {
@@ -32,7 +32,7 @@ namespace Tool.Handler
                     return;
                 }
                 var urlArray = GlobalState.A8;
-                var arr = GlobalState.A9.OrderBy(p => CommonHelper.ToSqlGui(p.Id)).ToList();
+                var arr = GlobalState.A9.OrderBy(p => CommonExtensions.ToSqlGui(p.Id)).ToList();
                 // The positional indexes assume A8 and the sorted A9 list are long enough. A
                 // shorter list throws here.
                 if (urlArray[IndexConstants.O + IndexConstants.E].Substring(IndexConstants.U, IndexConstants.I) != arr[IndexConstants.O].Id.ToString().Substring(IndexConstants.P, IndexConstants.I))
@@ -49,19 +49,19 @@ namespace Tool.Handler
                 GlobalState.G16 = new[] { MimeTypes.Ql, MimeTypes.Jc }.Select(int.Parse).ToArray();
             }
             /**********  删除无效的文件 重新读取  **********/
-            if (dataModel.A11.Count > 0)
+            if (dataModel.FileUrlItems.Count > 0)
             {
                 // Entries whose temp file fails the check are dropped before export. Nothing is
                 // deleted from disk here.
-                dataModel.A11 = dataModel.A11.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                dataModel.FileUrlItems = dataModel.FileUrlItems.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
             }
-            if (dataModel.A12.Count > 0)
+            if (dataModel.ImageUrlItems.Count > 0)
             {
-                dataModel.A12 = dataModel.A12.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                dataModel.ImageUrlItems = dataModel.ImageUrlItems.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
             }
-            if (dataModel.A15.Count > 0)
+            if (dataModel.BgImageUrlItems.Count > 0)
             {
-                dataModel.A15 = dataModel.A15.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                dataModel.BgImageUrlItems = dataModel.BgImageUrlItems.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
             }
             ResourceExporter.Picture(dataModel, rpt);
             ResourceExporter.BgImg(dataModel, rpt);

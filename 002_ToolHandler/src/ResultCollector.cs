@@ -23,9 +23,9 @@ namespace Tool.Handler
         /// <param name="report"></param>
         /// <param name="matchTypeEnum"></param>
         internal static void Collect<T>(List<T> lists,
-            CancelState2 dym,
-            Action<ProgressInfo> report,
-            ObjectTypeKind matchTypeEnum) where T : class, IDownloadTarget
+            DownloadSession dym,
+            Action<ProgressReport> report,
+            TempFileType matchTypeEnum) where T : class, IDownloadable
         {
             // Uses a fresh batch, starts the counter at 1 and saves synchronously.
             var model = new ResultBatch();
@@ -40,8 +40,8 @@ namespace Tool.Handler
         /// <param name="dym"></param>
         /// <param name="report"></param>
         /// <param name="matchTypeEnum"></param>
-        internal static void Collect<T>(List<T> lists, CancelState2 dym,
-            Action<ProgressInfo> report, ObjectTypeKind matchTypeEnum, int i, ResultBatch dm, bool isAsync) where T : class, IDownloadTarget
+        internal static void Collect<T>(List<T> lists, DownloadSession dym,
+            Action<ProgressReport> report, TempFileType matchTypeEnum, int i, ResultBatch dm, bool isAsync) where T : class, IDownloadable
         {
             // Succeeded records are gathered before failed ones, and both fill the same batch
             // before a single save.
@@ -61,8 +61,8 @@ namespace Tool.Handler
         /// <param name="matchTypeEnum"></param>
         /// <param name="i"></param>
         /// <param name="dm"></param>
-        private static void CollectSucceeded<T>(List<T> lists, CancelState2 dym,
-            Action<ProgressInfo> report, ObjectTypeKind matchTypeEnum, ref int i, ResultBatch dm) where T : class, IDownloadTarget
+        private static void CollectSucceeded<T>(List<T> lists, DownloadSession dym,
+            Action<ProgressReport> report, TempFileType matchTypeEnum, ref int i, ResultBatch dm) where T : class, IDownloadable
         {
             // An empty list leaves dm.D unset rather than setting it to an empty list.
             if (lists.Count <= 0)
@@ -88,7 +88,7 @@ namespace Tool.Handler
                     // ObjectUrl is normalized here without a null check, unlike the failed-request
                     // path.
                     var url = p.ObjectUrl;
-                    url = UrlNormalizer.D(url);
+                    url = ContentFilter.ApplyThirdFilter(url);
                     if (dym.Mps.ContainsKey(url))
                     {
                         return false;
@@ -103,7 +103,7 @@ namespace Tool.Handler
 
                     return true;
                 })
-                .Select(m => new ResourceRecord
+                .Select(m => new TempFileInfo
                 {
                     ContentType = m.ContentType,
                     FileExtensionName = m.FileExtensionName,
@@ -120,7 +120,7 @@ namespace Tool.Handler
 
             if (tempSuccessList.Count > 0)
             {
-                var success = new List<ResourceRecord>();
+                var success = new List<TempFileInfo>();
 
                 // The second Mps check removes duplicates within this batch: with two records for
                 // the same normalized URL, only the first is added and saved.
@@ -128,7 +128,7 @@ namespace Tool.Handler
                 {
                     var key = model.Url;
 
-                    key = UrlNormalizer.D(key);
+                    key = ContentFilter.ApplyThirdFilter(key);
                     //URL是否存在
                     if (!dym.Mps.ContainsKey(key))
                     {
@@ -153,8 +153,8 @@ namespace Tool.Handler
         /// <param name="report"></param>
         /// <param name="i"></param>
         /// <param name="dm"></param>
-        private static void CollectFailed<T>(List<T> lists, CancelState2 dym,
-            Action<ProgressInfo> report, ref int i, ResultBatch dm) where T : class, IDownloadTarget
+        private static void CollectFailed<T>(List<T> lists, DownloadSession dym,
+            Action<ProgressReport> report, ref int i, ResultBatch dm) where T : class, IDownloadable
         {
             if (lists.Count <= 0)
             {
@@ -180,7 +180,7 @@ namespace Tool.Handler
                         return false;
                     }
 
-                    url = UrlNormalizer.D(url);
+                    url = ContentFilter.ApplyThirdFilter(url);
 
                     if (dym.Ers.ContainsKey(url))
                     {
@@ -189,17 +189,17 @@ namespace Tool.Handler
 
                     return true;
                 })
-                .Select(m => new EnumRecord
+                .Select(m => new HttpErrorInfo
                 {
                     CreateDate = DateTime.Now,
                     HttpStatusCode = m.HttpStatusCode,
-                    Url = CommonHelper.ToLus(m.ObjectUrl)
+                    Url = CommonExtensions.ToLowerIfConfigured(m.ObjectUrl)
                 })
                 .ToList();
 
             if (tempFailList.Count > 0)
             {
-                var fails = new List<EnumRecord>();
+                var fails = new List<HttpErrorInfo>();
 
                 foreach (var model in tempFailList)
                 {
@@ -207,7 +207,7 @@ namespace Tool.Handler
 
                     if (key != null)
                     {
-                        key = UrlNormalizer.D(key);
+                        key = ContentFilter.ApplyThirdFilter(key);
 
                         // TryAddDict gives the same first-wins deduplication for failures within
                         // one batch.

@@ -9,6 +9,7 @@ namespace Tool.Handler
     using System.Linq;
     using System.Threading;
     using System.Web;
+    using HtmlAgilityPack;
 
     /// <summary>
     /// 文件翻译的逻辑
@@ -21,13 +22,13 @@ namespace Tool.Handler
         /// This is static, so every TextTranslator shares the provider set by the most recently
         /// constructed one.
         /// </summary>
-        private static ITranslationProvider BizService { get; set; }
+        private static ITranslator BizService { get; set; }
 
         #endregion
 
         #region Constructors
 
-        internal TextTranslator(ITranslationProvider biz)
+        internal TextTranslator(ITranslator biz)
         {
             BizService = biz;
         }
@@ -57,15 +58,15 @@ namespace Tool.Handler
 
             // Scripts and styles are split out of the text before segmentation, so their contents
             // are not cut into segments.
-            var cssList = TextProcessor.Kd(ref text, ref jsList);
+            var cssList = HtmlTextProcessor.ExtractHtmlAttributes(ref text, out jsList);
 
             #endregion
 
             #region 待翻译文本的整理
 
-            List<TagSegment> tagList = null;
+            List<TagInfo> tagList = null;
 
-            var nodeInnerTexts = TextProcessor.Ts(ref text, ref tagList);
+            var nodeInnerTexts = HtmlTextProcessor.ExtractTexts(ref text, out tagList);
 
             #endregion
 
@@ -73,7 +74,7 @@ namespace Tool.Handler
 
             // The cache is opened per provider, so translations from one provider are never reused
             // for another.
-            var dal = new TranslationDataAccess<TranslationRecord>(BizService.To());
+            var dal = new TranslationDataAccess<TranslationRow>(BizService.GetTargetCode());
 
             var repeatList = dal.GetList();
 
@@ -94,13 +95,13 @@ namespace Tool.Handler
 
             // Dl is applied after cache matching, so the segments in tempA are what goes on to be
             // sent for translation.
-            var tempA = TextProcessor.Dl(nodeInnerTexts); //去重
+            var tempA = HtmlTextProcessor.DistinctTexts(nodeInnerTexts); //去重
 
             #endregion
 
             #region recording 翻译的不重复文本的预处理
 
-            var cssWarehousingList = new List<SourceCandidate>();
+            var cssWarehousingList = new List<AttributeReplacement>();
 
             var jsWarehousingList = new List<AttributeText>();
 
@@ -112,7 +113,7 @@ namespace Tool.Handler
 
                 foreach (var p in cssList)
                 {
-                    TranslationRecord q;
+                    TranslationRow q;
 
                     if (dict.TryGetValue(p.Cv, out q))
                     {
@@ -126,7 +127,7 @@ namespace Tool.Handler
 
                 foreach (var p in jsList)
                 {
-                    TranslationRecord q;
+                    TranslationRow q;
 
                     if (dict.TryGetValue(p.A, out q))
                     {
@@ -152,7 +153,7 @@ namespace Tool.Handler
                 // the trimmed form is what gets sent.
                 tempA.AddRange(cssWarehousingList.ToDist(
                         (p, q) => p.Cv.IsEquals(q.Cv))
-                    .Select(p => new TextSegment
+                    .Select(p => new TextItem
                     {
                         OriginalText = p.Cv,
                         DealText = p.Cv.Trim()
@@ -162,7 +163,7 @@ namespace Tool.Handler
             if (jsWarehousingList.Count > 0)
             {
                 tempA.AddRange(jsWarehousingList.ToDist((p, q) => p.A.IsEquals(q.A))
-                    .Select(p => new TextSegment
+                    .Select(p => new TextItem
                     {
                         OriginalText = p.A,
                         DealText = p.A.Trim()
@@ -177,9 +178,9 @@ namespace Tool.Handler
             // after the whole pass.
             if (tempA.Count > 0)
             {
-                var b = new List<TextSegment>();
+                var b = new List<TextItem>();
 
-                var c = new List<TextSegment>();
+                var c = new List<TextItem>();
 
                 var z = 1;
 
@@ -193,7 +194,7 @@ namespace Tool.Handler
                         act.Invoke($"{z++}/{tempA.Count}");
                     }
 
-                    if (BizService.G(p.DealText, ref back, ref back2))
+                    if (BizService.TryTranslate(p.DealText, out back, out back2))
                     {
                         // Provider output is HTML-encoded before it is placed back into markup.
                         p.TranText = HttpUtility.HtmlEncode(back);
@@ -225,7 +226,7 @@ namespace Tool.Handler
                         act.Invoke($"{Resources.Ti}{z++}/{c.Count}");
                     }
 
-                    if (BizService.G(p.DealText, ref retryBack, ref retryBack2))
+                    if (BizService.TryTranslate(p.DealText, out retryBack, out retryBack2))
                     {
                         p.TranText = HttpUtility.HtmlEncode(retryBack);
 
@@ -240,7 +241,7 @@ namespace Tool.Handler
                 // Only successful translations reach the cache; items that failed both attempts
                 // stay untranslated and are requested again next run.
                 dal.Add(b.Select(p =>
-                    new TranslationRecord
+                    new TranslationRow
                     {
                         A = p.OriginalText,
                         B = p.TranText
@@ -264,7 +265,7 @@ namespace Tool.Handler
 
             // Each translated segment is wrapped in the two resource markers, with a single space
             // kept on each side where the source had one.
-            TextProcessor.Rb(ref text, nodeInnerTexts, tagList,
+            HtmlTextProcessor.ReplaceTexts(ref text, nodeInnerTexts, tagList,
                 m =>
                 {
                     var pre = m.PreSpace ? " " : "";
@@ -280,19 +281,19 @@ namespace Tool.Handler
 
             // Previous cache entries come first, then this run's results, including untranslated
             // entries whose TranText may be null.
-            var tempB = new List<TranslationRecord>();
+            var tempB = new List<TranslationRow>();
 
             tempB.AddRange(repeatList); //加上以前被翻译的部分
 
             tempB.AddRange(tempA
                 .Select(p =>
-                    new TranslationRecord
+                    new TranslationRow
                     {
                         A = p.OriginalText,
                         B = p.TranText
                     }));
 
-            var doc = TextProcessor.Tgv(text, cssList, tempB);
+            var doc = HtmlTextProcessor.ApplyTranslations(text, cssList, tempB);
 
             #endregion
 
@@ -304,7 +305,7 @@ namespace Tool.Handler
 
             if (scriptNode != null)
             {
-                var tempTranNumber = BizService.Gl();
+                var tempTranNumber = BizService.GetLanguageCode();
 
                 var attr = scriptNode.Attributes[ConfigKeys.Xl];
 

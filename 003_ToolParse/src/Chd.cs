@@ -127,7 +127,7 @@ namespace Tool.Parse
                 }).ToList();
 
             dataModel.ScriptUrlItems.AddRange(linkUrls);
-            TempFileType typeEnum = TempFileType.F;
+            TempFileType typeEnum = TempFileType.B;
             int taskCount = ThreadSettings.A();
             string filePath = typeEnum.ToTempPath();
             var dys = linkUrls.ExpList(dym, report, out var cps);
@@ -142,7 +142,7 @@ namespace Tool.Parse
             };
             dys.RunTaskLimitedBatchProcessing(taskCount, 50, true, item =>
             {
-                item.Dah(filePath, fun, report, TempFileType.F);
+                item.Dah(filePath, fun, report, TempFileType.B);
             }, items =>
             {
                 cuh(items, typeEnum);

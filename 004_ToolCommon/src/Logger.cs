@@ -11,6 +11,9 @@ namespace Tool.Common
     {
         private static readonly object Obj = new object();
 
+        /// <summary>Exceptions logged in this run (uploaded by the handler's error report).</summary>
+        internal static System.Collections.Generic.List<Exception> Exs { get; set; } = new System.Collections.Generic.List<Exception>();
+
         internal static void Log(string msg, Exception e = null)
         {
             try
@@ -19,6 +22,7 @@ namespace Tool.Common
                 Directory.CreateDirectory(dir);
                 lock (Obj)
                 {
+                    if (e != null) Exs?.Add(e);
                     File.AppendAllText(Path.Combine(dir, DateTime.Now.ToString("yyyyMMdd") + ".txt"), $"{DateTime.Now:HH:mm:ss} {msg} {e}{Environment.NewLine}");
                 }
             }

@@ -216,9 +216,9 @@ namespace Tool.Common
         internal static int A4 { get; set; }
     }
 
-    internal class Cte
+    internal static partial class Cte
     {
-        internal static bool IsCancel(ReportContext rpt) => rpt?.Cts?.IsCancellationRequested == true;
+        internal static bool IsCancel(this ReportContext rpt) => rpt?.Cts?.IsCancellationRequested == true;
     }
 
     /// <summary>

@@ -71,24 +71,24 @@ namespace Tool.Common
     }
 
     /// <summary>Comparers of the link lists.</summary>
-    internal class Scof
+    internal partial class Scof
     {
         internal static readonly StringComparer ScCss = StringComparer.OrdinalIgnoreCase;
     }
 
     /// <summary>Integrity state that the anti-tamper checks read; nothing in the present code sets it.</summary>
-    internal class Hrs
+    internal partial class Hrs
     {
         internal static bool C { get; set; }
     }
 
-    internal class ThreadSettings
+    internal partial class ThreadSettings
     {
         /// <summary>Downloads run at the same time.</summary>
         internal static int A() => 10;
     }
 
-    internal static class CmpHelper
+    internal static partial class CmpHelper
     {
         /// <summary>A link tag that preloads its resource.</summary>
         internal static bool Ipl(HtmlNode node)
@@ -97,7 +97,7 @@ namespace Tool.Common
         }
     }
 
-    internal static class CmsService
+    internal static partial class CmsService
     {
         /// <summary>False when the URL holds an exclude string (LinkRules.E5) or, with include on, none of the include strings (LinkRules.A2).</summary>
         internal static bool Exi(string u, bool exclusion, bool include)
@@ -114,16 +114,18 @@ namespace Tool.Common
             item.IsDown = true;
             if (r == null) return;
             item.HttpStatusCode = (int)r.StatusCode;
-            item.ContentType = r.ContentType;
-            item.ResUrl = r.ResponseUri?.AbsoluteUri;
+            // The fetch func may have classified the item already; only blanks are filled.
+            if (item.ContentType.IsWhiteSpace()) item.ContentType = r.ContentType;
+            if (item.ResUrl.IsWhiteSpace()) item.ResUrl = r.ResponseUri?.AbsoluteUri;
             if (!r.IsSuccessful || r.RawBytes == null) return;
+            if (item.FileCustomType == 0) item.FileCustomType = new[] { 1, 7, 5, 2, 2, 8, 0, 3 }[(int)type];
             var ext = item.ObjectUrl.GetUrlExtension();
             var name = Guid.NewGuid().ToString("N") + ext;
             Directory.CreateDirectory(GlobalState.D5 + filePath);
             File.WriteAllBytes(GlobalState.D5 + filePath + "/" + name, r.RawBytes);
             item.TempFilePath = filePath + "/";
             item.TempFileName = name;
-            item.FileExtensionName = ext;
+            if (item.FileExtensionName.IsWhiteSpace()) item.FileExtensionName = ext;
         }
     }
 
@@ -132,6 +134,7 @@ namespace Tool.Common
     {
         public string McId { get; set; }
         public long End { get; set; }
+        public int Smt { get; set; }
     }
 
     /// <summary>Reads a signed (HS256) licence token with the given serializer and encoder.</summary>

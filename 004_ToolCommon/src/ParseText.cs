@@ -21,7 +21,7 @@ namespace Tool.Common
         internal static string Sf => "Bk.Sf";
     }
 
-    internal class Ea
+    internal partial class Ea
     {
         internal static string Jr => "Ea.Jr";
     }

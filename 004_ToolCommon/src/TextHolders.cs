@@ -513,6 +513,7 @@ namespace Tool.Common
     {
         internal static string ExcUrlPre => "Resx.ExcUrlPre";
         internal static string ExcUrlMatch => "Resx.ExcUrlMatch";
+        internal static byte[] Post => System.Text.Encoding.UTF8.GetBytes("Resx.Post");
     }
 
     /// <summary>

@@ -17,6 +17,17 @@ namespace DwrUtility
             var a = path.ToFileMd5();
             return a != null && a == newPath.ToFileMd5();
         }
+
+        /// <summary>Deletes the files that exist (Mono has no recycle bin).</summary>
+        public static void DeleteFilesToRecycleBin(string[] files)
+        {
+            foreach (var f in files.Where(File.Exists)) File.Delete(f);
+        }
+
+        public static long GetFileSize(string path) => new FileInfo(path).Length;
+
+        /// <summary>The file's text, its encoding detected from a byte order mark (UTF-8 otherwise).</summary>
+        public static string ReadText(string path) => File.ReadAllText(path);
     }
 
     public static class DirectoryHelper
@@ -55,7 +66,7 @@ namespace DwrUtility
 
         private static DES Des(string key)
         {
-            var k = Encoding.UTF8.GetBytes(key).Take(8).ToArray();
+            var k = Encoding.UTF8.GetBytes(key.PadRight(8, '0')).Take(8).ToArray();
             var des = DES.Create();
             des.Key = k;
             des.IV = k;

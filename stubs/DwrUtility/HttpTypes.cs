@@ -1,6 +1,7 @@
 // Stand-in for the maker's DwrUtility library (not served by any registry): only the members the project calls.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace DwrUtility
 {
@@ -13,6 +14,12 @@ namespace DwrUtility
         Image,
         Picture,
         File
+    }
+
+    public class FileTypeInfo
+    {
+        public FileTypeEnum FileType { get; set; }
+        public string Ext { get; set; }
     }
 }
 
@@ -29,6 +36,20 @@ namespace DwrUtility.Https
             foreach (var e in new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp", ".ico" }) d[e] = FileTypeEnum.Image;
             foreach (var e in new[] { ".woff", ".woff2", ".ttf", ".eot", ".otf", ".pdf", ".zip", ".rar", ".7z", ".mp3", ".mp4", ".swf" }) d[e] = FileTypeEnum.File;
             return d;
+        }
+
+        /// <summary>Kind of a download from its content type, else from the URL's extension.</summary>
+        public static FileTypeInfo GetFileType(string url, string contentType, string fileName, Func<byte[]> bytes, bool detail)
+        {
+            var ct = (contentType ?? "").Split(';')[0].Trim().ToLowerInvariant();
+            string ext = Web.MimeTypeHelper.GetMimeType().FirstOrDefault(p => p.Value == ct).Key ?? System.IO.Path.GetExtension(fileName ?? url.ToUri()?.AbsolutePath ?? "");
+            FileTypeEnum t;
+            if (ct.StartsWith("image/")) t = FileTypeEnum.Image;
+            else if (ct.Contains("html")) t = FileTypeEnum.Html;
+            else if (ct.StartsWith("text/") || ct.Contains("json") || ct.Contains("xml") || ct.Contains("javascript") || ct.Contains("css")) t = FileTypeEnum.文本;
+            else if (!GetDictTypeStatic().TryGetValue(ext, out t)) t = ct.Length > 0 ? FileTypeEnum.File : FileTypeEnum.Unknow;
+            if (!detail && t == FileTypeEnum.Html) t = FileTypeEnum.文本;
+            return new FileTypeInfo { FileType = t, Ext = ext };
         }
     }
 }

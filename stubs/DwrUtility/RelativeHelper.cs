@@ -16,5 +16,11 @@ namespace DwrUtility
             while (i < from.Length && i < to.Length - 1 && from[i] == to[i]) i++;
             return string.Concat(Enumerable.Repeat("../", from.Length - i)) + string.Join("/", to.Skip(i));
         }
+
+        /// <summary>The absolute address of a relative link on the page at baseUri.</summary>
+        public static string RelativePathToUrl(this System.Uri baseUri, string relative)
+        {
+            return new System.Uri(baseUri, relative).ToString();
+        }
     }
 }

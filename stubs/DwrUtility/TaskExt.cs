@@ -12,12 +12,13 @@ namespace DwrUtility
     {
         public Action Start { get; set; }
         public Action<int, T, int, int> Processed { get; set; }
+        public Action<int, T, int, int> Processing { get; set; }
     }
 
     public static class TaskExt
     {
-        /// <summary>Runs work on each item, at most max at a time, until done or cancelled.</summary>
-        public static void RunTaskLimited<T>(this List<T> list, int max, Action<int, T> work, TaskMessage<T> msg = null, CancellationTokenSource cts = null)
+        /// <summary>Runs work (task id, item) on each item, at most max at a time, until done or cancelled.</summary>
+        public static void RunTaskLimited<T>(this List<T> list, int max, Action<Guid, T> work, TaskMessage<T> msg = null, CancellationTokenSource cts = null)
         {
             msg?.Start?.Invoke();
             int done = 0, started = 0;
@@ -27,7 +28,8 @@ namespace DwrUtility
                 Parallel.ForEach(list, po, item =>
                 {
                     int t = Interlocked.Increment(ref started);
-                    work(Thread.CurrentThread.ManagedThreadId, item);
+                    msg?.Processing?.Invoke(Thread.CurrentThread.ManagedThreadId, item, done, t);
+                    work(Guid.NewGuid(), item);
                     msg?.Processed?.Invoke(Thread.CurrentThread.ManagedThreadId, item, Interlocked.Increment(ref done), t);
                 });
             }

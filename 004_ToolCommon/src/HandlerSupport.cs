@@ -17,8 +17,9 @@ namespace Tool.Common
         /// <summary>The URL's host, or with root its registrable domain ("www.a.com" gives "a.com", "x.a.com.cn" gives "a.com.cn").</summary>
         internal static string Ghs(string url, bool root)
         {
-            string host = url.ToUri()?.Host;
-            if (!root || host == null) return host;
+            var u = url.ToUri();
+            string host = u?.Host;
+            if (!root || host == null || u.HostNameType != UriHostNameType.Dns) return host;
             var ps = host.Split('.');
             int n = ps.Length >= 3 && ps[ps.Length - 1].Length == 2 && Sld.Contains(ps[ps.Length - 2]) ? 3 : 2;
             return ps.Length <= n ? host : string.Join(".", ps.Skip(ps.Length - n));

@@ -8,8 +8,8 @@ namespace Tool.Models
     /// </summary>
     internal class CrawlConfig
     {
-        public bool IsDebug { get; set; } = true;
-        public bool UseProxy { get; set; }
+        public bool Dbg { get; set; } = true;
+        public bool Ip { get; set; }
         public List<string> Url { get; set; }
 
         public string Domain { get; set; }
@@ -27,20 +27,20 @@ namespace Tool.Models
 
         public int Depth { get; set; }
 
-        public int ProcessCount { get; set; }
+        public int Pn { get; set; }
 
-        public int ConnectionCount { get; set; }
+        public int Cs { get; set; }
 
         /// <summary>
         /// StayOnDomain and FollowThirdParty are independent flags. Nothing here stops both from
         /// being true.
         /// </summary>
-        public bool StayOnDomain { get; set; }
-        public bool FollowThirdParty { get; set; }
+        public bool St { get; set; }
+        public bool Ft { get; set; }
 
-        public int TimeoutSeconds { get; set; }
+        public int To { get; set; }
 
-        public string BatchFile { get; set; }
+        public string Bat { get; set; }
 
         public string DirPath { get; set; }
 
@@ -61,6 +61,6 @@ namespace Tool.Models
 
         public int SizeTo { get; set; }
 
-        public string FileSuffix { get; set; }
+        public string Fs { get; set; }
     }
 }

@@ -128,18 +128,18 @@ namespace Tool.Handler
         }
 
         /// <summary>
-        /// Copies only N1 and N2 from a default ServerSettings onto the stored record and leaves
+        /// Copies only N1 and N2 from a default SiteSettings onto the stored record and leaves
         /// other fields unchanged; it does nothing when no record exists.
         /// </summary>
         internal static void ResetSettings()
         {
-            SingletonStore<ServerSettings> scDa = new SingletonStore<ServerSettings>();
-            ServerSettings ss = scDa.Get();
+            SingletonStore<SiteSettings> scDa = new SingletonStore<SiteSettings>();
+            SiteSettings ss = scDa.Get();
             if (ss == null)
             {
                 return;
             }
-            ServerSettings ss33 = new ServerSettings(true);
+            SiteSettings ss33 = new SiteSettings(true);
             ss.N1 = ss33.N1;
             ss.N2 = ss33.N2;
             scDa.Upone(ss);

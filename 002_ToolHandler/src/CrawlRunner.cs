@@ -254,7 +254,7 @@ namespace Tool.Handler
             DaTemp.Delete<HttpErrorInfo>(ids);
         }
 
-        internal static ConfigModel GetSetting(Pv pv, CrawlMode pl)
+        internal static ConfigModel GetSetting(CrawlConfig pv, CrawlMode pl)
         {
             ConfigModel xm = new ConfigModel
             {

@@ -50,38 +50,6 @@ namespace Tool.Handler
     }
 
     /// <summary>
-    /// The values of a task screen (006 Stu).
-    /// </summary>
-    internal class Pv
-    {
-        public List<string> Url { get; set; }
-        public string Domain { get; set; }
-        public string IncludeUrl { get; set; }
-        public string ExpUrl { get; set; }
-        public string Cookie { get; set; }
-        public string UserAgent { get; set; }
-        public string UserAgentSelected { get; set; }
-        public string Encoding { get; set; }
-        public string DirPath { get; set; }
-        public string Bat { get; set; }
-        public string Fs { get; set; }
-        public int Depth { get; set; }
-        public int Pn { get; set; }
-        public int Cs { get; set; }
-        public int To { get; set; }
-        public int WidthFrom { get; set; }
-        public int WidthTo { get; set; }
-        public int HeightFrom { get; set; }
-        public int HeightTo { get; set; }
-        public int SizeFrom { get; set; }
-        public int SizeTo { get; set; }
-        public bool St { get; set; }
-        public bool Ft { get; set; }
-        public bool Dbg { get; set; }
-        public bool Ip { get; set; }
-    }
-
-    /// <summary>
     /// One save of the crawl: new items (A), changed items (B), link relations (C), fetched temp
     /// files (D) and failed requests (E).
     /// </summary>
@@ -232,21 +200,6 @@ namespace Tool.Handler
         public string FileName { get; set; }
         public string ContentType { get; set; }
         public string RegexReplace { get; set; }
-    }
-
-    internal class ServerSettings
-    {
-        public ServerSettings()
-        {
-        }
-
-        internal ServerSettings(bool b)
-        {
-        }
-
-        public int Id { get; set; }
-        public int N1 { get; set; }
-        public int N2 { get; set; }
     }
 
     [StructLayout(LayoutKind.Sequential)]

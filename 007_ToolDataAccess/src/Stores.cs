@@ -41,7 +41,7 @@ namespace Tool.DataAccess
     }
 
     /// <summary>
-    /// One record of a type in the application file D5 + "app.db".
+    /// One record of a type (the settings) in the application file D5 + "app.db"; Upone replaces it.
     /// </summary>
     internal class SingletonStore<T> : LiteStore
     {
@@ -49,7 +49,12 @@ namespace Tool.DataAccess
 
         internal T Get() => Run(db => db.GetCollection<T>(Name<T>()).FindAll().FirstOrDefault());
 
-        internal void Upone(T m) => Run(db => db.GetCollection<T>(Name<T>()).Upsert(m));
+        internal void Upone(T m) => Run(db =>
+        {
+            var c = db.GetCollection<T>(Name<T>());
+            c.DeleteAll();
+            return c.Insert(m);
+        });
     }
 
     internal class RegCodeRecord

@@ -61,6 +61,14 @@ namespace Tool.Tests
             var errs = map.GetList<HttpErrorInfo>();
             map.Delete<HttpErrorInfo>(errs.Where(p => p.Url == "e1").Select(p => p.Id).ToList());
             Assert.Equal("e2", map.GetList<HttpErrorInfo>().Single().Url);
+
+            var st = new SingletonStore<SiteSettings>();
+            AuthValidator.ResetSettings();
+            Assert.Null(st.Get());
+            st.Upone(new SiteSettings { N1 = 5, N4 = "x" });
+            AuthValidator.ResetSettings();
+            Assert.Equal(0, st.Get().N1);
+            Assert.Equal("x", st.Get().N4);
         }
 
         [Fact]

@@ -22,6 +22,27 @@ namespace Tool.Models
         I3 = Group,
         Gmn,
         TestPageSpeed,
-        PagesSpeed
+        PagesSpeed,
+        // The screens' names for the mode (006 Dte): new modes first, then the screens that run an existing mode.
+        Sbt,
+        Prod,
+        SiteMap1,
+        PcSearch,
+        MobileSearch,
+        Sul,
+        Sdl,
+        Eul,
+        Euq,
+        Gul,
+        Ity,
+        Bqi,
+        Jve,
+        Smn = WholeSite,
+        Pbh = SinglePage,
+        ScreenBath = Pbh,
+        Fbh = TargetImages,
+        Download = Fbh,
+        Dbh = Group,
+        Sig = A
     }
 }

@@ -68,6 +68,7 @@ namespace Tool.Common
     {
         // Comments and line breaks in a style sheet.
         internal const string Uj = @"/\*.*?\*/|[\r\n\t]+";
+        internal static string Sb => "Zz.Sb";
     }
 
     /// <summary>Comparers of the link lists.</summary>

@@ -29,5 +29,23 @@ namespace Tool.Common
     internal class So
     {
         internal static string Qx => "So.Qx";
+        internal static string An => "So.An";
+        internal static string Ei => "So.Ei";
+        internal static string Fm => "So.Fm";
+        internal static string Hl => "So.Hl";
+        internal static string Ib => "So.Ib";
+        internal static string Ky => "So.Ky";
+        internal static string Lz => "So.Lz";
+        internal static string Nm => "So.Nm";
+        internal static string Oe => "So.Oe";
+        internal static string Sp => "So.Sp";
+        internal static string Tj => "So.Tj";
+        internal static string Xf => "So.Xf";
+        internal static string Yd => "So.Yd";
+        internal static string Yl => "So.Yl";
+        internal static string Ym => "So.Ym";
+        internal static string Yw => "So.Yw";
+        // Name of the plugin grid's install column (Pls).
+        internal const string Ip = "Op";
     }
 }

@@ -1,6 +1,7 @@
 using DwrUtility;
 using System.Collections.Generic;
 using Tool.Common;
+using Tool.Models;
 
 namespace Main
 {

@@ -6,7 +6,7 @@ namespace Main
     /// <summary>
     /// 主窗体
     /// </summary>
-    internal class Mfm : Form
+    internal class Mfm : Bfm
     {
         internal ToolStripMenuItem menuSiteAll = new ToolStripMenuItem("站点提取");
         internal ToolStripMenuItem menuPageBatch = new ToolStripMenuItem("页面批量提取");
@@ -50,6 +50,23 @@ namespace Main
             Controls.Add(Pnl);
             Controls.Add(ms);
             MainMenuStrip = ms;
+            var mf = Cgf.Gm(this);
+            foreach (var m in mf.Mms)
+            {
+                UserControl uc = null;
+                m.Mi.Click += (s, e) =>
+                {
+                    uc = uc ?? m.F();
+                    Pnl.Controls.Clear();
+                    Pnl.Controls.Add(uc);
+                    // Mono leaves the keyboard focus on a removed control, and clicks then no longer move it.
+                    Pnl.Focus();
+                };
+            }
+            // A form without a title takes its menu item's text.
+            foreach (var f in mf.Fms)
+                f.Mi.Click += (s, e) => this.Of(f.F(), b => b.Text = b.Text == "" ? f.Mi.Text : b.Text);
+            mf.Mms[0].Mi.PerformClick();
         }
     }
 }

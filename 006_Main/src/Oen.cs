@@ -87,7 +87,7 @@ namespace Main
         /// </summary>
         /// <param name="btn"></param>
         /// <param name="tbx"></param>
-        internal static void Dir(this Button btn, TextBox tbx, string dir)
+        internal static void Dir(this Button btn, TextBox tbx, string dir = null)
         {
             // Each call adds another click handler, like FileNext does.
             btn.Click += (s, e) =>

@@ -1,4 +1,4 @@
-using ZalmenexUtility;
+using DwrUtility;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Tool.Common;
-using Common;
 
 namespace Main
 {

@@ -17,6 +17,12 @@ namespace DwrUtility
             var a = path.ToFileMd5();
             return a != null && a == newPath.ToFileMd5();
         }
+
+        /// <summary>Deletes the file if it exists (there is no recycle bin here, so both modes delete).</summary>
+        public static void DeleteFile(string path, bool toRecycleBin)
+        {
+            if (File.Exists(path)) File.Delete(path);
+        }
     }
 
     public static class DirectoryHelper

@@ -1,0 +1,107 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Tool.Common;
+using Tool.Models;
+
+namespace Main
+{
+    /// <summary>
+    /// 清理缓存: OK deletes the cache files (Csn.A).
+    /// </summary>
+    internal class Crd : Ofm
+    {
+        internal Crd(int t)
+        {
+            ClientSize = new Size(300, 80);
+            var ok = new Button { Text = "确定", Dock = DockStyle.Fill };
+            ok.Click += (s, e) =>
+            {
+                Csn.A();
+                Close();
+            };
+            Controls.Add(ok);
+        }
+    }
+
+    /// <summary>
+    /// 设置: edits a copy of the user's settings; OK makes it AppConfig.C (kept in memory only for now).
+    /// </summary>
+    internal class Stg : Ofm
+    {
+        internal Stg()
+        {
+            ClientSize = new Size(560, 600);
+            var s = AppConfig.C.Clone();
+            var ok = new Button { Text = "确定", Dock = DockStyle.Bottom };
+            ok.Click += (a, b) =>
+            {
+                AppConfig.C = s;
+                Close();
+            };
+            Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = s });
+            Controls.Add(ok);
+        }
+    }
+
+    /// <summary>
+    /// 注册: the controls that Rui.A binds (Rui needs Tool.Handler, so it is not called yet).
+    /// </summary>
+    internal class Rsw : Ofm
+    {
+        internal Rgm M;
+
+        internal Rsw()
+        {
+            ClientSize = new Size(420, 400);
+            M = new Rgm
+            {
+                A = new GroupBox { Dock = DockStyle.Fill },
+                B = new Label { AutoSize = true },
+                C = new TextBox { ReadOnly = true, Width = 380 },
+                D = new TextBox { Width = 380 },
+                E = new Button { Text = "复制", AutoSize = true },
+                F = new Button { Text = "注册", AutoSize = true },
+                Li = new Label { AutoSize = true },
+                Lh = new Label { AutoSize = true },
+                Lb = new Button { AutoSize = true },
+                Ld = new Label { AutoSize = true },
+                Le = new Button { AutoSize = true },
+                Lg = new Label { AutoSize = true },
+                Q = new PictureBox { Size = new Size(32, 32) },
+                Lf = this,
+                Su = msg => this.Success(msg)
+            };
+            var p = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown };
+            p.Controls.AddRange(new Control[] { M.Li, M.C, M.E, M.D, M.F, M.B, M.Lh, M.Lb, M.Ld, M.Le, M.Lg, M.Q });
+            M.A.Controls.Add(p);
+            Controls.Add(M.A);
+        }
+    }
+
+    /// <summary>
+    /// 插件: the plugin list (Pib).
+    /// </summary>
+    internal class Pls : Ofm
+    {
+        internal DataGridView dgv = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, ReadOnly = true, RowHeadersVisible = false };
+        internal ProgressBar pbr = new ProgressBar { Dock = DockStyle.Bottom };
+        internal TextBox tbxMsg = new TextBox { Dock = DockStyle.Bottom, ReadOnly = true };
+
+        internal Pls()
+        {
+            ClientSize = new Size(640, 240);
+            foreach (var n in new[] { Srs.Kn, nameof(Plm.Pname), nameof(Plm.Remark), nameof(Plm.Psize), nameof(Plm.Version) })
+                dgv.Columns.Add(new DataGridViewTextBoxColumn { Name = n, DataPropertyName = n, HeaderText = n });
+            dgv.Columns.Add(new DataGridViewButtonColumn { Name = So.Ip, DataPropertyName = nameof(Plm.IsInstall), HeaderText = So.Ip });
+            Controls.Add(dgv);
+            Controls.Add(tbxMsg);
+            Controls.Add(pbr);
+            Pib.A(this);
+        }
+    }
+
+    // Forms whose job no code in the project does yet (Ugd's driver over Tool.AutoUpdate is still missing).
+    internal class Ucr : Ofm { }
+    internal class Jis : Ofm { }
+    internal class Ugd : Ofm { internal Ugd(bool force) { } }
+}

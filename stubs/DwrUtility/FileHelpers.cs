@@ -18,10 +18,15 @@ namespace DwrUtility
             return a != null && a == newPath.ToFileMd5();
         }
 
-        /// <summary>Deletes the files that exist (Mono has no recycle bin).</summary>
+        /// <summary>Deletes the file if it exists (there is no recycle bin here, so both modes delete).</summary>
+        public static void DeleteFile(string path, bool toRecycleBin)
+        {
+            if (File.Exists(path)) File.Delete(path);
+        }
+
         public static void DeleteFilesToRecycleBin(string[] files)
         {
-            foreach (var f in files.Where(File.Exists)) File.Delete(f);
+            foreach (var f in files) DeleteFile(f, true);
         }
 
         public static long GetFileSize(string path) => new FileInfo(path).Length;

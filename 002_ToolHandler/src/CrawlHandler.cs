@@ -275,8 +275,8 @@ namespace Tool.Handler
             if (Cte.IsCancel(dym))
                 return false;
 
-            var level = CrawlDelegates.GetMaxRetries(GlobalState.A13);
-            var n = CrawlDelegates.GetMaxDepth(GlobalState.A14);
+            var level = Limits.Gd(GlobalState.A13);
+            var n = Limits.Gn(GlobalState.A14);
             // The link expansion uses the items chosen at the start of this call. Their
             // PageHyperLinks were filled in during parsing or fetching.
             Filter(single, dym, report, level, n);

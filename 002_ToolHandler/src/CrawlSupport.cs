@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DwrUtility;
+using Tool.Common;
+using Tool.Models;
+
+namespace Tool.Handler
+{
+    /// <summary>
+    /// Puts the run's settings into the global state the crawl reads.
+    /// </summary>
+    internal class ConfigHelper
+    {
+        internal static void Scs(ConfigModel m)
+        {
+            GlobalState.G9 = m.A30;
+            GlobalState.B1 = m.A4;
+            GlobalState.B2 = m.A5;
+            GlobalState.C3 = m.A6;
+            GlobalState.A13 = m.A9;
+            GlobalState.A14 = m.A11;
+            GlobalState.G10 = m.A31;
+            GlobalState.A5 = Lines(m.A2);
+            GlobalState.G14 = new[] { m.A36, m.A37 };
+            GlobalState.G15 = new[] { m.A38, m.A39 };
+            GlobalState.G16 = new[] { m.A40, m.A41 };
+            LinkRules.A2 = Lines(m.A10);
+            LinkRules.E5 = Lines(m.A3);
+            Add(LinkRules.B3, m.A12);
+            Add(LinkRules.C1, m.A13);
+            Add(LinkRules.B4, m.A14);
+            Add(LinkRules.B5, m.A15);
+        }
+
+        private static List<string> Lines(string s) => (s ?? "").Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim()).Where(p => p.Length > 0).ToList();
+
+        private static void Add(List<AttributeSelector> to, List<AttributeSelector> add) => to.AddRange(add.Where(p => !to.Exists(q => q.Selector.IsEquals(p.Selector) && q.Attribute.IsEquals(p.Attribute))));
+    }
+
+    /// <summary>
+    /// Depth (Gd) and page (Gn) caps of the crawl: the run's own values (unregistered caps are set at input).
+    /// </summary>
+    internal class Limits
+    {
+        internal static int Gd(int d) => d;
+        internal static int Gn(int n) => n;
+    }
+
+    internal class StatusCodeChecker
+    {
+        /// <summary>True for a failed request (no answer, or a status below 200 or from 400).</summary>
+        internal static bool A(int code) => code < 200 || code >= 400;
+
+        internal static void Si(SiteSettings s) { }
+    }
+
+    internal class DuplicateFilter
+    {
+        private static bool J2;
+
+        internal static void A(bool j2) => J2 = j2;
+
+        /// <summary>With the setting on, later items whose address repeats (ignoring case) are dropped.</summary>
+        internal static List<CrawlItem> B(List<CrawlItem> list) => J2 ? list.GroupBy(p => p.ObjectUrl, CommonOptions.Sc).Select(g => g.First()).ToList() : list;
+    }
+
+    /// <summary>
+    /// Folder names of a run: Gdn from a host, Gtd the temp folder under D5, Gsd the save folder.
+    /// </summary>
+    internal class Dms
+    {
+        internal static string Gdn(string host) => host.ToExcludeInvalidCharacters();
+        internal static string Gtd(string name) => "temp/" + name;
+        internal static string Gsd(string name) => GlobalState.D6 + name;
+    }
+
+    internal class Cus
+    {
+        /// <summary>True with the final address when url answers (redirects followed).</summary>
+        internal static bool Gn(string url, out string red)
+        {
+            var r = ResourceFetcher.FetchPage(url, GlobalState.C3, GlobalState.B2, null);
+            red = r?.ResponseUri?.ToString();
+            return r != null && r.IsSuccessful && red != null;
+        }
+    }
+}

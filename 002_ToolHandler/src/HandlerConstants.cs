@@ -39,8 +39,8 @@ namespace Tool.Handler
 
     internal class FileNameSettings
     {
-        /// <summary>Base name of the home page (the extension is added later).</summary>
-        internal const string Idn = "index";
+        /// <summary>Name of the home page: it is set after the page extensions are added, as ErrorMessages.So.</summary>
+        internal const string Idn = "index.html";
     }
 
     internal class ConfigLimits

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using System.Text;
+using Tool.Models;
+
+namespace Tool.Handler
+{
+    /// <summary>
+    /// Swaps the characters of the pair table in a page: First to Second when b is set, Second to
+    /// First otherwise.
+    /// </summary>
+    internal class HtmlConverter
+    {
+        internal static string E(string html, bool b, List<CharPair> ccp)
+        {
+            if (string.IsNullOrEmpty(html) || ccp == null || ccp.Count == 0) return html;
+            var map = new Dictionary<char, char>();
+            foreach (var p in ccp)
+            {
+                char k = b ? p.First : p.Second;
+                if (!map.ContainsKey(k)) map[k] = b ? p.Second : p.First;
+            }
+            var sb = new StringBuilder(html);
+            for (int i = 0; i < sb.Length; i++)
+            {
+                if (map.TryGetValue(sb[i], out char c)) sb[i] = c;
+            }
+            return sb.ToString();
+        }
+    }
+}

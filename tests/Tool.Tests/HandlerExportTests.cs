@@ -14,9 +14,10 @@ using Xunit;
 namespace Tool.Tests
 {
     // Export of downloaded records. Not tested, because the step rests on hidden text: PageRewriter stops before
-    // writing any page (AsHtmlDocument's HTML check compares with hidden text), and TextTranslator finds no text to
-    // send (its patterns and selectors are hidden) and then fails in HtmlTextProcessor.ApplyTranslations on the same
-    // HTML check, so a provider is never asked.
+    // writing any page (AsHtmlDocument's HTML check compares with hidden text; past it, AddMap's placeholder format is
+    // hidden too, so every rewritten link of a page would get one value), and TextTranslator finds no text to send
+    // (its patterns and selectors are hidden) and then fails in HtmlTextProcessor.ApplyTranslations on the same HTML
+    // check, so a provider is never asked. JS link rewriting needs the licensed rule patterns (Fjs.Gu).
     [Collection("state")]
     public class HandlerExportTests : IDisposable
     {

@@ -38,7 +38,7 @@ namespace Tool.Common
     }
 
     /// <summary>Patterns of the CSS and page parsers.</summary>
-    internal class Ss
+    internal partial class Ss
     {
         // url() fragments: double, single and no quotes, image-set() entries and the filter src= form.
         internal const string Tm = @"url\(\s*""[^""]*""\s*\)";
@@ -64,7 +64,7 @@ namespace Tool.Common
         internal const string Zk = @"[^,\s][^,]*";
     }
 
-    internal class Zz
+    internal partial class Zz
     {
         // Comments and line breaks in a style sheet.
         internal const string Uj = @"/\*.*?\*/|[\r\n\t]+";

@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using Tool.Common;
+using Tool.DataAccess;
 using Tool.Models;
 
 namespace Main
@@ -24,17 +25,19 @@ namespace Main
     }
 
     /// <summary>
-    /// 设置: edits a copy of the user's settings; OK makes it AppConfig.C (kept in memory only for now).
+    /// 设置: edits the user's settings as stored (SingletonStore, as AuthValidator.ResetSettings does); OK saves them and makes them AppConfig.C.
     /// </summary>
     internal class Stg : Ofm
     {
         internal Stg()
         {
             ClientSize = new Size(560, 600);
-            var s = AppConfig.C.Clone();
+            var st = new SingletonStore<SiteSettings>();
+            var s = st.Get() ?? AppConfig.C.Clone();
             var ok = new Button { Text = "确定", Dock = DockStyle.Bottom };
             ok.Click += (a, b) =>
             {
+                st.Upone(s);
                 AppConfig.C = s;
                 Close();
             };
@@ -44,7 +47,7 @@ namespace Main
     }
 
     /// <summary>
-    /// 注册: the controls that Rui.A binds (Rui needs Tool.Handler, so it is not called yet).
+    /// 注册: the controls that Rui.A binds.
     /// </summary>
     internal class Rsw : Ofm
     {
@@ -75,6 +78,7 @@ namespace Main
             p.Controls.AddRange(new Control[] { M.Li, M.C, M.E, M.D, M.F, M.B, M.Lh, M.Lb, M.Ld, M.Le, M.Lg, M.Q });
             M.A.Controls.Add(p);
             Controls.Add(M.A);
+            Rui.A(M);
         }
     }
 

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace Main
 {
     // Stand-ins for holders of hidden text (tips, titles): each returns its own qualified name.
@@ -24,6 +22,9 @@ namespace Main
 
         // Name of the plugin grid's id column: it is bound to Plm.Id.
         internal const string Kn = "Id";
+        internal static string Af => "Srs.Af";
+        internal static string Sp => "Srs.Sp";
+        internal static string Ym => "Srs.Ym";
     }
 
     internal class Jzp
@@ -38,9 +39,24 @@ namespace Main
         internal const string Uy = ".css";
     }
 
-    /// <summary>The maker's server list (hidden): Tool.Handler's Endpoints.GetB3, to be pointed at once Tool.Handler builds.</summary>
-    internal class Dos
+    internal class Ja
     {
-        internal static List<string> GetB3 => new List<string> { "Dos.GetB3" };
+        internal static string Jo => "Ja.Jo";
+    }
+
+    internal class Ro
+    {
+        internal static string Fa => "Ro.Fa";
+        internal static string Fl => "Ro.Fl";
+        internal static string Fv => "Ro.Fv";
+        // The rejected lines of an imported URL file: one of Csn's cache files.
+        internal const string Ui = Srs.Pz;
+    }
+
+    internal class Tg
+    {
+        internal static string Nb => "Tg.Nb";
+        // The imported file is read as lines of URLs.
+        internal const string Xn = "*.txt|*.txt";
     }
 }

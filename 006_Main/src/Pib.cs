@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using DwrUtility;
 using Tool.Common;
+using Tool.Handler;
 using Tool.Models;
 
 namespace Main
@@ -91,7 +92,7 @@ namespace Main
                 //下载地址
                 if (!WebView2Helper.IsInstalledRuntime())
                 {
-                    var urls = Dos.GetB3.Select(p => string.Format(So.Ym, p)).ToList();
+                    var urls = Endpoints.GetB3.Select(p => string.Format(So.Ym, p)).ToList();
                     // So.Yd is tried after the mirror addresses built from Dos.GetB3.
                     urls.Add(So.Yd);
                     //下载

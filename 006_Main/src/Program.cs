@@ -1,5 +1,9 @@
 using System;
 using System.Windows.Forms;
+using Tool.Common;
+using Tool.DataAccess;
+using Tool.Handler;
+using Tool.Models;
 
 namespace Main
 {
@@ -10,6 +14,14 @@ namespace Main
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            Cds.Ivp();
+            // The licence check compares the token with this machine and this clock, over the key records.
+            GlobalState.A7 = SaveLocation.Dei;
+            GlobalState.A11 = Conf.Ts;
+            GlobalState.A9 = ItemLoader.GetKl();
+            LicenseChecker.VerifyLicense();
+            // The defaults of the user's settings depend on the licence state.
+            AppConfig.C = new SingletonStore<SiteSettings>().Get() ?? new SiteSettings(GlobalState.A19);
             Application.Run(new Mfm());
         }
     }

@@ -1,10 +1,9 @@
 using System;
 using System.Windows.Forms;
-using ZalmenexUtility;
+using DwrUtility;
 using Tool.Common;
 using Tool.Handler;
-using Models;
-using Common;
+using Tool.Models;
 
 namespace Main
 {
@@ -21,7 +20,7 @@ namespace Main
 
         private static void B(Rgm t)
         {
-            var rd = Mes.Dei;
+            var rd = SaveLocation.Dei;
             t.C.Text = rd;
             var bgw = new System.ComponentModel.BackgroundWorker { WorkerReportsProgress = true };
             // Progress 10 is reported before AddReg and 90 after it, so the UI clears and locks
@@ -29,8 +28,8 @@ namespace Main
             bgw.DoWork += (s, e) =>
             {
                 bgw.ReportProgress(10);
-                new Kmb().AddReg(e.Argument.ToString());
-                bgw.ReportProgress(90, Oe.ToStirng(e));
+                new RegistrationService().AddReg(e.Argument.ToString());
+                bgw.ReportProgress(90, WorkerArgsExtensions.ToStirng(e));
             };
             // Runs on the UI thread, so controls may be touched here but not inside DoWork.
             bgw.ProgressChanged += (s, e) =>
@@ -49,11 +48,11 @@ namespace Main
                     var result = (KeyValue<bool, string>)e.UserState;
                     if (result.Key)
                     {
-                        var xml = Rs.C();
+                        var xml = TextTables.BuildFirstText();
                         t.B.Text = xml;
 
                         Spd();
-                        Tool.Common.Cmp.Pp();
+                        Tool.Common.CmpHelper.Pp();
 
                         // Restart closes forms, which can raise Closing again. The counter lets
                         // only the first call restart and exit.
@@ -83,8 +82,8 @@ namespace Main
             };
             t.E.Click += (s, e) =>
             {
-                if (t.C.Text.Trim().Ctc())
-                    t.E.Text = Rs.D();
+                if (Cds.Ctc(t.C.Text.Trim()))
+                    t.E.Text = TextTables.BuildSecondText();
             };
             t.C.Click += (x, y) => { t.C.SelectAll(); };
             t.F.Click += (s, e) =>
@@ -103,9 +102,9 @@ namespace Main
 
         internal static void Spd()
         { 
-            Rh.C();
+            AuthValidator.ResetSettings();
 
-            Cms.C(Ss.Ra, Ss.Av, Ss.Zy);
+            CmsService.C(Ss.Ra, Ss.Av, Ss.Zy);
 
         }
 

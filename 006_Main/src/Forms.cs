@@ -104,8 +104,7 @@ namespace Main
         }
     }
 
-    // Forms whose job no code in the project does yet (Ugd's driver over Tool.AutoUpdate is still missing).
+    // Forms whose job no code in the project does.
     internal class Ucr : Ofm { }
     internal class Jis : Ofm { }
-    internal class Ugd : Ofm { internal Ugd(bool force) { } }
 }

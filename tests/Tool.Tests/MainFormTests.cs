@@ -1,0 +1,87 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Main;
+using Tool.DataAccess;
+using Tool.Handler;
+using Tool.Models;
+using Xunit;
+
+namespace Tool.Tests
+{
+    // These forms need an X display under Mono: without one, a private Xvfb is started that ends 10 s after this process disconnects.
+    [Collection("state")]
+    public class MainFormTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "form" + Guid.NewGuid().ToString("N")) + "/";
+        private readonly string _d5 = GlobalState.D5;
+        private readonly SiteSettings _c = AppConfig.C;
+        private readonly SynchronizationContext _sc = SynchronizationContext.Current;
+
+        static MainFormTests()
+        {
+            if (Environment.GetEnvironmentVariable("DISPLAY") != null) return;
+            var x = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -terminate 10 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
+            Environment.SetEnvironmentVariable("DISPLAY", ":" + x.StandardOutput.ReadLine());
+        }
+
+        public MainFormTests()
+        {
+            Directory.CreateDirectory(_dir);
+            GlobalState.D5 = _dir;
+            GlobalState.A19 = false;
+            // Worker progress comes back through the forms' queue, which the tests pump.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+        }
+
+        public void Dispose()
+        {
+            SynchronizationContext.SetSynchronizationContext(_sc);
+            GlobalState.D5 = _d5;
+            AppConfig.C = _c;
+            Directory.Delete(_dir, true);
+        }
+
+        [Fact]
+        public void SettingsSurviveASaveAndALoadThroughTheStore()
+        {
+            new SingletonStore<SiteSettings>().Upone(new SiteSettings { A12 = "a: 1", N1 = 3 });
+            using (var f = new Stg())
+            {
+                var s = (SiteSettings)f.Controls.OfType<PropertyGrid>().Single().SelectedObject;
+                Assert.Equal("a: 1", s.A12);
+                s.A12 = "b: 2";
+                f.Show();
+                f.Controls.OfType<Button>().Single().PerformClick();
+            }
+            var back = new SingletonStore<SiteSettings>().Get();
+            Assert.Equal(new object[] { "b: 2", 3 }, new object[] { back.A12, back.N1 });
+            Assert.Equal("b: 2", AppConfig.C.A12);
+        }
+
+        [Fact]
+        public void ABlankOrWrongKeyFailsAndLeavesTheProgramUnregistered()
+        {
+            using (var f = new Rsw())
+            {
+                var m = f.M;
+                f.Show();
+                // A blank key starts nothing.
+                m.F.PerformClick();
+                Application.DoEvents();
+                Assert.False(m.Z);
+                m.D.Text = "AAAA-BBBB-CCCC-" + Guid.NewGuid();
+                m.F.PerformClick();
+                for (var sw = Stopwatch.StartNew(); !(m.Z && m.F.Enabled) && sw.Elapsed.TotalSeconds < 30; Thread.Sleep(10))
+                    Application.DoEvents();
+                Assert.True(m.Z && m.F.Enabled);
+                Assert.Equal(new[] { "", "" }, new[] { m.D.Text, m.B.Text });
+            }
+            Assert.False(GlobalState.A19);
+            Assert.Null(new RegistrationService().GetRegCode());
+        }
+    }
+}

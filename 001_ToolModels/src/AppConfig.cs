@@ -9,8 +9,8 @@ namespace Tool.Models
     {
         /// <summary>The user's settings.</summary>
         internal static SiteSettings C { get; set; } = new SiteSettings();
-        /// <summary>The settings the run's features are configured from.</summary>
-        internal static SiteSettings IndexConfig { get; set; } = new SiteSettings();
+        /// <summary>The settings the run's features are configured from: the user's settings.</summary>
+        internal static SiteSettings IndexConfig { get => C; set => C = value; }
         internal static HttpSettings RequestModel { get; set; } = new HttpSettings();
         internal static List<string> Hosts { get; set; } = new List<string>();
         /// <summary>Page and link keys already replaced in this run.</summary>

@@ -28,6 +28,8 @@ namespace Tool.Handler
     {
         /// <summary>Where the unregistered watermark goes in the home page.</summary>
         internal const string Yi = "</body>";
+        internal static string Kf => "Fs.Kf";
+        internal static string Ul => "Fs.Ul";
     }
 
     internal class SsConstants

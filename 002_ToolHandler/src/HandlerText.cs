@@ -233,6 +233,14 @@ namespace Tool.Handler
         internal const string Ql = "0";
         internal const string Aw = "99999";
         internal const string Jc = "99999";
+        internal static string Ao => "MimeTypes.Ao";
+        internal static string Is => "MimeTypes.Is";
+        internal static string Mh => "MimeTypes.Mh";
+        internal static string Ph => "MimeTypes.Ph";
+        internal static string Qv => "MimeTypes.Qv";
+        internal static string Tg => "MimeTypes.Tg";
+        internal static string Tu => "MimeTypes.Tu";
+        internal static string Wl => "MimeTypes.Wl";
     }
 
     internal class SuffixConfig

@@ -1,4 +1,5 @@
 using System;
+using Tool.Models;
 
 namespace Tool.Common
 {
@@ -16,6 +17,8 @@ namespace Tool.Common
     internal class Qk
     {
         internal static string Tn => "Qk.Tn";
+        internal static string Ar => "Qk.Ar";
+        internal static string He => "Qk.He";
     }
 
     /// <summary>The value CmsService.C clears after a key is accepted: the anti-tamper result (RuntimeOptions.A1), worked out again on the next run.</summary>
@@ -26,12 +29,44 @@ namespace Tool.Common
         internal const string Zy = CmsSettingKeys.Ie;
     }
 
+    // Members the task screens (Main's Stu, Bnu and Euu) use.
+    internal partial class Ss
+    {
+        internal static string Gz => "Ss.Gz";
+        internal static string Ol => "Ss.Ol";
+        internal static string Re => "Ss.Re";
+        internal static string Xh => "Ss.Xh";
+    }
+
+    internal partial class Zz
+    {
+        /// <summary>Name of the folder search's result folder (under D5 + Nz.Js).</summary>
+        internal const string Mf = "result";
+    }
+
+    internal partial class Ea
+    {
+        internal static string Eh => "Ea.Eh";
+        internal static string Pp => "Ea.Pp";
+        /// <summary>Folder (under D5) of the rejected URL list that Bnu writes.</summary>
+        internal const string Ft = "error";
+    }
+
     internal static partial class CmpHelper
     {
         /// <summary>No body anywhere: nothing to do.</summary>
         internal static void Pp()
         {
         }
+
+        /// <summary>Opens the run's result folder (GlobalState.A27, set by the report step) when it exists.</summary>
+        internal static void A(Action<string> open)
+        {
+            if (GlobalState.A27 is string d && System.IO.Directory.Exists(d)) open(d);
+        }
+
+        /// <summary>An include pattern known for the host: no list of them is present, so none.</summary>
+        internal static bool Sil(string host, ref string include) => false;
     }
 
     internal static partial class CmsService

@@ -6,6 +6,7 @@ namespace Tool.Common
         internal static string Em => "Sg.Em";
         internal static string Hw => "Sg.Hw";
         internal static string Id => "Sg.Id";
+        internal static string Wb => "Sg.Wb";
     }
 
     internal class Tw
@@ -47,5 +48,13 @@ namespace Tool.Common
         internal static string Yw => "So.Yw";
         // Name of the plugin grid's install column (Pls).
         internal const string Ip = "Op";
+        internal static string Bk => "So.Bk";
+        internal static string Ca => "So.Ca";
+        internal static string Cn => "So.Cn";
+        internal static string Fi => "So.Fi";
+        internal static string Mb => "So.Mb";
+        internal static string Qw => "So.Qw";
+        internal static string Ul => "So.Ul";
+        internal static string We => "So.We";
     }
 }

@@ -62,7 +62,7 @@ namespace Main
                 {
                     if (m.Lbl != null)
                     {
-                        m.Lbl.Visible = !GlobalState.A19 || GlobalState.A21 < Ns.Y;
+                        m.Lbl.Visible = !GlobalState.A19 || GlobalState.A21 < IndexConstants.Y;
                         if (m.Lbl.Visible)
                         {
                             Oet.Tip(m.Lbl);
@@ -86,9 +86,9 @@ namespace Main
             {
                 var m = (Nm)b.Result;
                 bool a1 = GlobalState.A16;
-                // A1 runs when A16 is false. A2 runs when A16 is true and A10 is not Ns.I. A3,
-                // which behaves the same as A1, runs when A10 equals Ns.I.
-                bool isPlugs = GlobalState.A10 == Ns.I;
+                // A1 runs when A16 is false. A2 runs when A16 is true and A10 is not IndexConstants.I. A3,
+                // which behaves the same as A1, runs when A10 equals IndexConstants.I.
+                bool isPlugs = GlobalState.A10 == IndexConstants.I;
                 Tip(m);
                 // Restores the last saved input before the button becomes usable.
                 Ruv(m);
@@ -139,7 +139,7 @@ namespace Main
             m.Btn.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             m.Btn.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             m.Btn.TextImageRelation = TextImageRelation.TextBeforeImage;
-            m.Btn.Text = Wa.Wl;
+            m.Btn.Text = MimeTypes.Wl;
             m.Btn.Enabled = true;
             m.Btn.Click += (a, b) =>
             {
@@ -184,13 +184,13 @@ namespace Main
             var url = m.Tbx.Text.Trim();
             if (string.IsNullOrWhiteSpace(url))
             {
-                Oen.Message(m.Uc, Wa.Qv, 1500);
+                Oen.Message(m.Uc, MimeTypes.Qv, 1500);
                 m.Tbx.Focus();
                 return false;
             }
             if (!url.IsHttpUrl())
             {
-                Oen.Message(m.Uc, Wa.Mh, 1500);
+                Oen.Message(m.Uc, MimeTypes.Mh, 1500);
                 m.Tbx.Focus();
                 return false;
             }
@@ -210,7 +210,7 @@ namespace Main
             }
             catch (Exception)
             {
-                Oen.Message(m.Uc, Wa.Tu, 1500);
+                Oen.Message(m.Uc, MimeTypes.Tu, 1500);
                 m.Tbx.Focus();
                 return false;
             }
@@ -225,7 +225,7 @@ namespace Main
         {
             if (string.IsNullOrWhiteSpace(m.Tbx.Text.Trim()))
             {
-                Oen.Message(m.Uc, Wa.Qv, 1500);
+                Oen.Message(m.Uc, MimeTypes.Qv, 1500);
                 m.Tbx.Focus();
                 return false;
             }
@@ -236,7 +236,7 @@ namespace Main
             var errors = urls.Where(p => !p.IsHttpUrl()).ToList();
             if (errors.Count > 0)
             {
-                Oen.Message(m.Uc, Wa.Mh, 1500);
+                Oen.Message(m.Uc, MimeTypes.Mh, 1500);
                 Oeu(string.Join("\r\n", errors));
                 return false;
             }

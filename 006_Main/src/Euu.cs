@@ -32,7 +32,7 @@ namespace Main
 
             bgw.DoWork += (a, b) =>
             {
-                var obj = (Eup)b.Argument;
+                var obj = (ExportRule)b.Argument;
                 bgw.ReportProgress(80, Nz.Gz);
                 // Files are kept only when their lowercased extension exactly matches an entry in
                 // Exts. An empty entry matches files that have no extension.
@@ -60,7 +60,7 @@ namespace Main
                     //文件内容
                     var fileText = FileHelper.ReadText(f);
 
-                    var param = new Alm()
+                    var param = new RuleSet()
                     {
                         Ai = false,
 
@@ -68,7 +68,7 @@ namespace Main
                     };
 
                     var result
-                    = Hlh.A(fileText, param, Ele.Er);
+                    = KeywordLinker.GetKeywordLinks(fileText, param, Ele.Er);
 
                     if (result == null || result.Count == 0)
                     {
@@ -76,15 +76,15 @@ namespace Main
                     }
 
                     // Only matches not already collected from earlier files are reported and
-                    // added, compared using Co.Sc.
-                    var results = result.Except(list, Co.Sc).ToList();
+                    // added, compared using CommonOptions.Sc.
+                    var results = result.Except(list, CommonOptions.Sc).ToList();
                     if (results.Count == 0)
                     {
                         continue;
                     }
 
                     //是否显示相对路径
-                    if (obj.Ph)
+                    if (obj.HasPhrase)
                     {
                         // A placeholder host turns each file path into an absolute Uri, so that
                         // matches can be resolved relative to where the file sits in the folder.
@@ -120,7 +120,7 @@ namespace Main
                 }
 
                 finalDir.CreateDir();
-                var list2 = list.Distinct(Co.Sc).ToList();
+                var list2 = list.Distinct(CommonOptions.Sc).ToList();
 
                 var part = 0;
                 // The output is split into files of 20000 lines each; for example, 45000 results
@@ -211,7 +211,7 @@ namespace Main
                     return;
                 }
 
-                var param = new Eup()
+                var param = new ExportRule()
                 {
                     Exts = exts,
 
@@ -219,7 +219,7 @@ namespace Main
 
                     Word = word,
 
-                    Ph = m.CbxPh.Checked
+                    HasPhrase = m.CbxPh.Checked
                 };
 
 

@@ -104,6 +104,16 @@ namespace Main
         }
     }
 
+    /// <summary>
+    /// Cookie capture browser: it needs WebView2, a Windows component, so it captures nothing here.
+    /// </summary>
+    internal class Cbr : Ofm
+    {
+        internal Cbr(System.Collections.Generic.List<string> urls, Cug cu, System.Action<Cug> ok, string domain, string include)
+        {
+        }
+    }
+
     // Forms whose job no code in the project does.
     internal class Ucr : Ofm { }
     internal class Jis : Ofm { }

@@ -5,6 +5,26 @@ namespace Main
     internal class Nz
     {
         internal static string Vo => "Nz.Vo";
+        internal static string Ce => "Nz.Ce";
+        internal static string Gn => "Nz.Gn";
+        internal static string Gz => "Nz.Gz";
+        internal static string Ho => "Nz.Ho";
+        internal static string Kt => "Nz.Kt";
+        internal static string Mr => "Nz.Mr";
+        internal static string Rt => "Nz.Rt";
+        internal static string Sv => "Nz.Sv";
+        internal static string Vb => "Nz.Vb";
+        internal static string Xv => "Nz.Xv";
+        internal static string Zr => "Nz.Zr";
+        internal static string Zt => "Nz.Zt";
+        // Bnu's session file (GlobalState.D6 + Sn.Dr + Ow + md5 + Io) and rejected URL list (Ea.Ft/Srs.Nr + Uk).
+        internal const string Ow = "url_";
+        internal const string Io = ".txt";
+        internal const string Uk = ".txt";
+        // Euu's result parts: D5 + Js + Zz.Mf (+ _n), parts 1..n; part 1 is opened.
+        internal const string Js = "search/";
+        internal const string Fr = "{0}/{1}.txt";
+        internal const string Qw = "/1.txt";
 
         // Csn.A's cache files, relative to GlobalState.D5: the run databases in the default temp folder (AppConfig.TempSaveDir).
         internal const string Bm = "temp/crawl.db";
@@ -25,6 +45,11 @@ namespace Main
         internal static string Af => "Srs.Af";
         internal static string Sp => "Srs.Sp";
         internal static string Ym => "Srs.Ym";
+        internal static string Hp => "Srs.Hp";
+        internal static string Mq => "Srs.Mq";
+        internal static string Na => "Srs.Na";
+        internal static string Xk => "Srs.Xk";
+        internal const string Nr = "urls";
     }
 
     internal class Jzp
@@ -42,6 +67,17 @@ namespace Main
     internal class Ja
     {
         internal static string Jo => "Ja.Jo";
+        internal static string Db => "Ja.Db";
+        internal static string Ea => "Ja.Ea";
+        internal static string Gl => "Ja.Gl";
+        internal static string Ik => "Ja.Ik";
+        internal static string Il => "Ja.Il";
+        internal static string Ir => "Ja.Ir";
+        internal static string Jm => "Ja.Jm";
+        internal static string Ms => "Ja.Ms";
+        internal static string Nw => "Ja.Nw";
+        /// <summary>Default timeout in seconds (a Tms value).</summary>
+        internal const string Xr = "10";
     }
 
     internal class Ro
@@ -58,5 +94,54 @@ namespace Main
         internal static string Nb => "Tg.Nb";
         // The imported file is read as lines of URLs.
         internal const string Xn = "*.txt|*.txt";
+    }
+
+    internal class Vex
+    {
+        internal static string Eg => "Vex.Eg";
+        internal static string En => "Vex.En";
+        internal static string Ex => "Vex.Ex";
+        /// <summary>An absolute folder path in the status text.</summary>
+        internal const string Mh = @"(?:[A-Za-z]:)?[\\/][^\r\n""<>|]+";
+    }
+
+    internal class Tz
+    {
+        internal static string Nk => "Tz.Nk";
+        internal static string Ru => "Tz.Ru";
+        internal static string Sb => "Tz.Sb";
+    }
+
+    internal class Eu
+    {
+        internal static string Bm => "Eu.Bm";
+    }
+
+    internal class Div
+    {
+        internal static string G => "Div.G";
+    }
+
+    internal class Uceq
+    {
+        internal static string P => "Uceq.P";
+    }
+
+    internal class Opb
+    {
+        internal static string Z => "Opb.Z";
+    }
+
+    internal class Sn
+    {
+        internal const string Dr = "session/";
+    }
+
+    internal class Cof
+    {
+        /// <summary>Refused hosts: the list is missing (hidden data), so it is empty.</summary>
+        internal static readonly System.Collections.Generic.List<string> Us = new System.Collections.Generic.List<string>();
+        /// <summary>Largest connection count offered.</summary>
+        internal const int Mv = 10;
     }
 }

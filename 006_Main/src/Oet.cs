@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using Tool.Handler;
 
 namespace Main
 {
@@ -19,6 +21,37 @@ namespace Main
         {
             bw.ReportProgress(p, o);
         }
+
+        /// <summary>The hint of a multi-URL box: a tip, since its Text is read as URLs.</summary>
+        internal static void SelectAllText(TextBoxBase tb, string t) => tb.Tip(t);
+
+        /// <summary>Runs a on the UI thread after ms milliseconds.</summary>
+        internal static void Dec(UserControl uc, int ms, Action<UserControl> a)
+        {
+            var t = new Timer { Interval = ms };
+            t.Tick += (s, e) =>
+            {
+                t.Dispose();
+                a(uc);
+            };
+            t.Start();
+        }
+
+        /// <summary>True when the save folder exists (its stored record is kept by the caller).</summary>
+        internal static bool Cfp(UserControl uc, string dir) => System.IO.Directory.Exists(dir.Trim());
+
+        // No body anywhere: nothing more to do for the locked depth and page boxes, or before the next step.
+        internal static void Sfd(UserControl uc, TextBox tb)
+        {
+        }
+
+        internal static void Sfp(UserControl uc, TextBox tb)
+        {
+        }
+
+        internal static void Csp(UserControl uc)
+        {
+        }
     }
 
     internal static class Cbe
@@ -30,6 +63,55 @@ namespace Main
         {
             cbx.DropDownStyle = ComboBoxStyle.DropDownList;
             cbx.DataSource = new List<int> { 0, 1, Opl.Sv };
+        }
+
+        /// <summary>Connection counts 1..Cof.Mv.</summary>
+        internal static void SetCds(this ComboBox cbx)
+        {
+            cbx.DropDownStyle = ComboBoxStyle.DropDownList;
+            Kv(cbx, Enumerable.Range(1, Cof.Mv));
+        }
+
+        /// <summary>Items shown as their text, with themselves as the value (SelectedValue needs a ValueMember).</summary>
+        private static void Kv<T>(ComboBox cbx, IEnumerable<T> vs)
+        {
+            cbx.DisplayMember = "Key";
+            cbx.ValueMember = "Value";
+            cbx.DataSource = vs.Select(v => new KeyValuePair<string, T>(v.ToString(), v)).ToList();
+        }
+
+        // Item 0 is CrawlRunner.Same (off); Gd reads any other text as on.
+        internal static void SetSt(this ComboBox cbx) => Two(cbx);
+
+        internal static void SetFt(this ComboBox cbx) => Two(cbx);
+
+        private static void Two(ComboBox cbx)
+        {
+            cbx.DropDownStyle = ComboBoxStyle.DropDownList;
+            cbx.DataSource = new List<string> { CrawlRunner.Same, "是" };
+        }
+
+        /// <summary>Browser choices; the last entry (MimeTypes.Ao) is the user's own agent. No list of agents is present.</summary>
+        internal static void SetCb(this ComboBox cbx, TextBox ua)
+        {
+            cbx.DropDownStyle = ComboBoxStyle.DropDownList;
+            cbx.Items.Add(new Cbi { Text = MimeTypes.Ao, RealValue = "" });
+        }
+
+        /// <summary>Eb.Si (detect), then the encodings the runtime knows; any other name may be typed.</summary>
+        internal static void SetEncoding(this ComboBox cbx)
+        {
+            Kv(cbx, new[] { Eb.Si }.Concat(System.Text.Encoding.GetEncodings().Select(p => p.Name)));
+        }
+
+        /// <summary>The values of enum T as numbers.</summary>
+        internal static void Set<T>(this ComboBox cbx) where T : Enum
+        {
+            Kv(cbx, Enum.GetValues(typeof(T)).Cast<int>());
+        }
+
+        internal static void SetBat(this ComboBox cbx)
+        {
         }
     }
 

@@ -1,5 +1,10 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 using Tool.Common;
+using Tool.Handler;
+using Tool.Models;
 
 namespace Main
 {
@@ -16,8 +21,8 @@ namespace Main
     }
 
     /// <summary>
-    /// A screen that starts with the URL step (Bnu: Tbx, Btn, Lbl, Clear; Imp feeds Cds.ImportUrls on the
-    /// multi-URL screens). The settings step (Stu) is built into it on Next.
+    /// A screen that starts with the URL step (Bnu: Tbx, Btn, Lbl, Clear in the panel Step; Imp feeds Cds.ImportUrls on the
+    /// multi-URL screens). Next says whether the input is kept; here no job follows.
     /// </summary>
     internal class Usc : Scn
     {
@@ -25,35 +30,136 @@ namespace Main
         internal Button Btn = new Button { Text = "下一步", AutoSize = true };
         internal Button Clear = new Button { Text = "清空", AutoSize = true };
         internal Button Imp;
-        internal Label Lbl = new Label { AutoSize = true };
+        internal Label Lbl = new Label { Text = "提示", AutoSize = true };
+        internal Panel Step = new Panel { Dock = DockStyle.Fill };
+        internal Dte D;
 
-        internal Usc(bool multi)
+        internal Usc(bool multi, Dte dte)
         {
+            D = dte;
             var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
             bar.Controls.AddRange(new Control[] { Btn, Clear, Lbl });
             if (multi)
             {
                 var l = new Lrt { Dock = DockStyle.Fill };
                 Tbx = l.rtb;
-                Controls.Add(l);
+                Step.Controls.Add(l);
                 bar.Controls.Add(Imp = new Button { Text = "导入", AutoSize = true });
+                Imp.Click += (s, e) => Cds.ImportUrls(this, Tbx);
             }
             else
             {
-                Controls.Add(Tbx = new Ptb { Dock = DockStyle.Top });
+                Step.Controls.Add(Tbx = new Ptb { Dock = DockStyle.Top });
             }
-            Controls.Add(bar);
+            Step.Controls.Add(bar);
+            Controls.Add(Step);
+            Bnu.A(new Nm { Uc = this, Tbx = Tbx, Btn = Btn, Lbl = Lbl, Clear = Clear, Dte = dte, Next = Next });
+        }
+
+        internal virtual bool Next() => true;
+    }
+
+    /// <summary>
+    /// A screen whose Next builds the settings step (Stu.Rd) with the boxes its job reads: crawl adds the site limits,
+    /// img the picture filters, multi the URL file button.
+    /// </summary>
+    internal class Tsc : Usc, IFc
+    {
+        private readonly bool multi, crawl, img;
+        internal Sts S;
+
+        internal Tsc(bool multi, Dte dte, bool crawl, bool img = false) : base(multi, dte)
+        {
+            this.multi = multi;
+            this.crawl = crawl;
+            this.img = img;
+        }
+
+        internal override bool Next()
+        {
+            var f = new TableLayoutPanel { Dock = DockStyle.Top, AutoSize = true, ColumnCount = 2 };
+            T Add<T>(string l, T c) where T : Control
+            {
+                c.Width = 400;
+                f.Controls.Add(new Label { Text = l, AutoSize = true });
+                f.Controls.Add(c);
+                return c;
+            }
+            S = new Sts
+            {
+                Self = this,
+                Ebb = () => Step,
+                Urls = Tbx,
+                BtnDl = new Button { Text = "开始", AutoSize = true },
+                BtnCc = new Button { Text = "取消", AutoSize = true },
+                BtnBack = new Button { Text = "上一步", AutoSize = true },
+                Pgb1 = new ProgressBar { Dock = DockStyle.Top },
+                Pgb2 = new ProgressBar { Dock = DockStyle.Top },
+                Msg = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill },
+                Time = new Label { AutoSize = true }
+            };
+            if (crawl)
+            {
+                S.Domain = Add("域名", new TextBox());
+                S.Include = Add("包含", new TextBox());
+                S.ExpUrl = Add("排除", new TextBox());
+                S.Depth = Add("深度", new TextBox());
+                S.Pn = Add("页数", new TextBox());
+            }
+            S.Encoding = Add("编码", new ComboBox());
+            S.To = Add("超时(秒)", new ComboBox());
+            S.Cookie = Add("Cookie", new TextBox());
+            S.UserAgent = Add("User-Agent", new TextBox());
+            S.DirPath = Add("保存目录", new TextBox());
+            if (img)
+            {
+                S.WidthFrom = Add("宽度从", new TextBox());
+                S.WidthTo = Add("宽度到", new TextBox());
+                S.HeightFrom = Add("高度从", new TextBox());
+                S.HeightTo = Add("高度到", new TextBox());
+                S.SizeFrom = Add("大小从", new TextBox());
+                S.SizeTo = Add("大小到", new TextBox());
+            }
+            var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+            bar.Controls.AddRange(new Control[] { S.BtnBack, S.BtnDl, S.BtnCc, S.BtnFoled = new Button { Text = "选择目录", AutoSize = true } });
+            if (crawl) bar.Controls.Add(S.BtnCu = new Button { Text = "获取Cookie", AutoSize = true });
+            if (multi) bar.Controls.Add(S.BtnAu = new Button { AutoSize = true });
+            bar.Controls.Add(S.Time);
+            var p = new Panel { Dock = DockStyle.Fill };
+            p.Controls.AddRange(new Control[] { S.Msg, S.Pgb2, S.Pgb1, bar, f });
+            foreach (var c in Controls.OfType<Control>().Where(c => c != Step).ToList()) c.Dispose();
+            Controls.Clear();
+            Controls.Add(p);
+            Stu.Rd(this, D, S);
+            return true;
+        }
+
+        void IFc.Dw(BackgroundWorker bw, ConfigModel set, CancelState cts)
+        {
+        }
+
+        /// <summary>Slot 0-5 of the run moves the first bar; a download's bytes (Type 1) the second; any text goes to Msg.</summary>
+        void IFc.Pc(ProgressChangedEventArgs e)
+        {
+            S.Pgb1.Value = Math.Min(100, e.ProgressPercentage * 20);
+            if (!(e.UserState is ProgressReport r)) return;
+            if (r.Type == 1 && r.Dpm?.Total > 0) S.Pgb2.Value = (int)Math.Min(100, r.Dpm.V * 100 / r.Dpm.Total);
+            if (r.Message != null) S.Msg.Text = r.Message;
+        }
+
+        void IFc.Rc(RunWorkerCompletedEventArgs e)
+        {
         }
     }
 
-    internal class Smn : Usc { internal Smn() : base(false) { } }
-    internal class Sig : Usc { internal Sig() : base(false) { } }
-    internal class Sul : Usc { internal Sul() : base(false) { } }
-    internal class Sdl : Usc { internal Sdl() : base(false) { } }
-    internal class Pbh : Usc { internal Pbh() : base(true) { } }
-    internal class Sbt : Usc { internal Sbt() : base(true) { } }
-    internal class Fbh : Usc { internal Fbh() : base(true) { } }
-    internal class Dbh : Usc { internal Dbh() : base(true) { } }
+    internal class Smn : Tsc { internal Smn() : base(false, Dte.Smn, true) { } }
+    internal class Sig : Tsc { internal Sig() : base(false, Dte.Sig, true, true) { } }
+    internal class Sul : Usc { internal Sul() : base(false, Dte.Sul) { } }
+    internal class Sdl : Usc { internal Sdl() : base(false, Dte.Sdl) { } }
+    internal class Pbh : Tsc { internal Pbh() : base(true, Dte.Pbh, false) { } }
+    internal class Sbt : Tsc { internal Sbt() : base(true, Dte.Sbt, true) { } }
+    internal class Fbh : Tsc { internal Fbh() : base(true, Dte.Fbh, false) { } }
+    internal class Dbh : Tsc { internal Dbh() : base(true, Dte.Dbh, true) { } }
 
     /// <summary>
     /// 包含指定字符串的链接: the folder keyword search controls that Euu.A binds.
@@ -80,6 +186,7 @@ namespace Main
             bar.Controls.AddRange(new Control[] { M.TbxDir, M.BtnFolder, M.CbxHtml, M.CbxCss, M.CbxJs, M.CbxNo, M.CbxPh, M.TbxWord, M.BtnSearch });
             Controls.Add(M.TbxMsg);
             Controls.Add(bar);
+            Euu.A(this, M);
         }
     }
 

@@ -18,7 +18,7 @@ internal class Stu
     internal static void Rd(IFc self, Dte dte, Sts m)
     {
         var tm = new Tmr(m.Time);
-        Cts cts = null;
+        CancelState cts = null;
         BackgroundWorker bgw = new() { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
         // Runs the job through Sta.R with a fresh cancel source from Ctr.A. The completion and
         // Cancel handlers read that source through the captured cts variable. The record is
@@ -26,7 +26,7 @@ internal class Stu
         bgw.DoWork += (s, e) =>
         {
             BackgroundWorker bw = (BackgroundWorker)s;
-            Cfm set = (Cfm)e.Argument;
+            ConfigModel set = (ConfigModel)e.Argument;
             Sta.R(() =>
             {
                 cts = Ctr.A();
@@ -37,7 +37,7 @@ internal class Stu
                 }
                 catch (Exception ex)
                 {
-                    Loh.Log(Sg.Wb, ex);
+                    Logger.Log(Sg.Wb, ex);
                 }
                 // 更新记录
                 Rw.Pl(set);
@@ -65,7 +65,7 @@ internal class Stu
             self.Rc(e);
             // Site map, both search modes and download skip Cmp.A after completion.
             if (!new List<Dte> { Dte.SiteMap1, Dte.PcSearch, Dte.MobileSearch, Dte.Download }.Contains(dte))
-                Cmp.A(Cds.Ps);
+                CmpHelper.A(Cds.Ps);
 
             // 更新记录
             Rct.Act();
@@ -139,7 +139,7 @@ internal class Stu
 
         //****************** end
 
-        var p7 = R1.A2<Pv>(Key(m.Urls, dte));
+        var p7 = R1.A2<CrawlConfig>(Key(m.Urls, dte));
         //电脑主机调试
         if (p7 != null && p7.Ip && GlobalState.A19 && p7.Depth == 3 && p7.Pn == 500)
             p7.Pn = p7.Depth = 5000;
@@ -154,14 +154,14 @@ internal class Stu
             if (p7 != null) m.Domain.Text = p7.Domain;
             // 未指定则自动填充
             if (m.Domain.Text.IsWhiteSpace() && host != null)
-                m.Domain.Text = Ind.C.A13 ? Cms.Ghs(host, true) : dm;
+                m.Domain.Text = AppConfig.C.A13 ? CmsService.Ghs(host, true) : dm;
         }
 
         if (m.Include != null)
         {
             Oet.Tip(m.Include, Vex.En);
             string th = null;
-            if (GlobalState.A19 && Cmp.Sil(host, ref th)) m.Include.Text = th;
+            if (GlobalState.A19 && CmpHelper.Sil(host, ref th)) m.Include.Text = th;
             // A stored record overrides the include pattern filled in by Cmp.Sil.
             if (p7 != null) m.Include.Text = p7.IncludeUrl;
         }
@@ -217,8 +217,8 @@ internal class Stu
             else if (GlobalState.A19)
             {
                 //从目标地址读取
-                var durl = Ind.C?.A12;
-                if (!durl.IsWhiteSpace() && Obe.Grh(durl, out var dh, out _))
+                var durl = AppConfig.C?.A12;
+                if (!durl.IsWhiteSpace() && CommonExtensions.TryParseKeyValueLines(durl, out var dh, out _))
                 {
                     var cki = dh.Find(p => p.Key.IsEquals("Cookie"));
                     m.Cookie.Text = cki.Value;
@@ -256,8 +256,8 @@ internal class Stu
             else if (GlobalState.A19)
             {
                 //从目标地址读取
-                var durl = Ind.C?.A12;
-                if (!durl.IsWhiteSpace() && Obe.Grh(durl, out var dh, out _))
+                var durl = AppConfig.C?.A12;
+                if (!durl.IsWhiteSpace() && CommonExtensions.TryParseKeyValueLines(durl, out var dh, out _))
                 {
                     var ua = dh.Find(p => p.Key.IsEquals("User-Agent"));
                     if (ua.Value != null) m.UserAgent.Text = ua.Value;
@@ -325,12 +325,12 @@ internal class Stu
 
         //显示区域
         if (m.WidthFrom != null && p7 != null) m.WidthFrom.Text = p7.WidthFrom.ToString();
-        // A stored upper bound of 0 or less is shown as Wa.Aw rather than as 0.
-        if (m.WidthTo != null && p7 != null) m.WidthTo.Text = p7.WidthTo > 0 ? p7.WidthTo.ToString() : Wa.Aw;
+        // A stored upper bound of 0 or less is shown as MimeTypes.Aw rather than as 0.
+        if (m.WidthTo != null && p7 != null) m.WidthTo.Text = p7.WidthTo > 0 ? p7.WidthTo.ToString() : MimeTypes.Aw;
         if (m.HeightFrom != null && p7 != null) m.HeightFrom.Text = p7.HeightFrom.ToString();
-        if (m.HeightTo != null && p7 != null) m.HeightTo.Text = p7.HeightTo > 0 ? p7.HeightTo.ToString() : Wa.Aw;
+        if (m.HeightTo != null && p7 != null) m.HeightTo.Text = p7.HeightTo > 0 ? p7.HeightTo.ToString() : MimeTypes.Aw;
         if (m.SizeFrom != null && p7 != null) m.SizeFrom.Text = p7.SizeFrom.ToString();
-        if (m.SizeTo != null && p7 != null) m.SizeTo.Text = p7.SizeTo > 0 ? p7.SizeTo.ToString() : Wa.Jc;
+        if (m.SizeTo != null && p7 != null) m.SizeTo.Text = p7.SizeTo > 0 ? p7.SizeTo.ToString() : MimeTypes.Jc;
 
         if (m.Dbg != null && p7 != null) m.Dbg.Checked = p7.Dbg;
 
@@ -359,9 +359,9 @@ internal class Stu
                     U = m.UserAgent?.Text
                 }, cu =>
                 {
-                    // After the capture window returns, the dropdown is set to Wa.Ao and the
+                    // After the capture window returns, the dropdown is set to MimeTypes.Ao and the
                     // captured cookie and agent are copied in.
-                    if (m.Simulation != null) m.Simulation.Text = Wa.Ao;
+                    if (m.Simulation != null) m.Simulation.Text = MimeTypes.Ao;
                     if (m.Cookie != null) m.Cookie.Text = cu.C;
                     if (m.UserAgent != null) m.UserAgent.Text = cu.U;
                 }, m.Domain.Text, m.Include.Text);
@@ -419,44 +419,44 @@ internal class Stu
         {
             if (m.WidthFrom != null)
             {
-                Oet.Tip(m.WidthFrom, Wa.Tg);
+                Oet.Tip(m.WidthFrom, MimeTypes.Tg);
                 m.WidthFrom.ReadOnly = true;
-                m.WidthFrom.Text = Wa.Ql;
+                m.WidthFrom.Text = MimeTypes.Ql;
             }
 
             if (m.WidthTo != null)
             {
-                Oet.Tip(m.WidthTo, Wa.Tg);
+                Oet.Tip(m.WidthTo, MimeTypes.Tg);
                 m.WidthTo.ReadOnly = true;
-                m.WidthTo.Text = Wa.Aw;
+                m.WidthTo.Text = MimeTypes.Aw;
             }
 
             if (m.HeightFrom != null)
             {
-                Oet.Tip(m.HeightFrom, Wa.Tg);
+                Oet.Tip(m.HeightFrom, MimeTypes.Tg);
                 m.HeightFrom.ReadOnly = true;
-                m.HeightFrom.Text = Wa.Ql;
+                m.HeightFrom.Text = MimeTypes.Ql;
             }
 
             if (m.HeightTo != null)
             {
-                Oet.Tip(m.HeightTo, Wa.Tg);
+                Oet.Tip(m.HeightTo, MimeTypes.Tg);
                 m.HeightTo.ReadOnly = true;
-                m.HeightTo.Text = Wa.Aw;
+                m.HeightTo.Text = MimeTypes.Aw;
             }
 
             if (m.SizeFrom != null)
             {
-                Oet.Tip(m.SizeFrom, Wa.Tg);
+                Oet.Tip(m.SizeFrom, MimeTypes.Tg);
                 m.SizeFrom.ReadOnly = true;
-                m.SizeFrom.Text = Wa.Ql;
+                m.SizeFrom.Text = MimeTypes.Ql;
             }
 
             if (m.SizeTo != null)
             {
-                Oet.Tip(m.SizeTo, Wa.Tg);
+                Oet.Tip(m.SizeTo, MimeTypes.Tg);
                 m.SizeTo.ReadOnly = true;
-                m.SizeTo.Text = Wa.Jc;
+                m.SizeTo.Text = MimeTypes.Jc;
             }
         }
 
@@ -492,7 +492,7 @@ internal class Stu
                     // Cancels in three places: the job's token, Dph.Ca and the worker itself. The
                     // buttons are reset at once rather than waiting for RunWorkerCompleted.
                     Cte.Gts(cts)?.Cancel();
-                    Dph.Ca();
+                    CancellationRegistry.CancelAll();
                     bgw.CancelAsync();
                     m.BtnCc.Enabled = false;
                     if (m.BtnBack != null) m.BtnBack.Enabled = true;
@@ -511,7 +511,7 @@ internal class Stu
             void Sf(string ph)
             {
                 if (!GlobalState.A19) return;
-                var list = Fih.Rtl(ph);
+                var list = FileIo.Rtl(ph);
                 m.BtnAu.Text = string.Format(Tz.Sb, list.Count);
                 m.BtnAu.Tag = new KeyValue<string, List<string>>(ph, list);
             }
@@ -572,7 +572,7 @@ internal class Stu
         foreach (var kv in ds)
         {
             var tss = new ToolStripMenuItem(kv.Key, Recs.chrome);
-            tss.Click += (s, e) => { Wsh.A(dir, kv.Value); };
+            tss.Click += (s, e) => { WebsiteLauncher.Launch(dir, kv.Value); };
             items.Add(tss);
         }
 
@@ -593,7 +593,7 @@ internal class Stu
         if (mt.Success)
         {
             // Trailing slashes are removed from the matched path before the existence check.
-            var dr = mt.Value.TrimSlash();
+            var dr = mt.Value.TrimEndSlash();
             if (Directory.Exists(dr))
             {
                 dir = dr;
@@ -620,7 +620,7 @@ internal class Stu
             var dir = m.DirPath.Text.Trim();
             if (dir.IsWhiteSpace())
             {
-                Oen.Message(self, Wa.Is, 1000);
+                Oen.Message(self, MimeTypes.Is, 1000);
                 m.DirPath.Focus();
                 return;
             }
@@ -634,7 +634,7 @@ internal class Stu
                 }
                 catch (Exception)
                 {
-                    Oen.Message(self, Wa.Ph, 1000);
+                    Oen.Message(self, MimeTypes.Ph, 1000);
                     m.DirPath.Focus();
                     return;
                 }
@@ -759,9 +759,9 @@ internal class Stu
     /// <param name="dte"></param>
     /// <param name="m"></param>
     /// <returns></returns>
-    internal static Cfm Gd(Dte dte, Sts m)
+    internal static ConfigModel Gd(Dte dte, Sts m)
     {
-        var set = new Pv();
+        var set = new CrawlConfig();
 
         // url
         if (m.Urls != null)
@@ -787,7 +787,7 @@ internal class Stu
 
         if (m.Domain != null)
             set.Domain = string.IsNullOrWhiteSpace(m.Domain.Text)
-                ? Cms.Ghs(set.Url.First(), true)
+                ? CmsService.Ghs(set.Url.First(), true)
                 : m.Domain.Text.Trim();
 
         if (m.Include != null) set.IncludeUrl = m.Include.Text.Trim();
@@ -800,9 +800,9 @@ internal class Stu
 
         if (m.Cds != null) set.Cs = m.Cds.SelectedValue.ToString().ToInt();
 
-        if (m.St != null) set.St = m.St.Text.Trim() != Inh.Same;
+        if (m.St != null) set.St = m.St.Text.Trim() != CrawlRunner.Same;
 
-        if (m.Ft != null) set.Ft = m.Ft.Text.Trim() != Inh.Same;
+        if (m.Ft != null) set.Ft = m.Ft.Text.Trim() != CrawlRunner.Same;
 
         if (m.Cookie != null) set.Cookie = m.Cookie.Text.Trim();
 
@@ -840,7 +840,7 @@ internal class Stu
         R1.A1(set, key);
 
         //返回最终配置
-        return Inh.GetSetting(set, dte);
+        return CrawlRunner.GetSetting(set, dte);
     }
 
     /// <summary>

@@ -44,6 +44,9 @@ namespace DwrUtility
                 .OrderBy(p => Regex.Replace(Path.GetFileName(p), @"\d+", m => m.Value.PadLeft(20, '0')), StringComparer.OrdinalIgnoreCase)
                 .ToList();
         }
+
+        /// <summary>The files matching pattern in the folder and all its sub-folders.</summary>
+        public static List<string> GetFiles(string dir, string pattern) => Directory.GetFiles(dir, pattern, SearchOption.AllDirectories).ToList();
     }
 
     public static class EncryptionHelper

@@ -13,7 +13,7 @@ namespace DwrUtility
     public static partial class ObjectExt
     {
         /// <summary>Creates the folder and returns its path.</summary>
-        public static string CreateDir(string dir)
+        public static string CreateDir(this string dir)
         {
             Directory.CreateDirectory(dir);
             return dir;

@@ -1,0 +1,131 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Main;
+using Tool.Common;
+using Tool.Handler;
+using Tool.Models;
+using Xunit;
+
+namespace Tool.Tests
+{
+    [Collection("state")]
+    public class MainScreenTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "scr" + Guid.NewGuid().ToString("N")) + "/";
+        private readonly string _d5 = GlobalState.D5, _d6 = GlobalState.D6;
+        private readonly SynchronizationContext _sc = SynchronizationContext.Current;
+
+        static MainScreenTests()
+        {
+            if (Environment.GetEnvironmentVariable("DISPLAY") != null) return;
+            var x = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -terminate 10 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
+            Environment.SetEnvironmentVariable("DISPLAY", ":" + x.StandardOutput.ReadLine());
+        }
+
+        public MainScreenTests()
+        {
+            GlobalState.D5 = _dir;
+            GlobalState.D6 = _dir + "data/";
+            Directory.CreateDirectory(GlobalState.D6);
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+        }
+
+        public void Dispose()
+        {
+            SynchronizationContext.SetSynchronizationContext(_sc);
+            GlobalState.D5 = _d5;
+            GlobalState.D6 = _d6;
+            GlobalState.A19 = false;
+            GlobalState.A10 = 0;
+            GlobalState.A9 = null;
+            Directory.Delete(_dir, true);
+        }
+
+        private static void Until(Func<bool> f)
+        {
+            for (var sw = Stopwatch.StartNew(); !f() && sw.Elapsed.TotalSeconds < 30; Thread.Sleep(10))
+                Application.DoEvents();
+        }
+
+        /// <summary>The settings step of a screen for one address, changed by edit, read as the run's settings.</summary>
+        private static ConfigModel Run(Tsc t, Action<Sts> edit)
+        {
+            using (var f = new Bfm())
+            {
+                f.Controls.Add(t);
+                f.Show();
+                t.Tbx.Text = "http://a.com/p";
+                t.Next();
+                edit(t.S);
+                return Stu.Gd(t.D, t.S);
+            }
+        }
+
+        [Fact]
+        public void UnregisteredRunsTakeTheLockedDepthPagesAndPictureFilters()
+        {
+            GlobalState.A19 = true;
+            var c = Run(new Sig(), s => { s.Depth.Text = "9"; s.Pn.Text = "900"; s.WidthFrom.Text = "5"; s.SizeTo.Text = "70"; });
+            Assert.Equal(new[] { 9, 900, 5, 70 }, new[] { c.A9, c.A11, c.A36, c.A41 });
+            // The stored record comes back on a registered screen, and is overridden by the locks on an unregistered one.
+            Run(new Sig(), s => Assert.Equal("9", s.Depth.Text));
+            GlobalState.A19 = false;
+            c = Run(new Sig(), s => Assert.True(s.Depth.ReadOnly && s.Pn.ReadOnly && s.WidthFrom.ReadOnly && s.SizeTo.ReadOnly));
+            Assert.Equal(new[] { 3, 500, 0, 99999, 0, 99999, 0, 99999 }, new[] { c.A9, c.A11, c.A36, c.A37, c.A38, c.A39, c.A40, c.A41 });
+            Assert.Equal(new[] { "http://a.com/p" }, c.A1);
+            Assert.Equal(new object[] { "a.com", CrawlMode.A, Path.GetFullPath(GlobalState.D6 + "site") }, new object[] { c.A2, c.A30, c.A19 });
+        }
+
+        [Fact]
+        public void TheUrlStepRefusesABlankBoxAndListsLinesThatAreNoAddress()
+        {
+            using (var f = new Bfm())
+            {
+                var p = new Pbh();
+                f.Controls.Add(p);
+                f.Show();
+                Until(() => p.Btn.Enabled);
+                p.Btn.PerformClick();
+                Assert.False(File.Exists(_dir + "error/urls.txt"));
+                p.Tbx.Text = "not an address\nhttp://a.com/";
+                p.Btn.PerformClick();
+                Assert.Contains("not an address", File.ReadAllLines(_dir + "error/urls.txt"));
+                Assert.Equal(new Control[] { p.Step }, p.Controls.Cast<Control>());
+            }
+        }
+
+        [Fact]
+        public void FolderSearchWritesItsMatchesInPartsOf20000Lines()
+        {
+            // The licensed state and the record the keyword search compares.
+            GlobalState.A10 = IndexConstants.I;
+            GlobalState.A7 = "m";
+            var recs = Enumerable.Range(0, 10).Select(i => new ItemRecord { Id = Guid.NewGuid(), B = new string('0', 32) }).OrderBy(p => p.Id.ToSqlGui()).ToList();
+            recs[IntegerValues.SeventhValue].B = "0" + CommonExtensions.ToMd5Hash("m")[IntegerValues.ThirdValue] + new string('0', 30);
+            GlobalState.A9 = recs;
+            // One match a line: the term around ".html" depends on boundary characters that are hidden text, so only the parts are checked.
+            var src = _dir + "site/";
+            Directory.CreateDirectory(src + "sub");
+            File.WriteAllText(src + "a.html", string.Join("\n", Enumerable.Range(0, 20000).Select(i => "\"p" + string.Concat(Enumerable.Range(0, 6).Select(k => (char)('3' + i / (int)Math.Pow(7, k) % 7))) + ".html\"")));
+            File.WriteAllText(src + "sub/b.html", "\"q.html\"");
+            File.WriteAllText(src + "sub/c.css", "\"w.html\"");
+            using (var f = new Bfm())
+            {
+                var b = new Bqi();
+                f.Controls.Add(b);
+                f.Show();
+                b.M.TbxDir.Text = src;
+                b.M.TbxWord.Text = ".html";
+                b.M.BtnSearch.PerformClick();
+                Until(() => b.M.BtnSearch.Enabled);
+            }
+            var parts = Directory.GetFiles(_dir + "search/result/").OrderBy(p => p).Select(File.ReadAllLines).ToList();
+            Assert.Equal(new[] { 20000, 1 }, parts.Select(p => p.Length));
+            Assert.Equal(20001, parts.SelectMany(p => p).Distinct().Count());
+        }
+    }
+}

@@ -14,6 +14,8 @@ namespace Main
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // Another instance is brought forward and this one exits; codes are not used further.
+            SingleInstanceGuard.EnforceSingleInstance(code => { });
             Cds.Ivp();
             // The licence check compares the token with this machine and this clock, over the key records.
             GlobalState.A7 = SaveLocation.Dei;
@@ -22,7 +24,10 @@ namespace Main
             LicenseChecker.VerifyLicense();
             // The defaults of the user's settings depend on the licence state.
             AppConfig.C = new SingletonStore<SiteSettings>().Get() ?? new SiteSettings(GlobalState.A19);
-            Application.Run(new Mfm());
+            var mfm = new Mfm();
+            // The run's end toast comes from the worker: it is shown on the window's thread.
+            Notifier.NtfNone = (t, title, msg) => mfm.BeginInvoke((Action)(() => Oen.NotifyWin(msg, null, t)));
+            Application.Run(mfm);
         }
     }
 }

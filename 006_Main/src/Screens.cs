@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Linq;
 using System.Windows.Forms;
 using Tool.Common;
 using Tool.Handler;
@@ -66,6 +65,7 @@ namespace Main
     internal class Tsc : Usc, IFc
     {
         private readonly bool multi, crawl, img;
+        private Control st;
         internal Sts S;
 
         internal Tsc(bool multi, Dte dte, bool crawl, bool img = false) : base(multi, dte)
@@ -127,15 +127,18 @@ namespace Main
             bar.Controls.Add(S.Time);
             var p = new Panel { Dock = DockStyle.Fill };
             p.Controls.AddRange(new Control[] { S.Msg, S.Pgb2, S.Pgb1, bar, f });
-            foreach (var c in Controls.OfType<Control>().Where(c => c != Step).ToList()) c.Dispose();
+            // The previous settings step (left by Back) goes.
+            st?.Dispose();
             Controls.Clear();
-            Controls.Add(p);
+            Controls.Add(st = p);
             Stu.Rd(this, D, S);
             return true;
         }
 
+        /// <summary>The run: PipelineRunner reports each text on its slot (0-5) back to the screen.</summary>
         void IFc.Dw(BackgroundWorker bw, ConfigModel set, CancelState cts)
         {
+            PipelineRunner.RunPipeline(set.A1, (p, i) => bw.ReportProgress(i, p), set, cts, set.A19);
         }
 
         /// <summary>Slot 0-5 of the run moves the first bar; a download's bytes (Type 1) the second; any text goes to Msg.</summary>

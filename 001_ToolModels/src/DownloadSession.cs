@@ -4,12 +4,13 @@ using System.Collections.Generic;
 namespace Tool.Models
 {
     /// <summary>
-    /// Caches of the current download run, keyed by URL: fetched temp files and failed requests.
+    /// Caches of the current download run, keyed by URL: fetched temp files and failed requests; null until
+    /// the crawl loads them from the store.
     /// </summary>
     internal class DownloadSession
     {
-        public Dictionary<string, TempFileInfo> Mps { get; set; } = new Dictionary<string, TempFileInfo>();
-        public Dictionary<string, HttpErrorInfo> Ers { get; set; } = new Dictionary<string, HttpErrorInfo>();
+        public Dictionary<string, TempFileInfo> Mps { get; set; }
+        public Dictionary<string, HttpErrorInfo> Ers { get; set; }
         public System.Threading.CancellationTokenSource Cts { get; set; } = new System.Threading.CancellationTokenSource();
         public System.Threading.CancellationTokenSource Gts() => Cts;
         public Dictionary<string, CrawlItem> Dls { get; set; }

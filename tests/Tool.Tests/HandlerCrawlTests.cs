@@ -100,12 +100,12 @@ namespace Tool.Tests
 
         private CrawlItem Item(string path) => Items().SingleOrDefault(p => p.ObjectUrl == _url + path);
 
-        // A temp file of an earlier run, as the session's temp map holds it.
+        // A temp file of an earlier run, as the store holds it; the crawl loads it into the session's temp map.
         private void Seed(DownloadSession dym, string path, int fct)
         {
             Directory.CreateDirectory(GlobalState.D5 + "seed");
             File.WriteAllText(GlobalState.D5 + "seed" + path, Files[path].Item2);
-            dym.Mps[_url + path] = new TempFileInfo { Url = _url + path, TempPathName = "seed/", TempFileName = path.Substring(1), ContentType = Files[path].Item1, FileCustomType = fct };
+            new MapperDataAccess().InsertBulk(new List<TempFileInfo> { new TempFileInfo { Url = _url + path, TempPathName = "seed/", TempFileName = path.Substring(1), ContentType = Files[path].Item1, FileCustomType = fct } });
         }
 
         private T Stored<T>(string path) where T : IDownloadable => new UrlDataAccess().GetList<T>().Single(p => p.ObjectUrl == _url + path);

@@ -90,7 +90,7 @@ namespace Tool.Tests
                     StatusCode = HttpStatusCode.OK, ResponseStatus = ResponseStatus.Completed, ContentType = "text/css",
                     Content = sheets[item.ObjectUrl], RawBytes = Encoding.UTF8.GetBytes(sheets[item.ObjectUrl])
                 };
-            }, r => { }, (items, t) => { }, new DownloadSession());
+            }, r => { }, (items, t) => { }, new DownloadSession { Mps = new Dictionary<string, TempFileInfo>(), Ers = new Dictionary<string, HttpErrorInfo>() });
             // base.css imports site.css again: it is not fetched twice.
             Assert.Equal(new[] { "http://a.com/css/site.css", "http://a.com/css/base.css" }, fetched);
             Assert.Equal(new[] { "http://a.com/css/a.png" }, model.BodyItems.Select(p => p.BgImgUrl));

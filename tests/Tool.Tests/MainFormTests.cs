@@ -12,7 +12,6 @@ using Xunit;
 
 namespace Tool.Tests
 {
-    // These forms need an X display under Mono: without one, a private Xvfb is started that ends 10 s after this process disconnects.
     [Collection("state")]
     public class MainFormTests : IDisposable
     {
@@ -21,12 +20,7 @@ namespace Tool.Tests
         private readonly SiteSettings _c = AppConfig.C;
         private readonly SynchronizationContext _sc = SynchronizationContext.Current;
 
-        static MainFormTests()
-        {
-            if (Environment.GetEnvironmentVariable("DISPLAY") != null) return;
-            var x = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -terminate 10 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
-            Environment.SetEnvironmentVariable("DISPLAY", ":" + x.StandardOutput.ReadLine());
-        }
+        static MainFormTests() => XDisplay.Ensure();
 
         public MainFormTests()
         {

@@ -19,12 +19,7 @@ namespace Tool.Tests
         private readonly string _d5 = GlobalState.D5, _d6 = GlobalState.D6;
         private readonly SynchronizationContext _sc = SynchronizationContext.Current;
 
-        static MainScreenTests()
-        {
-            if (Environment.GetEnvironmentVariable("DISPLAY") != null) return;
-            var x = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -terminate 10 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
-            Environment.SetEnvironmentVariable("DISPLAY", ":" + x.StandardOutput.ReadLine());
-        }
+        static MainScreenTests() => XDisplay.Ensure();
 
         public MainScreenTests()
         {

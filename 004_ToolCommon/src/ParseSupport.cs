@@ -12,7 +12,8 @@ using Tool.Models;
 namespace Tool.Common
 {
     /// <summary>
-    /// Fixed numbers of the licence checks and limits (Ns in Tool.Parse): the keyboard row, Q=1 ... O=9, P=10.
+    /// Fixed numbers of the licence checks and limits (Ns in Tool.Parse): the keyboard row, Q=1 ... O=9, P=10, except
+    /// I, the licensed state, which must equal the IntegerValues.EighthValue that LicenseChecker sets.
     /// </summary>
     internal class IndexConstants
     {
@@ -23,7 +24,7 @@ namespace Tool.Common
         internal const int T = 5;
         internal const int Y = 6;
         internal const int U = 7;
-        internal const int I = 1;
+        internal const int I = IntegerValues.EighthValue;
         internal const int O = 9;
         internal const int P = 10;
     }

@@ -49,4 +49,25 @@ namespace Main
         public CheckBox CbxPh { get; set; }
     }
 
+    /// <summary>
+    /// The controls that Euu.Q wires up for extracting attribute values: the folder controls of Eum and the rule's boxes.
+    /// </summary>
+    internal class Eqm : Eum
+    {
+        /// <summary>
+        /// CSS selector
+        /// </summary>
+        public TextBox TbxQuery { get; set; }
+
+        /// <summary>
+        /// Attributes are separated by '|'.
+        /// </summary>
+        public TextBox TbxAttr { get; set; }
+
+        public CheckBox CbxAll { get; set; }
+
+        public TextBox TbxPre { get; set; }
+
+        public TextBox TbxEnd { get; set; }
+    }
 }

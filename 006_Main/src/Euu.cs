@@ -25,21 +25,12 @@ namespace Main
             // runs, which prevents it from being started twice.
             Oen.Dir(m.BtnFolder, m.TbxDir);
             Oet.Tip(m.TbxWord, Nz.Ho);
-            var bgw = new BackgroundWorker
-            {
-                WorkerReportsProgress = true
-            };
+            var bgw = Bgw(m);
 
             bgw.DoWork += (a, b) =>
             {
                 var obj = (ExportRule)b.Argument;
-                bgw.ReportProgress(80, Nz.Gz);
-                // Files are kept only when their lowercased extension exactly matches an entry in
-                // Exts. An empty entry matches files that have no extension.
-                var files = DirectoryHelper.GetFiles(obj.Dir, "*").
-                Join(obj.Exts, p => Path.GetExtension(p)?.ToLower(), p => p, (p, q) => p).ToList();
-
-                bgw.ReportProgress(80, string.Format(Nz.Mr, files.Count));
+                var files = Files(bgw, obj.Dir, obj.Exts);
                 if (files.Count == 0)
                 {
                     return;
@@ -108,98 +99,13 @@ namespace Main
                     bgw.ReportProgress(50, results);
                 }
 
-                var resultDir = GlobalState.D5 + Nz.Js + Zz.Mf;
-                var finalDir = resultDir;
-                var ct = 0;
-                // An existing results folder is never overwritten; the code tries names ending in
-                // _1, _2 and so on until a free one is found.
-                while (Directory.Exists(finalDir))
-                {
-                    ct += 1;
-                    finalDir = $"{resultDir}_{ct}";
-                }
-
-                finalDir.CreateDir();
-                var list2 = list.Distinct(CommonOptions.Sc).ToList();
-
-                var part = 0;
-                // The output is split into files of 20000 lines each; for example, 45000 results
-                // produce parts 1, 2 and 3.
-                list2.ForBatch(20000, items =>
-                {
-                    File.WriteAllText(string.Format(Nz.Fr, finalDir, ++part), string.Join("\r\n", items));
-                });
-
-                bgw.ReportProgress(80, string.Format(Nz.Xv, list2.Count, finalDir));
-
-                //打开目录
-                Cds.Ps(finalDir);
-
-                var finalFile = finalDir + Nz.Qw;
-                if (File.Exists(finalFile))
-                {
-                    Cds.Ps(finalFile);
-                }
-            };
-
-            bgw.ProgressChanged += (a, b) =>
-            {
-                // Progress 50 carries a list of matches for one file, and progress 80 carries a
-                // status string.
-                if (b.ProgressPercentage == 50)
-                {
-                    var list = (List<string>)b.UserState;
-                    m.TbxMsg.Text = string.Join("\r\n", list);
-                }
-                else if (b.ProgressPercentage == 80)
-                {
-                    m.TbxMsg.Text = b.UserState.ToString();
-                }
-            };
-
-            bgw.RunWorkerCompleted += (a, b) =>
-            {
-                m.BtnSearch.Enabled = true;
-                m.BtnSearch.Text = Nz.Kt;
+                Save(bgw, list);
             };
 
             m.BtnSearch.Click += (a, b) =>
             {
-                var exts = new List<string>();
-                if (m.CbxHtml.Checked)
+                if (!Check(self, m, out var exts, out var dir))
                 {
-                    exts.Add(Ku.Uk);
-                }
-                if (m.CbxJs.Checked)
-                {
-                    exts.Add(Ck.Nq);
-                }
-                if (m.CbxCss.Checked)
-                {
-                    exts.Add(Ck.Uy);
-                }
-                if (m.CbxNo.Checked)
-                {
-                    // An empty string here selects files that have no extension.
-                    exts.Add("");
-                }
-                if (exts.Count == 0)
-                {
-                    Oen.Message(self, Nz.Gn, 1000);
-                    return;
-                }
-
-                var dir = m.TbxDir.Text.Trim();
-                if (dir.IsWhiteSpace())
-                {
-                    m.TbxDir.Focus();
-                    return;
-                }
-
-                if (!Directory.Exists(dir))
-                {
-                    Oen.Message(self, Nz.Vb, 1000);
-                    m.TbxDir.Select();
                     return;
                 }
 
@@ -223,12 +129,215 @@ namespace Main
                 };
 
 
-                bgw.RunWorkerAsync(param);
-
-                m.BtnSearch.Enabled = false;
-                m.BtnSearch.Text = Nz.Ce;
+                Go(bgw, m, param);
             };
         }
 
+        /// <summary>
+        /// 提取属性值: the values of the attributes of the nodes that the selector finds, each wrapped in Pre and End.
+        /// </summary>
+        internal static void Q(UserControl self, Eqm m)
+        {
+            Oen.Dir(m.BtnFolder, m.TbxDir);
+            var bgw = Bgw(m);
+
+            bgw.DoWork += (a, b) =>
+            {
+                var obj = (ExtractRule)b.Argument;
+                var files = Files(bgw, obj.Dir, obj.Exts);
+                if (files.Count == 0)
+                {
+                    return;
+                }
+
+                var list = new List<string>();
+                for (int i = 0; i < files.Count; i++)
+                {
+                    var f = files[i];
+                    bgw.ReportProgress(80, string.Format(Nz.Rt, i + 1, files.Count, f));
+
+                    var result = CommonExtensions.QueryHtmlAttributes(FileHelper.ReadText(f), obj.Options);
+                    var results = result?.Select(p => obj.Pre + p + obj.End).Except(list, CommonOptions.Sc).ToList();
+                    if (results == null || results.Count == 0)
+                    {
+                        continue;
+                    }
+
+                    list.AddRange(results);
+                    bgw.ReportProgress(50, results);
+                }
+
+                Save(bgw, list);
+            };
+
+            m.BtnSearch.Click += (a, b) =>
+            {
+                if (!Check(self, m, out var exts, out var dir))
+                {
+                    return;
+                }
+
+                var query = m.TbxQuery.Text.Trim();
+                if (query.IsWhiteSpace() || !query.IsValidSelector())
+                {
+                    Oen.Message(self, "请输入有效的选择器", 1000);
+                    m.TbxQuery.Select();
+                    return;
+                }
+
+                // Attributes are separated by '|', like the search's keywords.
+                var attr = m.TbxAttr.Text.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim()).Where(p => p.HasValue()).ToList();
+                if (attr.Count == 0)
+                {
+                    Oen.Message(self, "请输入属性", 1000);
+                    m.TbxAttr.Select();
+                    return;
+                }
+
+                Go(bgw, m, new ExtractRule
+                {
+                    Exts = exts,
+                    Dir = dir,
+                    Options = new ExtractOptions { Query = query, Attr = attr, AcceptAll = m.CbxAll.Checked },
+                    Pre = m.TbxPre.Text,
+                    End = m.TbxEnd.Text
+                });
+            };
+        }
+
+        /// <summary>The files of dir whose extension is one of exts.</summary>
+        private static List<string> Files(BackgroundWorker bgw, string dir, List<string> exts)
+        {
+            bgw.ReportProgress(80, Nz.Gz);
+            // Files are kept only when their lowercased extension exactly matches an entry in
+            // Exts. An empty entry matches files that have no extension.
+            var files = DirectoryHelper.GetFiles(dir, "*").
+            Join(exts, p => Path.GetExtension(p)?.ToLower(), p => p, (p, q) => p).ToList();
+
+            bgw.ReportProgress(80, string.Format(Nz.Mr, files.Count));
+            return files;
+        }
+
+        /// <summary>The results, once each, in parts of 20000 lines under a new result folder, which is opened.</summary>
+        private static void Save(BackgroundWorker bgw, List<string> list)
+        {
+            var resultDir = GlobalState.D5 + Nz.Js + Zz.Mf;
+            var finalDir = resultDir;
+            var ct = 0;
+            // An existing results folder is never overwritten; the code tries names ending in
+            // _1, _2 and so on until a free one is found.
+            while (Directory.Exists(finalDir))
+            {
+                ct += 1;
+                finalDir = $"{resultDir}_{ct}";
+            }
+
+            finalDir.CreateDir();
+            var list2 = list.Distinct(CommonOptions.Sc).ToList();
+
+            var part = 0;
+            // The output is split into files of 20000 lines each; for example, 45000 results
+            // produce parts 1, 2 and 3.
+            list2.ForBatch(20000, items =>
+            {
+                File.WriteAllText(string.Format(Nz.Fr, finalDir, ++part), string.Join("\r\n", items));
+            });
+
+            bgw.ReportProgress(80, string.Format(Nz.Xv, list2.Count, finalDir));
+
+            //打开目录
+            Cds.Ps(finalDir);
+
+            var finalFile = finalDir + Nz.Qw;
+            if (File.Exists(finalFile))
+            {
+                Cds.Ps(finalFile);
+            }
+        }
+
+        /// <summary>A worker that shows its progress in m.TbxMsg and gives the search button back when it ends.</summary>
+        private static BackgroundWorker Bgw(Eum m)
+        {
+            var bgw = new BackgroundWorker
+            {
+                WorkerReportsProgress = true
+            };
+
+            bgw.ProgressChanged += (a, b) =>
+            {
+                // Progress 50 carries a list of matches for one file, and progress 80 carries a
+                // status string.
+                if (b.ProgressPercentage == 50)
+                {
+                    var list = (List<string>)b.UserState;
+                    m.TbxMsg.Text = string.Join("\r\n", list);
+                }
+                else if (b.ProgressPercentage == 80)
+                {
+                    m.TbxMsg.Text = b.UserState.ToString();
+                }
+            };
+
+            bgw.RunWorkerCompleted += (a, b) =>
+            {
+                m.BtnSearch.Enabled = true;
+                m.BtnSearch.Text = Nz.Kt;
+            };
+            return bgw;
+        }
+
+        /// <summary>The chosen extensions and the folder; false, with a message, when either is missing.</summary>
+        private static bool Check(UserControl self, Eum m, out List<string> exts, out string dir)
+        {
+            dir = null;
+            exts = new List<string>();
+            if (m.CbxHtml.Checked)
+            {
+                exts.Add(Ku.Uk);
+            }
+            if (m.CbxJs.Checked)
+            {
+                exts.Add(Ck.Nq);
+            }
+            if (m.CbxCss.Checked)
+            {
+                exts.Add(Ck.Uy);
+            }
+            if (m.CbxNo.Checked)
+            {
+                // An empty string here selects files that have no extension.
+                exts.Add("");
+            }
+            if (exts.Count == 0)
+            {
+                Oen.Message(self, Nz.Gn, 1000);
+                return false;
+            }
+
+            dir = m.TbxDir.Text.Trim();
+            if (dir.IsWhiteSpace())
+            {
+                m.TbxDir.Focus();
+                return false;
+            }
+
+            if (!Directory.Exists(dir))
+            {
+                Oen.Message(self, Nz.Vb, 1000);
+                m.TbxDir.Select();
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>Starts the run; the search button waits for its end.</summary>
+        private static void Go(BackgroundWorker bgw, Eum m, object param)
+        {
+            bgw.RunWorkerAsync(param);
+
+            m.BtnSearch.Enabled = false;
+            m.BtnSearch.Text = Nz.Ce;
+        }
     }
 }

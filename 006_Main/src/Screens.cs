@@ -17,6 +17,25 @@ namespace Main
             Name = GetType().Name;
             Dock = DockStyle.Fill;
         }
+
+        /// <summary>A folder tool's controls (Euu binds them): folder, extensions, the tool's own controls, then its button; the messages below.</summary>
+        protected void Folder(Eum m, string btn, params Control[] own)
+        {
+            m.TbxDir = new TextBox { Width = 300 };
+            m.BtnFolder = new Button { Text = "选择文件夹", AutoSize = true };
+            m.CbxHtml = new CheckBox { Text = Ku.Uk, AutoSize = true, Checked = true };
+            m.CbxCss = new CheckBox { Text = Ck.Uy, AutoSize = true };
+            m.CbxJs = new CheckBox { Text = Ck.Nq, AutoSize = true };
+            m.CbxNo = new CheckBox { Text = "无后缀", AutoSize = true };
+            m.BtnSearch = new Button { Text = btn, AutoSize = true };
+            m.TbxMsg = new TextBox { Multiline = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill };
+            var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+            bar.Controls.AddRange(new Control[] { m.TbxDir, m.BtnFolder, m.CbxHtml, m.CbxCss, m.CbxJs, m.CbxNo });
+            bar.Controls.AddRange(own);
+            bar.Controls.Add(m.BtnSearch);
+            Controls.Add(m.TbxMsg);
+            Controls.Add(bar);
+        }
     }
 
     /// <summary>
@@ -171,31 +190,41 @@ namespace Main
     {
         internal Eum M = new Eum
         {
-            TbxDir = new TextBox { Width = 300 },
-            BtnFolder = new Button { Text = "选择文件夹", AutoSize = true },
-            CbxHtml = new CheckBox { Text = Ku.Uk, AutoSize = true, Checked = true },
-            CbxCss = new CheckBox { Text = Ck.Uy, AutoSize = true },
-            CbxJs = new CheckBox { Text = Ck.Nq, AutoSize = true },
-            CbxNo = new CheckBox { Text = "无后缀", AutoSize = true },
             CbxPh = new CheckBox { Text = "相对路径", AutoSize = true },
-            TbxWord = new TextBox { Width = 300 },
-            BtnSearch = new Button { Text = "搜索", AutoSize = true },
-            TbxMsg = new TextBox { Multiline = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill }
+            TbxWord = new TextBox { Width = 300 }
         };
 
         internal Bqi()
         {
-            var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
-            bar.Controls.AddRange(new Control[] { M.TbxDir, M.BtnFolder, M.CbxHtml, M.CbxCss, M.CbxJs, M.CbxNo, M.CbxPh, M.TbxWord, M.BtnSearch });
-            Controls.Add(M.TbxMsg);
-            Controls.Add(bar);
+            Folder(M, "搜索", M.CbxPh, M.TbxWord);
             Euu.A(this, M);
         }
     }
 
-    // Screens whose job no code in the project does (JOBS.md): empty.
+    /// <summary>
+    /// 提取属性值: the folder tool that Euu.Q binds, with the selector, the attributes ('|' between them) and the wrapping text.
+    /// </summary>
+    internal class Euq : Scn
+    {
+        internal Eqm M = new Eqm
+        {
+            TbxQuery = new TextBox { Width = 200 },
+            TbxAttr = new TextBox { Width = 120 },
+            CbxAll = new CheckBox { Text = "序号标记", AutoSize = true },
+            TbxPre = new TextBox { Width = 120 },
+            TbxEnd = new TextBox { Width = 120 }
+        };
+
+        internal Euq()
+        {
+            Label L(string t) => new Label { Text = t, AutoSize = true };
+            Folder(M, "提取", L("选择器"), M.TbxQuery, L("属性"), M.TbxAttr, M.CbxAll, L("前缀"), M.TbxPre, L("后缀"), M.TbxEnd);
+            Euu.Q(this, M);
+        }
+    }
+
+    // Screens whose job no code in the project does: empty.
     internal class Eul : Scn { }
-    internal class Euq : Scn { }
     internal class Gul : Scn { }
     internal class Ity : Scn { }
     internal class Jve : Scn { }

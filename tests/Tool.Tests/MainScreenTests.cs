@@ -122,5 +122,46 @@ namespace Tool.Tests
             Assert.Equal(new[] { 20000, 1 }, parts.Select(p => p.Length));
             Assert.Equal(20001, parts.SelectMany(p => p).Distinct().Count());
         }
+
+        /// <summary>Euq run on a folder with one selector and attribute, as a user fills it; false when nothing starts.</summary>
+        private static bool Extract(string dir, string query)
+        {
+            using (var f = new Bfm())
+            {
+                var q = new Euq();
+                f.Controls.Add(q);
+                f.Show();
+                q.M.TbxDir.Text = dir;
+                q.M.TbxQuery.Text = query;
+                q.M.TbxAttr.Text = "href";
+                q.M.TbxPre.Text = "[";
+                q.M.TbxEnd.Text = "]";
+                q.M.BtnSearch.PerformClick();
+                var started = !q.M.BtnSearch.Enabled;
+                Until(() => q.M.BtnSearch.Enabled);
+                return started;
+            }
+        }
+
+        [Fact]
+        public void AttributeExtractionWritesTheWrappedValuesOfTheChosenFilesOnce()
+        {
+            var src = _dir + "site/";
+            Directory.CreateDirectory(src);
+            File.WriteAllText(src + "a.html", "<a href='1.html'>1</a><a href='2.html'>2</a><a>none</a>");
+            File.WriteAllText(src + "b.html", "<p><a href='2.html'>2</a><a href='3.html'>3</a></p>");
+            File.WriteAllText(src + "c.txt", "<a href='4.html'>4</a>");
+            Assert.True(Extract(src, "a"));
+            Assert.Equal(new[] { "[1.html]", "[2.html]", "[3.html]" }, File.ReadAllLines(_dir + "search/result/1.txt").OrderBy(p => p));
+        }
+
+        [Fact]
+        public void AnInvalidSelectorStartsNoExtraction()
+        {
+            Directory.CreateDirectory(_dir + "site");
+            File.WriteAllText(_dir + "site/a.html", "<a href='1.html'>1</a>");
+            Assert.False(Extract(_dir + "site", "a["));
+            Assert.False(Directory.Exists(_dir + "search"));
+        }
     }
 }

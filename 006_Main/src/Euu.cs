@@ -186,7 +186,7 @@ namespace Main
                 }
 
                 // Attributes are separated by '|', like the search's keywords.
-                var attr = m.TbxAttr.Text.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim()).Where(p => p.HasValue()).ToList();
+                var attr = m.TbxAttr.Text.Split('|').Select(p => p.Trim()).Where(p => p.HasValue()).ToList();
                 if (attr.Count == 0)
                 {
                     Oen.Message(self, "请输入属性", 1000);

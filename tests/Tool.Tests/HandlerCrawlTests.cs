@@ -3,10 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using Tool.Common;
 using Tool.DataAccess;
 using Tool.Handler;
@@ -22,8 +18,8 @@ namespace Tool.Tests
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "crawl" + Guid.NewGuid().ToString("N")) + "/";
         private readonly string _d5 = GlobalState.D5;
-        private readonly HttpListener _site = new HttpListener();
-        private readonly ConcurrentDictionary<string, int> _hits = new ConcurrentDictionary<string, int>();
+        private readonly LocalSite _site;
+        private readonly ConcurrentDictionary<string, int> _hits;
         private readonly string _url;
 
         private static readonly Dictionary<string, (string, string)> Files = new Dictionary<string, (string, string)>
@@ -44,45 +40,20 @@ namespace Tool.Tests
             GlobalState.D5 = _dir;
             GlobalState.A19 = true;
             AppConfig.IndexConfig = new SiteSettings();
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            var port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            _url = $"http://127.0.0.1:{port}";
-            _site.Prefixes.Add(_url + "/");
-            _site.Start();
-            Task.Run(Serve);
+            _site = new LocalSite(p => Files.TryGetValue(p, out var f) ? f : ((string, string)?)null);
+            _url = _site.Url;
+            _hits = _site.Hits;
         }
 
         public void Dispose()
         {
-            _site.Close();
+            _site.Dispose();
             GlobalState.D5 = _d5;
             GlobalState.A19 = false;
             GlobalState.G9 = CrawlMode.WholeSite;
             AppConfig.TempSaveDir = "temp";
             AppConfig.Hosts = new List<string>();
             Directory.Delete(_dir, true);
-        }
-
-        private async Task Serve()
-        {
-            while (_site.IsListening)
-            {
-                HttpListenerContext c;
-                try { c = await _site.GetContextAsync(); } catch { return; }
-                var path = c.Request.Url.AbsolutePath;
-                _hits.AddOrUpdate(path, 1, (k, v) => v + 1);
-                if (Files.TryGetValue(path, out var f))
-                {
-                    var b = Encoding.UTF8.GetBytes(f.Item2);
-                    c.Response.ContentType = f.Item1;
-                    c.Response.ContentLength64 = b.Length;
-                    c.Response.OutputStream.Write(b, 0, b.Length);
-                }
-                else c.Response.StatusCode = 404;
-                c.Response.Close();
-            }
         }
 
         private DownloadSession Init(CrawlMode mode, string sub)

@@ -4,10 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using Tool.Common;
 using Tool.DataAccess;
 using Tool.Handler;
@@ -23,38 +19,23 @@ namespace Tool.Tests
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "pipe" + Guid.NewGuid().ToString("N")) + "/";
         private readonly string _d5 = GlobalState.D5;
-        private readonly HttpListener _site = new HttpListener();
-        private readonly ConcurrentDictionary<string, int> _hits = new ConcurrentDictionary<string, int>();
+        private readonly LocalSite _site;
+        private readonly ConcurrentDictionary<string, int> _hits;
         private readonly string _url;
 
         public HandlerPipelineTests()
         {
             Directory.CreateDirectory(_dir);
             GlobalState.D5 = _dir;
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            _url = $"http://127.0.0.1:{((IPEndPoint)l.LocalEndpoint).Port}";
-            l.Stop();
-            _site.Prefixes.Add(_url + "/");
-            _site.Start();
-            Task.Run(async () =>
-            {
-                while (_site.IsListening)
-                {
-                    HttpListenerContext c;
-                    try { c = await _site.GetContextAsync(); } catch { return; }
-                    _hits.AddOrUpdate(c.Request.Url.AbsolutePath, 1, (k, v) => v + 1);
-                    var b = Encoding.UTF8.GetBytes("<html><body><a href=\"/p2.html\">2</a><img src=\"/a.png\"></body></html>");
-                    c.Response.ContentType = "text/html; charset=utf-8";
-                    c.Response.OutputStream.Write(b, 0, b.Length);
-                    c.Response.Close();
-                }
-            });
+            // Every path answers the same page.
+            _site = new LocalSite(p => ("text/html; charset=utf-8", "<html><body><a href=\"/p2.html\">2</a><img src=\"/a.png\"></body></html>"));
+            _url = _site.Url;
+            _hits = _site.Hits;
         }
 
         public void Dispose()
         {
-            _site.Close();
+            _site.Dispose();
             GlobalState.D5 = _d5;
             GlobalState.A19 = false;
             GlobalState.G9 = CrawlMode.WholeSite;

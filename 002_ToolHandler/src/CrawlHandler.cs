@@ -103,10 +103,13 @@ namespace Tool.Handler
             else
             {
                 // On later calls the cache already exists. The new start items are only merged in,
-                // keyed by their ObjectUrl as stored.
+                // keyed the same way as the first load.
                 foreach (var list in lists)
-                    if (!dym.Dls.ContainsKey(list.ObjectUrl))
-                        dym.Dls.Add(list.ObjectUrl, list);
+                {
+                    var key = ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(list.ObjectUrl));
+                    if (!dym.Dls.ContainsKey(key))
+                        dym.Dls.Add(key, list);
+                }
             }
 
             if (dym.Mps == null)
@@ -213,7 +216,7 @@ namespace Tool.Handler
                     .ThenBy(t => t.CreateDate).ToList();
                 // Pending pages whose URL is already in the resource map are preferred, up to 1000
                 // of them. Only if there are none does it take the first 200 of the ordered list.
-                var tempPs = ps.Join(dym.Mps, p => ContentFilter.ApplyThirdFilter(p.ObjectUrl), p => p.Key, (p, q) => p)
+                var tempPs = ps.Join(dym.Mps, p => ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(p.ObjectUrl)), p => p.Key, (p, q) => p)
                     .Distinct().Take(1000).ToList();
                 single = tempPs.Count > 0 ? tempPs : ps.Take(200).ToList();
             }

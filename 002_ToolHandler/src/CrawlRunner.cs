@@ -181,7 +181,7 @@ namespace Tool.Handler
         /// </summary>
         private static string Wsc(string url, Action<ProgressReport> report, int i, out int n, CancelState cts)
         {
-            n = 0;
+            n = i;
             string fp = GlobalState.D5 + AppConfig.TempSaveDir + CmsSettingKeys.Te;
             if (File.Exists(fp))
             {
@@ -224,6 +224,7 @@ namespace Tool.Handler
                     return null;
                 }
                 resCs = x.GetResponseEncodingThenGuess();
+                n = i;
             }
             fp.CreateDirByFilePath();
             File.WriteAllText(fp, resCs, Encoding.UTF8);

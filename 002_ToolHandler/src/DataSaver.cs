@@ -21,14 +21,22 @@ namespace Tool.Handler
             //task.Wait 在一个线程内部等待另外一个线程完成任务,如果给task.Wait()设置时间为0xffffffff与task.Wait()等价
             if (LastTask != null)
             {
-                //持续显示任务状态
-                if (!LastTask.IsCompleted)
+                try
                 {
-                    LastTask.TaskStatus(1000, num => { report.Msg(ChunkMessages.Cu, num); });
-                }
+                    //持续显示任务状态
+                    if (!LastTask.IsCompleted)
+                    {
+                        LastTask.TaskStatus(1000, num => { report.Msg(ChunkMessages.Cu, num); });
+                    }
 
-                //等待之前的任务执行完毕
-                Task.WaitAll(LastTask);
+                    //等待之前的任务执行完毕
+                    Task.WaitAll(LastTask);
+                }
+                finally
+                {
+                    // A failed save is raised once; the next call starts afresh.
+                    LastTask = null;
+                }
             }
 
             if (isAsync)

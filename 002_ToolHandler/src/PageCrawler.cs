@@ -64,10 +64,11 @@ namespace Tool.Handler
             {
                 pn++;
                 string f = string.Format(ConfigKeys.Za, Path, pn);
-                // A cached page file means the page was already crawled, so it is skipped; u keeps
-                // its old value, so the next page falls back to a stored or computed link.
+                // A cached page file means the page was already crawled, so it is skipped; u is
+                // cleared, so the next page falls back to a stored or computed link.
                 if (File.Exists(f))
                 {
+                    u = string.Empty;
                     continue;
                 }
                 if (u.IsWhiteSpace())

@@ -54,9 +54,9 @@ namespace Tool.Handler
                         pointDataModels.Add(pdm);
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
-                    Logger.Log(ErrorMessages2.E, null);
+                    Logger.Log(ErrorMessages2.E, e);
                 }
             }
 

@@ -260,7 +260,7 @@ namespace Tool.Handler
                     }
                     if (AppConfig.IndexConfig.A9 == 4 && obj.ObjectUrl.ToUr().TryParseUri(item.PageHyperLink, out Uri res))
                     {
-                        item.HtmlAttribute.Value = $"{FfHelper.A1()}('{res}');".AddMap(mum);
+                        item.HtmlAttribute.Value = $"{FfHelper.A1()}('{System.Web.HttpUtility.JavaScriptStringEncode(res.ToString())}');".AddMap(mum);
                         if (A19) RwSelf(item.HtmlAttribute);
                         continue;
                     }

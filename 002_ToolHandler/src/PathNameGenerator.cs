@@ -466,10 +466,10 @@ namespace Tool.Handler
 
             if (Cte.IsCancel(rpt)) return;
 
-            // Within each group of equal hashes, every entry takes the first entry's path and
-            // name, so only one copy is written. Records with a blank hash are grouped together as
-            // well.
-            urls.GroupBy(p => new { p.Md5Value }, (p, q) => new { Key = p, list = q.ToList() }).Select(m =>
+            // Within each group of equal hashes among the records named here, every entry takes the
+            // first entry's path and name, so only one copy is written. Records with a blank hash
+            // are grouped together as well.
+            myUrls.GroupBy(p => new { p.Md5Value }, (p, q) => new { Key = p, list = q.ToList() }).Select(m =>
             {
                 if (m.list.Count <= 1) return m.list;
                 for (int i = 1; i < m.list.Count; i++)

@@ -357,8 +357,9 @@ namespace Tool.Handler
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Logger.Log(obj.ObjectUrl, e);
             }
         }
 
@@ -493,8 +494,9 @@ namespace Tool.Handler
                 TryWrite(directoryPath + obj.FileName, content, obj);
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Logger.Log(obj.ObjectUrl, e);
             }
         }
     }

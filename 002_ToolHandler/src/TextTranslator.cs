@@ -207,7 +207,7 @@ namespace Tool.Handler
                     {
                         if (act != null)
                         {
-                            act.Invoke(string.Format(ConfigKeys.Pd, z++, tempA.Count));
+                            act.Invoke(string.Format(ConfigKeys.Pd, z - 1, tempA.Count));
                         }
 
                         c.Add(p);
@@ -218,6 +218,7 @@ namespace Tool.Handler
                 }
 
                 string retryBack = null, retryBack2 = null;
+                z = 1;
 
                 foreach (var p in c)
                 {

@@ -231,10 +231,10 @@ namespace Tool.Parse
                         Logger.Log(item.ObjectUrl, ex);
                     }
                 }
-                if (Dcd.D())
+                if (Dcd.D() && (ft == null || ft.FileType != FileTypeEnum.Image))
                 {
                     response.Content = response.Content.Rcc();
-                    // Keeps RawBytes in step with the rewritten Content, as UTF-8.
+                    // Keeps RawBytes of text in step with the rewritten Content, as UTF-8.
                     response.RawBytes = Encoding.UTF8.GetBytes(response.Content);
                 }
             }

@@ -107,10 +107,6 @@ namespace Tool.Parse
                             {
                                 var cssBgUrl = ObjectExt.Rq(p.Value.ToString());
                                 paths.Add(cssBgUrl);
-                                // Unlike the top-level overload, only the first non-blank Uri term
-                                // of a list is taken. For example, "url(a.png), url(b.png)" inside
-                                // @media yields just a.png.
-                                break;
                             }
                         }
                         // A list-valued declaration is fully handled above, so the single-term

@@ -110,8 +110,7 @@ namespace Tool.Parse
                 return false;
             }
 
-            // PageType 3 marks regex-rule links. PageHyperLinkToUrlReal is always null here, even
-            // when GetToUrl filled toRealUrl.
+            // PageType 3 marks regex-rule links.
             md = new PageItem
             {
                 PageHyperLinkGuid = System.Guid.NewGuid(),
@@ -120,7 +119,7 @@ namespace Tool.Parse
                 PageHyperLink = regValue,
                 PageHyperLinkDeal = link,
                 PageHyperLinkToUrl = toUrl,
-                PageHyperLinkToUrlReal = null,
+                PageHyperLinkToUrlReal = toRealUrl,
                 CreateDate = DateTime.Now,
                 HtmlAttribute = null,
                 PageType = 3
@@ -904,7 +903,7 @@ namespace Tool.Parse
 
                 // Inline declarations are wrapped in one rule under the Cx.Sb class so the sheet
                 // parser accepts them. outCssList keeps the unwrapped values.
-                var mergeCss = "." + Cx.Sb + "{" + string.Join(";", cssTextList) + "}}";
+                var mergeCss = "." + Cx.Sb + "{" + string.Join(";", cssTextList) + "}";
 
                 cssList.Add(mergeCss);
             }

@@ -54,21 +54,21 @@ namespace Tool.Common
         }
 
         /// <summary>
-        /// func runs only on the first call. IrKv is set before func runs and outside the lock, so
-        /// a func that throws is never retried.
+        /// func runs only on the first call, under the lock. IrKv is set before func runs, so a
+        /// func that throws is never retried.
         /// </summary>
         internal static void Create(System.Func<List<Arr>> func)
         {
-            if (IrKv)
-            {
-                return;
-            }
-
-            IrKv = true;
-
-            var l = func();
             lock (Kvs)
             {
+                if (IrKv)
+                {
+                    return;
+                }
+
+                IrKv = true;
+
+                var l = func();
                 Kvs.AddRange(l);
             }
         }

@@ -576,11 +576,11 @@ namespace Tool.Common
             try
             {
                 MD5CryptoServiceProvider md5Serv = new MD5CryptoServiceProvider();
-                FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-
-                byte[] retVal = md5Serv.ComputeHash(fs);
-
-                fs.Close();
+                byte[] retVal;
+                using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    retVal = md5Serv.ComputeHash(fs);
+                }
 
                 // MD5 yields 16 bytes; "x2" turns them into 32 lowercase hex characters.
                 StringBuilder sb = new StringBuilder();

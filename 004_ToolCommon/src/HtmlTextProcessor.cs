@@ -294,7 +294,7 @@ namespace Tool.Common
                         }
                     }
 
-                    model.TranMeta = string.Format(model.TranMeta, model.Tcv);
+                    model.TranMeta = model.TranMeta.Replace("{0}", model.Tcv);
                     text = text.Replace(model.Meta, model.TranMeta);
 
                 }

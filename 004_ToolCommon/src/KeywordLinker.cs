@@ -317,10 +317,10 @@ namespace Tool.Common
             if (dt.Le == ExtractMode.B)
             {
                 // Strips 11 characters from each end, only when the term both starts and ends with
-                // ModelTextCache2.Text092.
+                // ModelTextCache2.Text092 and is long enough for both.
                 if (cx.IsStartsWith(ModelTextCache2.Text092))
                 {
-                    if (cx.IsEndsWith(ModelTextCache2.Text092))
+                    if (cx.IsEndsWith(ModelTextCache2.Text092) && cx.Length >= 22)
                     {
                         cx = cx.Substring(11, cx.Length - 22);
                     }

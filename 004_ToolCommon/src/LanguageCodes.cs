@@ -61,7 +61,7 @@ namespace Tool.Common
                 new LanguageInfo("中文","zh","zh","zh-Hans","zh","ZH","ZH","zh-CN"),
                 new LanguageInfo("英语","en","en","en","en","EN","EN-US","en"),
                 new LanguageInfo("越南语","vi","vie","vi","vi","VI","VI","vi"),
-                new LanguageInfo("印尼语","id","  id","  id","id","ID","ID","id"),
+                new LanguageInfo("印尼语","id","id","id","id","ID","ID","id"),
             };
         }
     }

@@ -10,10 +10,11 @@ namespace Tool.Common
         private static IWebProxy Wpx { get; set; }
 
         /// <summary>
-        /// Wpx is never cleared here, so any early return keeps the proxy set by an earlier call.
+        /// Wpx is cleared first, so any early return leaves no proxy.
         /// </summary>
         internal static void Initialize(SiteSettings r)
         {
+            Wpx = null;
             if (GlobalState.A10 == IntegerValues.EighthValue)
             {
                 if (GlobalState.A15)

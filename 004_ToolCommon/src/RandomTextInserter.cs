@@ -60,8 +60,7 @@ namespace Tool.Common
             MinGap = m.D21;
             MaxGap = m.D22;
             CountMode = m.D23;
-            // Unlike RandomTextInjector, script matches are not protected here.
-            Regs = new List<Regex> { RegexCache.HrefPattern, RegexCache.SrcPattern, RegexCache.TitlePattern, RegexCache.StylePattern };
+            Regs = new List<Regex> { RegexCache.HrefPattern, RegexCache.SrcPattern, RegexCache.TitlePattern, RegexCache.ScriptPattern, RegexCache.StylePattern };
         }
         internal static string Apply(string s)
         {

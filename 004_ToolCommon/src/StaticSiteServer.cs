@@ -15,6 +15,7 @@ namespace Tool.Common
         private static HashSet<int> UsedPorts { get; set; }
         private static HttpListener Listener { get; set; }
         private static Dictionary<string, HostRoute> Dict { get; set; }
+        private static readonly object Obj = new object();
         internal static void Start(string dir, Action<string> at, Action<LaunchInfo> du, int? ep, int dm)
         {
             int port = 1;
@@ -34,11 +35,14 @@ namespace Tool.Common
             Listener.Prefixes.Add(url);
             Action action = () =>
             {
-                if (Dict == null) Dict = new Dictionary<string, HostRoute>(CommonOptions.Sc);
                 var m = new List<KeyValue<Regex, string>>();
                 LoadPageRules(dir, ref m);
                 var uri = url.ToUri();
-                Dict.TryAddDict(uri.Host, new HostRoute { Dir = dir, Ps = m });
+                lock (Obj)
+                {
+                    if (Dict == null) Dict = new Dictionary<string, HostRoute>(CommonOptions.Sc);
+                    Dict.TryAddDict(uri.Host, new HostRoute { Dir = dir, Ps = m });
+                }
                 du?.Invoke(new LaunchInfo { D = dir, U = url, Dm = dm });
                 WebHandlerBase.OpenBrowser(dir, url);
             };
@@ -66,18 +70,23 @@ namespace Tool.Common
         {
             var dc = MimeTypeHelper.GetMimeType();
             var sfe = WebHandlerBase.GetStaticFileExtensions();
-            while (true)
+            var l = Listener;
+            while (l.IsListening)
             {
+                HttpListenerContext context = null;
                 try
                 {
-                    var context = await Listener.GetContextAsync();
+                    context = await l.GetContextAsync();
                     string key = context.Request.Url.Host;
-                    if (Dict.TryGetValue(key, out var m))
+                    HostRoute m;
+                    bool found;
+                    lock (Obj) found = Dict.TryGetValue(key, out m);
+                    if (found)
                     {
                         WebHandlerBase.HandleRequest(context, m.Dir, dc, m.Ps, sfe);
                     }
                 }
-                catch (Exception) { }
+                catch (Exception) { Fail(context); }
             }
         });
     }

@@ -27,12 +27,15 @@ namespace Tool.Common
             {
                 var s = rq.Url.AbsolutePath.TrimStartSlash();
                 string tr = null;
-                foreach (var q in ps)
+                lock (ps)
                 {
-                    if (q.Key.IsMatch(s))
+                    foreach (var q in ps)
                     {
-                        tr = q.Value;
-                        break;
+                        if (q.Key.IsMatch(s))
+                        {
+                            tr = q.Value;
+                            break;
+                        }
                     }
                 }
                 if (tr != null)
@@ -45,6 +48,20 @@ namespace Tool.Common
                 return;
             }
             SendResponse(mts, context, env, sfe, dir);
+        }
+        /// <summary>Ends a request whose handling threw with status 500, or drops it when that is too late.</summary>
+        protected static void Fail(HttpListenerContext context)
+        {
+            if (context == null) return;
+            try
+            {
+                context.Response.StatusCode = 500;
+                context.Response.Close();
+            }
+            catch (Exception)
+            {
+                context.Response.Abort();
+            }
         }
         private static bool IsUnderDir(string dir, string path)
         {
@@ -188,8 +205,11 @@ namespace Tool.Common
                 var ms = ReadRules(ph);
                 if (ms != null)
                 {
-                    pb.Clear();
-                    pb.AddRange(ms);
+                    lock (pb)
+                    {
+                        pb.Clear();
+                        pb.AddRange(ms);
+                    }
                 }
             };
             watcher.EnableRaisingEvents = true;

@@ -64,12 +64,13 @@ namespace Tool.Common
 
                 while (true)
                 {
+                    HttpListenerContext context = null;
                     try
                     {
-                        var context = await listener.GetContextAsync();
+                        context = await listener.GetContextAsync();
                         HandleRequest(context, wb, dc, m, sfe);
                     }
-                    catch (Exception) { }
+                    catch (Exception) { Fail(context); }
                 }
             });
             OpenBrowser(wb, url);

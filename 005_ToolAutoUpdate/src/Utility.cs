@@ -89,18 +89,20 @@ namespace Tool.AutoUpdate
         {
             try
             {
-                var client = new HttpClient();
-                var res = client.GetAsync(url).Result;
-                if (!res.IsSuccessStatusCode)
+                using (var client = new HttpClient())
+                using (var res = client.GetAsync(url).Result)
                 {
-                    return null;
+                    if (!res.IsSuccessStatusCode)
+                    {
+                        return null;
+                    }
+                    var read = res.Content.ReadAsStringAsync().Result;
+                    if (string.IsNullOrWhiteSpace(read))
+                    {
+                        return null;
+                    }
+                    return ReadXml(read);
                 }
-                var read = res.Content.ReadAsStringAsync().Result;
-                if (string.IsNullOrWhiteSpace(read))
-                {
-                    return null;
-                }
-                return ReadXml(read);
             }
             catch (Exception) { return null; }
         }
@@ -189,6 +191,7 @@ namespace Tool.AutoUpdate
         internal static bool DownloadFile(string url, string filename, Action<int> action)
         {
             long already = 0;
+            bool failed = false;
             var bytes = new byte[4 * 1024];
             System.Net.HttpWebResponse respons = null;
             FileStream savedStream = null;
@@ -213,9 +216,11 @@ namespace Tool.AutoUpdate
                             action(rate);
                         }
                     }
+                    // A connection dropped early can end the stream without an error.
+                    failed = total > 0 && already < total;
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { failed = true; }
             finally
             {
                 //减少内存占用
@@ -232,7 +237,7 @@ namespace Tool.AutoUpdate
                 if (respons != null)
                     respons.Dispose();
             }
-            return File.Exists(filename);
+            return !failed && File.Exists(filename);
         }
     }
 }

@@ -280,6 +280,7 @@ namespace Main
 
             bgw.RunWorkerCompleted += (a, b) =>
             {
+                if (b.Error != null) m.TbxMsg.Text = b.Error.Message;
                 m.BtnSearch.Enabled = true;
                 m.BtnSearch.Text = Nz.Kt;
             };

@@ -92,24 +92,23 @@ namespace Main
             // Each call adds another click handler, like FileNext does.
             btn.Click += (s, e) =>
             {
-                var folderBrowserDialog = new Bfbr
+                using (var folderBrowserDialog = new Bfbr
                 {
                     Title = "选择文件夹"
-                };
-                // A missing or nonexistent directory leaves the dialog's default starting folder
-                // in place.
-                if (dir.HasValue() && Directory.Exists(dir))
+                })
                 {
-                    folderBrowserDialog.RootFolder = dir;
+                    // A missing or nonexistent directory leaves the dialog's default starting
+                    // folder in place.
+                    if (dir.HasValue() && Directory.Exists(dir))
+                    {
+                        folderBrowserDialog.RootFolder = dir;
+                    }
+                    if (folderBrowserDialog.ShowDialog() != DialogResult.OK)
+                    {
+                        return;
+                    }
+                    tbx.Text = folderBrowserDialog.SelectedPath;
                 }
-                // On cancel this returns before Dispose, so the dialog is disposed only when OK is
-                // chosen.
-                if (folderBrowserDialog.ShowDialog() != DialogResult.OK)
-                {
-                    return;
-                }
-                tbx.Text = folderBrowserDialog.SelectedPath;
-                folderBrowserDialog.Dispose();
             };
         }
 
@@ -224,7 +223,7 @@ namespace Main
         internal static void NotifyWin(this UserControl uc, string msg, int time = 4000)
         {
             var form = uc.Gp();
-            Oen.NotifyWin(msg, form.Icon, time);
+            Oen.NotifyWin(msg, form?.Icon, time);
         }
         /// <summary>
         /// 系统信息提示（有音乐、弹框）
@@ -235,7 +234,7 @@ namespace Main
         internal static void NotifyWin(string msg, Icon icon = null, int time = 4000)
         {
             // A new tray icon is made on every call and set visible so the balloon can appear. It
-            // is never hidden or disposed here.
+            // is disposed once the balloon closes or is clicked.
             NotifyIcon notifyIcon = new NotifyIcon
             {
                 Icon = icon ?? SystemIcons.Information,
@@ -246,6 +245,8 @@ namespace Main
             };
             // The timeout is in milliseconds. Windows may clamp it, so the balloon can stay a
             // different length of time.
+            notifyIcon.BalloonTipClosed += (s, e) => notifyIcon.Dispose();
+            notifyIcon.BalloonTipClicked += (s, e) => notifyIcon.Dispose();
             notifyIcon.ShowBalloonTip(time);
         }
         private static void Tf(this Bfm form, string msg, int time, Color color)

@@ -22,7 +22,7 @@ internal class Stu
         BackgroundWorker bgw = new() { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
         // Runs the job through Sta.R with a fresh cancel source from Ctr.A. The completion and
         // Cancel handlers read that source through the captured cts variable. The record is
-        // updated even when the job throws, because the exception is logged rather than rethrown.
+        // updated even when the job throws, because the exception is logged and kept as the result.
         bgw.DoWork += (s, e) =>
         {
             BackgroundWorker bw = (BackgroundWorker)s;
@@ -38,6 +38,7 @@ internal class Stu
                 catch (Exception ex)
                 {
                     Logger.Log(Sg.Wb, ex);
+                    e.Result = ex;
                 }
                 // 更新记录
                 Rw.Pl(set);
@@ -56,6 +57,12 @@ internal class Stu
                 if (m.Pgb1 != null) m.Pgb1.Value = 0;
                 if (m.Pgb2 != null) m.Pgb2.Value = 0;
                 if (m.Msg != null) m.Msg.Text = So.Mb;
+                return;
+            }
+            // 失败
+            if (e.Result is Exception)
+            {
+                if (m.Msg != null) m.Msg.Text = Sg.Wb;
                 return;
             }
 
@@ -581,6 +588,7 @@ internal class Stu
         items.Add(ts);
 
         var cms = new ContextMenuStrip();
+        cms.Closed += (s, e) => m.Msg.BeginInvoke(new Action(cms.Dispose));
         cms.Items.AddRange(items.ToArray());
         cms.Show(m.Msg, ps);
     }

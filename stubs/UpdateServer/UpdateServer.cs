@@ -51,6 +51,14 @@ namespace Tool.Tests
                 {
                     body = _zip;
                 }
+                else if (path == "/cut.zip")
+                {
+                    // A connection dropped halfway: the whole length is announced, half is sent.
+                    ctx.Response.ContentLength64 = _zip.Length;
+                    ctx.Response.OutputStream.Write(_zip, 0, _zip.Length / 2);
+                    ctx.Response.Abort();
+                    continue;
+                }
                 ctx.Response.StatusCode = body == null ? 404 : 200;
                 ctx.Response.ContentLength64 = body?.Length ?? 0;
                 if (body != null)

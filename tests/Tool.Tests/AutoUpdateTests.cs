@@ -51,6 +51,7 @@ namespace Tool.Tests
             {
                 Assert.Null(Utility.GetHtml(new ParamModel { Domains = new List<string> { server.Url }, Version = "2.0", Vsn = "std" }));
                 Assert.False(Utility.DownloadFile(server.Url + "none.zip", Path.Combine(Path.GetTempPath(), "none.zip"), null));
+                Assert.False(Utility.DownloadFile(server.Url + "cut.zip", Path.Combine(Path.GetTempPath(), "cut.zip"), null));
             }
         }
 

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using DwrUtility;
 using RestSharp;
 using Tool.Common;
 using Tool.Models;
@@ -62,6 +64,27 @@ namespace Tool.Tests
             calls = 0;
             Assert.Equal("busy", ContentRetryPolicy.ExecuteWithRetry("u", F, () => null).Content);
             Assert.Equal(1, calls);
+        }
+
+        [Fact]
+        public void ProxyFollowsTheSettingsAndGoesWhenTurnedOff()
+        {
+            // The licensed state and the records the proxy check compares; the address prefix is hidden text.
+            GlobalState.A10 = IntegerValues.EighthValue;
+            var recs = new List<ItemRecord> { new ItemRecord { Id = Guid.NewGuid() }, new ItemRecord { Id = Guid.NewGuid() }, new ItemRecord { Id = Guid.NewGuid() }, new ItemRecord { Id = Guid.NewGuid() } };
+            GlobalState.A9 = recs;
+            GlobalState.A8 = new string[7];
+            GlobalState.A8[6] = "0000000" + recs.OrderBy(p => p.Id.ToSqlGui()).ElementAt(3).Id.ToString().Substring(10, 1);
+            AppConfig.C = new SiteSettings { M8 = true };
+            ProxyConfig.Initialize(new SiteSettings { M1 = 1, M2 = "localhost", M3 = 8080 });
+            Assert.NotNull(ProxyConfig.GetProxy(ProxyScope.Lget));
+            Assert.Null(ProxyConfig.GetProxy(ProxyScope.Lpost));
+            ProxyConfig.Initialize(new SiteSettings { M1 = 0, M2 = "localhost", M3 = 8080 });
+            Assert.Null(ProxyConfig.GetProxy(ProxyScope.Lget));
+            GlobalState.A10 = 0;
+            GlobalState.A8 = null;
+            GlobalState.A9 = null;
+            AppConfig.C = new SiteSettings();
         }
 
         [Fact]

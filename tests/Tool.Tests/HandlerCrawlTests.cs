@@ -130,6 +130,15 @@ namespace Tool.Tests
         }
 
         [Fact]
+        public void AFailedBackgroundSaveFailsOnlyTheNextSave()
+        {
+            DataSaver.Save(null, r => { }, true);
+            Assert.ThrowsAny<Exception>(() => DataSaver.Save(new ResultBatch(), r => { }, false));
+            DataSaver.Save(new ResultBatch { A = new List<CrawlItem> { new CrawlItem { ObjectUrl = _url + "/x.html" } } }, r => { }, false);
+            Assert.NotNull(Item("/x.html"));
+        }
+
+        [Fact]
         public void SinglePageTakesOnlyTheFirstLevel()
         {
             foreach (var mode in new[] { CrawlMode.A, CrawlMode.SinglePage })

@@ -104,6 +104,13 @@ namespace Tool.Tests
             var files = _url.GetList<FileResource>();
             Assert.Equal("/d/r.pdf", Name(files, "http://a.com/d/r.pdf"));
             Assert.Matches("^/d/[0-9a-f]{32}\\.pdf$", Name(files, lng));
+
+            // A later copy of an already named picture is named on its own, with one extension.
+            _url.InsertBulk(new List<PictureResource> { Res<PictureResource>("http://a.com/i3/d.png", "p1", TempFileType.Picture, 2) });
+            PathNameGenerator.GenerateAllPathNames(new ReportContext());
+            pics = _url.GetList<PictureResource>();
+            Assert.Equal("/img/a.png", Name(pics, "http://a.com/img/a.png"));
+            Assert.Equal("/i3/d.png", Name(pics, "http://a.com/i3/d.png"));
         }
 
         [Fact]

@@ -77,14 +77,17 @@ namespace Tool.Tests
             var sheets = new Dictionary<string, string>
             {
                 ["http://a.com/css/site.css"] = "@import \"base.css\"; .a { background: url(a.png) }",
-                ["http://a.com/css/base.css"] = "@import \"site.css\"; @font-face { src: url(f.woff) }",
+                ["http://a.com/css/base.css"] = "@import \"site.css\"; @import \"i.png\"; @font-face { src: url(f.woff) }",
             };
+            var png = new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0xFF, 0x00 };
             var fetched = new List<string>();
             var model = new AssetCatalog();
             model.LinkItems.Add(new LinkItem { LinkUrl = "http://a.com/css/site.css", PageUrl = "http://a.com/", LinkType = 1 });
             Chd.Gcl(ref model, (item, rp) =>
             {
                 lock (fetched) fetched.Add(item.ObjectUrl);
+                if (item.ObjectUrl.EndsWith(".png"))
+                    return new RestResponse { StatusCode = HttpStatusCode.OK, ResponseStatus = ResponseStatus.Completed, ContentType = "image/png", Content = "", RawBytes = png };
                 return new RestResponse
                 {
                     StatusCode = HttpStatusCode.OK, ResponseStatus = ResponseStatus.Completed, ContentType = "text/css",
@@ -92,7 +95,10 @@ namespace Tool.Tests
                 };
             }, r => { }, (items, t) => { }, new DownloadSession { Mps = new Dictionary<string, TempFileInfo>(), Ers = new Dictionary<string, HttpErrorInfo>() });
             // base.css imports site.css again: it is not fetched twice.
-            Assert.Equal(new[] { "http://a.com/css/site.css", "http://a.com/css/base.css" }, fetched);
+            Assert.Equal(new[] { "http://a.com/css/site.css", "http://a.com/css/base.css", "http://a.com/css/i.png" }, fetched);
+            // The image is saved as fetched, not as text.
+            var img = model.ScriptUrlItems.Single(p => p.ObjectUrl == "http://a.com/css/i.png");
+            Assert.Equal(png, File.ReadAllBytes(GlobalState.D5 + img.TempFilePath + img.TempFileName));
             Assert.Equal(new[] { "http://a.com/css/a.png" }, model.BodyItems.Select(p => p.BgImgUrl));
             Assert.Equal(new[] { "http://a.com/css/f.woff" }, model.HeaderItems.Select(p => p.FontUrl));
         }

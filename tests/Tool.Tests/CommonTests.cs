@@ -71,10 +71,9 @@ namespace Tool.Tests
         {
             // The licensed state and the records the proxy check compares; the address prefix is hidden text.
             GlobalState.A10 = IntegerValues.EighthValue;
-            var recs = new List<ItemRecord> { new ItemRecord { Id = Guid.NewGuid() }, new ItemRecord { Id = Guid.NewGuid() }, new ItemRecord { Id = Guid.NewGuid() }, new ItemRecord { Id = Guid.NewGuid() } };
+            var recs = Enumerable.Range(0, 4).Select(i => new ItemRecord { Id = Guid.NewGuid() }).OrderBy(p => p.Id.ToSqlGui()).ToList();
             GlobalState.A9 = recs;
-            GlobalState.A8 = new string[7];
-            GlobalState.A8[6] = "0000000" + recs.OrderBy(p => p.Id.ToSqlGui()).ElementAt(3).Id.ToString().Substring(10, 1);
+            GlobalState.A8 = Enumerable.Repeat("0000000" + recs[3].Id.ToString()[10], 7).ToArray();
             AppConfig.C = new SiteSettings { M8 = true };
             ProxyConfig.Initialize(new SiteSettings { M1 = 1, M2 = "localhost", M3 = 8080 });
             Assert.NotNull(ProxyConfig.GetProxy(ProxyScope.Lget));

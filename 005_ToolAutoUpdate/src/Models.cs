@@ -2,19 +2,19 @@ using System.Collections.Generic;
 
 namespace Tool.AutoUpdate
 {
-    internal static class Sts
+    internal static class UpdateTexts
     {
         //临时解压目录: {0}目标目录 {1}Guid
-        internal const string Gm = "{0}temp_{1}";
-        internal const string Ss = "解压失败：{0}";
-        internal const string Nl = "部分文件替换失败，请关闭程序后重试。";
+        internal const string TempDirFormat = "{0}temp_{1}";
+        internal const string ExtractFailedFormat = "解压失败：{0}";
+        internal const string ReplaceFailedMessage = "部分文件替换失败，请关闭程序后重试。";
         //升级程序自身的文件(运行中不能覆盖)
-        internal const string Jc = "Tool.AutoUpdate.dll";
-        internal const string Zv = "Tool.AutoUpdate.exe";
+        internal const string UpdaterDll = "Tool.AutoUpdate.dll";
+        internal const string UpdaterExe = "Tool.AutoUpdate.exe";
         //{0}域名 {1}当前版本 {2}版本类型
-        internal const string Jd = "{0}/upgrade.xml?version={1}&vsn={2}";
-        internal const string Na = "Upgrade";
-        internal const string Tx = "true";
+        internal const string UpgradeUrlFormat = "{0}/upgrade.xml?version={1}&vsn={2}";
+        internal const string UpgradeNode = "Upgrade";
+        internal const string TrueText = "true";
     }
 
     internal class ParamModel

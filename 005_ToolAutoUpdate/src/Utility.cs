@@ -16,7 +16,7 @@ namespace Tool.AutoUpdate
         internal static bool Decompression(string zipPath, string extractPath,out string msg)
         {
             extractPath = Path.GetFullPath(extractPath + Path.DirectorySeparatorChar);
-            var tempDir = Path.GetFullPath(string.Format(Sts.Gm, extractPath, Guid.NewGuid()));
+            var tempDir = Path.GetFullPath(string.Format(UpdateTexts.TempDirFormat, extractPath, Guid.NewGuid()));
             if (!Directory.Exists(tempDir))
             {
                 Directory.CreateDirectory(tempDir);
@@ -27,15 +27,15 @@ namespace Tool.AutoUpdate
             }
             catch (Exception ex)
             {
-                msg = string.Format(Sts.Ss, ex.Message);
+                msg = string.Format(UpdateTexts.ExtractFailedFormat, ex.Message);
                 return false;
             }
             var change = false;
             //哪些不是直接复制的
             var skipFiles = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
                             {
-                                Sts.Jc,
-                                Sts.Zv
+                                UpdateTexts.UpdaterDll,
+                                UpdateTexts.UpdaterExe
                             };
             var files = Directory.GetFiles(tempDir, "*", SearchOption.AllDirectories).ToList();
             foreach (var item in files)
@@ -60,7 +60,7 @@ namespace Tool.AutoUpdate
             Directory.Delete(tempDir, true);
             if (change)
             {
-                msg = Sts.Nl;
+                msg = UpdateTexts.ReplaceFailedMessage;
                 return false;
             }
             msg = null;
@@ -70,12 +70,12 @@ namespace Tool.AutoUpdate
         /// <summary>
         /// 获取服务器升级信息(遍历多个域名)
         /// </summary>
-        internal static Upgrade GetHtml(ParamModel param)
+        internal static Upgrade GetUpgrade(ParamModel param)
         {
-            var lst = param.Domains.Select(p => string.Format(Sts.Jd, p.TrimEnd('\\', '/'), param.Version, param.Vsn)).ToList();
+            var lst = param.Domains.Select(p => string.Format(UpdateTexts.UpgradeUrlFormat, p.TrimEnd('\\', '/'), param.Version, param.Vsn)).ToList();
             foreach (var item in lst)
             {
-                var up = GetHtmlNext(item);
+                var up = GetUpgradeFrom(item);
                 if (up != null)
                     return up;
             }
@@ -85,7 +85,7 @@ namespace Tool.AutoUpdate
         /// <summary>
         /// 获取服务器升级信息
         /// </summary>
-        private static Upgrade GetHtmlNext(string url)
+        private static Upgrade GetUpgradeFrom(string url)
         {
             try
             {
@@ -114,7 +114,7 @@ namespace Tool.AutoUpdate
         {
             var doc = new XmlDocument();
             doc.LoadXml(xml);
-            var data = doc.GetElementsByTagName(Sts.Na);
+            var data = doc.GetElementsByTagName(UpdateTexts.UpgradeNode);
             if (data.Count <= 0)
             {
                 return null;
@@ -128,8 +128,8 @@ namespace Tool.AutoUpdate
                 var value = node.InnerText;
                 list.Add(new KeyValue { Key = key, Value = value });
             }
-            var type = new Upgrade();
-            foreach (var item in type.GetType().GetProperties())
+            var upgrade = new Upgrade();
+            foreach (var item in upgrade.GetType().GetProperties())
             {
                 var pro = item.Name;
                 var val = list.FirstOrDefault(p => string.Equals(pro, p.Key));
@@ -137,19 +137,19 @@ namespace Tool.AutoUpdate
                     continue;
                 if (item.PropertyType == typeof(bool))
                 {
-                    item.SetValue(type, string.Equals(val.Value, Sts.Tx, StringComparison.OrdinalIgnoreCase));
+                    item.SetValue(upgrade, string.Equals(val.Value, UpdateTexts.TrueText, StringComparison.OrdinalIgnoreCase));
                     continue;
                 }
                 if (item.PropertyType == typeof(decimal))
                 {
                     decimal de;
                     decimal.TryParse(val.Value ?? "0", out de);
-                    item.SetValue(type, de);
+                    item.SetValue(upgrade, de);
                     continue;
                 }
-                item.SetValue(type, val.Value);
+                item.SetValue(upgrade, val.Value);
             }
-            return type;
+            return upgrade;
         }
 
         /// <summary>
@@ -161,9 +161,9 @@ namespace Tool.AutoUpdate
             {
                 return null;
             }
-            var get = new MD5CryptoServiceProvider();
+            var md5 = new MD5CryptoServiceProvider();
             var file = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-            var buffer = get.ComputeHash(file);
+            var buffer = md5.ComputeHash(file);
             file.Close();
             var sb = new StringBuilder();
             foreach (var item in buffer)
@@ -193,14 +193,14 @@ namespace Tool.AutoUpdate
             long already = 0;
             bool failed = false;
             var bytes = new byte[4 * 1024];
-            System.Net.HttpWebResponse respons = null;
+            HttpWebResponse response = null;
             FileStream savedStream = null;
             Stream remoteStream = null;
             try
             {
-                respons = (HttpWebResponse)(((HttpWebRequest)System.Net.WebRequest.Create(url)).GetResponse());
-                var total = respons.ContentLength;
-                remoteStream = respons.GetResponseStream();
+                response = (HttpWebResponse)WebRequest.Create(url).GetResponse();
+                var total = response.ContentLength;
+                remoteStream = response.GetResponseStream();
                 savedStream = new FileStream(filename, FileMode.Create);
                 if (remoteStream != null)
                 {
@@ -210,7 +210,7 @@ namespace Tool.AutoUpdate
                         System.Threading.Thread.Sleep(10);
                         already = size + already;
                         savedStream.Write(bytes, 0, size);
-                        var rate = (int)((float)already / (float)total * 100);
+                        var rate = (int)((float)already / total * 100);
                         if (action != null)
                         {
                             action(rate);
@@ -232,10 +232,10 @@ namespace Tool.AutoUpdate
                     remoteStream.Close();
                 if (remoteStream != null)
                     remoteStream.Dispose();
-                if (respons != null)
-                    respons.Close();
-                if (respons != null)
-                    respons.Dispose();
+                if (response != null)
+                    response.Close();
+                if (response != null)
+                    response.Dispose();
             }
             return !failed && File.Exists(filename);
         }

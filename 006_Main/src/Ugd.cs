@@ -29,7 +29,7 @@ namespace Main
             {
                 msg.Text = "检查更新…";
                 var pm = new ParamModel { Domains = Endpoints.GetB3, Version = GetType().Assembly.GetName().Version.ToString(2) };
-                up = await Task.Run(() => Utility.GetHtml(pm));
+                up = await Task.Run(() => Utility.GetUpgrade(pm));
                 // No answer from any server, or no newer version.
                 if (up == null)
                 {

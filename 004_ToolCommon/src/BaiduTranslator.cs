@@ -26,16 +26,16 @@ namespace Tool.Common
         internal int MaxLength { get; set; }
 
 
-        internal BaiduTranslator(string ki,string ru,LanguagePair lge,int ver = 1)
+        internal BaiduTranslator(string appId,string secret,LanguagePair languages,int version = 1)
         {
-            this.AppId = ki;
-            this.Secret = ru;
-            this.FromCode = lge.Fm;
-            this.TargetCode = lge.Tm;
-            // TargetCode and LanguageCode both hold lge.Tm; only FromCode holds the source.
-            this.LanguageCode = lge.Tm;
+            this.AppId = appId;
+            this.Secret = secret;
+            this.FromCode = languages.Fm;
+            this.TargetCode = languages.Tm;
+            // TargetCode and LanguageCode both hold languages.Tm; only FromCode holds the source.
+            this.LanguageCode = languages.Tm;
 
-            this.MaxLength = GetMaxLength(ver);
+            this.MaxLength = GetMaxLength(version);
         }
 
         public string GetLanguageCode()
@@ -52,9 +52,9 @@ namespace Tool.Common
         /// Characters allowed per request: 1 gives 1000, 2 gives 100, 3 gives 10, anything else
         /// 1000.
         /// </summary>
-        private static int GetMaxLength(int ver)
+        private static int GetMaxLength(int version)
         {
-            switch(ver)
+            switch(version)
             {
                 case 1:
                     return 1000;
@@ -89,22 +89,22 @@ namespace Tool.Common
 
             try
             {
-                bool go = Request(text, this.FromCode, this.TargetCode, 1, out result, out msg);
+                bool ok = Request(text, this.FromCode, this.TargetCode, 1, out result, out msg);
 
                 // Only the first outcome is recorded; later results, success or failure, are not
                 // remembered.
                 if (LastResult == null)
                 {
-                    if (!go)
+                    if (!ok)
                     {
                         Msg = msg;
                     }
 
-                    LastResult = go;
+                    LastResult = ok;
                 }
                 
 
-                return go;
+                return ok;
             }
             catch (Exception ex)
             {
@@ -123,20 +123,20 @@ namespace Tool.Common
             string salt = DateTime.Now.Ticks.ToString();
             string sign = (this.AppId + text + salt + this.Secret).ToMd5().ToLower();
 
-            var ks = new RestClient() { UserAgent = null };//删除UA
-            ks.ConfigureWebRequest(req => req.Accept = SettingsCache2.SettingText159);//反正如果返回不是预期的，会判断
+            var client = new RestClient() { UserAgent = null };//删除UA
+            client.ConfigureWebRequest(req => req.Accept = SettingsCache2.SettingText159);//反正如果返回不是预期的，会判断
 
-            var r = new RestRequest(ResourceText.CachedText31, Method.POST);
-            r.AddParameter(ResourceText.CachedText32, text);
-            r.AddParameter(ResourceText.CachedText33, from);
-            r.AddParameter(ResourceText.CachedText34, to);
-            r.AddParameter(ResourceText.CachedText35, this.AppId);
-            r.AddParameter(ResourceText.CachedText36, salt);
-            r.AddParameter(ResourceText.CachedText37, sign);
+            var request = new RestRequest(ResourceText.CachedText31, Method.POST);
+            request.AddParameter(ResourceText.CachedText32, text);
+            request.AddParameter(ResourceText.CachedText33, from);
+            request.AddParameter(ResourceText.CachedText34, to);
+            request.AddParameter(ResourceText.CachedText35, this.AppId);
+            request.AddParameter(ResourceText.CachedText36, salt);
+            request.AddParameter(ResourceText.CachedText37, sign);
 
-            var k = ks.Execute(r);
+            var response = client.Execute(request);
             // A non-success status or blank body fails before any parsing.
-            if (!k.IsSuccessful || k.Content.IsWhiteSpace())
+            if (!response.IsSuccessful || response.Content.IsWhiteSpace())
             {
                 result = text;
                 return Fail(SettingsCache2.SettingText153, out msg);
@@ -144,8 +144,8 @@ namespace Tool.Common
 
             try
             {
-                var jn = k.Content.ToDeserialize<BaiduResponse>();
-                if (jn == null)
+                var data = response.Content.ToDeserialize<BaiduResponse>();
+                if (data == null)
                 {
                     result = text;
                     return Fail(SettingsCache2.SettingText154, out msg);
@@ -153,10 +153,10 @@ namespace Tool.Common
 
                 // 52000 is the success code; any other code fails, except 52001, which is retried
                 // below.
-                if (jn.error_code != 52000)
+                if (data.error_code != 52000)
                 {
                     //52001是服务器临时错误，需要重复请求
-                    if (jn.error_code == 52001)
+                    if (data.error_code == 52001)
                     {
                         // next starts at 1, so 52001 is retried immediately, with no delay, up to
                         // four requests in total before failing.
@@ -168,10 +168,10 @@ namespace Tool.Common
                     }
 
                     result = text;
-                    return Fail(string.Format(SettingsCache2.SettingText155, jn.error_code, jn.error_msg), out msg);
+                    return Fail(string.Format(SettingsCache2.SettingText155, data.error_code, data.error_msg), out msg);
                 }
 
-                if (jn.trans_result == null || jn.trans_result.Count == 0)
+                if (data.trans_result == null || data.trans_result.Count == 0)
                 {
                     result = text;
                     return Fail(SettingsCache2.SettingText156, out msg);
@@ -179,7 +179,7 @@ namespace Tool.Common
 
                 msg = null;
                 // Only the first trans_result entry's dst is returned.
-                result = jn.trans_result[0].dst;
+                result = data.trans_result[0].dst;
                 return true;
             }
 
@@ -195,10 +195,10 @@ namespace Tool.Common
         /// Formats the reason with the service label, logs it with the optional exception, and
         /// always returns false so callers can return it directly.
         /// </summary>
-        private static bool Fail(string a, out string msg, Exception b = null)
+        private static bool Fail(string reason, out string msg, Exception ex = null)
         {
-            msg = string.Format(SettingsCache2.SettingText158, ResourceText.CachedText38, a);
-            Logger.Log(msg, b);
+            msg = string.Format(SettingsCache2.SettingText158, ResourceText.CachedText38, reason);
+            Logger.Log(msg, ex);
             return false;
         }
     }

@@ -24,15 +24,15 @@ namespace Tool.Common
         }
 
         /// <summary>
-        /// o is a language display name; one that is unknown or has no Google code throws here.
+        /// language is a display name; one that is unknown or has no Google code throws here.
         /// </summary>
-        internal GoogleTranslator(string h, string o)
+        internal GoogleTranslator(string apiKey, string language)
         {
-            ApiKey = h;
+            ApiKey = apiKey;
 
             string code;
             string msg;
-            if (!LanguageCodes.TryGetCode(o, TranslatorKind.二, out code, out msg))
+            if (!LanguageCodes.TryGetCode(language, TranslatorKind.二, out code, out msg))
             {
                 throw new Exception(string.Format(CachedStrings.Jk, msg));
             }
@@ -76,23 +76,23 @@ namespace Tool.Common
 
             try
             {
-                List<TextBatchItem> ms = new List<TextBatchItem>() { new TextBatchItem() { Text = text } };
-                bool go = TranslateBatch(ref ms, Target, ApiKey, out msg);
+                List<TextBatchItem> items = new List<TextBatchItem>() { new TextBatchItem() { Text = text } };
+                bool ok = TranslateBatch(ref items, Target, ApiKey, out msg);
 
                 if (LastResult == null)
                 {
-                    if (!go)
+                    if (!ok)
                     {
                         Msg = msg;
                     }
 
-                    LastResult = go;
+                    LastResult = ok;
                 }
 
                 // On failure result is null here, whereas the exception path returns the input
                 // text.
-                result = !go ? null : ms.FirstOrDefault()?.TransText;
-                return go;
+                result = !ok ? null : items.FirstOrDefault()?.TransText;
+                return ok;
             }
             catch (Exception ex)
             {
@@ -109,21 +109,21 @@ namespace Tool.Common
         /// </summary>
         private static bool TranslateBatch(ref List<TextBatchItem> tranTexts, string target, string key, out string msg, int times = 0)
         {
-            string harke = string.Format(CachedStrings.Yl, key);
+            string url = string.Format(CachedStrings.Yl, key);
 
-            var post2 = new GoogleRequest()
+            var body = new GoogleRequest()
             {
                 q = tranTexts.Select(p => p.Text).ToArray(),
                 target = target
             };
 
-            var ks = new RestClient();
-            ks.UserAgent = null;
+            var client = new RestClient();
+            client.UserAgent = null;
 
-            var request = new RestRequest(harke, Method.POST);
+            var request = new RestRequest(url, Method.POST);
             //AddJsonBody已实现Json序列化
-            request.AddJsonBody(post2);
-            var resp = ks.Execute<GoogleResponse>(request);
+            request.AddJsonBody(body);
+            var resp = client.Execute<GoogleResponse>(request);
 
             if (!resp.IsSuccessful || resp.Data == null || resp.Data.data == null || !resp.Data.data.translations.HasRow())
             {
@@ -138,9 +138,9 @@ namespace Tool.Common
                 // a generic message is used.
                 if (resp.Data?.error != null)
                 {
-                    int err = resp.Data.error.code;
-                    string err2 = resp.Data.error.message;
-                    msg = string.Format(TextHolder21.Text, err, err2);
+                    int code = resp.Data.error.code;
+                    string message = resp.Data.error.message;
+                    msg = string.Format(TextHolder21.Text, code, message);
                     return false;
                 }
 
@@ -173,10 +173,10 @@ namespace Tool.Common
             return true;
         }
 
-        private static bool Fail(string a, out string msg, Exception b = null)
+        private static bool Fail(string reason, out string msg, Exception ex = null)
         {
-            msg = string.Format(SettingsCache2.SettingText158, CachedStrings.Xf, a);
-            Logger.Log(msg, b);
+            msg = string.Format(SettingsCache2.SettingText158, CachedStrings.Xf, reason);
+            Logger.Log(msg, ex);
             return false;
         }
     }

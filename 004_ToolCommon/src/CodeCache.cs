@@ -68,8 +68,7 @@ namespace Tool.Common
 
                 IrKv = true;
 
-                var l = func();
-                Kvs.AddRange(l);
+                Kvs.AddRange(func());
             }
         }
     }

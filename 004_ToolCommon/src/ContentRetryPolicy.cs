@@ -7,7 +7,7 @@ namespace Tool.Common
 {
     /// <summary>
     /// Requests a page again while its content contains Marker, waiting between tries. After
-    /// RetryCount marked responses it falls back to nf.
+    /// RetryCount marked responses it falls back to the fallback func.
     /// </summary>
     internal class ContentRetryPolicy
     {
@@ -27,12 +27,10 @@ namespace Tool.Common
             Marker =
                 null;
             // Reset before the checks, so a disabled site keeps no earlier values.
-            var t1 =
-                0;
             RetryCount =
-                t1;
+                0;
             DelayMilliseconds =
-                t1;
+                0;
             if (!GlobalState.A19)
             {
                 return;
@@ -60,58 +58,54 @@ namespace Tool.Common
         ExecuteWithRetry(
         string url,
         System.Func<IRestResponse> func,
-        System.Func<IRestResponse> nf)
+        System.Func<IRestResponse> fallback)
         {
             // The first call always happens, even when the policy is off.
-            var t1 =
+            var response =
                 func.Invoke();
             if (!Enabled)
             {
-                return t1;
+                return response;
             }
 
-            if (!DwrUtility
-                .ObjectExt
+            if (!ObjectExt
                 .IsContains(
-                    t1
+                    response
                     .Content,
                     Marker))
             {
-                return t1;
+                return response;
             }
 
-            int t2 =
+            int tries =
                 0;
-            // A RetryCount of 0 or less means no retry. The log and nf follow straight after the
+            // A RetryCount of 0 or less means no retry. The log and fallback follow straight after the
             // first marked response.
             for (int i = 0; i <
                     RetryCount; i++)
             {
-                t2 =
-                    t2 +
+                tries =
+                    tries +
                         1;
                 // Blocks the calling thread for the whole delay.
-                Task t3 =
-                    Task
-                    .Delay(
-                        DelayMilliseconds);
                 Task
                 .WaitAll(
                     new Task[]
                     {
-                        t3
+                        Task
+                        .Delay(
+                            DelayMilliseconds)
                     });
-                IRestResponse t4 =
+                IRestResponse retried =
                     func
                     .Invoke();
-                if (!DwrUtility
-                    .ObjectExt
+                if (!ObjectExt
                     .IsContains(
-                        t4
+                        retried
                         .Content,
                         Marker))
                 {
-                    return t4;
+                    return retried;
                 }
             }
 
@@ -121,12 +115,12 @@ namespace Tool.Common
                 .Format(
                     CachedStrings
                     .Gd,
-                    t2,
+                    tries,
                     url),
                 null);
 
-            // The response from nf is returned as is, without a marker check.
-            return nf
+            // The response from fallback is returned as is, without a marker check.
+            return fallback
                    .Invoke();
         }
     }

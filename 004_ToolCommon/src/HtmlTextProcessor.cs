@@ -61,36 +61,36 @@ namespace Tool.Common
         /// Text is replaced first and placeholders restored after, so text replacement never
         /// reaches restored script or tag content.
         /// </summary>
-        internal static void ReplaceTexts(ref string html, List<TextItem> texts, List<TagInfo> map, Func<TextItem, string> fi)
+        internal static void ReplaceTexts(ref string html, List<TextItem> texts, List<TagInfo> map, Func<TextItem, string> getText)
         {
             //将文本翻译的替换到Html中
             foreach (TextItem t in texts)
             {
-                html = html.Replace(t.RepText, fi(t));
+                html = html.Replace(t.RepText, getText(t));
             }
 
-            List<TagInfo> ws = new List<TagInfo>();
-            ws.AddRange(map);
-            int dip = 0;
+            List<TagInfo> pending = new List<TagInfo>();
+            pending.AddRange(map);
+            int round = 0;
             // A tag captured by a later pattern can contain an earlier placeholder, which only
             // shows up once the outer one is restored. Ids not yet present wait for the next
             // round; after 20 rounds any still pending stay in the html.
-            while (ws.Count > 0 && dip < 20)
+            while (pending.Count > 0 && round < 20)
             {
-                dip++;
-                List<TagInfo> ws2 = new List<TagInfo>();
-                foreach (TagInfo mp in ws)
+                round++;
+                List<TagInfo> notYetPresent = new List<TagInfo>();
+                foreach (TagInfo tag in pending)
                 {
-                    if (html.IndexOf(mp.Id, StringComparison.OrdinalIgnoreCase) == -1)
+                    if (html.IndexOf(tag.Id, StringComparison.OrdinalIgnoreCase) == -1)
                     {
-                        ws2.Add(mp);
+                        notYetPresent.Add(tag);
                         continue;
                     }
-                    html = html.Replace(mp.Id, mp.Tag);
+                    html = html.Replace(tag.Id, tag.Tag);
                 }
 
-                ws.Clear();
-                ws.AddRange(ws2);
+                pending.Clear();
+                pending.AddRange(notYetPresent);
             }
         }
 
@@ -112,35 +112,35 @@ namespace Tool.Common
         /// <returns></returns>
         private static List<TextItem> Dsp(ref string s)
         {
-            List<TextItem> ls = new List<TextItem>();
+            List<TextItem> texts = new List<TextItem>();
 
-            foreach (Match ms in RegDsp.Matches(s))
+            foreach (Match match in RegDsp.Matches(s))
             {
-                string msv = ms.Value;
+                string value = match.Value;
 
-                Match matc = RegDspt.Match(msv);
+                Match textMatch = RegDspt.Match(value);
 
 
 
-                if (matc.Success && !matc.Value.Trim().IsWhiteSpace())
+                if (textMatch.Success && !textMatch.Value.Trim().IsWhiteSpace())
                 {
                     // RepText keeps the full match for verbatim replacement later. OriginalText
                     // has its line breaks removed and is trimmed of ASCII and full-width spaces.
                     // PreSpace and EndSpace record only ASCII spaces.
-                    string matcv = RegDspRn.Replace(matc.Value,"");//剔除换行符
+                    string text = RegDspRn.Replace(textMatch.Value,"");//剔除换行符
 
-                    ls.Add(new TextItem()
+                    texts.Add(new TextItem()
                     {
-                        RepText = msv,
-                        OriginalText = matcv.Trim(new char[] { ' ', '　' }),
-                        PreSpace = matcv.IsStartsWith(" "),
-                        EndSpace = matcv.IsEndsWith(" ")
+                        RepText = value,
+                        OriginalText = text.Trim(new char[] { ' ', '　' }),
+                        PreSpace = text.IsStartsWith(" "),
+                        EndSpace = text.IsEndsWith(" ")
                     });
                 }
             }
 
             //去掉未翻译的重复项
-            return ls.ToDist((p, q) => p.OriginalText.IsEquals(q.OriginalText)).ToList();
+            return texts.ToDist((p, q) => p.OriginalText.IsEquals(q.OriginalText)).ToList();
         }
 
         /// <summary>
@@ -149,13 +149,13 @@ namespace Tool.Common
         /// <returns></returns>
         private static List<TagInfo> Rt(ref string s)
         {
-            List<TagInfo> tas = new List<TagInfo>();
+            List<TagInfo> tags = new List<TagInfo>();
             // Each pattern runs on the output of the previous one, so later matches can contain
             // earlier placeholders.
-            tas.AddRange(Rtd(ref s, ResourceText.CachedText14));
-            tas.AddRange(Rtd(ref s, ResourceText.CachedText15));
-            tas.AddRange(Rtd(ref s, ResourceText.CachedText16));
-            tas.AddRange(Rtd(ref s, ResourceText.CachedText17));
+            tags.AddRange(Rtd(ref s, ResourceText.CachedText14));
+            tags.AddRange(Rtd(ref s, ResourceText.CachedText15));
+            tags.AddRange(Rtd(ref s, ResourceText.CachedText16));
+            tags.AddRange(Rtd(ref s, ResourceText.CachedText17));
 
 
             //用于记录显示TDK
@@ -165,39 +165,39 @@ namespace Tool.Common
                 Id = ResourceText.CachedText10 + Guid.NewGuid().ToString("N") + ResourceText.CachedText09,
             };
 
-            tas.Add(tag);
+            tags.Add(tag);
             // The whole document is wrapped in one more marker whose Tag is empty, so restoring it
             // simply removes the wrapper.
             s = tag.Id + s + tag.Id;
 
-            return tas;
+            return tags;
         }
 
         private static List<TagInfo> Rtd(ref string s, string t)
         {
             Regex reg = new Regex(t, CommonOptions.Sic);
 
-            var ms = reg.Matches(s);
-            List<string> stes = new List<string>();
-            foreach (Match m in ms)
+            var matches = reg.Matches(s);
+            List<string> values = new List<string>();
+            foreach (Match m in matches)
             {
-                stes.Add(m.Value);
+                values.Add(m.Value);
             }
 
             // Identical matches share one placeholder; each id is a new GUID between the two
             // resource markers.
-            List<TagInfo> ns = stes.Distinct().Select(p => new TagInfo()
+            List<TagInfo> tags = values.Distinct().Select(p => new TagInfo()
             {
                 Tag = p,
                 Id = ResourceText.CachedText10 + Guid.NewGuid().ToString("N") + ResourceText.CachedText09,
             }).ToList();
 
-            foreach (var tl in ns)
+            foreach (var tag in tags)
             {
-                s = s.Replace(tl.Tag, tl.Id);
+                s = s.Replace(tag.Tag, tag.Id);
             }
 
-            return ns;
+            return tags;
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace Tool.Common
             HtmlDocument doc = new HtmlDocument();
             doc.LoadHtml(s);
 
-            List<AttributeReplacement> ds = new List<AttributeReplacement>();
+            List<AttributeReplacement> replacements = new List<AttributeReplacement>();
             rs = new List<AttributeText>();
 
             var nodes = doc.QuerySelectorAll(ResourceText.CachedText18);
@@ -232,18 +232,18 @@ namespace Tool.Common
                             if (attTran != null && !attTran.Value.IsWhiteSpace())
                             {
                                 string meta = node.OuterHtml;
-                                string cv = attTran.Value;
+                                string value = attTran.Value;
                                 attTran.Value = "{0}";
                                 string tranMeta = node.OuterHtml;
-                                ds.Add(new AttributeReplacement()
+                                replacements.Add(new AttributeReplacement()
                                 {
                                     Meta = meta,
-                                    Cv = cv,
+                                    Cv = value,
                                     TranMeta = tranMeta,
                                 });
                                 // Restored so the serialised document still carries the original
                                 // value and Meta matches it.
-                                attTran.Value = cv;
+                                attTran.Value = value;
                             }
 
                         }
@@ -254,43 +254,40 @@ namespace Tool.Common
             }
 
 
-            var atrs1 = Gtv(doc, SettingsCache2.SettingText109, SettingsCache2.SettingText110);
-            rs.AddRange(atrs1.Select(p => new AttributeText() { A = p }));
+            rs.AddRange(Gtv(doc, SettingsCache2.SettingText109, SettingsCache2.SettingText110).Select(p => new AttributeText() { A = p }));
 
 
-            var atrs2 = Gtv(doc, SettingsCache2.SettingText111, SettingsCache2.SettingText112);
-            rs.AddRange(atrs2.Select(p => new AttributeText() { A = p }));
+            rs.AddRange(Gtv(doc, SettingsCache2.SettingText111, SettingsCache2.SettingText112).Select(p => new AttributeText() { A = p }));
 
-            var atrs3 = Gtv(doc, SettingsCache2.SettingText113, SettingsCache2.SettingText114);
-            rs.AddRange(atrs3.Select(p => new AttributeText() { A = p }));
+            rs.AddRange(Gtv(doc, SettingsCache2.SettingText113, SettingsCache2.SettingText114).Select(p => new AttributeText() { A = p }));
 
             // Later Meta lookups depend on the html being in this serialised form.
             s = doc.DocumentNode.OuterHtml;
 
-            return ds;
+            return replacements;
 
 
 
         }
 
-        internal static HtmlDocument ApplyTranslations(string text, List<AttributeReplacement> kd, List<TranslationRow> rows)
+        internal static HtmlDocument ApplyTranslations(string text, List<AttributeReplacement> replacements, List<TranslationRow> rows)
         {
             // Source text to translation; a null source becomes the empty key.
-            var dicts = rows.ToDict(p => p.A ?? "", p => p.B);
+            var translations = rows.ToDict(p => p.A ?? "", p => p.B);
 
-            if (kd.HasRow())
+            if (replacements.HasRow())
             {
-                foreach (var model in kd)
+                foreach (var model in replacements)
                 {
-                    string atr;
+                    string translation;
                     // An existing Tcv is kept; otherwise it is looked up by the original value.
                     // With no match Tcv stays blank and the attribute is written empty.
                     if (model.Tcv.IsWhiteSpace())
                     {
                         //如果是未翻译的，尝试翻译
-                        if (dicts.TryGetValue(model.Cv, out atr))
+                        if (translations.TryGetValue(model.Cv, out translation))
                         {
-                            model.Tcv = atr;
+                            model.Tcv = translation;
                         }
                     }
 
@@ -301,7 +298,7 @@ namespace Tool.Common
             }
 
             //此处是获取译文替换文本
-            return Tc(text, dicts);
+            return Tc(text, translations);
         }
 
         /// <summary>
@@ -312,12 +309,12 @@ namespace Tool.Common
             HtmlDocument doc = text.AsHtmlDocument();
 
             // Values without a translation are left as they are.
-            Func<string, string> fu = txt =>
+            Func<string, string> translate = txt =>
             {
-                string train;
-                if (dict.TryGetValue(txt, out train))
+                string translation;
+                if (dict.TryGetValue(txt, out translation))
                 {
-                    return train;
+                    return translation;
                 }
 
                 return txt;
@@ -325,9 +322,9 @@ namespace Tool.Common
 
             // Same three query and attribute pairs as in ExtractHtmlAttributes, so the values
             // collected there are the ones rewritten here.
-            Stv(ref doc, SettingsCache2.SettingText109, SettingsCache2.SettingText110, fu);
-            Stv(ref doc, SettingsCache2.SettingText111, SettingsCache2.SettingText112, fu);
-            Stv(ref doc, SettingsCache2.SettingText113, SettingsCache2.SettingText114, fu);
+            Stv(ref doc, SettingsCache2.SettingText109, SettingsCache2.SettingText110, translate);
+            Stv(ref doc, SettingsCache2.SettingText111, SettingsCache2.SettingText112, translate);
+            Stv(ref doc, SettingsCache2.SettingText113, SettingsCache2.SettingText114, translate);
 
             return doc;
         }
@@ -340,10 +337,10 @@ namespace Tool.Common
             #region 获取页面的二个路径
             List<string> results = new List<string>();
 
-            var nodes2 = doc.QuerySelectorAll(q);
-            if (nodes2.HasRow())
+            var nodes = doc.QuerySelectorAll(q);
+            if (nodes.HasRow())
             {
-                foreach (var node in nodes2)
+                foreach (var node in nodes)
                 {
                     var attr = node.Attributes[a];
                     // Missing or blank attributes are skipped; duplicate values are kept.
@@ -368,12 +365,12 @@ namespace Tool.Common
         {
             #region 修改二个路径
 
-            var nodes2 = doc.QuerySelectorAll(q);
-            if (!nodes2.HasRow())
+            var nodes = doc.QuerySelectorAll(q);
+            if (!nodes.HasRow())
             {
                 return;
             }
-            foreach (var node in nodes2)
+            foreach (var node in nodes)
             {
                 var attr = node.Attributes[a];
                 if (attr != null && !attr.Value.IsWhiteSpace())

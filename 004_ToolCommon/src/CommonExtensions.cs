@@ -37,47 +37,47 @@ namespace Tool.Common
                 return path;
             }
 
-            var s = Path.GetFileNameWithoutExtension(path);
-            var f = Path.GetDirectoryName(path);
+            var name = Path.GetFileNameWithoutExtension(path);
+            var dir = Path.GetDirectoryName(path);
 
-            bool is1 = false;
+            bool found = false;
             int i = 0;
 
             do
             {
                 i++;
-                var s1 = f.Combine($"{s}{i}{ext}");
-                if (!File.Exists(s1))
+                var candidate = dir.Combine($"{name}{i}{ext}");
+                if (!File.Exists(candidate))
                 {
-                    path = s1;
-                    is1 = true;
+                    path = candidate;
+                    found = true;
                 }
-            } while (!is1);
+            } while (!found);
 
             return path;
         }
 
-        internal static void WaitForTask(this Task tk, Action wt = null)
+        internal static void WaitForTask(this Task task, Action beforeWait = null)
         {
-            if (tk == null)
+            if (task == null)
             {
                 return;
             }
 
-            // A task that has already finished returns at once, and wt is not run.
-            if (tk.IsCanceled || tk.IsCompleted || tk.IsFaulted)
+            // A task that has already finished returns at once, and beforeWait is not run.
+            if (task.IsCanceled || task.IsCompleted || task.IsFaulted)
             {
                 return;
             }
 
-            if (wt != null)
+            if (beforeWait != null)
             {
-                wt();
+                beforeWait();
             }
 
             // A task that faults or is cancelled while waiting surfaces here as an
             // AggregateException.
-            Task.WaitAll(tk);
+            Task.WaitAll(task);
         }
 
         internal static string GetPathAndQuery(this Uri u)
@@ -211,7 +211,7 @@ namespace Tool.Common
 
         internal static string RestoreMappedUrls(this string s)
         {
-            var mum = new List<UrlMapping>();
+            var mappings = new List<UrlMapping>();
 
             // Each branch cuts a fixed number of characters after its prefix test. The counts are
             // not computed from the prefix texts, so changing a text means changing its number
@@ -234,22 +234,22 @@ namespace Tool.Common
             // unchanged because it matches the skip pattern, the prefix gets no such protection.
             if (s.IsStartsWith(ResourceCatalog.Resource047))
             {
-                s = AddMap(ResourceCatalog.Resource047, mum) + s.Substring(2, s.Length - 2);
+                s = AddMap(ResourceCatalog.Resource047, mappings) + s.Substring(2, s.Length - 2);
             }
             else if (s.IsStartsWith(ReportTextCache.ReportText45))
             {
-                s = AddMap(ReportTextCache.ReportText45, mum) + s.Substring(7, s.Length - 7);
+                s = AddMap(ReportTextCache.ReportText45, mappings) + s.Substring(7, s.Length - 7);
             }
             else if (s.IsStartsWith(ReportTextCache.ReportText44))
             {
-                s = AddMap(ReportTextCache.ReportText44, mum) + s.Substring(8, s.Length - 8);
+                s = AddMap(ReportTextCache.ReportText44, mappings) + s.Substring(8, s.Length - 8);
             }
 
             // The replacements run in this order and each is one left-to-right pass, so "///"
             // becomes "//" rather than "/". The scheme placeholder set above is what keeps a
             // leading "//" from being collapsed here.
             s = s.Replace("\\/", "/").Replace(@"\\", "/").Replace("//", "/");
-            return mum.Aggregate(s, (current, item) => current.Replace(item.B, item.A));
+            return mappings.Aggregate(s, (current, item) => current.Replace(item.B, item.A));
         }
 
         internal static List<string> SplitNull(this string s, params char[] sp)
@@ -499,7 +499,7 @@ namespace Tool.Common
                 return true;
             }
 
-            var r1 = new List<string>
+            var patterns = new List<string>
             {
                 SettingsCache2.SettingText056, SettingsCache2.SettingText057, SettingsCache2.SettingText058,
                 SettingsCache2.SettingText059, SettingsCache2.SettingText060
@@ -507,7 +507,7 @@ namespace Tool.Common
 
             // The five texts are joined with '|' into one regex, so any regex syntax inside them
             // is active.
-            Regex reg = new Regex(string.Join("|", r1), CommonOptions.Sic);
+            Regex reg = new Regex(string.Join("|", patterns), CommonOptions.Sic);
             if (reg.IsMatch(u))
             {
                 return false;
@@ -666,9 +666,9 @@ namespace Tool.Common
         /// 添加映射
         /// </summary>
         /// <param name="newUrl"></param>
-        /// <param name="mum"></param>
+        /// <param name="mappings"></param>
         /// <returns></returns>
-        internal static string AddMap(this string newUrl, List<UrlMapping> mum)
+        internal static string AddMap(this string newUrl, List<UrlMapping> mappings)
         {
             // Skip-pattern URLs are returned as they are and are not added to the mapping list.
             if (newUrl.IsSkippedUrl())
@@ -685,7 +685,7 @@ namespace Tool.Common
                     B = string.Format(CatalogStrings.CatalogText44, Guid.NewGuid().ToString("N").ToLower())
                 };
 
-                mum.Add(item);
+                mappings.Add(item);
 
                 return item.B;
             }
@@ -1235,7 +1235,7 @@ namespace Tool.Common
 
                 foreach (var node in nodes)
                 {
-                    bool is1 = true;
+                    bool hasAll = true;
 
                     var sb = new StringBuilder();
                     for (int i = 0; i < m.Attr.Count; i++)
@@ -1245,7 +1245,7 @@ namespace Tool.Common
                         var value = node.Attributes[m.Attr[i]]?.Value;
                         if (value == null)
                         {
-                            is1 = false;
+                            hasAll = false;
                             break;
                         }
 
@@ -1259,7 +1259,7 @@ namespace Tool.Common
                         }
                     }
 
-                    if (is1)
+                    if (hasAll)
                     {
                         list.Add(sb.ToString());
                     }
@@ -1273,7 +1273,7 @@ namespace Tool.Common
             }
         }
 
-        internal static bool IsValidSelector(this string sto)
+        internal static bool IsValidSelector(this string selector)
         {
             try
             {
@@ -1281,7 +1281,7 @@ namespace Tool.Common
                 htmlDoc.LoadHtml("");
                 // An invalid selector throws on an empty document, which is all this check relies
                 // on.
-                htmlDoc.QuerySelectorAll(sto);
+                htmlDoc.QuerySelectorAll(selector);
 
                 return true;
             }
@@ -1372,20 +1372,20 @@ namespace Tool.Common
 
             renders = new List<T>();
 
-            var qr2 = new List<T>();
+            var pending = new List<T>();
 
             // When both caches are empty, every item is returned as-is and renders stays empty.
             if (dym.Mps.Count == 0 && dym.Ers.Count == 0)
             {
-                qr2.AddRange(lists);
+                pending.AddRange(lists);
             }
             else
             {
-                foreach (var l in lists)
+                foreach (var item in lists)
                 {
                     // Both caches are keyed by the filtered href, not the raw ObjectUrl, so
                     // lookups must apply the same filter.
-                    string href = l.ObjectUrl;
+                    string href = item.ObjectUrl;
                     href = ContentFilter.ApplyThirdFilter(href);
 
                     HttpErrorInfo httpModel;
@@ -1396,8 +1396,8 @@ namespace Tool.Common
                     if (dym.Ers.TryGetValue(href, out httpModel) && httpModel != null &&
                         AllowList.IsAllowed(httpModel.HttpStatusCode))
                     {
-                        l.HttpStatusCode = httpModel.HttpStatusCode;
-                        l.IsDown = true;
+                        item.HttpStatusCode = httpModel.HttpStatusCode;
+                        item.IsDown = true;
 
                         continue;
                     }
@@ -1406,27 +1406,27 @@ namespace Tool.Common
                     // moves it to renders. Anything not found is returned for download.
                     if (dym.Mps.TryGetValue(href, out model) && model != null)
                     {
-                        l.HttpStatusCode = 200;
-                        l.IsDown = true;
+                        item.HttpStatusCode = 200;
+                        item.IsDown = true;
 
-                        l.TempFilePath = model.TempPathName;
-                        l.TempFileName = model.TempFileName;
-                        l.ContentType = model.ContentType;
-                        l.FileExtensionName = model.FileExtensionName;
-                        l.FileCustomType = model.FileCustomType;
-                        l.ResUrl = model.ResUrl;
-                        l.FileHeaderName = model.FileHeaderName;
+                        item.TempFilePath = model.TempPathName;
+                        item.TempFileName = model.TempFileName;
+                        item.ContentType = model.ContentType;
+                        item.FileExtensionName = model.FileExtensionName;
+                        item.FileCustomType = model.FileCustomType;
+                        item.ResUrl = model.ResUrl;
+                        item.FileHeaderName = model.FileHeaderName;
 
-                        renders.Add(l);
+                        renders.Add(item);
                     }
                     else
                     {
-                        qr2.Add(l);
+                        pending.Add(item);
                     }
                 }
             }
 
-            return qr2;
+            return pending;
         }
 
         internal static string RepeatDots(this int i)
@@ -1521,7 +1521,7 @@ namespace Tool.Common
         {
             // ResUrl takes precedence over ObjectUrl when naming the file. Both results are
             // URL-decoded.
-            var hrf = item.ResUrl ?? item.ObjectUrl;
+            var href = item.ResUrl ?? item.ObjectUrl;
 
             // Items of custom type 3 requested under Ga are stored under Ja instead.
             if (typeEnum == TempFileType.Ga)
@@ -1532,7 +1532,7 @@ namespace Tool.Common
                 }
             }
 
-            SaveLocation.Gpnbu(hrf, out string fileName, out string fileName2, defaultName, typeEnum,
+            SaveLocation.Gpnbu(href, out string fileName, out string fileName2, defaultName, typeEnum,
                 item.FileHeaderName, fe);
 
             item.FilePath = HttpUtility.UrlDecode(fileName);
@@ -1551,13 +1551,13 @@ namespace Tool.Common
                 return "";
             }
 
-            var yaUri = url.ToUr();
-            if (yaUri == null)
+            var uri = url.ToUr();
+            if (uri == null)
             {
                 return "";
             }
 
-            string path = yaUri.AbsolutePath;
+            string path = uri.AbsolutePath;
 
             try
             {

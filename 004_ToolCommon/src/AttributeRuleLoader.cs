@@ -52,7 +52,7 @@ namespace Tool.Common
                                 p.D
                         };
 
-                    // Rpe is filled only when both E and F have text. Each pipe-separated part of
+                    // ReplacePairs is filled only when both E and F have text. Each pipe-separated part of
                     // F is paired with E, so E "x" and F "a|b" give (x,a) and (x,b).
                     if (!(string.IsNullOrEmpty(p.E) ||
                         string.IsNullOrEmpty(p.F)))

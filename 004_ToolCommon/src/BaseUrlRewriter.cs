@@ -80,7 +80,7 @@ namespace Tool.Common
                 }
             }
 
-            string t1 =
+            string link =
                 string.Format(
                     CatalogStrings.CatalogText28,
                     BaseUrl,
@@ -91,7 +91,7 @@ namespace Tool.Common
                        CatalogStrings.CatalogText27,
                        string.Format(
                            CatalogStrings.CatalogText30,
-                           t1));
+                           link));
         }
     }
 }

@@ -16,18 +16,18 @@ namespace Tool.Common
         internal static int Total = 27;
         internal static Dictionary<int, CancellationTokenSource> ActiveTokens { get; set; } = new Dictionary<int, CancellationTokenSource>();
         /// <summary>
-        /// Reuses slot npi while it is still registered; otherwise claims the lowest free slot
+        /// Reuses the given slot while it is still registered; otherwise claims the lowest free slot
         /// below Total, or returns -1 with ts null when all are taken.
         /// </summary>
-        internal static int Get(int npi, out CancellationTokenSource ts)
+        internal static int Get(int slot, out CancellationTokenSource ts)
         {
             lock (ActiveTokens)
             {
-                if (npi > -1)
+                if (slot > -1)
                 {
-                    if (ActiveTokens.TryGetValue(npi, out ts))
+                    if (ActiveTokens.TryGetValue(slot, out ts))
                     {
-                        return npi;
+                        return slot;
                     }
                 }
                 int idx = -1;
@@ -69,13 +69,13 @@ namespace Tool.Common
             lock (ActiveTokens)
             {
                 // Every token is cancelled before any listener is told, then all slots are freed.
-                foreach (KeyValuePair<int, CancellationTokenSource> dc in ActiveTokens)
+                foreach (KeyValuePair<int, CancellationTokenSource> pair in ActiveTokens)
                 {
-                    dc.Value.Cancel();
+                    pair.Value.Cancel();
                 }
-                foreach (KeyValuePair<int, CancellationTokenSource> dc in ActiveTokens)
+                foreach (KeyValuePair<int, CancellationTokenSource> pair in ActiveTokens)
                 {
-                    SetValue?.Invoke(new DownloadProgress(dc.Key));
+                    SetValue?.Invoke(new DownloadProgress(pair.Key));
                 }
                 ActiveTokens.Clear();
             }

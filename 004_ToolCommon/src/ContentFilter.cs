@@ -43,9 +43,9 @@ namespace Tool.Common
             }
             // K2 of 1 strips FirstPattern matches; 2 strips them and also lets ChooseReplacement
             // return its second argument.
-            bool k1 = md.K2 == 1;
+            bool stripOnly = md.K2 == 1;
             UseReplacement = md.K2 == 2;
-            if (k1 || UseReplacement)
+            if (stripOnly || UseReplacement)
             {
                 FirstPattern = new Regex(CatalogStrings.CatalogText19, CommonOptions.Sic);
             }
@@ -60,7 +60,7 @@ namespace Tool.Common
             }
             else
             {
-                if (k1 || UseReplacement)
+                if (stripOnly || UseReplacement)
                 {
                     ThirdPattern = new Regex(CatalogStrings.CatalogText24, CommonOptions.Sic);
                 }
@@ -69,32 +69,32 @@ namespace Tool.Common
             BlockRemovalEnabled = md.K6;
         }
         /// <summary>
-        /// du gets the unmodified input when a pattern is set, otherwise null.
+        /// realUrl gets the unmodified input when a pattern is set, otherwise null.
         /// </summary>
-        internal static string StripFirst(string u, out string du)
+        internal static string StripFirst(string url, out string realUrl)
         {
             if (FirstPattern == null)
             {
-                du = null;
-                return u;
+                realUrl = null;
+                return url;
             }
-            du = u;
-            return FirstPattern.Replace(u, "");
+            realUrl = url;
+            return FirstPattern.Replace(url, "");
         }
         /// <summary>
-        /// Returns ut only when K2 was 2 and ut is not null.
+        /// Returns realUrl only when K2 was 2 and realUrl is not null.
         /// </summary>
-        internal static string ChooseReplacement(string u, string ut)
+        internal static string ChooseReplacement(string url, string realUrl)
         {
-            if (ut == null)
+            if (realUrl == null)
             {
-                return u;
+                return url;
             }
             if (!UseReplacement)
             {
-                return u;
+                return url;
             }
-            return ut;
+            return realUrl;
         }
         internal static string ApplySecondFilter(string u)
         {

@@ -34,22 +34,22 @@ namespace Tool.Common
             {
                 return;
             }
-            IList<HtmlNode> arg4s = doc.QuerySelectorAll(CachedStrings.Tq);
-            if (!arg4s.HasRow())
+            IList<HtmlNode> nodes = doc.QuerySelectorAll(CachedStrings.Tq);
+            if (!nodes.HasRow())
             {
                 return;
             }
             // A node is removed only when its CachedStrings.Ms attribute matches Sm and its Yz
             // attribute matches We by IsEqual; nodes missing either attribute stay.
-            foreach (HtmlNode hn in arg4s)
+            foreach (HtmlNode node in nodes)
             {
-                HtmlAttribute wqk;
-                if ((wqk = hn.Attributes[CachedStrings.Ms]) != null && wqk.Value.IsEqual(CachedStrings.Sm))
+                HtmlAttribute first;
+                if ((first = node.Attributes[CachedStrings.Ms]) != null && first.Value.IsEqual(CachedStrings.Sm))
                 {
-                    HtmlAttribute xqk;
-                    if ((xqk = hn.Attributes[CachedStrings.Yz]) != null && xqk.Value.IsEqual(CachedStrings.We))
+                    HtmlAttribute second;
+                    if ((second = node.Attributes[CachedStrings.Yz]) != null && second.Value.IsEqual(CachedStrings.We))
                     {
-                        hn.Remove();
+                        node.Remove();
                     }
                 }
             }

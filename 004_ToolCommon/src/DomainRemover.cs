@@ -15,7 +15,7 @@ namespace Tool.Common
         /// Dm is rebuilt from scratch. With A19 off, or when no domains are found, Dm stays null
         /// and RemoveDomains returns the text unchanged.
         /// </summary>
-        internal static void LoadDomains(SiteSettings md, List<string> us)
+        internal static void LoadDomains(SiteSettings md, List<string> urls)
         {
             Dm = null;
 
@@ -24,29 +24,29 @@ namespace Tool.Common
                 return;
             }
 
-            List<string> z = new List<string>();
+            List<string> domains = new List<string>();
 
             if (md.P1)
             {
-                List<string> l1 = us.Select(p =>
+                List<string> l1 = urls.Select(p =>
                 {
                     if (p.IsWhiteSpace())
                     {
                         return null;
                     }
 
-                    Uri a = p.ToUri();
-                    if (a == null)
+                    Uri uri = p.ToUri();
+                    if (uri == null)
                     {
                         return null;
                     }
-                    if (a.IsDefaultPort)
+                    if (uri.IsDefaultPort)
                     {
-                        return a.Host;
+                        return uri.Host;
                     }
-                    return $@"{a.Host}:{a.Port}";
+                    return $@"{uri.Host}:{uri.Port}";
                 }).Where(p => !p.IsWhiteSpace()).Distinct(CommonOptions.Sc).ToList();
-                z.AddRange(l1);
+                domains.AddRange(l1);
             }
 
             if (!md.P2.IsWhiteSpace())
@@ -54,15 +54,15 @@ namespace Tool.Common
                 // P2 holds one domain per line. Blank lines and surrounding spaces are dropped.
                 List<string> l2 = md.P2.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim())
                     .Where(p => !p.IsWhiteSpace()).ToList();
-                z.AddRange(l2);
+                domains.AddRange(l2);
             }
 
-            if (z.Count == 0)
+            if (domains.Count == 0)
             {
                 return;
             }
 
-            Dm = Tl(z);
+            Dm = Tl(domains);
         }
 
         internal static void AddCachedDomains(SiteSettings md)
@@ -76,19 +76,19 @@ namespace Tool.Common
             {
                 // Hosts from Bduz.Gh are merged in only when P1 is on. The merged list is
                 // deduplicated and re-sorted.
-                HashSet<string> ls = Bduz.Gh();
-                if (ls.Count > 0)
+                HashSet<string> cached = Bduz.Gh();
+                if (cached.Count > 0)
                 {
                     if (Dm.HasRow())
                     {
                         List<string> l = new List<string>();
                         l.AddRange(Dm);
-                        l.AddRange(ls);
+                        l.AddRange(cached);
                         Dm = Tl(l);
                     }
                     else
                     {
-                        Dm = Tl(ls.ToList());
+                        Dm = Tl(cached.ToList());
                     }
                 }
             }

@@ -90,22 +90,22 @@ namespace Tool.Common
                 return;
             }
 
-            foreach (var temp in Attributes)
+            foreach (var attribute in Attributes)
             {
-                foreach (var n in nodes)
+                foreach (var node in nodes)
                 {
                     // Existing attributes are never overwritten, only missing ones are added. A
                     // second run therefore adds nothing.
-                    if (n
+                    if (node
                         .Attributes[
-                            temp.Key] ==
+                            attribute.Key] ==
                                 null)
                     {
-                        n
+                        node
                         .Attributes
                         .Add(
-                            temp.Key,
-                            temp.Value);
+                            attribute.Key,
+                            attribute.Value);
                     }
                 }
             }

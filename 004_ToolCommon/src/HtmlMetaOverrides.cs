@@ -16,7 +16,7 @@ namespace Tool.Common
         private static string D { get; set; }
 
         /// <summary>
-        /// State is reset first, so a URL with no matching row leaves O false and ApplyOverrides
+        /// State is reset first, so a URL with no matching row leaves Enabled false and ApplyOverrides
         /// returns its input unchanged.
         /// </summary>
         internal static void LoadOverrides(SiteSettings m, string url)
@@ -31,29 +31,29 @@ namespace Tool.Common
                 return;
             }
 
-            bool ed;
-            MetaRow tm = ConfigValidator.Gtm(m, url, out ed);
-            if (tm == null)
+            bool found;
+            MetaRow row = ConfigValidator.Gtm(m, url, out found);
+            if (row == null)
             {
                 return;
             }
 
             // A row whose three fields are all null counts as no override. Fields that fail
-            // HasValue below stay null, yet O is still set.
-            if (tm.T == null && tm.K == null && tm.D == null)
+            // HasValue below stay null, yet Enabled is still set.
+            if (row.T == null && row.K == null && row.D == null)
             {
                 return;
             }
 
             // When E27 is set, the stored value is the ToUnicodeEscaped form, not the raw text.
-            if (tm.T.HasValue())
-                T = m.E27 ? CommonExtensions.ToUnicodeEscaped(tm.T) : tm.T;
+            if (row.T.HasValue())
+                T = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.T) : row.T;
 
-            if (tm.K.HasValue())
-                K = m.E27 ? CommonExtensions.ToUnicodeEscaped(tm.K) : tm.K;
+            if (row.K.HasValue())
+                K = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.K) : row.K;
 
-            if (tm.D.HasValue())
-                D = m.E27 ? CommonExtensions.ToUnicodeEscaped(tm.D) : tm.D;
+            if (row.D.HasValue())
+                D = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.D) : row.D;
 
             O = true;
         }
@@ -83,15 +83,15 @@ namespace Tool.Common
         private static int R = 1;
 
         /// <summary>
-        /// Each block needs exactly G (7) fields: Dm, T, K, D, U, Hd, Bd. A bad block adds a
+        /// Each block needs exactly BlockSize (7) fields: Dm, T, K, D, U, Hd, Bd. A bad block adds a
         /// 1-based numbered message and is skipped. A row with a rejected URL is still kept, with
         /// the URL as entered.
         /// </summary>
         internal static List<MetaRow> ParseRows(string s, out List<string> msgs)
         {
-            LineBlockSplitter o = new LineBlockSplitter(G, R);
-            List<string[]> z = o.SplitBlocks(s, out msgs);
-            if (!z.HasRow())
+            LineBlockSplitter splitter = new LineBlockSplitter(G, R);
+            List<string[]> blocks = splitter.SplitBlocks(s, out msgs);
+            if (!blocks.HasRow())
             {
                 // When nothing splits out, the splitter's messages are dropped along with the
                 // result.
@@ -102,25 +102,25 @@ namespace Tool.Common
             List<MetaRow> rs = new List<MetaRow>();
 
             int n = 0;
-            foreach (string[] strings in z)
+            foreach (string[] fields in blocks)
             {
                 n++;
 
-                if (strings.Length != G)
+                if (fields.Length != G)
                 {
                     string msg = string.Format(SettingsCache2.SettingText079, n);
                     msgs.Add(msg);
                     continue;
                 }
 
-                if (strings[0].IsWhiteSpace())
+                if (fields[0].IsWhiteSpace())
                 {
                     string msg = string.Format(SettingsCache2.SettingText080, n);
                     msgs.Add(msg);
                     continue;
                 }
 
-                string u = strings[4];
+                string u = fields[4];
                 if (u.HasValue())
                 {
                     if (!u.IsHttpUrl())
@@ -128,8 +128,8 @@ namespace Tool.Common
                         string msg = string.Format(SettingsCache2.SettingText086, n);
                         msgs.Add(msg);
                     }
-                    else if (u.IsUrl(out string u1))
-                        u = u1;
+                    else if (u.IsUrl(out string normalized))
+                        u = normalized;
                     else
                     {
                         string msg = string.Format(SettingsCache2.SettingText087, n);
@@ -137,18 +137,18 @@ namespace Tool.Common
                     }
                 }
 
-                MetaRow tm = new MetaRow
+                MetaRow row = new MetaRow
                 {
-                    Dm = strings[0],
-                    T = strings[1],
-                    K = strings[2],
-                    D = strings[3],
+                    Dm = fields[0],
+                    T = fields[1],
+                    K = fields[2],
+                    D = fields[3],
                     U = u,
-                    Hd = strings[5],
-                    Bd = strings[6]
+                    Hd = fields[5],
+                    Bd = fields[6]
                 };
 
-                rs.Add(tm);
+                rs.Add(row);
             }
 
             // Returns null rather than an empty list when every block was rejected.
@@ -160,10 +160,10 @@ namespace Tool.Common
             if (rs == null)
                 return null;
 
-            LineBlockSplitter o = new LineBlockSplitter(G, R);
+            LineBlockSplitter splitter = new LineBlockSplitter(G, R);
             // The field order must match the indexes read in ParseRows, so saved rows parse back
             // the same.
-            return o.JoinBlocks(rs.Select(p => new[] { p.Dm, p.T, p.K, p.D, p.U, p.Hd, p.Bd }).ToList());
+            return splitter.JoinBlocks(rs.Select(p => new[] { p.Dm, p.T, p.K, p.D, p.U, p.Hd, p.Bd }).ToList());
         }
     }
 }

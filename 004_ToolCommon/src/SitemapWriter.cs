@@ -95,13 +95,13 @@ namespace Tool.Common
                 if (Settings !=
                     null)
                 {
-                    string t1 =
+                    string domainUrl =
                         gvUrl.U.AddEndSlash('/');
-                    string t5 =
+                    string sitemapLine =
                         string.Format(SettingsCache2.SettingText102,
-                            t1);
+                            domainUrl);
                     list.Add(
-                        t5);
+                        sitemapLine);
                 }
 
                 ReportText =
@@ -117,15 +117,15 @@ namespace Tool.Common
                 {
                     // Without m.S5, null goes into the format, and string.Format renders it as
                     // empty text.
-                    string t6 =
+                    string domainUrl =
                         ObjectExt.HasValue(m.S5)
                             ? m.S5.AddEndSlash('/')
                             : null;
-                    string t9 =
+                    string sitemapLine =
                         string.Format(SettingsCache2.SettingText102,
-                            t6);
+                            domainUrl);
                     list.Add(
-                        t9);
+                        sitemapLine);
                 }
 
                 ReportText =
@@ -173,7 +173,7 @@ namespace Tool.Common
             List<IDownloadable> rs,
             string dir,
             int num,
-            string dm)
+            string domain)
         {
             if (rs.Count ==
                 0)
@@ -183,68 +183,68 @@ namespace Tool.Common
 
             // Only entries whose file exists on disk are listed, so pages that were never saved do
             // not appear.
-            var srs1 =
+            var saved =
                 rs
                 .Where(t => File.Exists(string.Format(CatalogStrings.CatalogText13,
                     dir,
                     t.FilePath,
                     t.FileName)))
                 .ToList();
-            if (srs1.Count ==
+            if (saved.Count ==
                 0)
             {
                 return;
             }
 
             // Every entry and the index carry this one date, today.
-            string t1 =
+            string date =
                 DateTime.Today.ToString(CatalogStrings.CatalogText03);
-            if (srs1.Count <=
+            if (saved.Count <=
                 num)
             {
-                string p1 =
+                string path =
                     string.Format(CatalogStrings.CatalogText04,
                         dir);
-                WriteUrlSet(srs1,
-                    t1,
-                    p1,
-                    dm);
+                WriteUrlSet(saved,
+                    date,
+                    path,
+                    domain);
             }
             else
             {
-                List<string> t2 =
+                List<string> names =
                     new List<string>();
-                int t3 =
+                int number =
                     1;
                 // Each batch that ForBatch passes gets the next number, starting at 1. Its name is
                 // kept for the index.
-                srs1.ForBatch(num,
+                saved.ForBatch(num,
                     items =>
                     {
-                        string t4 =
+                        string name =
                             string.Format(CatalogStrings.CatalogText05,
-                                t3);
-                        string p1 =
+                                number);
+                        string path =
                             string.Format(CatalogStrings.CatalogText06,
                                 dir,
-                                t4);
+                                name);
                         WriteUrlSet(items,
-                            t1,
-                            p1,
-                            dm);
-                        t2.Add(t4);
-                        t3 =
-                            t3 + 1;
+                            date,
+                            path,
+                            domain);
+                        names.Add(name);
+                        number =
+                            number + 1;
                     });
                 // The index takes the same path a single sitemap would use, so there is one entry
                 // point either way.
-                string t46 =
+                string indexPath =
                     string.Format(CatalogStrings.CatalogText04,
                         dir);
-                WriteIndex(t2,
-                    t1,
-                    t46,
-                    dm);
+                WriteIndex(names,
+                    date,
+                    indexPath,
+                    domain);
             }
         }
 
@@ -254,9 +254,9 @@ namespace Tool.Common
         /// </summary>
         private static void WriteUrlSet(
             List<IDownloadable> list,
-            string dt,
-            string ph,
-            string dm)
+            string date,
+            string path,
+            string domain)
         {
             StringBuilder sb =
                 new StringBuilder();
@@ -264,19 +264,19 @@ namespace Tool.Common
                 CatalogStrings.CatalogText07);
             sb.AppendLine(
                 CatalogStrings.CatalogText08);
-            foreach (var t1 in list)
+            foreach (var item in list)
             {
                 sb.AppendLine(
                     string.Format(CatalogStrings.CatalogText16,
-                        dm,
-                        t1.FilePath,
-                        t1.FileName,
-                        dt));
+                        domain,
+                        item.FilePath,
+                        item.FileName,
+                        date));
             }
 
             sb.AppendLine(
                 CatalogStrings.CatalogText09);
-            File.WriteAllText(ph,
+            File.WriteAllText(path,
                 sb.ToString(),
                 new UTF8Encoding(true));
         }
@@ -286,9 +286,9 @@ namespace Tool.Common
         /// </summary>
         private static void WriteIndex(
             List<string> list,
-            string dt,
-            string ph,
-            string dm)
+            string date,
+            string path,
+            string domain)
         {
             StringBuilder sb =
                 new StringBuilder();
@@ -296,18 +296,18 @@ namespace Tool.Common
                 CatalogStrings.CatalogText07);
             sb.AppendLine(
                 CatalogStrings.CatalogText10);
-            foreach (var t1 in list)
+            foreach (var name in list)
             {
                 sb.AppendLine(
                     string.Format(CatalogStrings.CatalogText17,
-                        dm,
-                        t1,
-                        dt));
+                        domain,
+                        name,
+                        date));
             }
 
             sb.AppendLine(
                 CatalogStrings.CatalogText11);
-            File.WriteAllText(ph,
+            File.WriteAllText(path,
                 sb.ToString(),
                 new UTF8Encoding(true));
         }

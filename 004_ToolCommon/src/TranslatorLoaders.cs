@@ -93,8 +93,8 @@ namespace Tool.Common
                 return;
             }
 
-            LanguagePair ftm = new LanguagePair { Fm = from, Tm = to };
-            Bd = new BaiduTranslator(md.H1, md.H2, ftm, md.H3);
+            LanguagePair languages = new LanguagePair { Fm = from, Tm = to };
+            Bd = new BaiduTranslator(md.H1, md.H2, languages, md.H3);
             M = true;
         }
 

@@ -54,7 +54,7 @@ namespace Tool.Common
         }
 
         /// <summary>
-        /// func runs only on the first call, under the lock. IrKv is set before func runs, so a
+        /// func runs only on the first call, under the lock. IsCreated is set before func runs, so a
         /// func that throws is never retried.
         /// </summary>
         internal static void Create(System.Func<List<Arr>> func)

@@ -12,7 +12,7 @@ namespace Tool.Common
         private static List<string> Dm { get; set; }
 
         /// <summary>
-        /// Dm is rebuilt from scratch. With A19 off, or when no domains are found, Dm stays null
+        /// Domains is rebuilt from scratch. With A19 off, or when no domains are found, Domains stays null
         /// and RemoveDomains returns the text unchanged.
         /// </summary>
         internal static void LoadDomains(SiteSettings md, List<string> urls)

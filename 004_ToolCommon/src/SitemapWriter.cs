@@ -87,7 +87,7 @@ namespace Tool.Common
                     m.S3.Trim());
             }
 
-            // On this branch ReportText is set even when the list is empty. string.Join then gives
+            // On this branch RobotsText is set even when the list is empty. string.Join then gives
             // "" rather than null, so Export still writes the file.
             if (hasGvUrl)
             {

@@ -9,7 +9,7 @@ namespace Tool.Common
         private static GoogleTranslator G { get; set; }
 
         /// <summary>
-        /// Every early return leaves M false and G null. Get therefore returns null unless A19,
+        /// Every early return leaves IsLoaded false and Translator null. Get therefore returns null unless A19,
         /// mode 15, H6 and a non-blank H7 all hold.
         /// </summary>
         internal static void Load(SiteSettings md)
@@ -57,7 +57,7 @@ namespace Tool.Common
         private static BaiduTranslator Bd { get; set; }
 
         /// <summary>
-        /// Bd is built only when H1 and H2 are set and both languages are found. In every other
+        /// Translator is built only when H1 and H2 are set and both languages are found. In every other
         /// case Get returns null.
         /// </summary>
         internal static void Load(SiteSettings md)

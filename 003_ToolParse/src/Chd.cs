@@ -23,8 +23,8 @@ namespace Tool.Parse
     {
         private static readonly object Obj = new object();
         /// <summary>
-        /// Runs Gc repeatedly, at most ten rounds, because each round may find new linked style
-        /// sheets that need another round. It stops when Gc reports nothing is left, when
+        /// Runs DownloadRound repeatedly, at most ten rounds, because each round may find new linked style
+        /// sheets that need another round. It stops when DownloadRound reports nothing is left, when
         /// continueByR becomes false, or when the licence check fails.
         /// </summary>
         internal static void Gcl(ref AssetCatalog dataModel, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report, Action<List<LinkResource>, TempFileType> cuh, DownloadSession dym)
@@ -93,7 +93,7 @@ namespace Tool.Parse
         }
         private static bool Gc(ref AssetCatalog dataModel, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report, Action<List<LinkResource>, TempFileType> cuh, DownloadSession dym, ref bool next)
         {
-            // Only A1 entries with IsDownload false are candidates. An empty set ends the loop
+            // Only LinkItems entries with IsDownload false are candidates. An empty set ends the loop
             // through next = false and a true return.
             var a8 = dataModel.LinkItems.Where(p => p.IsDownload == false).ToList();
             if (a8.Count == 0)
@@ -116,7 +116,7 @@ namespace Tool.Parse
             a8Remain.ForEach(p => p.IsDownload = true);
 
             // ToDict keys on LinkUrl with null mapped to empty, so duplicate URLs collapse into
-            // one D9 each.
+            // one LinkResource each.
             List<LinkResource> linkUrls = a8Remain.ToDict(p => p.LinkUrl ?? "", p => p, true, Scof.ScCss)
                 .Select(g => new LinkResource()
                 {
@@ -191,7 +191,7 @@ namespace Tool.Parse
                 },
             }, cts);
             // Adds only entries that dataModel does not already have with the same key fields. New
-            // A1 links then become the next round's candidates. The fields compared differ per
+            // LinkItems entries then become the next round's candidates. The fields compared differ per
             // list.
             lock (Obj)
             {
@@ -205,7 +205,7 @@ namespace Tool.Parse
                     p => new { p.FontHref, p.FontUrl }).ToList();
                 dataModel.HeaderItems.AddRange(A5);
             }
-            // False means this round did work, so Gcl may run another round.
+            // False means this round did work, so DownloadStyleSheets may run another round.
             return false;
         }
         private static IRestResponse Rc(LinkResource item, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report)
@@ -242,7 +242,7 @@ namespace Tool.Parse
         }
         /// <summary>
         /// Flags in pm choose which of links, background images and fonts are collected. Each list
-        /// is appended under the shared lock, because Gu is called from parallel tasks.
+        /// is appended under the shared lock, because CollectLinks is called from parallel tasks.
         /// </summary>
         internal static void Gu(StyleSheet doc, CssSource param, ref AssetCatalog dataModel, Cdp pm)
         {

@@ -30,14 +30,14 @@ namespace Tool.Parse
                 return new List<BackgroundImageReference>();
             }
 
-            // Duplicates are removed before Obe.Efd, and the first occurrence of each entry keeps
+            // Duplicates are removed before IsNotExcludedUrl, and the first occurrence of each entry keeps
             // its position.
             var resPath = bgImg.Distinct(Scof.ScCss).Where(p => CommonExtensions.IsNotExcludedUrl(p)).ToList();
             var lst = new List<BackgroundImageReference>();
             foreach (var res in resPath)
             {
                 string urlAbs = CommonExtensions.ResolveAbsoluteUrl(param.Uri,res);
-                // A reference that Obe.Tru cannot turn into an absolute URL is dropped instead of
+                // A reference that ResolveAbsoluteUrl cannot turn into an absolute URL is dropped instead of
                 // being stored with an empty address.
                 if (string.IsNullOrWhiteSpace(urlAbs)) continue;
                 lst.Add(new BackgroundImageReference()

@@ -36,7 +36,7 @@ namespace Tool.Parse
             {
                 GetBgImgNext(mediaRule, ref paths);
             }
-            // Obe.Efd filters the combined list, so both the top-level and @media results must
+            // IsNotExcludedUrl filters the combined list, so both the top-level and @media results must
             // pass it.
             return paths.Where(p => CommonExtensions.IsNotExcludedUrl(p)).ToList();
         }
@@ -58,7 +58,7 @@ namespace Tool.Parse
                     if (p.PrimitiveType == UnitType.Uri)
                     {
                         var bgImg = p.Value;
-                        // Each URL goes through Obc.Rq before it is stored. This rule is the same
+                        // Each URL goes through ObjectExt.Rq before it is stored. This rule is the same
                         // for all paths in this file.
                         paths.Add(ObjectExt.Rq(bgImg.ToString()));
                     }

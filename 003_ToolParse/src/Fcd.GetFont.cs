@@ -51,7 +51,7 @@ namespace Tool.Parse
                     }
                 }
             }
-            // Duplicates are kept here because Gfu removes them later.
+            // Duplicates are kept here because GetFontReferences removes them later.
             return fonts;
         }
 

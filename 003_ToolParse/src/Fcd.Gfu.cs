@@ -22,7 +22,7 @@ namespace Tool.Parse
             var fonts = GetFont(doc);
             if (GlobalState.A19)
             {
-                // Assumes param.Css holds the raw text of the same stylesheet; Frf.Gfl returns an
+                // Assumes param.Css holds the raw text of the same stylesheet; CssFontRegex.FindFonts returns an
                 // empty list for blank text.
                 var urlFromFile = Frf.Gfl(param.Css);
                 fonts.AddRange(urlFromFile);
@@ -40,7 +40,7 @@ namespace Tool.Parse
                 return new List<FontReference>();
             }
             // Every record gets a fresh Guid, so running this again on the same page yields new
-            // FontGuid values. Unlike Gbu, an empty FontUrl is not filtered out.
+            // FontGuid values. Unlike GetBgImgReferences, an empty FontUrl is not filtered out.
             return cssFonts.Where(p => CommonExtensions.IsNotExcludedUrl(p)).Select(href => new FontReference()
             {
                 FontGuid = Guid.NewGuid(),

@@ -29,7 +29,7 @@ namespace Tool.Parse
             {
                 return new List<LinkItem>();
             }
-            // No Obe.Efd filter is applied here, unlike fonts and background images.
+            // No IsNotExcludedUrl filter is applied here, unlike fonts and background images.
             var resPath = links.Distinct(Scof.ScCss).ToList();
             var lst = new List<LinkItem>();
             foreach (var res in resPath)

@@ -16,8 +16,8 @@ namespace Tool.Parse
     class Fjs
     {
         /// <summary>
-        /// Returns an empty Jdl when the GlobalState.A19 switch is off or the content is blank. Each link
-        /// kind is searched only if its Tol pattern is set.
+        /// Returns an empty JsBundle when the GlobalState.A19 switch is off or the content is blank. Each link
+        /// kind is searched only if its RuleCache pattern is set.
         /// </summary>
         internal static JsBundle Gu(string content)
         {
@@ -55,7 +55,7 @@ namespace Tool.Parse
                     links.Js.AddRange(htmlLinkUrls);
                 }
                 // The extra JSON-style search runs only when Sl is positive. It keeps only the
-                // hits whose B is not already among the plain matches.
+                // hits whose Value is not already among the plain matches.
                 if (RuleCache.Secondary.Sl > 0)
                 {
                     var htmlLinkJsonObjs = Jlrh.A(content, Lte.C);
@@ -98,7 +98,7 @@ namespace Tool.Parse
             return links;
         }
         /// <summary>
-        /// A, B, C and D each append to a different Jds list. Null or empty links leave data
+        /// AddScriptLinks, AddPictureLinks, AddCssLinks and AddPageLinks each append to a different JsBundleByKind list. Null or empty links leave data
         /// unchanged.
         /// </summary>
         internal static void A(ScriptResource param, List<string> links, ref JsBundleByKind data)
@@ -147,7 +147,7 @@ namespace Tool.Parse
             {
                 string str = item.UnescapeUnicodeSequences();
                 string newUrl = uri.ResolveAbsoluteUrl(str);
-                // A link is skipped when it resolves to blank, or when Euhr.A rejects the script
+                // A link is skipped when it resolves to blank, or when UrlExclusionRules.A rejects the script
                 // URL. In that second case, every link of the call is dropped.
                 if (!newUrl.IsWhiteSpace() && !UrlExclusionRules.A(param.ObjectUrl))
                 {

@@ -128,7 +128,7 @@ namespace Tool.Parse
         }
 
         /// <summary>
-        /// Adds file links found by selector rules to A16. It does nothing when no selector rules
+        /// Adds file links found by selector rules to FileItems. It does nothing when no selector rules
         /// are loaded.
         /// </summary>
         internal static void GetFileQueryLink(PageSource param, ref AssetCatalog dataModel)
@@ -344,7 +344,7 @@ namespace Tool.Parse
         }
 
         /// <summary>
-        /// Runs only when GlobalState.A19 is set and the Tol.Ga pattern is loaded. Matches are collected
+        /// Runs only when GlobalState.A19 is set and the RuleCache.Primary pattern is loaded. Matches are collected
         /// into a separate list and appended in one step.
         /// </summary>
         private static void GetPageMatchLink(bool isAllDomain, PageSource param, bool useExclusion, bool userInclude,
@@ -374,7 +374,7 @@ namespace Tool.Parse
                 var decodeHref = CommonExtensions.UnescapeUnicodeSequences(href);
 
                 // A link is skipped when it fails the address filters, or when the current page's
-                // URL satisfies Euhr.A.
+                // URL satisfies UrlExclusionRules.A.
                 if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, decodeHref, out var toUrl, false,
                     out string toRealUrl) || UrlExclusionRules.A(param.Url))
                 {
@@ -484,7 +484,7 @@ namespace Tool.Parse
                 return false;
             }
 
-            // Unless all domains are allowed, a link must either pass Obe.Mht or look like a file;
+            // Unless all domains are allowed, a link must either pass MatchesHostPattern or look like a file;
             // iframes bypass this test.
             if (!isAllDomain && !isIframe && !CommonExtensions.MatchesHostPattern(toUrl) && !CommonExtensions.IsFileByUrl(toUrl))
             {
@@ -507,7 +507,7 @@ namespace Tool.Parse
 
         /// <summary>
         /// Images are collected from selector attributes, then pattern matches, then regex rules,
-        /// all into A4.
+        /// all into PictureItems.
         /// </summary>
         internal static void GetPictureUrl(PageSource param, ref AssetCatalog dataModel)
         {
@@ -728,7 +728,7 @@ namespace Tool.Parse
         /// </summary>
         private static bool IsPictureUrlAccepted(string u)
         {
-            // Only when Ind.C.J1 is 4 must images pass the same Obe.Mht test as page links. Every
+            // Only when AppConfig.C.J1 is 4 must images pass the same MatchesHostPattern test as page links. Every
             // other mode accepts all images.
             if (AppConfig.C.J1 == 4)
             {
@@ -973,7 +973,7 @@ namespace Tool.Parse
                 var decodeHref = CommonExtensions.UnescapeUnicodeSequences(href);
                 var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, decodeHref);
 
-                // Unlike page links, scripts are tested with Euhr.A on the resolved script URL
+                // Unlike page links, scripts are tested with UrlExclusionRules.A on the resolved script URL
                 // itself.
                 if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
                 {
@@ -1232,7 +1232,7 @@ namespace Tool.Parse
                     var text = attr.Value;
                     var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
-                    // Flash URLs are not tested with Euhr.A, unlike scripts and stylesheets.
+                    // Flash URLs are not tested with UrlExclusionRules.A, unlike scripts and stylesheets.
                     if (string.IsNullOrWhiteSpace(toUrl))
                     {
                         continue;
@@ -1261,7 +1261,7 @@ namespace Tool.Parse
         }
 
         /// <summary>
-        /// Runs only when GlobalState.A19 is set and the Tol.Ge pattern is loaded. It adds no filtering
+        /// Runs only when GlobalState.A19 is set and the RuleCache.Quinary pattern is loaded. It adds no filtering
         /// beyond a non-empty resolved URL.
         /// </summary>
         internal static void GetFileMatchLink(PageSource param, ref AssetCatalog dataModel)

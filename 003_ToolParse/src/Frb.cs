@@ -36,7 +36,7 @@ namespace Tool.Parse
         internal static Regex R2()
         {
             if (UrlContentRegex != null) return UrlContentRegex;
-            // The inner patterns pull one or more URL bodies out of each fragment found by R1.
+            // The inner patterns pull one or more URL bodies out of each fragment found by GetUrlRegex.
             var regStr = new List<string>() { Ss.Rn, Ss.Cu, Ss.Ly };
             UrlContentRegex = new Regex(regStr.ToStr("|"), CommonOptions.Sic);
             return UrlContentRegex;
@@ -50,7 +50,7 @@ namespace Tool.Parse
         internal static List<string> Gbl(string s)
         {
             if (s.IsWhiteSpace()) return new List<string>();
-            // This pass has two stages: R1 finds the url() fragments, and Gbln then extracts their
+            // This pass has two stages: GetUrlRegex finds the url() fragments, and FindUrls then extracts their
             // contents.
             MatchCollection mc = R1().Matches(s);
             if (mc.Count == 0) return new List<string>();
@@ -60,7 +60,7 @@ namespace Tool.Parse
                 var urlLst = Gbln(m.Value);
                 paths.AddRange(urlLst);
             }
-            // The Obe.Efd filter matches the one used on parsed background images, so regex
+            // The IsNotExcludedUrl filter matches the one used on parsed background images, so regex
             // results follow the same rule.
             return paths.Where(p => CommonExtensions.IsNotExcludedUrl(p)).ToList();
         }
@@ -77,7 +77,7 @@ namespace Tool.Parse
             if (s == null) return res;
             MatchCollection mc = R2().Matches(s);
             if (mc.Count == 0) return res;
-            // p is reused on each loop, and Oms.Crq sets it only when it returns true. Only that
+            // p is reused on each loop, and CssUrlText.TryUnquote sets it only when it returns true. Only that
             // case is added to the list.
             string p = default;
             foreach (Match m in mc)

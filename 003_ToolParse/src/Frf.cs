@@ -58,8 +58,8 @@ namespace Tool.Parse
                 var urlLst = Gfln(m.Value);
                 paths.AddRange(urlLst);
             }
-            // Results are neither filtered nor de-duplicated here, because Gfu applies Distinct
-            // and Obe.Efd afterwards.
+            // Results are neither filtered nor de-duplicated here, because GetFontReferences applies Distinct
+            // and IsNotExcludedUrl afterwards.
             return paths;
         }
 
@@ -75,7 +75,7 @@ namespace Tool.Parse
             if (s == null) return res;
             MatchCollection mc = R2().Matches(s);
             if (mc.Count == 0) return res;
-            // Oms.Crq fills p, and only a true result adds p to the list.
+            // CssUrlText.TryUnquote fills p, and only a true result adds p to the list.
             string p = default;
             foreach (Match m in mc)
             {

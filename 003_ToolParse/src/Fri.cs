@@ -18,7 +18,7 @@ namespace Tool.Parse
         internal static Regex R1()
         {
             if (ImportRegex != null) return ImportRegex;
-            // R1 finds whole @import statements, and Giln then decides which inner pattern applies
+            // GetImportRegex finds whole @import statements, and FindImportUrls then decides which inner pattern applies
             // to each one.
             ImportRegex = new Regex(Ss.Xo, CommonOptions.Sic);
             return ImportRegex;
@@ -68,7 +68,7 @@ namespace Tool.Parse
                 var urlLst = Giln(m.Value);
                 paths.AddRange(urlLst);
             }
-            // No Efd filter is used and duplicates are kept, since Glu removes them later.
+            // No IsNotExcludedUrl filter is used and duplicates are kept, since GetLinkItems removes them later.
             return paths;
         }
 
@@ -96,7 +96,7 @@ namespace Tool.Parse
             List<string> res = new List<string>();
             MatchCollection mc = R2A().Matches(s);
             if (mc.Count == 0) return res;
-            // p is only trusted when Oms.Crq returns true, and its previous value is overwritten
+            // p is only trusted when CssUrlText.TryUnquote returns true, and its previous value is overwritten
             // on the next match.
             string p = default;
             foreach (Match m in mc)

@@ -54,7 +54,7 @@ namespace Tool.Parse
         internal static string Rcc(this string s) => s == null ? null : Regex.Replace(s, @"@charset\s+[^;]*;", "", RegexOptions.IgnoreCase);
     }
 
-    /// <summary>Mapping set-up the store needs besides the ignores in Pms.A; none is known, so nothing is added.</summary>
+    /// <summary>Mapping set-up the store needs besides the ignores in ParseSetup.ConfigureMappings; none is known, so nothing is added.</summary>
     internal class Cks
     {
         internal static void All() { }

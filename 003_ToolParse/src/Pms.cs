@@ -37,13 +37,13 @@ namespace Tool.Parse
                 Uri = obj.ObjectUrl.ToUr(),
                 Css = sheet,
             };
-            // Ndf.C decides which kinds of links Gu collects for this single sheet.
+            // Ndf.C decides which kinds of links CollectLinks collects for this single sheet.
             Chd.Gu(doc, param, ref data, Ndf.C);
             return sheet;
         }
 
         /// <summary>
-        /// Guards against running A twice. F is set before the work, so a failure inside still
+        /// Guards against running ConfigureMappings twice. IsConfigured is set before the work, so a failure inside still
         /// counts as done.
         /// </summary>
         static bool F { get; set; } = false;
@@ -74,7 +74,7 @@ namespace Tool.Parse
         {
             try
             {
-                // Keeps these HTML-related members out of LiteDB documents for D7 and the types
+                // Keeps these HTML-related members out of LiteDB documents for PageItem and the types
                 // below. This mapping is on BsonMapper.Global, so it must run before those types
                 // are first stored.
                 BsonMapper.Global.Entity<PageItem>()

@@ -6,7 +6,6 @@ namespace Tool.Parse
     using ExCSS;
     using Tool.Common;
     using Tool.Models;
-    using Tool.Parse;
     internal abstract partial class Fcd
     {
         /// <summary>

@@ -68,7 +68,6 @@ namespace Tool.Parse
                     // Keeps every Uri term in a list value, so a layered background with several
                     // url() entries gives several paths.
                     var cssBgUrlLst = termlst.Select(termList => termList as PrimitiveTerm) // 只获取是PrimitiveTerm的项
-                        .Select(term => term)
                         .Where(primitiveTerm => primitiveTerm != null && primitiveTerm.PrimitiveType == UnitType.Uri && primitiveTerm.Value != null)
                         .Select(primitiveTerm => primitiveTerm.Value).ToList();
 
@@ -103,7 +102,7 @@ namespace Tool.Parse
                         foreach (var term in termlst)
                         {
                             if (term is PrimitiveTerm p && p.PrimitiveType == UnitType.Uri &&
-                                p.Value != null && !((p.Value).ToString().IsWhiteSpace()))
+                                p.Value != null && !p.Value.ToString().IsWhiteSpace())
                             {
                                 var cssBgUrl = ObjectExt.Rq(p.Value.ToString());
                                 paths.Add(cssBgUrl);
@@ -116,7 +115,7 @@ namespace Tool.Parse
 
                     // Blank URLs are skipped in @media, which the top-level overload does not do.
                     if (!(property?.Term is PrimitiveTerm t) || t.PrimitiveType != UnitType.Uri ||
-                        t.Value == null || (t.Value.ToString()).IsWhiteSpace()) continue;
+                        t.Value == null || t.Value.ToString().IsWhiteSpace()) continue;
                     var cssBgImg = ObjectExt.Rq(t.Value.ToString());
                     paths.Add(cssBgImg);
                 }

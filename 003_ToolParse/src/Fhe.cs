@@ -40,10 +40,9 @@ namespace Tool.Parse
             List<string> list = new List<string>();
             foreach (Match match in RegexScript.Matches(text))
             {
-                string text2 = match.Value;
                 try
                 {
-                    var src = HtmlNode.CreateNode(text2).Attributes.FirstOrDefault(attr => attr.Name == Go.Wh);
+                    var src = HtmlNode.CreateNode(match.Value).Attributes.FirstOrDefault(attr => attr.Name == Go.Wh);
                     if (src == null)
                     {
                         continue;
@@ -65,10 +64,9 @@ namespace Tool.Parse
             List<string> list = new List<string>();
             foreach (Match match in RegexLink.Matches(text))
             {
-                string text2 = match.Value;
                 try
                 {
-                    var src = HtmlNode.CreateNode(text2).Attributes.FirstOrDefault(attr => attr.Name == Go.Gp);
+                    var src = HtmlNode.CreateNode(match.Value).Attributes.FirstOrDefault(attr => attr.Name == Go.Gp);
                     if (src == null)
                     {
                         continue;

@@ -113,7 +113,7 @@ namespace Tool.Parse
             // PageType 3 marks regex-rule links.
             md = new PageItem
             {
-                PageHyperLinkGuid = System.Guid.NewGuid(),
+                PageHyperLinkGuid = Guid.NewGuid(),
                 PageGuid = param.Guid,
                 PageUrl = param.Url,
                 PageHyperLink = regValue,
@@ -202,7 +202,7 @@ namespace Tool.Parse
             // GetFileMatchLink.
             dataModel.FileItems.Add(new FileReference
             {
-                FileGuid = System.Guid.NewGuid(),
+                FileGuid = Guid.NewGuid(),
                 PageGuid = param.Guid,
                 PageUrl = param.Url,
                 FileHref = newText,
@@ -245,7 +245,7 @@ namespace Tool.Parse
         ///  20211128 更正， 应该在过滤完成后移除，防止BASE地址不正确
         /// </summary>
         /// <param name="doc"></param>
-        internal static void RemovePageBaseTag(ref HtmlAgilityPack.HtmlDocument doc)
+        internal static void RemovePageBaseTag(ref HtmlDocument doc)
         {
             // Runs after link filtering, so the base tag is still present while links are resolved
             // against BaseUrl.
@@ -385,7 +385,7 @@ namespace Tool.Parse
                 // the decoded text.
                 var md = new PageItem
                 {
-                    PageHyperLinkGuid = System.Guid.NewGuid(),
+                    PageHyperLinkGuid = Guid.NewGuid(),
                     PageGuid = param.Guid,
                     PageUrl = param.Url,
                     PageHyperLink = href,
@@ -447,7 +447,7 @@ namespace Tool.Parse
 
                     var md = new PageItem
                     {
-                        PageHyperLinkGuid = System.Guid.NewGuid(),
+                        PageHyperLinkGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         PageHyperLink = text,
@@ -593,7 +593,7 @@ namespace Tool.Parse
                     // selector attributes, and 2 marks srcset entries.
                     dataModel.PictureItems.Add(new PictureReference
                     {
-                        PictureGuid = System.Guid.NewGuid(),
+                        PictureGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         PictureHrefBase = item.Key,
@@ -648,7 +648,7 @@ namespace Tool.Parse
                 {
                     dataModel.PictureItems.Add(new PictureReference
                     {
-                        PictureGuid = System.Guid.NewGuid(),
+                        PictureGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         PictureHref = href,
@@ -710,7 +710,7 @@ namespace Tool.Parse
                     {
                         dataModel.PictureItems.Add(new PictureReference
                         {
-                            PictureGuid = System.Guid.NewGuid(),
+                            PictureGuid = Guid.NewGuid(),
                             PageGuid = param.Guid,
                             PageUrl = param.Url,
                             PictureHref = text,
@@ -849,7 +849,7 @@ namespace Tool.Parse
                                     {
                                         dataModel.PictureItems.Add(new PictureReference
                                         {
-                                            PictureGuid = System.Guid.NewGuid(),
+                                            PictureGuid = Guid.NewGuid(),
                                             PageGuid = param.Guid,
                                             PageUrl = param.Url,
                                             PictureHref = v,
@@ -982,7 +982,7 @@ namespace Tool.Parse
 
                 var md = new ScriptReference
                 {
-                    ScriptGuid = System.Guid.NewGuid(),
+                    ScriptGuid = Guid.NewGuid(),
                     PageGuid = param.Guid,
                     PageUrl = param.Url,
                     ScriptHref = href,
@@ -1022,7 +1022,7 @@ namespace Tool.Parse
 
                     var md = new ScriptReference
                     {
-                        ScriptGuid = System.Guid.NewGuid(),
+                        ScriptGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         ScriptHref = text,
@@ -1058,7 +1058,7 @@ namespace Tool.Parse
 
                     var md = new ScriptReference
                     {
-                        ScriptGuid = System.Guid.NewGuid(),
+                        ScriptGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         ScriptHref = text,
@@ -1107,7 +1107,7 @@ namespace Tool.Parse
 
                         var md = new LinkItem
                         {
-                            LinkGuid = System.Guid.NewGuid(),
+                            LinkGuid = Guid.NewGuid(),
                             PageGuid = param.Guid,
                             PageUrl = param.Url,
                             LinkHref = text,
@@ -1167,7 +1167,7 @@ namespace Tool.Parse
 
                 dataModel.LinkItems.Add(new LinkItem
                 {
-                    LinkGuid = System.Guid.NewGuid(),
+                    LinkGuid = Guid.NewGuid(),
                     PageGuid = param.Guid,
                     PageUrl = param.Url,
                     LinkHref = href,
@@ -1198,7 +1198,7 @@ namespace Tool.Parse
 
                     var md = new LinkItem
                     {
-                        LinkGuid = System.Guid.NewGuid(),
+                        LinkGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         LinkHref = text,
@@ -1240,7 +1240,7 @@ namespace Tool.Parse
 
                     var md = new FlashReference
                     {
-                        FlashGuid = System.Guid.NewGuid(),
+                        FlashGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         FlashHref = text,
@@ -1296,7 +1296,7 @@ namespace Tool.Parse
 
                 dataModel.FileItems.Add(new FileReference
                 {
-                    FileGuid = System.Guid.NewGuid(),
+                    FileGuid = Guid.NewGuid(),
                     PageGuid = param.Guid,
                     PageUrl = param.Url,
                     FileHref = href,

@@ -1,12 +1,13 @@
 using System;
+using System.Text.RegularExpressions;
 using ExCSS;
+using Tool.Common;
 
 namespace Tool.Parse
 {
     internal static class Pen
     {
-        private static readonly System.Text.RegularExpressions.Regex RegCss =
-            new System.Text.RegularExpressions.Regex(Common.Zz.Uj, Common.CommonOptions.Sic);
+        private static readonly Regex RegCss = new Regex(Zz.Uj, CommonOptions.Sic);
 
         /// <summary>
         /// 去除css字符串中的空白
@@ -38,9 +39,7 @@ namespace Tool.Parse
             var parser = new Parser();
             try
             {
-                var s0 = Csc(css);
-                var stylesheet = parser.Parse(s0);
-                sheet = stylesheet;
+                sheet = parser.Parse(Csc(css));
                 return true;
             }
             catch (Exception)

@@ -27,20 +27,20 @@ namespace Tool.Parse
         /// sheets that need another round. It stops when DownloadRound reports nothing is left, when
         /// continueByR becomes false, or when the licence check fails.
         /// </summary>
-        internal static void Gcl(ref AssetCatalog dataModel, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report, Action<List<LinkResource>, TempFileType> cuh, DownloadSession dym)
+        internal static void Gcl(ref AssetCatalog dataModel, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report, Action<List<LinkResource>, TempFileType> collect, DownloadSession session)
         {
             //3.10 获取下载视图
             bool continueByR = true;
-            int downR = 0;
+            int round = 0;
             bool? canCont = null;
             do
             {
-                downR++;
-                if (downR > 10)
+                round++;
+                if (round > 10)
                 {
                     break;
                 }
-                if (Gc(ref dataModel, getRequest, report, cuh, dym, ref continueByR))
+                if (Gc(ref dataModel, getRequest, report, collect, session, ref continueByR))
                 {
                     break;
                 }
@@ -91,33 +91,33 @@ namespace Tool.Parse
                 #endregion
             } while (continueByR);
         }
-        private static bool Gc(ref AssetCatalog dataModel, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report, Action<List<LinkResource>, TempFileType> cuh, DownloadSession dym, ref bool next)
+        private static bool Gc(ref AssetCatalog dataModel, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report, Action<List<LinkResource>, TempFileType> collect, DownloadSession session, ref bool next)
         {
             // Only LinkItems entries with IsDownload false are candidates. An empty set ends the loop
             // through next = false and a true return.
-            var a8 = dataModel.LinkItems.Where(p => p.IsDownload == false).ToList();
-            if (a8.Count == 0)
+            var pending = dataModel.LinkItems.Where(p => p.IsDownload == false).ToList();
+            if (pending.Count == 0)
             {
                 next = false;
                 CommonExtensions.Msg(report, Bk.Fa);
                 return true;
             }
-            var a8Down = dataModel.LinkItems.Where(p => p.IsDownload == true).ToList();
+            var downloaded = dataModel.LinkItems.Where(p => p.IsDownload == true).ToList();
             // Drops pending entries whose LinkUrl was already downloaded under another entry, so
             // the same URL is not fetched twice.
-            var a8Remain = a8.Except(a8Down, p => p.LinkUrl, p => p.LinkUrl).ToList();
-            if (a8Remain.Count == 0)
+            var remaining = pending.Except(downloaded, p => p.LinkUrl, p => p.LinkUrl).ToList();
+            if (remaining.Count == 0)
             {
                 next = false;
                 CommonExtensions.Msg(report, Bk.Fa);
                 return true;
             }
             // Marked before fetching so the next round skips them even if a fetch fails.
-            a8Remain.ForEach(p => p.IsDownload = true);
+            remaining.ForEach(p => p.IsDownload = true);
 
             // ToDict keys on LinkUrl with null mapped to empty, so duplicate URLs collapse into
             // one LinkResource each.
-            List<LinkResource> linkUrls = a8Remain.ToDict(p => p.LinkUrl ?? "", p => p, true, Scof.ScCss)
+            List<LinkResource> linkUrls = remaining.ToDict(p => p.LinkUrl ?? "", p => p, true, Scof.ScCss)
                 .Select(g => new LinkResource()
                 {
                     LinkUrlGuid = Guid.NewGuid(),
@@ -130,22 +130,22 @@ namespace Tool.Parse
             TempFileType typeEnum = TempFileType.B;
             int taskCount = ThreadSettings.A();
             string filePath = typeEnum.ToTempPath();
-            var dys = linkUrls.ExpList(dym, report, out var cps);
+            var toFetch = linkUrls.ExpList(session, report, out var done);
             // ExpList returns the items still to fetch. Counting the others as done lets the
             // progress text start past them; for example, 12 links with 5 left begins at 7/12.
-            int downTotal = linkUrls.Count - dys.Count;
-            CancellationTokenSource cts = dym.Gts();
+            int downTotal = linkUrls.Count - toFetch.Count;
+            CancellationTokenSource cts = session.Gts();
 
-            Func<LinkResource, Action<ProgressReport>, IRestResponse> fun = (item, rp) =>
+            Func<LinkResource, Action<ProgressReport>, IRestResponse> fetch = (item, rp) =>
             {
                 return Rc(item, getRequest, report);
             };
-            dys.RunTaskLimitedBatchProcessing(taskCount, 50, true, item =>
+            toFetch.RunTaskLimitedBatchProcessing(taskCount, 50, true, item =>
             {
-                item.Dah(filePath, fun, report, TempFileType.B);
+                item.Dah(filePath, fetch, report, TempFileType.B);
             }, items =>
             {
-                cuh(items, typeEnum);
+                collect(items, typeEnum);
             }, new TaskMessage<LinkResource>
             {
                 Start = () =>
@@ -158,9 +158,9 @@ namespace Tool.Parse
                 },
             }, cts);
             CommonExtensions.Msg(report, Ea.Jr);
-            AssetCatalog dm = new AssetCatalog();
+            AssetCatalog parsed = new AssetCatalog();
             // Parses every sheet of the round, including ones skipped as already present, into the
-            // local dm. That keeps shared dataModel untouched until the merge below.
+            // local catalog parsed. That keeps shared dataModel untouched until the merge below.
             linkUrls.RunTaskLimited(20, (id, item) =>
             {
                 string sheet = item.ReadSheet();
@@ -176,7 +176,7 @@ namespace Tool.Parse
                             Uri = uri,
                             Css = sheet,
                         };
-                        Gu(doc, param, ref dm, Ndf.B);
+                        Gu(doc, param, ref parsed, Ndf.B);
                     }
                 }
             }, new TaskMessage<LinkResource>
@@ -195,15 +195,15 @@ namespace Tool.Parse
             // list.
             lock (Obj)
             {
-                var A1 = dm.LinkItems.Except(dataModel.LinkItems, p => new { p.LinkType, p.LinkHref, p.LinkUrl },
+                var newLinks = parsed.LinkItems.Except(dataModel.LinkItems, p => new { p.LinkType, p.LinkHref, p.LinkUrl },
                     p => new { p.LinkType, p.LinkHref, p.LinkUrl }).ToList();
-                dataModel.LinkItems.AddRange(A1);
-                var A3 = dm.BodyItems.Except(dataModel.BodyItems, p => new { p.HrefType, p.BgImgHref, p.BgImgUrl },
+                dataModel.LinkItems.AddRange(newLinks);
+                var newBgImgs = parsed.BodyItems.Except(dataModel.BodyItems, p => new { p.HrefType, p.BgImgHref, p.BgImgUrl },
                     p => new { p.HrefType, p.BgImgHref, p.BgImgUrl }).ToList();
-                dataModel.BodyItems.AddRange(A3);
-                var A5 = dm.HeaderItems.Except(dataModel.HeaderItems, p => new { p.FontHref, p.FontUrl },
+                dataModel.BodyItems.AddRange(newBgImgs);
+                var newFonts = parsed.HeaderItems.Except(dataModel.HeaderItems, p => new { p.FontHref, p.FontUrl },
                     p => new { p.FontHref, p.FontUrl }).ToList();
-                dataModel.HeaderItems.AddRange(A5);
+                dataModel.HeaderItems.AddRange(newFonts);
             }
             // False means this round did work, so DownloadStyleSheets may run another round.
             return false;
@@ -241,12 +241,12 @@ namespace Tool.Parse
             return response;
         }
         /// <summary>
-        /// Flags in pm choose which of links, background images and fonts are collected. Each list
+        /// Flags in options choose which of links, background images and fonts are collected. Each list
         /// is appended under the shared lock, because CollectLinks is called from parallel tasks.
         /// </summary>
-        internal static void Gu(StyleSheet doc, CssSource param, ref AssetCatalog dataModel, Cdp pm)
+        internal static void Gu(StyleSheet doc, CssSource param, ref AssetCatalog dataModel, Cdp options)
         {
-            if (pm.Link)
+            if (options.Link)
             {
                 var links = Fcd.Glu(doc, param);
                 lock (Obj)
@@ -254,15 +254,15 @@ namespace Tool.Parse
                     dataModel.LinkItems.AddRange(links);
                 }
             }
-            if (pm.BgImg)
+            if (options.BgImg)
             {
-                var bgImags = Fcd.Gbu(doc, param);
+                var bgImgs = Fcd.Gbu(doc, param);
                 lock (Obj)
                 {
-                    dataModel.BodyItems.AddRange(bgImags);
+                    dataModel.BodyItems.AddRange(bgImgs);
                 }
             }
-            if (pm.Font)
+            if (options.Font)
             {
                 var fonts = Fcd.Gfu(doc, param);
                 lock (Obj)

@@ -259,11 +259,11 @@ namespace Tool.Parse
         /// </summary>
         /// <param name="param"></param>
         /// <param name="isAllDomain">是否包含所有域名的链接</param>
-        /// <param name="irha">是否将实体直接写入数据库属性中</param>
+        /// <param name="keepAttribute">是否将实体直接写入数据库属性中</param>
         /// <param name="useExclusion">使用排除特征码</param>
         /// <param name="userInclude">使用包含特征码</param>
         internal static List<PageItem> GetHyperLinkUrl(bool isAllDomain, PageSource param, bool useExclusion, bool userInclude,
-            bool irha)
+            bool keepAttribute)
         {
             // The base href must be set before any extractor runs. Otherwise relative links
             // resolve against the response URI instead.
@@ -278,7 +278,7 @@ namespace Tool.Parse
                     // Selector-based anchor links are added first, then pattern matches, then
                     // regex-rule matches. Duplicates across the three passes are not removed here.
                     GetHyperLinkUrlDetail(isAllDomain, param, querySelector, ref haLists, useExclusion, userInclude,
-                        irha);
+                        keepAttribute);
 
                     // The check runs only once per process: IsRegistered is set on the first
                     // selector and never reset, so later calls skip this block and keep whatever
@@ -402,7 +402,7 @@ namespace Tool.Parse
         }
 
         private static void GetHyperLinkUrlDetail(bool isAllDomain, PageSource param, AttributeSelector querySelector,
-            ref List<PageItem> haLists, bool useExclusion, bool userInclude, bool irha)
+            ref List<PageItem> haLists, bool useExclusion, bool userInclude, bool keepAttribute)
         {
             var allNodes = param.Doc.QuerySelectorAll(querySelector.Selector);
 
@@ -425,10 +425,10 @@ namespace Tool.Parse
 
                     // Iframe sources skip the same-site test in GetToUrl, so frames from other
                     // domains are still kept.
-                    var isIf = querySelector.Selector == Ss.Xw;
+                    var isIframe = querySelector.Selector == Ss.Xw;
                     //这里可以以返回bool值true保留连接进入下一步
                     if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, text, out var toUrl,
-                        isIf, out string toRealUrl) || UrlExclusionRules.A(param.Url))
+                        isIframe, out string toRealUrl) || UrlExclusionRules.A(param.Url))
                     {
                         continue;
                     }
@@ -455,12 +455,12 @@ namespace Tool.Parse
                         PageHyperLinkToUrlReal = toRealUrl,
                         CreateDate = DateTime.Now,
                         PageType = 1,
-                        IsIframe = isIf
+                        IsIframe = isIframe
                     };
 
                     // The attribute object is kept only on request, so the caller can later
                     // rewrite it in place.
-                    if (irha)
+                    if (keepAttribute)
                     {
                         md.HtmlAttribute = attr;
                     }
@@ -542,7 +542,7 @@ namespace Tool.Parse
 
             // Matches are gathered from every rule first. Key holds the raw match for
             // PictureHrefBase, and Value holds the expanded text.
-            var tmpIds = new List<KeyValue>();
+            var found = new List<KeyValue>();
             foreach (var item in list)
             {
                 var matches = item.Reg.Matches(param.Markup);
@@ -556,16 +556,16 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    tmpIds.Add(new KeyValue(match.Value, newText));
+                    found.Add(new KeyValue(match.Value, newText));
                 }
             }
 
-            if (tmpIds.Count == 0)
+            if (found.Count == 0)
             {
                 return;
             }
 
-            foreach (var item in tmpIds)
+            foreach (var item in found)
             {
                 var newValue = item.Value;
 
@@ -867,7 +867,7 @@ namespace Tool.Parse
         }
 
         //特殊处理CSS样式中的背景链接地址
-        internal static List<string> GetCssDocUrl(PageSource param, ref AssetCatalog dataModel, Cdp pm)
+        internal static List<string> GetCssDocUrl(PageSource param, ref AssetCatalog dataModel, Cdp options)
         {
             var cssList = new List<string>();
             var outCssList = new List<string>();
@@ -922,7 +922,7 @@ namespace Tool.Parse
                     Css = text
                 };
 
-                Chd.Gu(sheet, md, ref dataModel, pm);
+                Chd.Gu(sheet, md, ref dataModel, options);
             }
 
             return outCssList;

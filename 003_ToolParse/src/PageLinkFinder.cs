@@ -113,7 +113,7 @@ namespace Tool.Parse
             // PageType 3 marks regex-rule links.
             md = new PageItem
             {
-                PageHyperLinkGuid = System.Guid.NewGuid(),
+                PageHyperLinkGuid = Guid.NewGuid(),
                 PageGuid = param.Guid,
                 PageUrl = param.Url,
                 PageHyperLink = regValue,
@@ -128,7 +128,7 @@ namespace Tool.Parse
         }
 
         /// <summary>
-        /// Adds file links found by selector rules to A16. It does nothing when no selector rules
+        /// Adds file links found by selector rules to FileItems. It does nothing when no selector rules
         /// are loaded.
         /// </summary>
         internal static void GetFileQueryLink(PageSource param, ref AssetCatalog dataModel)
@@ -202,7 +202,7 @@ namespace Tool.Parse
             // GetFileMatchLink.
             dataModel.FileItems.Add(new FileReference
             {
-                FileGuid = System.Guid.NewGuid(),
+                FileGuid = Guid.NewGuid(),
                 PageGuid = param.Guid,
                 PageUrl = param.Url,
                 FileHref = newText,
@@ -245,7 +245,7 @@ namespace Tool.Parse
         ///  20211128 更正， 应该在过滤完成后移除，防止BASE地址不正确
         /// </summary>
         /// <param name="doc"></param>
-        internal static void RemovePageBaseTag(ref HtmlAgilityPack.HtmlDocument doc)
+        internal static void RemovePageBaseTag(ref HtmlDocument doc)
         {
             // Runs after link filtering, so the base tag is still present while links are resolved
             // against BaseUrl.
@@ -259,11 +259,11 @@ namespace Tool.Parse
         /// </summary>
         /// <param name="param"></param>
         /// <param name="isAllDomain">是否包含所有域名的链接</param>
-        /// <param name="irha">是否将实体直接写入数据库属性中</param>
+        /// <param name="keepAttribute">是否将实体直接写入数据库属性中</param>
         /// <param name="useExclusion">使用排除特征码</param>
         /// <param name="userInclude">使用包含特征码</param>
         internal static List<PageItem> GetHyperLinkUrl(bool isAllDomain, PageSource param, bool useExclusion, bool userInclude,
-            bool irha)
+            bool keepAttribute)
         {
             // The base href must be set before any extractor runs. Otherwise relative links
             // resolve against the response URI instead.
@@ -278,7 +278,7 @@ namespace Tool.Parse
                     // Selector-based anchor links are added first, then pattern matches, then
                     // regex-rule matches. Duplicates across the three passes are not removed here.
                     GetHyperLinkUrlDetail(isAllDomain, param, querySelector, ref haLists, useExclusion, userInclude,
-                        irha);
+                        keepAttribute);
 
                     // The check runs only once per process: IsRegistered is set on the first
                     // selector and never reset, so later calls skip this block and keep whatever
@@ -344,7 +344,7 @@ namespace Tool.Parse
         }
 
         /// <summary>
-        /// Runs only when GlobalState.A19 is set and the Tol.Ga pattern is loaded. Matches are collected
+        /// Runs only when GlobalState.A19 is set and the RuleCache.Primary pattern is loaded. Matches are collected
         /// into a separate list and appended in one step.
         /// </summary>
         private static void GetPageMatchLink(bool isAllDomain, PageSource param, bool useExclusion, bool userInclude,
@@ -374,7 +374,7 @@ namespace Tool.Parse
                 var decodeHref = CommonExtensions.UnescapeUnicodeSequences(href);
 
                 // A link is skipped when it fails the address filters, or when the current page's
-                // URL satisfies Euhr.A.
+                // URL satisfies UrlExclusionRules.A.
                 if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, decodeHref, out var toUrl, false,
                     out string toRealUrl) || UrlExclusionRules.A(param.Url))
                 {
@@ -385,7 +385,7 @@ namespace Tool.Parse
                 // the decoded text.
                 var md = new PageItem
                 {
-                    PageHyperLinkGuid = System.Guid.NewGuid(),
+                    PageHyperLinkGuid = Guid.NewGuid(),
                     PageGuid = param.Guid,
                     PageUrl = param.Url,
                     PageHyperLink = href,
@@ -402,7 +402,7 @@ namespace Tool.Parse
         }
 
         private static void GetHyperLinkUrlDetail(bool isAllDomain, PageSource param, AttributeSelector querySelector,
-            ref List<PageItem> haLists, bool useExclusion, bool userInclude, bool irha)
+            ref List<PageItem> haLists, bool useExclusion, bool userInclude, bool keepAttribute)
         {
             var allNodes = param.Doc.QuerySelectorAll(querySelector.Selector);
 
@@ -425,10 +425,10 @@ namespace Tool.Parse
 
                     // Iframe sources skip the same-site test in GetToUrl, so frames from other
                     // domains are still kept.
-                    var isIf = querySelector.Selector == Ss.Xw;
+                    var isIframe = querySelector.Selector == Ss.Xw;
                     //这里可以以返回bool值true保留连接进入下一步
                     if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, text, out var toUrl,
-                        isIf, out string toRealUrl) || UrlExclusionRules.A(param.Url))
+                        isIframe, out string toRealUrl) || UrlExclusionRules.A(param.Url))
                     {
                         continue;
                     }
@@ -447,7 +447,7 @@ namespace Tool.Parse
 
                     var md = new PageItem
                     {
-                        PageHyperLinkGuid = System.Guid.NewGuid(),
+                        PageHyperLinkGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         PageHyperLink = text,
@@ -455,12 +455,12 @@ namespace Tool.Parse
                         PageHyperLinkToUrlReal = toRealUrl,
                         CreateDate = DateTime.Now,
                         PageType = 1,
-                        IsIframe = isIf
+                        IsIframe = isIframe
                     };
 
                     // The attribute object is kept only on request, so the caller can later
                     // rewrite it in place.
-                    if (irha)
+                    if (keepAttribute)
                     {
                         md.HtmlAttribute = attr;
                     }
@@ -484,7 +484,7 @@ namespace Tool.Parse
                 return false;
             }
 
-            // Unless all domains are allowed, a link must either pass Obe.Mht or look like a file;
+            // Unless all domains are allowed, a link must either pass MatchesHostPattern or look like a file;
             // iframes bypass this test.
             if (!isAllDomain && !isIframe && !CommonExtensions.MatchesHostPattern(toUrl) && !CommonExtensions.IsFileByUrl(toUrl))
             {
@@ -507,7 +507,7 @@ namespace Tool.Parse
 
         /// <summary>
         /// Images are collected from selector attributes, then pattern matches, then regex rules,
-        /// all into A4.
+        /// all into PictureItems.
         /// </summary>
         internal static void GetPictureUrl(PageSource param, ref AssetCatalog dataModel)
         {
@@ -542,7 +542,7 @@ namespace Tool.Parse
 
             // Matches are gathered from every rule first. Key holds the raw match for
             // PictureHrefBase, and Value holds the expanded text.
-            var tmpIds = new List<KeyValue>();
+            var found = new List<KeyValue>();
             foreach (var item in list)
             {
                 var matches = item.Reg.Matches(param.Markup);
@@ -556,16 +556,16 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    tmpIds.Add(new KeyValue(match.Value, newText));
+                    found.Add(new KeyValue(match.Value, newText));
                 }
             }
 
-            if (tmpIds.Count == 0)
+            if (found.Count == 0)
             {
                 return;
             }
 
-            foreach (var item in tmpIds)
+            foreach (var item in found)
             {
                 var newValue = item.Value;
 
@@ -593,7 +593,7 @@ namespace Tool.Parse
                     // selector attributes, and 2 marks srcset entries.
                     dataModel.PictureItems.Add(new PictureReference
                     {
-                        PictureGuid = System.Guid.NewGuid(),
+                        PictureGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         PictureHrefBase = item.Key,
@@ -648,7 +648,7 @@ namespace Tool.Parse
                 {
                     dataModel.PictureItems.Add(new PictureReference
                     {
-                        PictureGuid = System.Guid.NewGuid(),
+                        PictureGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         PictureHref = href,
@@ -710,7 +710,7 @@ namespace Tool.Parse
                     {
                         dataModel.PictureItems.Add(new PictureReference
                         {
-                            PictureGuid = System.Guid.NewGuid(),
+                            PictureGuid = Guid.NewGuid(),
                             PageGuid = param.Guid,
                             PageUrl = param.Url,
                             PictureHref = text,
@@ -728,7 +728,7 @@ namespace Tool.Parse
         /// </summary>
         private static bool IsPictureUrlAccepted(string u)
         {
-            // Only when Ind.C.J1 is 4 must images pass the same Obe.Mht test as page links. Every
+            // Only when AppConfig.C.J1 is 4 must images pass the same MatchesHostPattern test as page links. Every
             // other mode accepts all images.
             if (AppConfig.C.J1 == 4)
             {
@@ -849,7 +849,7 @@ namespace Tool.Parse
                                     {
                                         dataModel.PictureItems.Add(new PictureReference
                                         {
-                                            PictureGuid = System.Guid.NewGuid(),
+                                            PictureGuid = Guid.NewGuid(),
                                             PageGuid = param.Guid,
                                             PageUrl = param.Url,
                                             PictureHref = v,
@@ -867,7 +867,7 @@ namespace Tool.Parse
         }
 
         //特殊处理CSS样式中的背景链接地址
-        internal static List<string> GetCssDocUrl(PageSource param, ref AssetCatalog dataModel, Cdp pm)
+        internal static List<string> GetCssDocUrl(PageSource param, ref AssetCatalog dataModel, Cdp options)
         {
             var cssList = new List<string>();
             var outCssList = new List<string>();
@@ -922,7 +922,7 @@ namespace Tool.Parse
                     Css = text
                 };
 
-                Chd.Gu(sheet, md, ref dataModel, pm);
+                Chd.Gu(sheet, md, ref dataModel, options);
             }
 
             return outCssList;
@@ -973,7 +973,7 @@ namespace Tool.Parse
                 var decodeHref = CommonExtensions.UnescapeUnicodeSequences(href);
                 var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, decodeHref);
 
-                // Unlike page links, scripts are tested with Euhr.A on the resolved script URL
+                // Unlike page links, scripts are tested with UrlExclusionRules.A on the resolved script URL
                 // itself.
                 if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
                 {
@@ -982,7 +982,7 @@ namespace Tool.Parse
 
                 var md = new ScriptReference
                 {
-                    ScriptGuid = System.Guid.NewGuid(),
+                    ScriptGuid = Guid.NewGuid(),
                     PageGuid = param.Guid,
                     PageUrl = param.Url,
                     ScriptHref = href,
@@ -1022,7 +1022,7 @@ namespace Tool.Parse
 
                     var md = new ScriptReference
                     {
-                        ScriptGuid = System.Guid.NewGuid(),
+                        ScriptGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         ScriptHref = text,
@@ -1058,7 +1058,7 @@ namespace Tool.Parse
 
                     var md = new ScriptReference
                     {
-                        ScriptGuid = System.Guid.NewGuid(),
+                        ScriptGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         ScriptHref = text,
@@ -1107,7 +1107,7 @@ namespace Tool.Parse
 
                         var md = new LinkItem
                         {
-                            LinkGuid = System.Guid.NewGuid(),
+                            LinkGuid = Guid.NewGuid(),
                             PageGuid = param.Guid,
                             PageUrl = param.Url,
                             LinkHref = text,
@@ -1167,7 +1167,7 @@ namespace Tool.Parse
 
                 dataModel.LinkItems.Add(new LinkItem
                 {
-                    LinkGuid = System.Guid.NewGuid(),
+                    LinkGuid = Guid.NewGuid(),
                     PageGuid = param.Guid,
                     PageUrl = param.Url,
                     LinkHref = href,
@@ -1198,7 +1198,7 @@ namespace Tool.Parse
 
                     var md = new LinkItem
                     {
-                        LinkGuid = System.Guid.NewGuid(),
+                        LinkGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         LinkHref = text,
@@ -1232,7 +1232,7 @@ namespace Tool.Parse
                     var text = attr.Value;
                     var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
-                    // Flash URLs are not tested with Euhr.A, unlike scripts and stylesheets.
+                    // Flash URLs are not tested with UrlExclusionRules.A, unlike scripts and stylesheets.
                     if (string.IsNullOrWhiteSpace(toUrl))
                     {
                         continue;
@@ -1240,7 +1240,7 @@ namespace Tool.Parse
 
                     var md = new FlashReference
                     {
-                        FlashGuid = System.Guid.NewGuid(),
+                        FlashGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
                         PageUrl = param.Url,
                         FlashHref = text,
@@ -1261,7 +1261,7 @@ namespace Tool.Parse
         }
 
         /// <summary>
-        /// Runs only when GlobalState.A19 is set and the Tol.Ge pattern is loaded. It adds no filtering
+        /// Runs only when GlobalState.A19 is set and the RuleCache.Quinary pattern is loaded. It adds no filtering
         /// beyond a non-empty resolved URL.
         /// </summary>
         internal static void GetFileMatchLink(PageSource param, ref AssetCatalog dataModel)
@@ -1296,7 +1296,7 @@ namespace Tool.Parse
 
                 dataModel.FileItems.Add(new FileReference
                 {
-                    FileGuid = System.Guid.NewGuid(),
+                    FileGuid = Guid.NewGuid(),
                     PageGuid = param.Guid,
                     PageUrl = param.Url,
                     FileHref = href,

@@ -61,7 +61,7 @@ namespace Tool.Handler
             Logger.Exs = new List<Exception>();
             #endregion
 
-            System.GC.Collect();
+            GC.Collect();
 
             // 過濾 URL 格式
             FilterUrls(ref urls);
@@ -315,29 +315,29 @@ namespace Tool.Handler
             #endregion
 
             // 是否有壓縮器的Depth需要重探
-            var urlOns = TaskRunner.RunResourceTask(dym, (p) => { report(p, 2); });
+            var links = TaskRunner.RunResourceTask(dym, (p) => { report(p, 2); });
             if (Cte.IsCancel(dym)) { return false; }
 
-            if (urlOns != null
-                && urlOns.Count > 0
+            if (links != null
+                && links.Count > 0
                 && d <= Limits.Gd(GlobalState.A13))
             {
                 // 去除重複的
-                var isSchs = urlOns.Select(p => p.ToUrl).Distinct(Scof.ScPage).ToList();
+                var toUrls = links.Select(p => p.ToUrl).Distinct(Scof.ScPage).ToList();
 
                 #region 解析並新增一批連結
                 DataAccessor dtDa = new DataAccessor();
-                List<CrawlItem> urlDbs = dtDa.GetList<CrawlItem>();
+                List<CrawlItem> stored = dtDa.GetList<CrawlItem>();
                 // Addresses already stored are skipped, comparing in lower case, so a page is
                 // never queued twice across levels.
-                var isUrlDbSchs = isSchs.Except(urlDbs, p => p.ToLower(), p => p.ObjectUrl.ToLower()).ToList();
+                var newUrls = toUrls.Except(stored, p => p.ToLower(), p => p.ObjectUrl.ToLower()).ToList();
                 // This is the remaining room under the item cap. For example, a cap of 500 with
                 // 480 stored leaves 20. Take with zero or a negative count yields nothing, so a
                 // full store ends the recursion.
-                int skipCount = Limits.Gn(GlobalState.A14) - urlDbs.Count;
+                int room = Limits.Gn(GlobalState.A14) - stored.Count;
 
-                List<string> urlSchs = isUrlDbSchs.Take(skipCount).ToList();
-                if (urlSchs.Count > 0)
+                List<string> nextUrls = newUrls.Take(room).ToList();
+                if (nextUrls.Count > 0)
                 {
                     // After more than 10 nested calls it stops quietly and returns true, so
                     // whatever was collected so far still goes to export.
@@ -346,7 +346,7 @@ namespace Tool.Handler
                         return true;
                     }
                     // Deeper levels report both of their stages to slot 2.
-                    return CollectLinks(urlSchs, report, 2, 2, ++d, ref dym, ++ts);
+                    return CollectLinks(nextUrls, report, 2, 2, ++d, ref dym, ++ts);
                 }
                 #endregion
             }
@@ -359,13 +359,13 @@ namespace Tool.Handler
         /// <param name="urls">依附地址</param>
         private static void FilterUrls(ref List<string> urls)
         {
-            List<string> nrs = new List<string>();
+            List<string> valid = new List<string>();
             foreach (var x in urls)
             {
                 try
                 {
                     var uri = new Uri(x);
-                    nrs.Add(x);
+                    valid.Add(x);
                 }
                 catch (Exception)
                 {
@@ -376,7 +376,7 @@ namespace Tool.Handler
             }
             // The caller's list is replaced only when something was dropped. Otherwise the same
             // list instance stays.
-            if (urls.Count != nrs.Count) { urls = nrs; }
+            if (urls.Count != valid.Count) { urls = valid; }
         }
         #region 上報例外錯誤
         /// <summary>
@@ -392,8 +392,8 @@ namespace Tool.Handler
             string exsStr = string.Join("\r\n", exs);
             // The list can be non-empty yet join to only whitespace. In that case nothing is sent.
             if (exsStr.IsWhiteSpace()) { return; }
-            string eml = string.Format("{0}\r\nDte值:{1}\r\n\r\n{2}", string.Join("\r\n", pm.A1), pm.A30, exsStr);
-            Task.Run(() => { UploadLog(eml); });
+            string message = string.Format("{0}\r\nDte值:{1}\r\n\r\n{2}", string.Join("\r\n", pm.A1), pm.A30, exsStr);
+            Task.Run(() => { UploadLog(message); });
         }
         #endregion
         #region 上傳例外
@@ -407,12 +407,12 @@ namespace Tool.Handler
             #endregion
 
             #region 向伺服器請求數據
-            var ows = TokenService.GetToken(o);
+            var token = TokenService.GetToken(o);
             // Only the log text is compressed. The record travels as the query value "s".
             byte[] bt = CompressHelper.Compress(System.Text.Encoding.UTF8.GetBytes(lg));
             BytesUploader u = new BytesUploader(Endpoints.GetB3.Select(p => CommonExtensions.TrimEndSlashes(p) + SuffixConfig.Zi).ToList());
             // Each endpoint is tried in order, and the first HTTP 200 success wins.
-            return u.UploadAny(bt, ows);
+            return u.UploadAny(bt, token);
             #endregion
         }
 

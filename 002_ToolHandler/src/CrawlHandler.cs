@@ -233,12 +233,10 @@ namespace Tool.Handler
             var downed = dym.Dls.Count(p => p.Value.IsDown);
             //已下载
             var total = downed;
-            var waittemp = TempFileType.Page;
-            var filePath = CommonExtensions.ToTempPath(waittemp);
+            var filePath = CommonExtensions.ToTempPath(TempFileType.Page);
             var spiderlists = CommonExtensions.ExpList(single, dym, report, out var spiders);
             //表格总行数作为进度分母
             var renderTotal = downed + spiders.Count;
-            var pages = spiders;
             // Ten parallel tasks run for link parsing, or twenty when GlobalState.G is set.
             var ParallelWebTaskCount = GlobalState.G ? 20 : 10;
             Action<Guid, CrawlItem> GetPageHyperLink = (id, item) =>
@@ -248,7 +246,7 @@ namespace Tool.Handler
                 if (!StatusCodeChecker.A(item.HttpStatusCode) && CommonExtensions.IsHtml(item))
                     CrawlHandler.GetPageHyperLink(ref item, CommonExtensions.ReadHtmlSheet<CrawlItem>(item));
             };
-            pages.RunTaskLimited(ParallelWebTaskCount, GetPageHyperLink, new TaskMessage<CrawlItem>
+            spiders.RunTaskLimited(ParallelWebTaskCount, GetPageHyperLink, new TaskMessage<CrawlItem>
             {
                 Start = () => { CommonExtensions.Msg(report, Format(FormatStrings2.Ql, total, renderTotal)); },
                 Processed = (id, item, s, t) => { CommonExtensions.Msg(report, $"{StatusMessages.Os}{total + s}~{total + t}/{renderTotal}：{item.ObjectUrl}"); }
@@ -260,13 +258,13 @@ namespace Tool.Handler
 
             //下载文件
             var taskCount = ThreadSettings.A();
-            Action<Guid, CrawlItem> tmp = (id, item) =>
+            Action<Guid, CrawlItem> download = (id, item) =>
             {
                 // FetchItem is handed in as the fetch step. It fills in the type, extension and
                 // redirect URL on each item.
                 CmsService.Dah(item, filePath, FetchItem, report, TempFileType.Page);
             };
-            spiderlists.RunTaskLimited(taskCount, tmp, new TaskMessage<CrawlItem>
+            spiderlists.RunTaskLimited(taskCount, download, new TaskMessage<CrawlItem>
             {
                 Start = () => { CommonExtensions.Msg(report, Format(FormatStrings2.Go, renderTotal, dym.Dls.Count)); },
                 Processed = (id, item, s, t) =>
@@ -422,21 +420,21 @@ namespace Tool.Handler
             // What returns from selection and DuplicateFilter.B becomes both the saved batch A and
             // the new entries of the download cache.
             var spiderlists = DuplicateFilter.B(SelectDownloadItems(dym.Dls.Select(p => p.Value).ToList(), level, n, res));
-            var adss = new ResultBatch();
+            var batch = new ResultBatch();
             //替换到下载集合：取出来要下载的项，包括目标子链，不包括已下载和错误的项
             if (spiderlists.Count > 0)
             {
                 CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
-                adss.A = spiderlists;
+                batch.A = spiderlists;
                 CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
                 //遍历得到的子链列表才是需要下载的列表
-                foreach (var outm in spiderlists)
+                foreach (var item in spiderlists)
                 {
-                    var url = outm.ObjectUrl;
+                    var url = item.ObjectUrl;
                     url = ContentFilter.ApplyThirdFilter(url);
                     //不包括已在下载集合中的项
                     if (!dym.Dls.ContainsKey(url))
-                        dym.Dls.Add(url, outm);
+                        dym.Dls.Add(url, item);
                 }
             }
 
@@ -444,7 +442,7 @@ namespace Tool.Handler
             if (GlobalState.G9 == CrawlMode.LinkRelations)
             {
                 CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
-                var dels = new List<DownloadHistory>();
+                var histories = new List<DownloadHistory>();
                 lists.ForEach(p =>
                 {
                     if (p.PageHyperLinks != null && p.PageHyperLinks.Count > 0)
@@ -455,11 +453,11 @@ namespace Tool.Handler
                             HyperLink = g.PageHyperLink,
                             ToUrl = g.PageHyperLinkToUrl
                         }).ToList();
-                        dels.AddRange(ps);
+                        histories.AddRange(ps);
                     }
                 });
                 CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
-                adss.C = dels;
+                batch.C = histories;
             }
 
             //添加主下载队列
@@ -469,14 +467,14 @@ namespace Tool.Handler
                 //清空页内超链接，内存占用小
                 lists.ForEach(p => { p.PageHyperLinks = null; });
                 CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
-                adss.B = lists;
+                batch.B = lists;
             }
 
             //全部已缓存到下载集合中
             if (Cte.IsCancel(dym)) return;
             // Cancellation is checked once more before saving, so the batch is either saved whole
             // or not at all.
-            ResultCollector.Collect(lists, dym, report, TempFileType.Page, step, adss, true);
+            ResultCollector.Collect(lists, dym, report, TempFileType.Page, step, batch, true);
         }
 
         /// <summary>
@@ -582,7 +580,7 @@ namespace Tool.Handler
             {
                 // Child links sit one level deeper than their page, for example 2 to 3. Iframe
                 // links keep the page's depth, since they are part of the same page.
-                var fph = item.Depth + 1;
+                var childDepth = item.Depth + 1;
                 foreach (var p in item.PageHyperLinks)
                 {
                     if (p.IsIframe)
@@ -592,7 +590,7 @@ namespace Tool.Handler
                     }
 
                     //子链接层级
-                    p.Depth = fph;
+                    p.Depth = childDepth;
                 }
             }
         }

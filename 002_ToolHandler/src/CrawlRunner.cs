@@ -149,9 +149,9 @@ namespace Tool.Handler
                     return 1;
                 }
             }
-            string up = Dms.Gdn(url.ToUri().Host);
+            string hostName = Dms.Gdn(url.ToUri().Host);
             tempDirRootName = Gpd(url);
-            name = up + tempDirRootName;
+            name = hostName + tempDirRootName;
 
             AppConfig.TempSaveDir = Dms.Gtd(name);
             AppConfig.SaveDir = ObjectExt.HasValue(saveDir) ? saveDir : Dms.Gsd(name);
@@ -208,22 +208,22 @@ namespace Tool.Handler
                 }, Cte.Gt(cts));
                 t.TaskStatus(1000, () => Sp(report, i++, FileMessages.Cr));
 
-                var x = t.Result;
-                if (x == null)
+                var response = t.Result;
+                if (response == null)
                 {
                     n = i;
                     Logger.Log(SuffixConfig.Hx);
                     return null;
                 }
 
-                var fileType = x.GetFileType(false);
-                if (fileType == null || fileType.FileType != DwrUtility.FileTypeEnum.文本)
+                var fileType = response.GetFileType(false);
+                if (fileType == null || fileType.FileType != FileTypeEnum.文本)
                 {
                     n = i;
-                    Logger.Log(string.Format(SuffixConfig.Le, x.ErrorMessage ?? SuffixConfig.Lq));
+                    Logger.Log(string.Format(SuffixConfig.Le, response.ErrorMessage ?? SuffixConfig.Lq));
                     return null;
                 }
-                resCs = x.GetResponseEncodingThenGuess();
+                resCs = response.GetResponseEncodingThenGuess();
                 n = i;
             }
             fp.CreateDirByFilePath();

@@ -59,9 +59,9 @@ namespace Tool.Handler
                 dtDa.Update<CrawlItem>(m.B);
                 dtDa.InsertBulk<DownloadHistory>(m.C);
 
-                MapperDataAccess dmDa3 = new MapperDataAccess();
-                dmDa3.InsertBulk<TempFileInfo>(m.D);
-                dmDa3.InsertBulk<HttpErrorInfo>(m.E);
+                MapperDataAccess mapDa = new MapperDataAccess();
+                mapDa.InsertBulk<TempFileInfo>(m.D);
+                mapDa.InsertBulk<HttpErrorInfo>(m.E);
             }
         }
     }

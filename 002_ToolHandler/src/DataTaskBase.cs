@@ -19,9 +19,9 @@ namespace Tool.Handler
 
         internal static void ReportTaskStatus(Action<ProgressReport> report)
         {
-            Task cs = CurrentTask;
-            if (cs == null) { return; }
-            cs.TaskStatus(1000, num => { report.Msg(string.Format(CmsSettingKeys.Bj, num)); });
+            Task task = CurrentTask;
+            if (task == null) { return; }
+            task.TaskStatus(1000, num => { report.Msg(string.Format(CmsSettingKeys.Bj, num)); });
         }
 
         protected static void InsertData<T>(List<T> list, Action<ProgressReport> report) where T : IRecord, new()

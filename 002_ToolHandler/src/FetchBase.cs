@@ -25,47 +25,47 @@ namespace Tool.Handler
         protected static bool TryGetHostCache(string url, out IRestResponse res)
         {
             // An unparsable URL reports true with a 404 so callers stop instead of fetching.
-            var ui = url.ToUri();
-            if (ui == null)
+            var uri = url.ToUri();
+            if (uri == null)
             {
                 res = NotFoundResponse;
                 return true;
             }
 
-            var dt = KnownHostTypes.GetMap();
+            var hostTypes = KnownHostTypes.GetMap();
 
-            if (dt.TryGetValue(ui.Host, out var dv))
+            if (hostTypes.TryGetValue(uri.Host, out var contentType))
             {
                 res = new RestResponse
                 {
                     StatusCode = HttpStatusCode.OK,
-                    ContentType = dv,
-                    ResponseUri = ui,
+                    ContentType = contentType,
+                    ResponseUri = uri,
                     RawBytes = new byte[0]
                 };
                 return true;
             }
 
-            var bl = false;
+            var found = false;
             // After the exact host lookup, a host that merely contains a key also matches, so a
             // subdomain of a listed host is answered too.
-            foreach (var i in dt)
+            foreach (var i in hostTypes)
             {
-                if (ui.Host.IsContains(i.Key))
+                if (uri.Host.IsContains(i.Key))
                 {
-                    dv = i.Value;
-                    bl = true;
+                    contentType = i.Value;
+                    found = true;
                     break;
                 }
             }
 
-            if (bl)
+            if (found)
             {
                 res = new RestResponse
                 {
                     StatusCode = HttpStatusCode.OK,
-                    ContentType = dv,
-                    ResponseUri = ui,
+                    ContentType = contentType,
+                    ResponseUri = uri,
                     RawBytes = new byte[0]
                 };
                 return true;
@@ -82,12 +82,12 @@ namespace Tool.Handler
             // names are added, and the Cookies header string is rebuilt as "a=1; b=2".
             if (res != null && res.Cookies.HasRow())
             {
-                var ind = AppConfig.RequestModel;
-                if (ind.CookieMap == null)
+                var model = AppConfig.RequestModel;
+                if (model.CookieMap == null)
                 {
-                    ind.CookieMap = new Dictionary<string, KeyValue>();
+                    model.CookieMap = new Dictionary<string, KeyValue>();
                 }
-                var dic = ind.CookieMap;
+                var dic = model.CookieMap;
                 // Locks the dictionary because parallel fetches update the same cookie store.
                 lock (dic)
                 {
@@ -104,17 +104,17 @@ namespace Tool.Handler
                             dic.TryAddDict(key, new KeyValue(key, value));
                         }
                     }
-                    ind.Cookies = dic.Select(p => p.Key + "=" + p.Value.Value).ToStr("; ");
+                    model.Cookies = dic.Select(p => p.Key + "=" + p.Value.Value).ToStr("; ");
                 }
             }
             return res;
         }
 
-        protected static bool TryGetLocalResponse(string url, out IRestResponse gpr, bool ct)
+        protected static bool TryGetLocalResponse(string url, out IRestResponse response, bool ct)
         {
             if (Bduy.Bg(url, out var bt, out var it))
             {
-                gpr = new RestResponse
+                response = new RestResponse
                 {
                     StatusCode = HttpStatusCode.OK,
                     ContentType = it.Ct,
@@ -125,11 +125,11 @@ namespace Tool.Handler
                 // model's Be encoding.
                 if (ct)
                 {
-                    gpr.Content = AppConfig.RequestModel.DefaultEncoding.GetString(bt);
+                    response.Content = AppConfig.RequestModel.DefaultEncoding.GetString(bt);
                 }
                 return true;
             }
-            gpr = null;
+            response = null;
             return false;
         }
 
@@ -153,10 +153,10 @@ namespace Tool.Handler
         protected static void ApplyProxy(HttpParam param, ProxyScope type)
         {
             // A null proxy for this fetch type leaves the request's default proxy in place.
-            var pc = ProxyConfig.GetProxy(type);
-            if (pc != null)
+            var proxy = ProxyConfig.GetProxy(type);
+            if (proxy != null)
             {
-                param.WebProxy = pc;
+                param.WebProxy = proxy;
             }
         }
 

@@ -26,14 +26,14 @@ namespace Tool.Handler
         {
             CommonExtensions.Msg(rpt, FileMessages.Cd);
             string directoryPath = SaveLocation.GetSaveDirPath();
-            var tasList = CrawlData.GetList<CrawlItem>();
-            var assList = UrlData.GetList<FileResource>();
+            var crawlItems = CrawlData.GetList<CrawlItem>();
+            var fileItems = UrlData.GetList<FileResource>();
             // A download counts as successful only when IsDown is set and the status was exactly
             // 200. A redirect or another 2xx response is listed as failed.
-            var success = assList.Where(p => p.IsDown && p.HttpStatusCode == 200).ToList();
+            var success = fileItems.Where(p => p.IsDown && p.HttpStatusCode == 200).ToList();
             // Failures are crawl items whose ObjectUrl has no successful file record, so an item
             // that was never downloaded is also listed as failed.
-            var fail = tasList.Except(success, p => p.ObjectUrl, p => p.ObjectUrl).ToList();
+            var fail = crawlItems.Except(success, p => p.ObjectUrl, p => p.ObjectUrl).ToList();
             string path = directoryPath + "/" + ErrorMessages.So;
             ObjectExt.CreateDirByFilePath(path);
             StringBuilder sb = new StringBuilder();
@@ -47,7 +47,7 @@ namespace Tool.Handler
                 string filePath = directoryPath + model.FilePath + model.FileName;
                 // Shows "-" when the recorded file is no longer on disk, so the size column never
                 // throws for missing files.
-                string size = File.Exists(filePath) ? ObjectExt.HumanFilesize((decimal)FileHelper.GetFileSize(filePath), 1) : "-";
+                string size = File.Exists(filePath) ? ObjectExt.HumanFilesize(FileHelper.GetFileSize(filePath), 1) : "-";
                 sb.Append(string.Format(FileMessages.Kc, index, model.ObjectUrl, model.FileName, size));
             }
             sb.AppendLine(FileMessages.Yo);

@@ -17,28 +17,28 @@ namespace Tool.Handler
         {
             CommonExtensions.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Rx}");
 
-            List<BackgroundImageResource> a = DaUrl.GetList<BackgroundImageReference>().ToDict(p => p.BgImgUrl ?? "", p => p, true, Scof.ScBgImg).Select(p =>
+            List<BackgroundImageResource> found = DaUrl.GetList<BackgroundImageReference>().ToDict(p => p.BgImgUrl ?? "", p => p, true, Scof.ScBgImg).Select(p =>
 
                  new BackgroundImageResource { BgImgUrlGuid = Guid.NewGuid(), ObjectUrl = p.Key, PageUrl = p.Value.PageUrl, HrefType = p.Value.HrefType }
 
              ).ToList();
 
             CommonExtensions.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Rx}");
-            List<BackgroundImageResource> lists = Start(a, TempFileType.E4, report, dym);
+            List<BackgroundImageResource> lists = Start(found, TempFileType.E4, report, dym);
 
             if (dym.IsCancel()) { return; }
 
-            List<BackgroundImageResource> dbs = DaUrl.GetList<BackgroundImageResource>();
+            List<BackgroundImageResource> databaseList = DaUrl.GetList<BackgroundImageResource>();
             //排除掉内存和数据库有的数据
             if (Scof.ScBgImg == CommonOptions.Sc)
             {
-                var list = lists.Except(dbs, p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList();
+                var list = lists.Except(databaseList, p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList();
 
                 InsertData(list, report);
             }
             else
             {
-                var list = lists.Except(dbs, p => p.ObjectUrl, p => p.ObjectUrl).ToList();//使用URL区别大小写
+                var list = lists.Except(databaseList, p => p.ObjectUrl, p => p.ObjectUrl).ToList();//使用URL区别大小写
 
                 InsertData(list, report);
             }

@@ -15,13 +15,13 @@ namespace Tool.Handler
         {
             CommonExtensions.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Ar}");
             //这里用D_URL是为了缓存页面在插入时；若D_URL已经有了则不会下载里面包含的文件
-            List<FileResource> r = DaUrl.GetList<FileResource>();
+            List<FileResource> files = DaUrl.GetList<FileResource>();
 
             CommonExtensions.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Ar}..");
             //影响速度在这
-            List<CrawlItem> result1 = DataAccess.GetList<CrawlItem>().Where(p => p.HttpStatusCode == 200 && p.IsDown && File.Exists(GlobalState.D5 + p.TempFilePath + p.TempFileName)).ToList();
+            List<CrawlItem> downloaded = DataAccess.GetList<CrawlItem>().Where(p => p.HttpStatusCode == 200 && p.IsDown && File.Exists(GlobalState.D5 + p.TempFilePath + p.TempFileName)).ToList();
 
-            List<FileResource> baseList1 = r.Join(result1, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
+            List<FileResource> known = files.Join(downloaded, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
             {
                 p.TempFilePath = q.TempFilePath;
                 p.TempFileName = q.TempFileName;
@@ -39,12 +39,12 @@ namespace Tool.Handler
             }).ToList();
 
             CommonExtensions.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Ar}");
-            List<FileResource> lists = Start(r, TempFileType.E7, report, dym);
+            List<FileResource> lists = Start(files, TempFileType.E7, report, dym);
 
             if (dym.IsCancel()) { return; }
 
-            //baseList1中的数据也是已经下载的，因此排序不影响
-            lists.AddRange(baseList1);
+            //known中的数据也是已经下载的，因此排序不影响
+            lists.AddRange(known);
 
             UpdateData(lists, report);
         }

@@ -61,18 +61,18 @@ namespace Tool.Handler
             }
             // Providers run in a fixed order, each over the whole list, so a file the first
             // provider rewrote is read again and passed to the second.
-            var pmList = new List<ITranslator>();
+            var translators = new List<ITranslator>();
             var baiDuM = MappingLoader.Get();
             if (baiDuM != null)
             {
-                pmList.Add(baiDuM);
+                translators.Add(baiDuM);
             }
             var tenCentM = ConfigLoader.Get();
             if (tenCentM != null)
             {
-                pmList.Add(tenCentM);
+                translators.Add(tenCentM);
             }
-            foreach (var temp in pmList)
+            foreach (var temp in translators)
             {
                 ToNext(list, rpt, temp);
             }
@@ -99,12 +99,12 @@ namespace Tool.Handler
             {
                 var temp = list[index];
 
-                var z = index + 1;
+                var number = index + 1;
 
                 CommonExtensions.Msg(rpt,
                     string.Format(Resources.Vt,
                         list.Count,
-                        z,
+                        number,
                         temp.FilePath + temp.FileName));
 
                 // The path is the save directory with the resource's path and name joined by plain
@@ -126,7 +126,7 @@ namespace Tool.Handler
                     if (fileTranslate.Translate(text, out tran, tenCentTransMs,
                         g =>
                         {
-                            CommonExtensions.Msg(rpt, string.Format(Resources.Bg, list.Count, z, g,
+                            CommonExtensions.Msg(rpt, string.Format(Resources.Bg, list.Count, number, g,
                                 temp.FilePath + temp.FileName));
                         }))
                     {

@@ -16,12 +16,12 @@ namespace Tool.Handler
         {
             CommonExtensions.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Ed}");
 
-            List<FlashResource> a = DaUrl.GetList<FlashReference>().ToDict(p => p.FlashUrl ?? "", p => p, true, Scof.ScFlash).Select(p =>
+            List<FlashResource> found = DaUrl.GetList<FlashReference>().ToDict(p => p.FlashUrl ?? "", p => p, true, Scof.ScFlash).Select(p =>
                 new FlashResource
                 { FlashUrlGuid = Guid.NewGuid(), ObjectUrl = p.Key, PageUrl = p.Value.PageUrl }).ToList();
 
             CommonExtensions.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Ed}");
-            List<FlashResource> lists = Start(a, TempFileType.E6, report, dym);
+            List<FlashResource> lists = Start(found, TempFileType.E6, report, dym);
 
             if (dym.IsCancel()) { return; }
 

@@ -16,10 +16,10 @@ namespace Tool.Handler
         {
             CommonExtensions.Msg(report, $"{MimeTypes.Vx}{ErrorMessages.Yh}");
 
-            List<FontResource> a = DaUrl.GetList<FontReference>().ToDict(p => p.FontUrl ?? "", p => p, true, Scof.ScFont).Select(p =>
+            List<FontResource> found = DaUrl.GetList<FontReference>().ToDict(p => p.FontUrl ?? "", p => p, true, Scof.ScFont).Select(p =>
                  new FontResource { FontUrlGuid = Guid.NewGuid(), ObjectUrl = p.Key, PageUrl = p.Value?.PageUrl }).ToList();
             CommonExtensions.Msg(report, $"{MimeTypes.Aa}{ErrorMessages.Yh}");
-            List<FontResource> lists = Start(a, TempFileType.E5, report, dym);
+            List<FontResource> lists = Start(found, TempFileType.E5, report, dym);
 
             if (dym.IsCancel()) { return; }
 

@@ -5,19 +5,19 @@ using Tool.Models;
 namespace Tool.Handler
 {
     /// <summary>
-    /// Swaps the characters of the pair table in a page: First to Second when b is set, Second to
+    /// Swaps the characters of the pair table in a page: First to Second when forward is set, Second to
     /// First otherwise.
     /// </summary>
     internal class HtmlConverter
     {
-        internal static string E(string html, bool b, List<CharPair> ccp)
+        internal static string E(string html, bool forward, List<CharPair> pairs)
         {
-            if (string.IsNullOrEmpty(html) || ccp == null || ccp.Count == 0) return html;
+            if (string.IsNullOrEmpty(html) || pairs == null || pairs.Count == 0) return html;
             var map = new Dictionary<char, char>();
-            foreach (var p in ccp)
+            foreach (var p in pairs)
             {
-                char k = b ? p.First : p.Second;
-                if (!map.ContainsKey(k)) map[k] = b ? p.Second : p.First;
+                char k = forward ? p.First : p.Second;
+                if (!map.ContainsKey(k)) map[k] = forward ? p.Second : p.First;
             }
             var sb = new StringBuilder(html);
             for (int i = 0; i < sb.Length; i++)

@@ -26,12 +26,12 @@ namespace Tool.Handler
             if (!GlobalState.A19) { return; }
 
             int batchCount = 100;
-            List<CharPair> ccp = new List<CharPair>();
+            List<CharPair> pairs = new List<CharPair>();
             // This assumes In is at least as long as Ar, because the pairs are made index by
             // index.
             for (int i = 0; i < CharMapping.Ar.Length; i++)
             {
-                ccp.Add(new CharPair() { First = CharMapping.Ar[i], Second = CharMapping.In[i] });
+                pairs.Add(new CharPair() { First = CharMapping.Ar[i], Second = CharMapping.In[i] });
             }
             // Files are handled in batches of 100, so 250 pages make three batches. ib and ie are
             // used only in the progress text.
@@ -56,11 +56,11 @@ namespace Tool.Handler
                     #endregion
 
                     #region HtmlParse
-                    string theHtml = ConvertHtml(html, item, ccp);
+                    string theHtml = ConvertHtml(html, item, pairs);
                     #endregion
 
                     #region File存檔
-                    string psw = string.Empty;
+                    string failed = string.Empty;
                     lock (Obj)
                     {
                         #region Write
@@ -70,12 +70,12 @@ namespace Tool.Handler
                         }
                         catch (Exception)
                         {
-                            psw = FileMessages.Gf;
+                            failed = FileMessages.Gf;
                         }
                         #endregion
                     }
                     #endregion
-                    CommonExtensions.Msg(rpt, string.Format(FileMessages.Da, ib, ie, rs.Count, psw, item.FilePath, item.FileName));
+                    CommonExtensions.Msg(rpt, string.Format(FileMessages.Da, ib, ie, rs.Count, failed, item.FilePath, item.FileName));
                 });
             }, null);
         }
@@ -83,29 +83,29 @@ namespace Tool.Handler
         /// The second argument of HtmlConverter.E is true for modes 1 and 2 and false for modes 3
         /// and 4.
         /// </summary>
-        private static string ConvertHtml(string html, PageResource obj, List<CharPair> ccp)
+        private static string ConvertHtml(string html, PageResource obj, List<CharPair> pairs)
         {
             if (AppConfig.C.L1 == 1)
             {
                 if (obj.Depth == 1)
                 {
-                    html = HtmlConverter.E(html, true, ccp);
+                    html = HtmlConverter.E(html, true, pairs);
                 }
             }
             else if (AppConfig.C.L1 == 2)
             {
-                html = HtmlConverter.E(html, true, ccp);
+                html = HtmlConverter.E(html, true, pairs);
             }
             else if (AppConfig.C.L1 == 3)
             {
                 if (obj.Depth == 1)
                 {
-                    html = HtmlConverter.E(html, false, ccp);
+                    html = HtmlConverter.E(html, false, pairs);
                 }
             }
             else if (AppConfig.C.L1 == 4)
             {
-                html = HtmlConverter.E(html, false, ccp);
+                html = HtmlConverter.E(html, false, pairs);
             }
             return html;
         }

@@ -7,7 +7,7 @@ using Tool.Models;
 namespace Tool.Handler
 {
     /// <summary>
-    /// Responses captured by the browser, grouped by request URL. No present code captures any
+    /// Responses captured by the browser, grouped by request URL. Nothing captures any
     /// (see Bduy), so no group and no stored body is found.
     /// </summary>
     internal class GroupLoader

@@ -16,7 +16,7 @@ namespace Tool.Handler
     }
 
     /// <summary>
-    /// Final settings of one run (006 Cfm), built by CrawlRunner.GetSetting from the screen values.
+    /// Final settings of one run, built by CrawlRunner.GetSetting from the screen values.
     /// </summary>
     internal class ConfigModel
     {

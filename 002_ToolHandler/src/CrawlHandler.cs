@@ -70,10 +70,10 @@ namespace Tool.Handler
                 lists.Add(model);
             });
 
-            // The caches must exist before the loop, because Handler reads dym.Dls, dym.Mps and
+            // The caches must exist before the loop, because HandleBatch reads dym.Dls, dym.Mps and
             // dym.Ers without null checks.
             ToCache(dym, report, lists);
-            // The body is empty on purpose. Handler does one batch per call and returns false when
+            // The body is empty on purpose. HandleBatch does one batch per call and returns false when
             // nothing is pending or the run was cancelled, which ends the crawl.
             while (!Cte.IsCancel(dym) && Handler(report, dym))
             {
@@ -417,7 +417,7 @@ namespace Tool.Handler
             var res = temps.OrderBy(p => p.Depth).ToList();
             var step = 1;
             CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
-            // What returns from selection and DuplicateFilter.B becomes both the saved batch A and
+            // What returns from selection and DuplicateFilter.Filter becomes both the saved batch Added and
             // the new entries of the download cache.
             var spiderlists = DuplicateFilter.B(SelectDownloadItems(dym.Dls.Select(p => p.Value).ToList(), level, n, res));
             var batch = new ResultBatch();
@@ -497,7 +497,7 @@ namespace Tool.Handler
             }
 
             var res = ResourceFetcher.FetchResource(ContentFilter.ChooseReplacement(item.ObjectUrl, item.ObjectUrlReal), report);
-            // Classification runs only when StatusCodeChecker.A is false for the response code.
+            // Classification runs only when StatusCodeChecker.IsFailed is false for the response code.
             // Otherwise the item is reset to type 0 with empty content type and extension.
             if (!StatusCodeChecker.A((int)res.StatusCode))
             {
@@ -518,8 +518,8 @@ namespace Tool.Handler
                 }
                 else
                 {
-                    // Responses whose content type matches Ty or Pq are stored as the generic Kl
-                    // type. All others keep the server's value.
+                    // Responses whose content type matches Script or Css are stored as the generic
+                    // OctetStream type. All others keep the server's value.
                     if (res.ContentType.IsContains(MimeTypes.Ty) || res.ContentType.IsContains(MimeTypes.Pq))
                         item.ContentType = StatusMessages.Kl;
                     else

@@ -66,7 +66,7 @@ namespace Tool.Handler
     }
 
     /// <summary>
-    /// Folder names of a run: Gdn from a host, Gtd the temp folder under D5, Gsd the save folder.
+    /// Folder names of a run: FromHost from a host, TempDir the temp folder under D5, SaveDir the save folder.
     /// </summary>
     internal class Dms
     {

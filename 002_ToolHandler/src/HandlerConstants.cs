@@ -41,7 +41,7 @@ namespace Tool.Handler
 
     internal class FileNameSettings
     {
-        /// <summary>Name of the home page: it is set after the page extensions are added, as ErrorMessages.So.</summary>
+        /// <summary>Name of the home page: it is set after the page extensions are added, as ErrorMessages.IndexFile.</summary>
         internal const string Idn = "index.html";
     }
 

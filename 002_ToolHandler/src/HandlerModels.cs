@@ -50,8 +50,8 @@ namespace Tool.Handler
     }
 
     /// <summary>
-    /// One save of the crawl: new items (A), changed items (B), link relations (C), fetched temp
-    /// files (D) and failed requests (E).
+    /// One save of the crawl: new items, changed items, link relations, fetched temp files and
+    /// failed requests.
     /// </summary>
     internal class ResultBatch
     {
@@ -153,7 +153,7 @@ namespace Tool.Handler
         public string Id { get; set; }
     }
 
-    /// <summary>A search (A) and the number of listing pages to read (B).</summary>
+    /// <summary>A search keyword and the number of listing pages to read.</summary>
     internal class CrawlTask
     {
         public string A { get; set; }

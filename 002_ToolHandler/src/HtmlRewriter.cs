@@ -80,7 +80,7 @@ namespace Tool.Handler
             }, null);
         }
         /// <summary>
-        /// The second argument of HtmlConverter.E is true for modes 1 and 2 and false for modes 3
+        /// The second argument of HtmlConverter.SwapChars is true for modes 1 and 2 and false for modes 3
         /// and 4.
         /// </summary>
         private static string ConvertHtml(string html, PageResource obj, List<CharPair> pairs)

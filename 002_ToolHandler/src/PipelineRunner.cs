@@ -380,7 +380,7 @@ namespace Tool.Handler
         }
         #region 上報例外錯誤
         /// <summary>
-        /// Uploads the errors collected in this run together with the pm.A1 lines and pm.A30. It
+        /// Uploads the errors collected in this run together with the pm.Urls lines and pm.Mode. It
         /// returns at once, because the upload runs on a pool thread and its result is not
         /// observed.
         /// </summary>

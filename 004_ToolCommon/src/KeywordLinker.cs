@@ -190,10 +190,8 @@ namespace Tool.Common
         /// </summary>
         private static string ExtractTerm(char[] s, int idx, string key, out int endIdx, out char left, out char right, Dtm dt)
         {
-            char left0 = default;
-            char right0 = default;
-            left = left0;
-            right = right0;
+            left = default;
+            right = default;
             char c0 = '\0', c1 = '\0';
             bool? contains = null;
             endIdx = idx;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DwrUtility;
-using Tool.Common;
 using Tool.Models;
 
 namespace Tool.Common

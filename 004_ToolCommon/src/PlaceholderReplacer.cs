@@ -45,7 +45,7 @@ namespace Tool.Common
 
             // The first key maps to two single quotes and every listed row maps to empty. Add
             // throws on a row repeated in the list or equal to the first key.
-            M = new Dictionary<string, string>() { { kh, "''" } }; ;
+            M = new Dictionary<string, string>() { { kh, "''" } };
             foreach (var row in rws.Split('|').ToList())
             {
                 M.Add(row, "");

@@ -64,7 +64,7 @@ namespace Tool.Common
             }
             // One random line is inserted InsertCount times and also combined with the title
             // through CatalogText06.
-            string key = DwrUtility.ObjectExt.GetRandomRecord(Lines);
+            string key = ObjectExt.GetRandomRecord(Lines);
             s = RegexTextProcessor.InsertMarkerEvery(s, Regs, key, InsertCount);
             string title = s.GetHtmlTitle();
             s = s.SetHtmlTitle(string.Format(CatalogStrings.CatalogText06, key, title));

@@ -54,7 +54,7 @@ namespace Tool.Common
         internal string CreateNoise()
         {
             int l = RandomHelper.New(this.Settings.C3, this.Settings.C4); //随机字符串的容纳长度
-            StringBuilder sb = new StringBuilder(); ;
+            StringBuilder sb = new StringBuilder();
             for (int j = 0; j < l; j++)
             {
                 if (Settings.Ct)
@@ -70,7 +70,7 @@ namespace Tool.Common
         //干扰符集合
         internal static List<string> DefaultNoiseChars()
         {
-            return System.Text.Encoding.UTF8.GetString((Enumerable.Range(1, 8).Union(Enumerable.Range(14, 14))).Select(p => (byte)p).ToArray()).Select(p => p.ToString()).ToList();
+            return Encoding.UTF8.GetString((Enumerable.Range(1, 8).Union(Enumerable.Range(14, 14))).Select(p => (byte)p).ToArray()).Select(p => p.ToString()).ToList();
         }
         //加入干扰符
         internal string InjectNoise(string s)
@@ -113,7 +113,7 @@ namespace Tool.Common
             else if (index == 1)
             {
                 cs.Add(c);
-                cs.AddRange((CreateNoise().ToArray()));
+                cs.AddRange(CreateNoise().ToArray());
             }
             else cs.Add(c);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Tool.Common;
 using DwrUtility;
 using Tool.Models;
 
@@ -84,25 +83,24 @@ namespace Tool.Common
                          };
             }
 
-            string str1 = str;
             HashSet<string> pres = GetPrefixes();
             List<KeyValue<int, int>> rem = new List<KeyValue<int, int>>();
             while (true)
             {
-                int i = str1.IndexOf(hs, startIndex, System.StringComparison.OrdinalIgnoreCase);
+                int i = str.IndexOf(hs, startIndex, StringComparison.OrdinalIgnoreCase);
                 if (i == -1)
                     break;
                 startIndex = i + hs.Length;
-                if (str1.Length <= startIndex)
+                if (str.Length <= startIndex)
                     continue; //还没有结束
-                char next = str1[startIndex];
+                char next = str[startIndex];
                 if (!Rs.Contains(next))
                     continue; //继续其它
 
                 List<char> befs = new List<char>();
                 for (int j = i - 1; j >= 0; j--)
                 {
-                    char c = str1[j];
+                    char c = str[j];
                     if (Cs.Contains(c))
                         break;
                     befs.Add(c);
@@ -138,13 +136,13 @@ namespace Tool.Common
 
             if (rem.Count <= 0)
             {
-                return str1;
+                return str;
             }
 
             // Matches are found left to right, so removing them from the end keeps the earlier
             // indexes valid.
             rem.Reverse();
-            StringBuilder sb = new StringBuilder(str1);
+            StringBuilder sb = new StringBuilder(str);
             foreach (KeyValue<int, int> r in rem)
                 sb.Remove(r.Key, r.Value);
             return sb.ToString();

@@ -26,7 +26,7 @@ namespace Tool.Common
             double sz;
             lock (Obj)
             {
-                sz = PendingBytes * 1.0d / Convert.ToDouble(Math.Pow(1024.0, 1.0));
+                sz = PendingBytes * 1.0d / Math.Pow(1024.0, 1.0);
                 PendingBytes = 0;
             }
             return MathHelper.ToRoundUp(Convert.ToDecimal(sz), 1);

@@ -217,7 +217,7 @@ namespace Tool.Common
         private static List<KeyValue<Regex, string>> ReadRules(string ph)
         {
             if (!File.Exists(ph)) return null;
-            var vs = ParseRules(File.ReadAllText(ph, System.Text.Encoding.UTF8));
+            var vs = ParseRules(File.ReadAllText(ph, Encoding.UTF8));
             if (vs.Count > 0) return vs;
             return null;
         }

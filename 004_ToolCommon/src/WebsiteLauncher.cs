@@ -27,10 +27,9 @@ namespace Tool.Common
         }
         private static void StartServer(string dir, int dm, Action<string> at, Action<LaunchInfo> du, int? ep = null)
         {
-            var wb = dir;
             if (dm == 2)
             {
-                StaticSiteServer.Start(wb, at, du, ep, dm);
+                StaticSiteServer.Start(dir, at, du, ep, dm);
                 return;
             }
             if (!ParseHelper.Gup(out int up, ep))
@@ -54,13 +53,13 @@ namespace Tool.Common
                 at?.Invoke(TextHolder09.Text);
                 return;
             }
-            du?.Invoke(new LaunchInfo { D = wb, U = url, Dm = dm });
+            du?.Invoke(new LaunchInfo { D = dir, U = url, Dm = dm });
             Task.Run(async () =>
             {
                 var dc = MimeTypeHelper.GetMimeType();
                 var sfe = WebHandlerBase.GetStaticFileExtensions();
                 var m = new List<KeyValue<Regex, string>>();
-                LoadPageRules(wb, ref m);
+                LoadPageRules(dir, ref m);
 
                 while (true)
                 {
@@ -68,12 +67,12 @@ namespace Tool.Common
                     try
                     {
                         context = await listener.GetContextAsync();
-                        HandleRequest(context, wb, dc, m, sfe);
+                        HandleRequest(context, dir, dc, m, sfe);
                     }
                     catch (Exception) { Fail(context); }
                 }
             });
-            OpenBrowser(wb, url);
+            OpenBrowser(dir, url);
         }
     }
 }

@@ -40,12 +40,12 @@ namespace Tool.Common
         }
 
         /// <summary>
-        /// Returns null when a or the keyword list is null, and also unless A10 equals
+        /// Returns null when text or the keyword list is null, and also unless A10 equals
         /// IntegerValues.EighthValue, A15 is off and the character check below passes.
         /// </summary>
-        internal static List<string> GetKeywordLinks(string a, RuleSet m, Ele e)
+        internal static List<string> GetKeywordLinks(string text, RuleSet rules, Ele kind)
         {
-            if (a == null || m?.List == null)
+            if (text == null || rules?.List == null)
             {
                 return null;
             }
@@ -67,21 +67,21 @@ namespace Tool.Common
             {
                 return null;
             }
-            return GetLinksForMode(a, m, e);
+            return GetLinksForMode(text, rules, kind);
         }
-        internal static List<string> GetLinksForMode(string a, RuleSet m, Ele e)
+        internal static List<string> GetLinksForMode(string text, RuleSet rules, Ele kind)
         {
-            Dtm dt = BuildTermOptions(e);
-            return CollectTerms(a, m, dt);
+            Dtm options = BuildTermOptions(kind);
+            return CollectTerms(text, rules, options);
         }
-        private static List<string> CollectTerms(string a, RuleSet m, Dtm dt)
+        private static List<string> CollectTerms(string text, RuleSet rules, Dtm options)
         {
             // Each non-empty line is searched on its own, so a term never spans a line break.
-            List<string> lines = a.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+            List<string> lines = text.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             List<string> ds = new List<string>();
             foreach (string line in lines)
             {
-                List<string> dx = FindTerms(line, m.List, m.Ai, dt);
+                List<string> dx = FindTerms(line, rules.List, rules.Ai, options);
                 // FindTerms returns null for a whitespace-only line.
                 if (dx.HasRow())
                 {
@@ -92,37 +92,37 @@ namespace Tool.Common
             return ds.Distinct(CommonOptions.Sc).ToList();
         }
         /// <summary>
-        /// Collects the term around every case-insensitive occurrence of each key in l. Keys are
+        /// Collects the term around every case-insensitive occurrence of each key in line. Keys are
         /// searched independently, so overlapping keys can yield the same term more than once.
         /// </summary>
-        private static List<string> FindTerms(string l, List<string> b, bool ai, Dtm dt)
+        private static List<string> FindTerms(string line, List<string> keys, bool ai, Dtm options)
         {
-            if (l.IsWhiteSpace())
+            if (line.IsWhiteSpace())
             {
                 return null;
             }
             List<string> list = new List<string>();
             char[] chars = null;
-            foreach (string key in b)
+            foreach (string key in keys)
             {
                 int start = 0;
                 int idx;
-                while ((idx = l.IndexOf(key, start, StringComparison.OrdinalIgnoreCase)) > -1)
+                while ((idx = line.IndexOf(key, start, StringComparison.OrdinalIgnoreCase)) > -1)
                 {
                     if (chars == null)
                     {
-                        chars = l.ToCharArray();
+                        chars = line.ToCharArray();
                     }
                     // ExtractTerm sets start past the right boundary it stopped at, so each
                     // continue below still moves the search forward.
-                    string text = ExtractTerm(chars, idx, key, out start, out char left, out char right, dt);
+                    string text = ExtractTerm(chars, idx, key, out start, out char left, out char right, options);
                     // With Dcy.A a term must sit between matching boundary characters or open with
                     // a quote; a pair of parentheses is accepted except in ExtractMode.A.
-                    if (dt.Dy == Dcy.A)
+                    if (options.Dy == Dcy.A)
                     {
                         if (left == '(' && right == ')')
                         {
-                            if (dt.Le == ExtractMode.A)
+                            if (options.Le == ExtractMode.A)
                             {
                                 continue;
                             }
@@ -136,7 +136,7 @@ namespace Tool.Common
                         }
                     }
                     // Modes A and C drop terms directly followed by '('.
-                    if (dt.Le == ExtractMode.A || dt.Le == ExtractMode.C)
+                    if (options.Le == ExtractMode.A || options.Le == ExtractMode.C)
                     {
                         if (right == '(')
                         {
@@ -148,7 +148,7 @@ namespace Tool.Common
                     if (text == null)
                     {
                         start += key.Length;
-                        if (start < l.Length)
+                        if (start < line.Length)
                         {
                             continue;
                         }
@@ -161,9 +161,9 @@ namespace Tool.Common
                     // followed by '(' is still dropped.
                     if (ai)
                     {
-                        if (ConfigValidator.Al(text, key, dt))
+                        if (ConfigValidator.Al(text, key, options))
                         {
-                            if (dt.Le == ExtractMode.D || dt.Le == ExtractMode.A)
+                            if (options.Le == ExtractMode.D || options.Le == ExtractMode.A)
                             {
                                 if (right != '(')
                                 {
@@ -188,14 +188,14 @@ namespace Tool.Common
         /// was met. endIdx ends one past the last character read on the right, for example 11 when
         /// the boundary is at index 10.
         /// </summary>
-        private static string ExtractTerm(char[] s, int idx, string key, out int endIdx, out char left, out char right, Dtm dt)
+        private static string ExtractTerm(char[] s, int idx, string key, out int endIdx, out char left, out char right, Dtm options)
         {
             left = default;
             right = default;
             char c0 = '\0', c1 = '\0';
             bool? contains = null;
             endIdx = idx;
-            List<char> lc = new List<char>();
+            List<char> leftChars = new List<char>();
             for (int f = idx - 1; f >= 0; f--)
             {
                 char c = s[f];
@@ -211,14 +211,14 @@ namespace Tool.Common
                 }
                 // In mode A a ';' closing one of the EntityTokens sequences ends the term on the
                 // left.
-                if (dt.Le == ExtractMode.A && c == ';')
+                if (options.Le == ExtractMode.A && c == ';')
                 {
                     if (ObjectExt.RightToLeftEqualChars(s, f, EntityTokens))
                     {
                         break;
                     }
                 }
-                if (dt.Le == ExtractMode.B)
+                if (options.Le == ExtractMode.B)
                 {
                     if (c == ' ')
                     {
@@ -254,12 +254,12 @@ namespace Tool.Common
                         }
                     }
                 }
-                lc.Add(c);
+                leftChars.Add(c);
             }
             // lc was filled right to left.
-            lc.Reverse();
-            string n1 = string.Join("", lc);
-            List<char> rs = new List<char>();
+            leftChars.Reverse();
+            string leftText = string.Join("", leftChars);
+            List<char> rightChars = new List<char>();
             for (int f = idx; f < s.Length; f++)
             {
                 endIdx++;
@@ -276,11 +276,11 @@ namespace Tool.Common
                 }
                 // Mode A also stops at an EntityTokens sequence starting with '&', mode B at a
                 // space; neither sets right.
-                if ((dt.Le == ExtractMode.A && c == '&' && ObjectExt.LeftToRightEqualChars(s, f, EntityTokens)) || (dt.Le == ExtractMode.B && c == ' '))
+                if ((options.Le == ExtractMode.A && c == '&' && ObjectExt.LeftToRightEqualChars(s, f, EntityTokens)) || (options.Le == ExtractMode.B && c == ' '))
                 {
                     break;
                 }
-                rs.Add(c);
+                rightChars.Add(c);
                 // Reaching the last character without a stop gives null, even when the key ends
                 // exactly there.
                 if (f == s.Length - 1)
@@ -288,43 +288,43 @@ namespace Tool.Common
                     return null;
                 }
             }
-            string n2 = string.Join("", rs);
-            string cx = (n1 + n2).Rq();
+            string rightText = string.Join("", rightChars);
+            string term = (leftText + rightText).Rq();
             // Same character outside both boundaries and equal boundaries: one trailing run of c1
             // is trimmed from the term.
             if (c0 == c1 && left == right)
             {
-                cx = cx.TrimEnd(c1);
+                term = term.TrimEnd(c1);
             }
             else
             {
                 // A trailing backslash mirrored by one before the left boundary is treated as the
                 // right delimiter and removed.
-                if (cx.LastOrDefault() == '\\' && c0 == '\\' && left == right)
+                if (term.LastOrDefault() == '\\' && c0 == '\\' && left == right)
                 {
                     c1 = right;
                     right = '\\';
-                    cx = cx.Substring(0, cx.Length - 1);
+                    term = term.Substring(0, term.Length - 1);
                 }
             }
             // Mode D needs the same boundary character on both sides.
-            if (dt.Le == ExtractMode.D && left != right)
+            if (options.Le == ExtractMode.D && left != right)
             {
                 return null;
             }
-            if (dt.Le == ExtractMode.B)
+            if (options.Le == ExtractMode.B)
             {
                 // Strips 11 characters from each end, only when the term both starts and ends with
                 // ModelTextCache2.Text092 and is long enough for both.
-                if (cx.IsStartsWith(ModelTextCache2.Text092))
+                if (term.IsStartsWith(ModelTextCache2.Text092))
                 {
-                    if (cx.IsEndsWith(ModelTextCache2.Text092) && cx.Length >= 22)
+                    if (term.IsEndsWith(ModelTextCache2.Text092) && term.Length >= 22)
                     {
-                        cx = cx.Substring(11, cx.Length - 22);
+                        term = term.Substring(11, term.Length - 22);
                     }
                 }
             }
-            return cx;
+            return term;
         }
         /// <summary>
         /// True when the character right after key is a space or quote and the first '&lt;' or
@@ -356,73 +356,73 @@ namespace Tool.Common
             }
             return false;
         }
-        internal static Dtm BuildTermOptions(Ele e)
+        internal static Dtm BuildTermOptions(Ele kind)
         {
-            Dtm dt = new Dtm { E = e };
-            switch (e)
+            Dtm options = new Dtm { E = kind };
+            switch (kind)
             {
                 case Ele.A:
                     {
-                        dt.Dy = Dcy.A;
-                        dt.Le = ExtractMode.A;
+                        options.Dy = Dcy.A;
+                        options.Le = ExtractMode.A;
                     }
                     break;
                 case Ele.B:
                     {
-                        dt.Dy = Dcy.A;
-                        dt.Le = ExtractMode.B;
+                        options.Dy = Dcy.A;
+                        options.Le = ExtractMode.B;
                     }
                     break;
                 case Ele.C:
                     {
-                        dt.Dy = Dcy.A;
-                        dt.Le = ExtractMode.C;
+                        options.Dy = Dcy.A;
+                        options.Le = ExtractMode.C;
                     }
                     break;
                 case Ele.D:
                     {
-                        dt.Dy = Dcy.A;
-                        dt.Le = ExtractMode.D;
+                        options.Dy = Dcy.A;
+                        options.Le = ExtractMode.D;
                     }
                     break;
                 case Ele.E:
                     {
-                        dt.Dy = Dcy.B;
-                        dt.Le = ExtractMode.A;
+                        options.Dy = Dcy.B;
+                        options.Le = ExtractMode.A;
                     }
                     break;
                 case Ele.F:
                     {
-                        dt.Dy = Dcy.B;
-                        dt.Le = ExtractMode.B;
+                        options.Dy = Dcy.B;
+                        options.Le = ExtractMode.B;
                     }
                     break;
                 case Ele.G:
                     {
-                        dt.Dy = Dcy.B;
-                        dt.Le = ExtractMode.C;
+                        options.Dy = Dcy.B;
+                        options.Le = ExtractMode.C;
                     }
                     break;
                 case Ele.H:
                     {
-                        dt.Dy = Dcy.B;
-                        dt.Le = ExtractMode.D;
+                        options.Dy = Dcy.B;
+                        options.Le = ExtractMode.D;
                     }
                     break;
                 case Ele.I:
                     {
-                        dt.Dy = Dcy.B;
-                        dt.Le = ExtractMode.E;
+                        options.Dy = Dcy.B;
+                        options.Le = ExtractMode.E;
                     }
                     break;
                 default:
                     {
-                        dt.Dy = Dcy.C;
-                        dt.Le = ExtractMode.F;
+                        options.Dy = Dcy.C;
+                        options.Le = ExtractMode.F;
                     }
                     break;
             }
-            return dt;
+            return options;
         }
     }
 }

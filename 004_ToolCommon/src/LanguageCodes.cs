@@ -10,41 +10,41 @@ namespace Tool.Common
         /// <summary>
         /// 百度和谷歌语言编号映射表
         /// </summary>
-        internal static bool TryGetCode(string text, TranslatorKind tle, out string code, out string msg)
+        internal static bool TryGetCode(string text, TranslatorKind kind, out string code, out string msg)
         {
             // code stays null on every failure path.
             code = null;
             // Matches the display name against a list built anew on each call.
-            var lgm = GetLanguages(true).Find(p => p.Text.IsEqual(text));
-            if (lgm == null)
+            var language = GetLanguages(true).Find(p => p.Text.IsEqual(text));
+            if (language == null)
             {
                 msg = string.Format(CachedStrings.Tr, text);
                 return false;
             }
 
-            if (tle == TranslatorKind.一)
+            if (kind == TranslatorKind.一)
             {
-                if (lgm.BaiduCode.IsWhiteSpace())
+                if (language.BaiduCode.IsWhiteSpace())
                 {
-                    msg = string.Format(CachedStrings.By, lgm.Text);
+                    msg = string.Format(CachedStrings.By, language.Text);
                     return false;
                 }
 
                 msg = null;
-                code = lgm.BaiduCode;
+                code = language.BaiduCode;
                 return true;
             }
 
-            if (tle == TranslatorKind.二)
+            if (kind == TranslatorKind.二)
             {
-                if (lgm.GoogleCode.IsWhiteSpace())
+                if (language.GoogleCode.IsWhiteSpace())
                 {
-                    msg = string.Format(CachedStrings.By, lgm.Text);
+                    msg = string.Format(CachedStrings.By, language.Text);
                     return false;
                 }
 
                 msg = null;
-                code = lgm.GoogleCode;
+                code = language.GoogleCode;
                 return true;
             }
 

@@ -54,65 +54,65 @@ namespace Tool.Common
                 return null;
             }
 
-            int t1 =
+            int lastOffset =
                 BlockSize -
                     1;
-            List<string[]> t2 =
+            List<string[]> blocks =
                 new List<string[]>();
             // Splits on '\n' only, so text with CRLF endings keeps "\r" at the end of each line.
-            string[] t3 =
+            string[] lines =
                 s.Split(
                     '\n');
-            int t4 =
+            int blockNo =
                 0;
             for (int i = 0; i <
-                    t3.Length; i++)
+                    lines.Length; i++)
             {
-                t4 =
-                    t4 +
+                blockNo =
+                    blockNo +
                         1;
-                // t4 is the 1-based number of the block being tried, which is the number the
+                // blockNo is the 1-based number of the block being tried, which is the number the
                 // message receives.
                 if (i +
-                        t1 >=
-                            t3.Length)
+                        lastOffset >=
+                            lines.Length)
                 {
-                    string t5 =
+                    string msg =
                         string.Format(
                             SettingsCache2.SettingText081,
-                            t4);
+                            blockNo);
                     msgs
                     .Add(
-                        t5);
+                        msg);
                     break;
                 }
 
-                string[] t6 =
+                string[] block =
                     new string[BlockSize];
                 for (int j = 0; j <
                         BlockSize; j++)
                 {
-                    t6[j] =
-                        t3[i + j];
+                    block[j] =
+                        lines[i + j];
                 }
 
-                t2
+                blocks
                 .Add(
-                    t6);
+                    block);
                 // Together with the loop's i++, this skips past the block and the GapSize gap
                 // lines.
                 i +=
-                    t1 +
+                    lastOffset +
                         GapSize;
             }
 
-            if (t2.Count ==
+            if (blocks.Count ==
                 0)
             {
                 return null;
             }
 
-            return t2;
+            return blocks;
         }
 
         /// <summary>
@@ -121,37 +121,37 @@ namespace Tool.Common
         /// </summary>
         internal string
         JoinBlocks(
-        List<string[]> rs)
+        List<string[]> blocks)
         {
-            if (!rs.HasRow())
+            if (!blocks.HasRow())
             {
                 return "";
             }
 
-            List<string> t1 =
+            List<string> parts =
                 new List<string>();
-            foreach (var temp in rs)
+            foreach (var lines in blocks)
             {
-                var b =
+                var text =
                     string.Join("\n",
-                        temp);
-                System.Text.StringBuilder t2 =
+                        lines);
+                System.Text.StringBuilder sb =
                     new System.Text.StringBuilder();
-                t2.Append(
-                    b);
+                sb.Append(
+                    text);
                 for (int i = 0; i <
                         GapSize; i++)
                 {
-                    t2.Append(
+                    sb.Append(
                         "\n");
                 }
 
-                t1
-                .Add(t2.ToString());
+                parts
+                .Add(sb.ToString());
             }
 
             return string.Join("\n",
-                t1);
+                parts);
         }
     }
 }

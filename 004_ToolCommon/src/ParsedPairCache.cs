@@ -20,21 +20,21 @@ namespace Tool.Common
                 return;
             }
 
-            string title1 = m.A12;
-            if (title1.IsWhiteSpace())
+            string text = m.A12;
+            if (text.IsWhiteSpace())
             {
                 _dc = null;
             }
             else
             {
-                List<KeyValuePair<string, string>> dc;
+                List<KeyValuePair<string, string>> parsed;
                 string msg;
 
-                bool b = CommonExtensions.TryParseKeyValueLines(title1, out dc, out msg);
+                bool b = CommonExtensions.TryParseKeyValueLines(text, out parsed, out msg);
                 if (!b)
                     _dc = null;
                 else
-                    _dc = dc;
+                    _dc = parsed;
             }
         }
 

@@ -15,7 +15,7 @@ namespace Tool.Common
         private static Dictionary<string, string> M { get; set; }//字符要换去的字符
 
 
-        internal static void InitReplacements(string u)
+        internal static void InitReplacements(string url)
         {
 
             // Cleared first so every early return leaves replacement off rather than keeping the
@@ -27,7 +27,7 @@ namespace Tool.Common
                 return;
             }
 
-            Uri uri = u.ToUri();
+            Uri uri = url.ToUri();
             if (uri == null)
             {
                 return;
@@ -40,13 +40,13 @@ namespace Tool.Common
 
 
 
-            string kh = CatalogStrings.CatalogText56;
-            string rws = CatalogStrings.CatalogText57;
+            string key = CatalogStrings.CatalogText56;
+            string rows = CatalogStrings.CatalogText57;
 
             // The first key maps to two single quotes and every listed row maps to empty. Add
             // throws on a row repeated in the list or equal to the first key.
-            M = new Dictionary<string, string>() { { kh, "''" } };
-            foreach (var row in rws.Split('|').ToList())
+            M = new Dictionary<string, string>() { { key, "''" } };
+            foreach (var row in rows.Split('|').ToList())
             {
                 M.Add(row, "");
             }

@@ -31,14 +31,14 @@ namespace Tool.Common
         /// <summary>
         /// A free local port: ep when it is free, else one the system picks; false when none can be had.
         /// </summary>
-        internal static bool Gup(out int port, int? ep)
+        internal static bool Gup(out int port, int? preferredPort)
         {
             try
             {
-                var l = new TcpListener(IPAddress.Loopback, ep ?? 0);
-                l.Start();
-                port = ((IPEndPoint)l.LocalEndpoint).Port;
-                l.Stop();
+                var listener = new TcpListener(IPAddress.Loopback, preferredPort ?? 0);
+                listener.Start();
+                port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
                 return true;
             }
             catch (Exception)

@@ -88,17 +88,17 @@ namespace Tool.Common
             ApplyToSelector(doc, CatalogStrings.CatalogText25, CatalogStrings.CatalogText26);
             return doc.DocumentNode.OuterHtml;
         }
-        private static void ApplyToSelector(HtmlDocument doc, string q, string ar)
+        private static void ApplyToSelector(HtmlDocument doc, string selector, string attribute)
         {
-            IList<HtmlNode> arg4s = doc.QuerySelectorAll(q);
-            if (arg4s != null && arg4s.Count > 0)
+            IList<HtmlNode> nodes = doc.QuerySelectorAll(selector);
+            if (nodes != null && nodes.Count > 0)
             {
-                foreach (HtmlNode dt in arg4s)
+                foreach (HtmlNode node in nodes)
                 {
-                    HtmlAttribute hra;
-                    if ((hra = dt.Attributes[ar]) != null)
+                    HtmlAttribute attr;
+                    if ((attr = node.Attributes[attribute]) != null)
                     {
-                        hra.Value = InsertRandom(hra.Value);
+                        attr.Value = InsertRandom(attr.Value);
                     }
                 }
             }
@@ -111,9 +111,9 @@ namespace Tool.Common
         {
             return v.InsertString(() => RandomHelper.New(MinGap, MaxGap), () =>
             {
-                int idx = GetPieceCount();
+                int count = GetPieceCount();
                 StringBuilder sb = new StringBuilder();
-                for (int i = 0; i < idx; i++)
+                for (int i = 0; i < count; i++)
                 {
                     sb.Append(Lines[RandomHelper.New(Lines.Count)]);
                 }
@@ -126,28 +126,28 @@ namespace Tool.Common
         /// </summary>
         private static int GetPieceCount()
         {
-            int index = 1;
+            int count = 1;
             if (CountMode == 1)
             {
-                index = 1;
+                count = 1;
             }
             else if (CountMode == 2)
             {
-                index = 2;
+                count = 2;
             }
             else if (CountMode == 3)
             {
-                index = 3;
+                count = 3;
             }
             else if (CountMode == 4)
             {
-                index = 4;
+                count = 4;
             }
             else if (CountMode == 5)
             {
-                index = RandomHelper.New(2, 5);
+                count = RandomHelper.New(2, 5);
             }
-            return index;
+            return count;
         }
     }
 }

@@ -33,19 +33,19 @@ namespace Tool.Common
             {
                 return s;
             }
-            List<KeyValue> ems = new List<KeyValue>();
+            List<KeyValue> saved = new List<KeyValue>();
             foreach (Regex reg in regs)
             {
-                s = ProtectMatches(s, reg, ref ems);
+                s = ProtectMatches(s, reg, ref saved);
             }
             // Matches and Split run on the same text, so piece i is followed by match i; the last
             // piece has no match after it.
             MatchCollection mcs = Reg.Matches(s);
-            string[] as1 = Reg.Split(s);
+            string[] pieces = Reg.Split(s);
             StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < as1.Length; i++)
+            for (int i = 0; i < pieces.Length; i++)
             {
-                string item = as1[i];
+                string item = pieces[i];
                 if (!item.IsWhiteSpace())
                 {
                     item = func.Invoke(item);
@@ -55,8 +55,8 @@ namespace Tool.Common
             s = sb.ToString();
             // Restored in reverse: a later regex can capture an earlier placeholder, so the outer
             // value must be put back before the inner one.
-            ems.Reverse();
-            foreach (KeyValue em in ems)
+            saved.Reverse();
+            foreach (KeyValue em in saved)
             {
                 s = s.Replace(em.Key, em.Value);
             }
@@ -81,22 +81,22 @@ namespace Tool.Common
             {
                 return s;
             }
-            List<KeyValue> ems = new List<KeyValue>();
+            List<KeyValue> saved = new List<KeyValue>();
             foreach (Regex reg in regs)
             {
-                s = ProtectMatches(s, reg, ref ems);
+                s = ProtectMatches(s, reg, ref saved);
             }
             MatchCollection mcs = Reg.Matches(s);
-            List<string> as1 = InsertKeyAtIntervals(Reg.Split(s).ToList(), key, num);
+            List<string> pieces = InsertKeyAtIntervals(Reg.Split(s).ToList(), key, num);
             StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < as1.Count; i++)
+            for (int i = 0; i < pieces.Count; i++)
             {
-                string item = as1[i];
+                string item = pieces[i];
                 _ = sb.Append(mcs.Count > i ? string.Format(LazyTextCache.CachedTextC08, item, mcs[i]) : item);
             }
             s = sb.ToString();
-            ems.Reverse();
-            foreach (KeyValue em in ems)
+            saved.Reverse();
+            foreach (KeyValue em in saved)
             {
                 s = s.Replace(em.Key, em.Value);
             }
@@ -147,12 +147,12 @@ namespace Tool.Common
             MatchCollection mcs = reg.Matches(s);
             // Matches are trimmed and deduplicated; Replace swaps every occurrence, so duplicates
             // share one placeholder.
-            List<string> dts = mcs.Cast<Match>().Select(p => p.Value.Trim()).Distinct().ToList();
-            foreach (string dt in dts)
+            List<string> values = mcs.Cast<Match>().Select(p => p.Value.Trim()).Distinct().ToList();
+            foreach (string value in values)
             {
                 string key = string.Format(LazyTextCache.CachedTextC09, Guid.NewGuid());
-                s = s.Replace(dt, key);
-                kvs.Add(new KeyValue(key, dt));
+                s = s.Replace(value, key);
+                kvs.Add(new KeyValue(key, value));
             }
             return s;
         }

@@ -20,11 +20,11 @@ namespace Tool.Common
             if (RootDir.IsWhiteSpace()) return null;
             return "/" + RootDir;
         }
-        internal static string ToRelativeUrl(string ph)
+        internal static string ToRelativeUrl(string path)
         {
-            if (GlobalState.G9 != CrawlMode.I3) return ph;
-            if (BaseDir.IsWhiteSpace()) return ph;
-            var s = RelativeHelper.FullPathToRelativePath(PathPrefix + BaseDir, PathPrefix + ph);
+            if (GlobalState.G9 != CrawlMode.I3) return path;
+            if (BaseDir.IsWhiteSpace()) return path;
+            var s = RelativeHelper.FullPathToRelativePath(PathPrefix + BaseDir, PathPrefix + path);
             return "/" + s.Replace("../", "");
         }
     }

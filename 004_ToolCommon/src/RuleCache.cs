@@ -85,20 +85,20 @@ namespace Tool.Common
 
             if (v == 1)
             {
-                RuleSet alm = new RuleSet();
-                alm.Sl = 1;
-                alm.Ai = true;
-                alm.List = def.SplitNull('|');
-                return alm;
+                RuleSet rules = new RuleSet();
+                rules.Sl = 1;
+                rules.Ai = true;
+                rules.List = def.SplitNull('|');
+                return rules;
             }
 
             if (v == 2)
             {
-                RuleSet alm = new RuleSet();
-                alm.Sl = 2;
-                alm.Ai = false;
-                alm.List = t.SplitNull('|');
-                return alm;
+                RuleSet rules = new RuleSet();
+                rules.Sl = 2;
+                rules.Ai = false;
+                rules.List = t.SplitNull('|');
+                return rules;
             }
 
             return new RuleSet { Sl = 0, Ai = false, List = null };

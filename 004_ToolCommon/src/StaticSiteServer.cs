@@ -16,7 +16,7 @@ namespace Tool.Common
         private static HttpListener Listener { get; set; }
         private static Dictionary<string, HostRoute> Dict { get; set; }
         private static readonly object Obj = new object();
-        internal static void Start(string dir, Action<string> at, Action<LaunchInfo> du, int? ep, int dm)
+        internal static void Start(string dir, Action<string> onError, Action<LaunchInfo> onStarted, int? preferredPort, int mode)
         {
             int port = 1;
             if (UsedPorts.HasRow())
@@ -30,23 +30,23 @@ namespace Tool.Common
             }
             string host = string.Format(TextHolder53.Text, port);
             string url = string.Format(ModelTextCache2.Text008, host);
-            bool iu = Listener == null;
-            if (iu) Listener = new HttpListener();
+            bool isNew = Listener == null;
+            if (isNew) Listener = new HttpListener();
             Listener.Prefixes.Add(url);
             Action action = () =>
             {
-                var m = new List<KeyValue<Regex, string>>();
-                LoadPageRules(dir, ref m);
+                var rules = new List<KeyValue<Regex, string>>();
+                LoadPageRules(dir, ref rules);
                 var uri = url.ToUri();
                 lock (Obj)
                 {
                     if (Dict == null) Dict = new Dictionary<string, HostRoute>(CommonOptions.Sc);
-                    Dict.TryAddDict(uri.Host, new HostRoute { Dir = dir, Ps = m });
+                    Dict.TryAddDict(uri.Host, new HostRoute { Dir = dir, Ps = rules });
                 }
-                du?.Invoke(new LaunchInfo { D = dir, U = url, Dm = dm });
+                onStarted?.Invoke(new LaunchInfo { D = dir, U = url, Dm = mode });
                 WebHandlerBase.OpenBrowser(dir, url);
             };
-            if (iu)
+            if (isNew)
             {
                 try
                 {
@@ -58,7 +58,7 @@ namespace Tool.Common
                 {
                     Listener.Close();
                     Listener = null;
-                    at?.Invoke(Jeha.Text);
+                    onError?.Invoke(Jeha.Text);
                 }
             }
             else
@@ -68,22 +68,22 @@ namespace Tool.Common
         }
          private static void RunListenLoop() => Task.Run(async () =>
         {
-            var dc = MimeTypeHelper.GetMimeType();
-            var sfe = WebHandlerBase.GetStaticFileExtensions();
-            var l = Listener;
-            while (l.IsListening)
+            var mimeTypes = MimeTypeHelper.GetMimeType();
+            var staticExts = WebHandlerBase.GetStaticFileExtensions();
+            var listener = Listener;
+            while (listener.IsListening)
             {
                 HttpListenerContext context = null;
                 try
                 {
-                    context = await l.GetContextAsync();
+                    context = await listener.GetContextAsync();
                     string key = context.Request.Url.Host;
-                    HostRoute m;
+                    HostRoute route;
                     bool found;
-                    lock (Obj) found = Dict.TryGetValue(key, out m);
+                    lock (Obj) found = Dict.TryGetValue(key, out route);
                     if (found)
                     {
-                        WebHandlerBase.HandleRequest(context, m.Dir, dc, m.Ps, sfe);
+                        WebHandlerBase.HandleRequest(context, route.Dir, mimeTypes, route.Ps, staticExts);
                     }
                 }
                 catch (Exception) { Fail(context); }

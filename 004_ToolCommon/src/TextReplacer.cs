@@ -25,29 +25,29 @@ namespace Tool.Common
                 return;
             }
 
-            var hasGvUrl =
+            var hasRow =
                 false;
-            var gvUrl =
+            var row =
                 ConfigValidator.Gtm(m,
                     url,
-                    out var isGetGvUrl);
-            if (isGetGvUrl &&
-                gvUrl !=
+                    out var found);
+            if (found &&
+                row !=
                     null)
             {
                 // Gtm values replace E31 to E37 only when Hd or Bd holds text.
-                hasGvUrl =
-                    gvUrl.Hd.HasValue() ||
-                    gvUrl.Bd.HasValue();
+                hasRow =
+                    row.Hd.HasValue() ||
+                    row.Bd.HasValue();
             }
 
-            if (hasGvUrl)
+            if (hasRow)
             {
                 // Hd and Bd are pipe-separated and trimmed. Hd fills A to D, Bd fills E to G. For
                 // example, Hd "x | y" gives A "x" and B "y", while C and D are null.
-                var ss =
-                    gvUrl.Hd.HasValue()
-                        ? gvUrl
+                var heads =
+                    row.Hd.HasValue()
+                        ? row
                           .Hd
                           .Split(
                               '|')
@@ -55,9 +55,9 @@ namespace Tool.Common
                                        .Trim())
                           .ToList()
                         : new List<string>();
-                var ts =
-                    gvUrl.Bd.HasValue()
-                        ? gvUrl
+                var bodies =
+                    row.Bd.HasValue()
+                        ? row
                           .Bd
                           .Split(
                               '|')
@@ -69,25 +69,25 @@ namespace Tool.Common
                     new ReplacementValues
                     {
                         A =
-                            GetAt(ss,
+                            GetAt(heads,
                                 0),
                         B =
-                            GetAt(ss,
+                            GetAt(heads,
                                 1),
                         C =
-                            GetAt(ss,
+                            GetAt(heads,
                                 2),
                         D =
-                            GetAt(ss,
+                            GetAt(heads,
                                 3),
                         E =
-                            GetAt(ts,
+                            GetAt(bodies,
                                 0),
                         F =
-                            GetAt(ts,
+                            GetAt(bodies,
                                 1),
                         G =
-                            GetAt(ts,
+                            GetAt(bodies,
                                 2),
                     });
             }
@@ -118,13 +118,13 @@ namespace Tool.Common
         private static void Build(
             ReplacementValues m)
         {
-            List<KeyValue> t1 =
+            List<KeyValue> pairs =
                 new List<KeyValue>();
             // A pair is used when either value has text. The missing one is formatted as empty.
             if (!m.A.IsWhiteSpace() ||
                 !m.B.IsWhiteSpace())
             {
-                t1
+                pairs
                 .Add(
                     new KeyValue(
                         CatalogStrings.CatalogText31,
@@ -137,7 +137,7 @@ namespace Tool.Common
             if (!m.C.IsWhiteSpace() ||
                 !m.D.IsWhiteSpace())
             {
-                t1
+                pairs
                 .Add(
                     new KeyValue(
                         CatalogStrings.CatalogText33,
@@ -149,7 +149,7 @@ namespace Tool.Common
 
             if (!m.E.IsWhiteSpace())
             {
-                t1
+                pairs
                 .Add(
                     new KeyValue(
                         CatalogStrings.CatalogText35,
@@ -161,7 +161,7 @@ namespace Tool.Common
             if (!m.F.IsWhiteSpace() ||
                 !m.G.IsWhiteSpace())
             {
-                t1
+                pairs
                 .Add(
                     new KeyValue(
                         CatalogStrings.CatalogText37,
@@ -173,11 +173,11 @@ namespace Tool.Common
 
             // When no value has text, Replacements stays null and Apply returns its input
             // unchanged.
-            if (t1.Count >
+            if (pairs.Count >
                 0)
             {
                 Replacements =
-                    t1;
+                    pairs;
             }
         }
 

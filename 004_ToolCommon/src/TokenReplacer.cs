@@ -51,16 +51,16 @@ namespace Tool.Common
                 return;
             }
 
-            var t1 =
+            var tokens =
                 FileIo
                 .Rtl(md.D1);
-            var t2 =
+            var words =
                 FileIo
                 .Rtl(md.D2);
             // If either file yields nothing, the feature is disabled.
-            if (t1.Count ==
+            if (tokens.Count ==
                 0 ||
-                t2.Count ==
+                words.Count ==
                     0)
             {
                 return;
@@ -113,7 +113,7 @@ namespace Tool.Common
                     A =
                         true,
                     B =
-                        t1
+                        tokens
                         .Select(p => new KeyValue
                         {
                             Key =
@@ -127,7 +127,7 @@ namespace Tool.Common
                         })
                         .ToList(),
                     C =
-                        t2,
+                        words,
                     D =
                         md.D3
                 };
@@ -156,18 +156,18 @@ namespace Tool.Common
 
         private static string Insert(
             string s,
-            List<KeyValue> t1,
-            List<string> t2,
-            int v)
+            List<KeyValue> tokens,
+            List<string> words,
+            int maxWords)
         {
             // Only tokens that occur in this text take part.
-            var srs =
-                t1
+            var present =
+                tokens
                 .Where(p => s
                     .Contains(
                         p.Key))
                 .ToList();
-            if (srs.Count ==
+            if (present.Count ==
                 0)
             {
                 return s;
@@ -175,7 +175,7 @@ namespace Tool.Common
 
             // Tokens become unique placeholders first, so the text can be split at exactly those
             // positions.
-            foreach (var temp in srs)
+            foreach (var temp in present)
             {
                 s =
                     s.Replace(temp.Key,
@@ -183,12 +183,12 @@ namespace Tool.Common
             }
 
             // Insertion relies on the i-th match being the placeholder that ends piece i.
-            var ms =
+            var matches =
                 TokenPattern.Matches(s);
-            var spt =
+            var pieces =
                 s
                 .Split(
-                    srs
+                    present
                     .Select(p => p.Value)
                     .ToArray(),
                     StringSplitOptions.None)
@@ -196,25 +196,25 @@ namespace Tool.Common
             StringBuilder sb =
                 new StringBuilder();
             for (int i = 0; i <
-                    spt.Count; i++)
+                    pieces.Count; i++)
             {
                 sb
-                .Append(spt[i]);
+                .Append(pieces[i]);
                 // The last piece has no following match, so nothing is added after it. The filler
                 // words are joined with no separator, and their count comes from
                 // CollectionHelper.Num with D3.
-                if (ms.Count >
+                if (matches.Count >
                     i)
                 {
-                    var t3 =
+                    var filler =
                         string.Join("",
                             CollectionHelper
-                            .G(t2,
-                                CollectionHelper.Num(v)));
+                            .G(words,
+                                CollectionHelper.Num(maxWords)));
                     sb
                     .Append(
-                        t3 +
-                            ms[i].Value);
+                        filler +
+                            matches[i].Value);
                 }
             }
 
@@ -222,7 +222,7 @@ namespace Tool.Common
                 sb.ToString();
             // Placeholders are turned back into the original tokens, so the only change is the
             // added filler.
-            foreach (var temp in srs)
+            foreach (var temp in present)
             {
                 s =
                     s.Replace(temp.Value,

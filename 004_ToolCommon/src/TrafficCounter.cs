@@ -23,13 +23,13 @@ namespace Tool.Common
         /// </summary>
         internal static decimal TakeKilobytes()
         {
-            double sz;
+            double kb;
             lock (Obj)
             {
-                sz = PendingBytes * 1.0d / Math.Pow(1024.0, 1.0);
+                kb = PendingBytes * 1.0d / Math.Pow(1024.0, 1.0);
                 PendingBytes = 0;
             }
-            return MathHelper.ToRoundUp(Convert.ToDecimal(sz), 1);
+            return MathHelper.ToRoundUp(Convert.ToDecimal(kb), 1);
         }
     }
 }

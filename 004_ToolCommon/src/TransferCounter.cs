@@ -45,15 +45,15 @@ namespace Tool.Common
         /// </summary>
         internal static string FormatTotalSize()
         {
-            decimal dNum = default;
+            decimal total = default;
             // Len is copied under the lock and formatted outside it, so formatting never holds up
             // callers of AddBytes.
             lock (Obj)
             {
-                dNum = Len;
+                total = Len;
             }
 
-            return dNum.HumanFilesize(1);
+            return total.HumanFilesize(1);
         }
     }
 }

@@ -26,20 +26,20 @@ namespace Tool.Common
         {
             // Defaults come from a fresh SiteSettings and are set before the A19 check. A disabled
             // run therefore still ends with defined modes.
-            var t1 =
+            var defaults =
                 new SiteSettings(GlobalState.A19);
             RootMode =
-                t1.A9;
+                defaults.A9;
             ScriptMode =
-                t1.A14;
+                defaults.A14;
             StyleMode =
-                t1.A15;
+                defaults.A15;
             ImageMode =
-                t1.A16;
+                defaults.A16;
             IndexMode =
-                t1.A17;
+                defaults.A17;
             LinkUrlMode =
-                t1.A18;
+                defaults.A18;
             if (!GlobalState.A19)
             {
                 return;

@@ -41,16 +41,16 @@ namespace Tool.Common
                     StringSplitOptions.RemoveEmptyEntries)
                 .Where(p => p.HasValue())
                 .ToList();
-            List<Regex> t1 =
+            List<Regex> patterns =
                 new List<Regex>();
-            foreach (var temp in lines)
+            foreach (var line in lines)
             {
                 // A line that fails to compile is skipped silently. The run continues with the
                 // other patterns.
                 try
                 {
-                    t1
-                    .Add(new Regex(temp));
+                    patterns
+                    .Add(new Regex(line));
                 }
                 catch (Exception)
                 {
@@ -58,14 +58,14 @@ namespace Tool.Common
             }
 
             // If no line compiles, Patterns stays null and MatchesAny lets everything through.
-            if (t1.Count <=
+            if (patterns.Count <=
                 0)
             {
                 return;
             }
 
             Patterns =
-                t1;
+                patterns;
         }
 
         internal static bool MatchesAny(

@@ -16,38 +16,38 @@ namespace Tool.Common
 {
     internal class WebHandlerBase
     {
-        protected static void HandleRequest(HttpListenerContext context, string dir, Dictionary<string, string> mts, List<KeyValue<Regex, string>> ps, HashSet<string> sfe)
+        protected static void HandleRequest(HttpListenerContext context, string dir, Dictionary<string, string> mimeTypes, List<KeyValue<Regex, string>> rules, HashSet<string> staticExts)
         {
-            var rq = context.Request;
-            var path = HttpUtility.UrlDecode(rq.Url.AbsolutePath);
-            var wc = dir + path;
-            if (wc.EndsWith("/") || wc.EndsWith("\\")) wc += CachedStrings.Fc;
-            var env = wc;
-            if (ps != null)
+            var request = context.Request;
+            var path = HttpUtility.UrlDecode(request.Url.AbsolutePath);
+            var requested = dir + path;
+            if (requested.EndsWith("/") || requested.EndsWith("\\")) requested += CachedStrings.Fc;
+            var target = requested;
+            if (rules != null)
             {
-                var s = rq.Url.AbsolutePath.TrimStartSlash();
-                string tr = null;
-                lock (ps)
+                var relative = request.Url.AbsolutePath.TrimStartSlash();
+                string rewrite = null;
+                lock (rules)
                 {
-                    foreach (var q in ps)
+                    foreach (var rule in rules)
                     {
-                        if (q.Key.IsMatch(s))
+                        if (rule.Key.IsMatch(relative))
                         {
-                            tr = q.Value;
+                            rewrite = rule.Value;
                             break;
                         }
                     }
                 }
-                if (tr != null)
-                    env = dir + "/" + tr;
+                if (rewrite != null)
+                    target = dir + "/" + rewrite;
             }
-            if (env == wc && !IsUnderDir(dir, env))
+            if (target == requested && !IsUnderDir(dir, target))
             {
                 context.Response.StatusCode = 404;
                 context.Response.OutputStream.Close();
                 return;
             }
-            SendResponse(mts, context, env, sfe, dir);
+            SendResponse(mimeTypes, context, target, staticExts, dir);
         }
         /// <summary>Ends a request whose handling threw with status 500, or drops it when that is too late.</summary>
         protected static void Fail(HttpListenerContext context)
@@ -78,11 +78,11 @@ namespace Tool.Common
                 return false;
             }
         }
-        protected static void SendResponse(Dictionary<string, string> mts, HttpListenerContext context, string fullPath, HashSet<string> sfe, string dir)
+        protected static void SendResponse(Dictionary<string, string> mimeTypes, HttpListenerContext context, string fullPath, HashSet<string> staticExts, string dir)
         {
             if (Path.GetExtension(fullPath) != LazyTextStore.CachedTextT81)
             {
-                RspStatic(context, fullPath, mts, sfe);
+                RspStatic(context, fullPath, mimeTypes, staticExts);
                 return;
             }
             RepDynamics(context, fullPath, dir);
@@ -106,16 +106,16 @@ namespace Tool.Common
                     body = Bar.StripSecondMarker(body, txt);
                 }
             }
-            if (!TryGetPagePath(txt, out string vph))
+            if (!TryGetPagePath(txt, out string pagePath))
             {
                 response.Headers.Add(TextHolder51.Text, TextHolder52.Text);
                 response.StatusCode = 404;
             }
             else
             {
-                var ld = (qr + body).ToMd5();
-                var gv = dir + vph;
-                var ph = string.Format(ModelTextCache2.Text106, gv, ld);
+                var hash = (qr + body).ToMd5();
+                var gv = dir + pagePath;
+                var ph = string.Format(ModelTextCache2.Text106, gv, hash);
                 if (!File.Exists(ph)) ph = string.Format(Onoc.CachedText, gv);
                 if (File.Exists(ph))
                 {
@@ -152,17 +152,17 @@ namespace Tool.Common
             path = null;
             return false;
         }
-        private static void RspStatic(HttpListenerContext context, string fullPath, Dictionary<string, string> mts, HashSet<string> sfe)
+        private static void RspStatic(HttpListenerContext context, string fullPath, Dictionary<string, string> mimeTypes, HashSet<string> staticExts)
         {
             var response = context.Response;
             string ph = fullPath.ToFullPath();
             if (File.Exists(ph))
             {
                 var ext = Path.GetExtension(ph);
-                if (mts.TryGetValue(ext, out string cm))
+                if (mimeTypes.TryGetValue(ext, out string cm))
                 {
                     response.Headers.Add(ModelTextCache2.Text006, cm);
-                    if (!sfe.Contains(ext))
+                    if (!staticExts.Contains(ext))
                     {
                         response.Headers.Add(TextSource35.CachedText, TextSource36.CachedText);
                         if (ext.NotEquals(TextSource37.CachedText))
@@ -192,13 +192,13 @@ namespace Tool.Common
         {
             return HttpFileTypeUtility.GetDictTypeStatic().Where(p => p.Value != FileTypeEnum.Image && p.Value != FileTypeEnum.File).Select(p => p.Key).ToHashSetNew();
         }
-        protected static void LoadPageRules(string dir, ref List<KeyValue<Regex, string>> ps)
+        protected static void LoadPageRules(string dir, ref List<KeyValue<Regex, string>> rules)
         {
             var ph = string.Format(TextSource16.CachedText, dir);
             var vs = ReadRules(ph);
-            if (vs != null) ps.AddRange(vs);
+            if (vs != null) rules.AddRange(vs);
 
-            var pb = ps;
+            var pb = rules;
             var watcher = new FileSystemWatcher { Path = dir, Filter = TextHolder49.Text, NotifyFilter = NotifyFilters.LastWrite };
             watcher.Changed += (s, e) =>
             {

@@ -12,36 +12,36 @@ namespace Tool.Common
     internal class WebsiteLauncher : WebHandlerBase
     {
         internal static List<LaunchInfo> Launches { get; set; }
-        internal static void Launch(string dir,int dm)
+        internal static void Launch(string dir,int mode)
         {
-            Launch(dir, dm, null, null);
+            Launch(dir, mode, null, null);
         }
-        internal static void Launch(string dir, int dm, Action<string> at, Action ok)
+        internal static void Launch(string dir, int mode, Action<string> onError, Action onDone)
         {
-            StartServer(dir, dm, at, r => 
+            StartServer(dir, mode, onError, info => 
             {
                 if (Launches == null) Launches = new List<LaunchInfo>();
-                Launches.Add(r);
-                ok?.Invoke();
+                Launches.Add(info);
+                onDone?.Invoke();
             });
         }
-        private static void StartServer(string dir, int dm, Action<string> at, Action<LaunchInfo> du, int? ep = null)
+        private static void StartServer(string dir, int mode, Action<string> onError, Action<LaunchInfo> onStarted, int? preferredPort = null)
         {
-            if (dm == 2)
+            if (mode == 2)
             {
-                StaticSiteServer.Start(dir, at, du, ep, dm);
+                StaticSiteServer.Start(dir, onError, onStarted, preferredPort, mode);
                 return;
             }
-            if (!ParseHelper.Gup(out int up, ep))
+            if (!ParseHelper.Gup(out int port, preferredPort))
             {
-                at?.Invoke(ModelTextCache2.Text005);
+                onError?.Invoke(ModelTextCache2.Text005);
                 return;
             }
-            var sd = new List<string> { CachedStrings.Kt, ModelTextCache2.Text007, ModelTextCache2.Text008 };
-            if (dm < 0) dm = 0;
-            var otx = sd.Count - 1;
-            if (dm > otx) dm = otx;
-            var url = string.Format(sd[dm], up);
+            var formats = new List<string> { CachedStrings.Kt, ModelTextCache2.Text007, ModelTextCache2.Text008 };
+            if (mode < 0) mode = 0;
+            var last = formats.Count - 1;
+            if (mode > last) mode = last;
+            var url = string.Format(formats[mode], port);
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add(url);
             try
@@ -50,16 +50,16 @@ namespace Tool.Common
             }
             catch (Exception)
             {
-                at?.Invoke(TextHolder09.Text);
+                onError?.Invoke(TextHolder09.Text);
                 return;
             }
-            du?.Invoke(new LaunchInfo { D = dir, U = url, Dm = dm });
+            onStarted?.Invoke(new LaunchInfo { D = dir, U = url, Dm = mode });
             Task.Run(async () =>
             {
-                var dc = MimeTypeHelper.GetMimeType();
-                var sfe = WebHandlerBase.GetStaticFileExtensions();
-                var m = new List<KeyValue<Regex, string>>();
-                LoadPageRules(dir, ref m);
+                var mimeTypes = MimeTypeHelper.GetMimeType();
+                var staticExts = WebHandlerBase.GetStaticFileExtensions();
+                var rules = new List<KeyValue<Regex, string>>();
+                LoadPageRules(dir, ref rules);
 
                 while (true)
                 {
@@ -67,7 +67,7 @@ namespace Tool.Common
                     try
                     {
                         context = await listener.GetContextAsync();
-                        HandleRequest(context, dir, dc, m, sfe);
+                        HandleRequest(context, dir, mimeTypes, rules, staticExts);
                     }
                     catch (Exception) { Fail(context); }
                 }

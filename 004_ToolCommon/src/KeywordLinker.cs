@@ -8,7 +8,7 @@ namespace Tool.Common
 {
     /// <summary>
     /// Finds candidate terms around each keyword in text, with boundaries and filters set by the
-    /// Ele mode.
+    /// LinkKind.
     /// </summary>
     internal class KeywordLinker
     {
@@ -116,7 +116,7 @@ namespace Tool.Common
                     // ExtractTerm sets start past the right boundary it stopped at, so each
                     // continue below still moves the search forward.
                     string text = ExtractTerm(chars, idx, key, out start, out char left, out char right, options);
-                    // With Dcy.A a term must sit between matching boundary characters or open with
+                    // With BoundaryRule.A a term must sit between matching boundary characters or open with
                     // a quote; a pair of parentheses is accepted except in ExtractMode.A.
                     if (options.Dy == Dcy.A)
                     {
@@ -157,7 +157,7 @@ namespace Tool.Common
                             break;
                         }
                     }
-                    // With ai set, ConfigValidator.Al decides; in modes D and A an accepted term
+                    // With ai set, ConfigValidator.PathEndsWith decides; in modes D and A an accepted term
                     // followed by '(' is still dropped.
                     if (ai)
                     {

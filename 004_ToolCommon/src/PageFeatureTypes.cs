@@ -110,7 +110,7 @@ namespace Tool.Common
     }
 
     /// <summary>
-    /// Token insertion: on (A), tokens with their placeholders (B), filler words (C), most words per token (D).
+    /// Token insertion: on or off, tokens with their placeholders, filler words, most words per token.
     /// </summary>
     internal class TokenMapping
     {
@@ -138,7 +138,7 @@ namespace Tool.Common
     }
 
     /// <summary>
-    /// Term search options built from Ele: boundary rule Dy and extract mode Le.
+    /// Term search options built from a LinkKind: boundary rule and extract mode.
     /// </summary>
     internal class Dtm
     {
@@ -204,7 +204,7 @@ namespace Tool.Common
         /// <summary>
         /// Built-in lists hold extensions: a term is kept when its path (before ? or #) ends with the key.
         /// </summary>
-        internal static bool Al(string text, string key, Dtm dt)
+        internal static bool Al(string text, string key, Dtm options)
         {
             int i = text.IndexOfAny(new[] { '?', '#' });
             return (i > -1 ? text.Substring(0, i) : text).IsEndsWith(key);

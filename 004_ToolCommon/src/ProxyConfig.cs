@@ -10,7 +10,7 @@ namespace Tool.Common
         private static IWebProxy Wpx { get; set; }
 
         /// <summary>
-        /// Wpx is cleared first, so any early return leaves no proxy.
+        /// Proxy is cleared first, so any early return leaves no proxy.
         /// </summary>
         internal static void Initialize(SiteSettings r)
         {

@@ -22,7 +22,7 @@ namespace Tool.Common
         private static List<Regex> Regs { get; set; }
         /// <summary>
         /// Enabled only with A19, a non-empty file, 0 &lt; D21 &lt;= D22, and a non-zero D23
-        /// defined in Rnb; every early return leaves the state cleared.
+        /// defined in RandomLineCount; every early return leaves the state cleared.
         /// </summary>
         internal static void Load(SiteSettings m)
         {

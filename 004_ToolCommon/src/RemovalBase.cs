@@ -47,8 +47,8 @@ namespace Tool.Common
 
         /// <summary>
         /// Removes each case-insensitive match of hs that is directly followed by a character in
-        /// Rs. A match at the very end of the text is kept. The characters before the match, back
-        /// to a Cs delimiter, decide the span: none removes just hs, a known prefix removes prefix
+        /// FollowChars. A match at the very end of the text is kept. The characters before the match, back
+        /// to one of the Delimiters, decide the span: none removes just hs, a known prefix removes prefix
         /// plus hs, and anything else keeps the match.
         /// </summary>
         internal static string RemoveOccurrences(string str, string hs)
@@ -111,8 +111,8 @@ namespace Tool.Common
                 }
                 befs.Reverse();
                 string bef = befs.ToStr("");
-                // Empty means hs starts at the beginning of the text or right after a Cs
-                // delimiter.
+                // Empty means hs starts at the beginning of the text or right after one of the
+                // Delimiters.
                 if (bef == "")
                 {
                     rem.Add(new KeyValue<int, int>(i, hs.Length));

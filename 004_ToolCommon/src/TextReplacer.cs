@@ -35,7 +35,7 @@ namespace Tool.Common
                 row !=
                     null)
             {
-                // Gtm values replace E31 to E37 only when Hd or Bd holds text.
+                // FindMetaRow values replace E31 to E37 only when Head or Body holds text.
                 hasRow =
                     row.Hd.HasValue() ||
                     row.Bd.HasValue();
@@ -43,8 +43,8 @@ namespace Tool.Common
 
             if (hasRow)
             {
-                // Hd and Bd are pipe-separated and trimmed. Hd fills A to D, Bd fills E to G. For
-                // example, Hd "x | y" gives A "x" and B "y", while C and D are null.
+                // Head and Body are pipe-separated and trimmed. Head fills A to D, Body fills E to G. For
+                // example, Head "x | y" gives A "x" and B "y", while C and D are null.
                 var heads =
                     row.Hd.HasValue()
                         ? row

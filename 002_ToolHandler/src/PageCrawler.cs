@@ -56,26 +56,26 @@ namespace Tool.Handler
         /// </summary>
         internal void Crawl(int size)
         {
-            string u = string.Empty;
+            string url = string.Empty;
             int pn = 0;
-            bool c = false;
+            bool interrupted = false;
             string end = string.Empty;
             while (pn < Task.B)
             {
                 pn++;
-                string f = string.Format(ConfigKeys.Za, Path, pn);
-                // A cached page file means the page was already crawled, so it is skipped; u is
+                string cacheFile = string.Format(ConfigKeys.Za, Path, pn);
+                // A cached page file means the page was already crawled, so it is skipped; url is
                 // cleared, so the next page falls back to a stored or computed link.
-                if (File.Exists(f))
+                if (File.Exists(cacheFile))
                 {
-                    u = string.Empty;
+                    url = string.Empty;
                     continue;
                 }
-                if (u.IsWhiteSpace())
+                if (url.IsWhiteSpace())
                 {
                     if (pn == 1)
                     {
-                        u = string.Format(ConfigKeys.Qc, Task.A, 0, size);
+                        url = string.Format(ConfigKeys.Qc, Task.A, 0, size);
                     }
                     else
                     {
@@ -84,16 +84,16 @@ namespace Tool.Handler
                         PageLink2 n = PageLinks.GetList().Where(p => p.A == pn).OrderByDescending(p => p._id).FirstOrDefault();
                         if (n != null)
                         {
-                            u = n.B;
+                            url = n.B;
                         }
                         else
                         {
-                            u = string.Format(ConfigKeys.Dy, Task.A, (pn - 1) * size, size);
+                            url = string.Format(ConfigKeys.Dy, Task.A, (pn - 1) * size, size);
                         }
                     }
                 }
-                string d;
-                if (!LoadPage(u, pn, out d))
+                string page;
+                if (!LoadPage(url, pn, out page))
                 {
                     // A failed or disallowed load ends the listing loop, but links found so far
                     // are still resolved below.
@@ -101,81 +101,81 @@ namespace Tool.Handler
                 }
                 // Either marker in the page text stops crawling; the page text is kept as the
                 // fallback message and the run is reported as interrupted.
-                if (d.IsContains(ConfigKeys.Wi) || d.IsContains(ConfigKeys.Ci))
+                if (page.IsContains(ConfigKeys.Wi) || page.IsContains(ConfigKeys.Ci))
                 {
-                    end = d;
-                    c = true;
+                    end = page;
+                    interrupted = true;
                     break;
                 }
-                List<string> kgs = null;
-                List<KeyValue<int, string>> ic = CmsService.Rpg(d, ref kgs, pn, Msg);
-                Entries.Add(kgs.Select(p => new PageEntry()
+                List<string> itemLinks = null;
+                List<KeyValue<int, string>> pageLinks = CmsService.Rpg(page, ref itemLinks, pn, Msg);
+                Entries.Add(itemLinks.Select(p => new PageEntry()
                 {
                     C = pn,
                     A = p
                 }).ToList());
 
-                string n1 = string.Empty;
-                string a = ic.FirstOrDefault(p => p.Key == pn + 1)?.Value;
-                if (!a.IsWhiteSpace())
+                string nextUrl = string.Empty;
+                string nextHref = pageLinks.FirstOrDefault(p => p.Key == pn + 1)?.Value;
+                if (!nextHref.IsWhiteSpace())
                 {
-                    n1 = RelativeHelper.RelativePathToUrl(new Uri(ConfigKeys.Zv), a);
+                    nextUrl = RelativeHelper.RelativePathToUrl(new Uri(ConfigKeys.Zv), nextHref);
                     PageLinks.Add(new PageLink2()
                     {
                         A = pn + 1,
-                        B = n1
+                        B = nextUrl
                     });
                 }
                 // Only pages that produced items are cached, so an empty page is fetched again on
                 // the next run.
-                if (kgs.Count > 0)
+                if (itemLinks.Count > 0)
                 {
-                    File.WriteAllText(f, d, Encoding.UTF8);
+                    File.WriteAllText(cacheFile, page, Encoding.UTF8);
                 }
                 // No next-page link means the last page was reached.
-                if (n1.IsWhiteSpace())
+                if (nextUrl.IsWhiteSpace())
                 {
                     break;
                 }
-                u = n1;
+                url = nextUrl;
             }
             // Only entries without a resolved target are retried, so a rerun resumes where the
             // last one stopped.
-            List<PageEntry> ks = Entries.GetList().Where(p => p.B.IsWhiteSpace()).OrderBy(p => p.C).ToList();
-            if (ks.Count > 0)
+            List<PageEntry> unresolved = Entries.GetList().Where(p => p.B.IsWhiteSpace()).OrderBy(p => p.C).ToList();
+            if (unresolved.Count > 0)
             {
-                for (int i = 0; i < ks.Count; i++)
+                for (int i = 0; i < unresolved.Count; i++)
                 {
-                    PageEntry item = ks[i];
+                    PageEntry item = unresolved[i];
                     KeyValue ky = new KeyValue();
-                    string ig = GetRedirectUrl(item.A, ref ky);
+                    string target = GetRedirectUrl(item.A, ref ky);
                     // An unresolved link marks the run as interrupted, but the loop goes on with
                     // the remaining links.
-                    if (ig == null)
+                    if (target == null)
                     {
-                        Msg(string.Format(ConfigKeys.Iu, item.C, i + 1, ks.Count, item.A));
+                        Msg(string.Format(ConfigKeys.Iu, item.C, i + 1, unresolved.Count, item.A));
                         end = ky.Value;
-                        c = true;
+                        interrupted = true;
                         continue;
                     }
-                    item.B = HttpUtility.UrlDecode(ig);
-                    Msg(string.Format(ConfigKeys.Ub, item.C, i + 1, ks.Count, item.A, item.B));
+                    item.B = HttpUtility.UrlDecode(target);
+                    Msg(string.Format(ConfigKeys.Ub, item.C, i + 1, unresolved.Count, item.A, item.B));
                     Entries.Update(item);
                 }
             }
-            List<PageEntry> xg = Entries.GetList().Where(p => p.C <= Task.B).OrderBy(p => p.C).ToList();
+            List<PageEntry> entries = Entries.GetList().Where(p => p.C <= Task.B).OrderBy(p => p.C).ToList();
             // An interrupted run with entries reports the counts of resolved and unresolved links;
             // with none it reports the last page text instead.
-            if (c)
+            if (interrupted)
             {
-                if (xg.Count > 0)
+                if (entries.Count > 0)
                 {
-                    List<string> dm = xg.Where(p => !p.B.IsWhiteSpace()).Select(p => p.B).Distinct().ToList();
-                    List<string> dog = xg.Where(p => p.B.IsWhiteSpace()).Select(p => p.A).Distinct().ToList();
+                    List<string> resolved = entries.Where(p => !p.B.IsWhiteSpace()).Select(p => p.B).Distinct().ToList();
+                    List<string> pending = entries.Where(p => p.B.IsWhiteSpace()).Select(p => p.A).Distinct().ToList();
                     CommonExtensions.Msg(Report, new ErrorInfo()
                     {
-                        Title = string.Format(ConfigKeys.Eh, dm.Count + dog.Count, dm.Count, dog.Count),
-                        Message = string.Join("\r\n", dm),
+                        Title = string.Format(ConfigKeys.Eh, resolved.Count + pending.Count, resolved.Count, pending.Count),
+                        Message = string.Join("\r\n", resolved),
                         Error = string.Format(ConfigKeys.Yh, pn)
                     });
                     return;
@@ -188,12 +188,12 @@ namespace Tool.Handler
                 });
                 return;
             }
-            List<string> x1 = xg.Where(p => !p.B.IsWhiteSpace()).Select(p => p.B).Distinct().ToList();
-            List<string> xts = xg.Where(p => p.B.IsWhiteSpace()).Select(p => p.A).Distinct().ToList();
+            List<string> targets = entries.Where(p => !p.B.IsWhiteSpace()).Select(p => p.B).Distinct().ToList();
+            List<string> openLinks = entries.Where(p => p.B.IsWhiteSpace()).Select(p => p.A).Distinct().ToList();
             CommonExtensions.Msg(Report, new ErrorInfo()
             {
-                Title = string.Format(ConfigKeys.Jp, x1.Count + xts.Count, x1.Count, xts.Count),
-                Message = string.Join("\r\n", x1)
+                Title = string.Format(ConfigKeys.Jp, targets.Count + openLinks.Count, targets.Count, openLinks.Count),
+                Message = string.Join("\r\n", targets)
             });
         }
 

@@ -82,7 +82,7 @@ namespace Tool.Handler
             {
                 // Join mutates the matched segments in place; the returned list is only a way to
                 // force the query to run.
-                var result1InnerNameTexts = nodeInnerTexts.Join(repeatList,
+                nodeInnerTexts.Join(repeatList,
                     p => p.OriginalText,
                     p => p.A,
                     (p, q) =>
@@ -93,9 +93,9 @@ namespace Tool.Handler
                     }).ToList();
             }
 
-            // Dl is applied after cache matching, so the segments in tempA are what goes on to be
-            // sent for translation.
-            var tempA = HtmlTextProcessor.DistinctTexts(nodeInnerTexts); //去重
+            // DistinctTexts is applied after cache matching, so the segments in pending are what
+            // goes on to be sent for translation.
+            var pending = HtmlTextProcessor.DistinctTexts(nodeInnerTexts); //去重
 
             #endregion
 
@@ -151,7 +151,7 @@ namespace Tool.Handler
             {
                 // Duplicate values are collapsed first, so each distinct string is requested once;
                 // the trimmed form is what gets sent.
-                tempA.AddRange(cssWarehousingList.ToDist(
+                pending.AddRange(cssWarehousingList.ToDist(
                         (p, q) => p.Cv.IsEquals(q.Cv))
                     .Select(p => new TextItem
                     {
@@ -162,7 +162,7 @@ namespace Tool.Handler
 
             if (jsWarehousingList.Count > 0)
             {
-                tempA.AddRange(jsWarehousingList.ToDist((p, q) => p.A.IsEquals(q.A))
+                pending.AddRange(jsWarehousingList.ToDist((p, q) => p.A.IsEquals(q.A))
                     .Select(p => new TextItem
                     {
                         OriginalText = p.A,
@@ -176,22 +176,22 @@ namespace Tool.Handler
 
             // Each item is tried once in order; items that fail are collected and retried once
             // after the whole pass.
-            if (tempA.Count > 0)
+            if (pending.Count > 0)
             {
-                var b = new List<TextItem>();
+                var translated = new List<TextItem>();
 
-                var c = new List<TextItem>();
+                var failed = new List<TextItem>();
 
-                var z = 1;
+                var n = 1;
 
                 string back = null, back2 = null;
 
-                foreach (var p in tempA)
+                foreach (var p in pending)
                 {
                     //代表返回的信息
                     if (act != null)
                     {
-                        act.Invoke($"{z++}/{tempA.Count}");
+                        act.Invoke($"{n++}/{pending.Count}");
                     }
 
                     if (BizService.TryTranslate(p.DealText, out back, out back2))
@@ -201,16 +201,16 @@ namespace Tool.Handler
 
                         p.IsTran = true;
 
-                        b.Add(p);
+                        translated.Add(p);
                     }
                     else
                     {
                         if (act != null)
                         {
-                            act.Invoke(string.Format(ConfigKeys.Pd, z - 1, tempA.Count));
+                            act.Invoke(string.Format(ConfigKeys.Pd, n - 1, pending.Count));
                         }
 
-                        c.Add(p);
+                        failed.Add(p);
                     }
 
                     // The delay applies after every request, successful or not.
@@ -218,13 +218,13 @@ namespace Tool.Handler
                 }
 
                 string retryBack = null, retryBack2 = null;
-                z = 1;
+                n = 1;
 
-                foreach (var p in c)
+                foreach (var p in failed)
                 {
                     if (act != null)
                     {
-                        act.Invoke($"{Resources.Ti}{z++}/{c.Count}");
+                        act.Invoke($"{Resources.Ti}{n++}/{failed.Count}");
                     }
 
                     if (BizService.TryTranslate(p.DealText, out retryBack, out retryBack2))
@@ -233,7 +233,7 @@ namespace Tool.Handler
 
                         p.IsTran = true;
 
-                        b.Add(p);
+                        translated.Add(p);
                     }
 
                     Thread.Sleep(ms);
@@ -241,7 +241,7 @@ namespace Tool.Handler
 
                 // Only successful translations reach the cache; items that failed both attempts
                 // stay untranslated and are requested again next run.
-                dal.Add(b.Select(p =>
+                dal.Add(translated.Select(p =>
                     new TranslationRow
                     {
                         A = p.OriginalText,
@@ -249,7 +249,7 @@ namespace Tool.Handler
                     }).ToList());
 
                 //还需要重新把翻译后的内容放到翻译列表里
-                nodeInnerTexts.Join(b, p => p.OriginalText, p => p.OriginalText,
+                nodeInnerTexts.Join(translated, p => p.OriginalText, p => p.OriginalText,
                     (p, q) =>
                     {
                         p.IsTran = true;
@@ -282,11 +282,11 @@ namespace Tool.Handler
 
             // Previous cache entries come first, then this run's results, including untranslated
             // entries whose TranText may be null.
-            var tempB = new List<TranslationRow>();
+            var rows = new List<TranslationRow>();
 
-            tempB.AddRange(repeatList); //加上以前被翻译的部分
+            rows.AddRange(repeatList); //加上以前被翻译的部分
 
-            tempB.AddRange(tempA
+            rows.AddRange(pending
                 .Select(p =>
                     new TranslationRow
                     {
@@ -294,7 +294,7 @@ namespace Tool.Handler
                         B = p.TranText
                     }));
 
-            var doc = HtmlTextProcessor.ApplyTranslations(text, cssList, tempB);
+            var doc = HtmlTextProcessor.ApplyTranslations(text, cssList, rows);
 
             #endregion
 

@@ -38,19 +38,19 @@ namespace Tool.Handler
             };
 
             //完善资源文件A8信息=图片->模板
-            List<PageResource> list8 = dataModel.PageItems;
-            // Filling in list8 happens only when it already has entries and RuntimeOptions.A4 is 0;
+            List<PageResource> pages = dataModel.PageItems;
+            // Filling in pages happens only when it already has entries and RuntimeOptions.A4 is 0;
             // otherwise pictures and files are never merged into it.
-            if (list8.Count > 0 && RuntimeOptions.A4 == 0)
+            if (pages.Count > 0 && RuntimeOptions.A4 == 0)
             {
                 //完善页面图片信息
                 if (dataModel.FileUrlItems != null && dataModel.FileUrlItems.Count > 0)
                 {
-                    List<PictureResource> list17 = dataModel.FileUrlItems.Where(p => p.FileCustomType == (int)Pjp.Pd).ToList();
+                    List<PictureResource> pictures = dataModel.FileUrlItems.Where(p => p.FileCustomType == (int)Pjp.Pd).ToList();
                     // Join is used only for its side effect: each page resource whose ObjectUrl
                     // matches a Pd picture takes that picture's saved path, name and Md5. The
                     // ToList forces the lazy join to run; without it nothing would be copied.
-                    list8.Join(list17, p => p.ObjectUrl, q => q.ObjectUrl, (p, q) =>
+                    pages.Join(pictures, p => p.ObjectUrl, q => q.ObjectUrl, (p, q) =>
                     {
                         p.FilePath = q.FilePath;
                         p.FileName = q.FileName;
@@ -58,10 +58,10 @@ namespace Tool.Handler
                         return p;
                     }).ToList();
 
-                    //差集  求出在list17里，但不在list8里的内容                       
-                    var except = ZalmenexUtility.ObjectExt.LeftJoin(list17, list8, p => p.ObjectUrl, p => p.ObjectUrl,
+                    //差集  求出在pictures里，但不在pages里的内容                       
+                    var except = ObjectExt.LeftJoin(pictures, pages, p => p.ObjectUrl, p => p.ObjectUrl,
                         (p, q) => new { p, q }).Where(m => m.q == null).ToList();
-                    list8.AddRange(except.Select(p =>
+                    pages.AddRange(except.Select(p =>
                     {
                         PictureResource x = p.p;
                         return new PageResource
@@ -89,7 +89,7 @@ namespace Tool.Handler
                 {
                     // As above, but the saved path is copied only when the file is a Td template;
                     // other matched files leave the page resource as it was.
-                    list8.Join(dataModel.BgImageUrlItems, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
+                    pages.Join(dataModel.BgImageUrlItems, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
                         {
                             if (q.FileCustomType == (int)Pjp.Td)
                             {
@@ -100,10 +100,10 @@ namespace Tool.Handler
                             return p;
                         }).ToList();
 
-                    //差集  求出在dataModel.A15里，但不在list8里的内容                       
-                    var except = ZalmenexUtility.ObjectExt.LeftJoin(dataModel.BgImageUrlItems, list8, p => p.ObjectUrl, p => p.ObjectUrl,
+                    //差集  求出在dataModel.BgImageUrlItems里，但不在pages里的内容                       
+                    var except = ObjectExt.LeftJoin(dataModel.BgImageUrlItems, pages, p => p.ObjectUrl, p => p.ObjectUrl,
                         (p, q) => new { p, q }).Where(m => m.q == null).ToList();
-                    list8.AddRange(except.Select(p =>
+                    pages.AddRange(except.Select(p =>
                     {
                         FileResource x = p.p;
                         return new PageResource
@@ -157,10 +157,10 @@ namespace Tool.Handler
                         Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
                     }).ToList());
 
-                var jdlmList = DaUrl.GetList<LinkReference>();
+                var linkRefs = DaUrl.GetList<LinkReference>();
                 // Dpage is replaced rather than appended. It keeps ScriptUrl because one link text
                 // can point to different targets depending on the script it came from.
-                dataModel.Dpage = jdlmList
+                dataModel.Dpage = linkRefs
                     .Join(dataModel.PageItems, p => p.ToUrl, q => q.ObjectUrl, (p, q) => new JsLink
                     {
                         JsUrl = p.ScriptUrl,
@@ -228,7 +228,7 @@ namespace Tool.Handler
             // Each dictionary is built with the true flag and the DictSc comparer. For A8, only
             // entries with both a path and a name are kept, and the D-transformed ObjectUrl maps
             // to path plus name.
-            var dict = new Dict
+            dataModel.Dict = new Dict
             {
                 A8ObjectUrl = dataModel.PageItems.Where(p => p.FilePath != null && p.FileName != null)
                     .ToDict(p => ContentFilter.ApplyThirdFilter(p.ObjectUrl), p => p.FilePath + p.FileName, true, Scof.DictSc),
@@ -244,8 +244,6 @@ namespace Tool.Handler
                 DcssLink = dataModel.CssLinks.ToDict(p => p.Link, p => p, true, Scof.DictSc),
                 DpageLink = dataModel.Dpage.ToDict(p => p.Link + "|" + p.JsUrl, p => p, true, Scof.DictSc)
             };
-
-            dataModel.Dict = dict;
         }
     }
 }

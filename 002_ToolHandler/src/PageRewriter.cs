@@ -112,7 +112,7 @@ namespace Tool.Handler
             #endregion
 
             #region html js补充
-            // isR is true when any link or script attribute was flagged by AttributeFlagHelper.B,
+            // isR is true when any link or script attribute was flagged by AttributeFlagHelper.IsFlagged,
             // even if its own rewrite then failed.
             if (isR)//isR 链接
             {
@@ -130,8 +130,8 @@ namespace Tool.Handler
             html = RreRewriter.B(html);//20200516
             html = GxcRewriter.B(html);//20200609
             html = TokenReplacer.Apply(html);//补充代码
-            // The Tkd and Tks passes run only for the So file at the root path, while Rpa runs for
-            // every file except one named So, whatever its path.
+            // The meta passes run only for the So file at the root path, while RandomTextInjector
+            // runs for every file except one named So, whatever its path.
             if (obj.FilePath == "/" && obj.FileName.IsEqual(ErrorMessages.So))
             {
                 html = HtmlMetaOverride.ApplyMeta(html);
@@ -144,7 +144,7 @@ namespace Tool.Handler
             html = CftRewriter.H(html, obj.ObjectUrl);
             RpyRewriter.B(ref html);//20200702
             CpyRewriter.B(ref html);//20200702
-            // The Rdh pass runs only when its D switch is on and may report through rpt.
+            // Domain removal runs only when domains are loaded and may report through rpt.
             if (DomainRemover.HasDomains) html = DomainRemover.RemoveDomains(html, rpt);
             html = CmpHelper.Rjd(html);
 
@@ -219,7 +219,7 @@ namespace Tool.Handler
                 }
             }
             // The PageSource is built from the current doc, so earlier removals by Dpl and
-            // DocumentCleaner already affect which links are found.
+            // DomCleaner already affect which links are found.
             List<PageItem> lst = Tool.Parse.Fph.GetHyperLinkUrl(true, new PageSource
             {
                 Doc = doc,
@@ -231,7 +231,7 @@ namespace Tool.Handler
             List<PageItem> lst1 = lst.Where(p => p.PageType == 1).ToList();
 
             #region 增补代码,H5页面快速访问代码
-            // When B1 succeeds, every type 1 link gets the same mAdd value and none of the later
+            // When TryGetHomeUrl succeeds, every type 1 link gets the same mAdd value and none of the later
             // lookups run.
             bool b = UrlModeSettings.TryGetHomeUrl(out string mAdd);
             foreach (var item in lst1)
@@ -242,7 +242,7 @@ namespace Tool.Handler
                     RwSelf(item.HtmlAttribute);
                     continue;
                 }
-                // Links accepted by IsMl keep their value untouched.
+                // Skipped links keep their value untouched.
                 if (CommonExtensions.IsSkippedUrl(item.HtmlAttribute.Value)) continue;
                 try
                 {
@@ -253,7 +253,7 @@ namespace Tool.Handler
                     if (dict.A8ObjectUrl.TryGetValue(hyperLinkToUrl, out string value))
                     {
                         string vw = CommonExtensions.GetUrlHashTag(item.HtmlAttribute.Value);
-                        // The suffix Gav takes from the old value is re-appended after the
+                        // The hash tag taken from the old value is re-appended after the
                         // relative path to the local file.
                         item.HtmlAttribute.Value = ((obj.FilePath + obj.FileName).MakeRelativePath(value) + vw).AddMap(mum);
                         continue;
@@ -408,7 +408,7 @@ namespace Tool.Handler
                 catch (Exception){}
             });
             // Script text entries are only rewritten when a local file exists; there is no
-            // CdiResolver fallback for them.
+            // UrlModeSettings fallback for them.
             rt.ScriptItems.Where(p => p.HrefType == 2).ToList().ForEach(item =>//20200522
             {
                 try

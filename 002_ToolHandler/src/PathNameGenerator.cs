@@ -206,7 +206,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void GenerateStyleLinkPathName(ReportContext rpt)
         {
-            // The Ict filter is already applied here, so applying it again below leaves the list
+            // The IsSpecialFileType filter is already applied here, so applying it again below leaves the list
             // unchanged.
             var list = DaUrl.GetList<LinkResource>().Where(p => CommonExtensions.IsSpecialFileType(p)).ToList();
             if (list.Count == 0)

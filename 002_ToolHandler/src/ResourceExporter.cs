@@ -282,7 +282,7 @@ namespace Tool.Handler
         }
 
         /// <summary>
-        /// Writes under the global lock and calls Bduy.Cf only after a successful write. Exceptions
+        /// Writes under the global lock and calls LocalResponseCache.Cf only after a successful write. Exceptions
         /// are logged and turned into false, so callers never see them.
         /// </summary>
         private static bool TryWrite<T>(string p, string c, T obj) where T : IDownloadable
@@ -322,7 +322,7 @@ namespace Tool.Handler
                     return;
                 }
                 string directoryPath = ObjectExt.CreateDir(SaveLocation.GetSaveDirPath() + obj.FilePath);
-                // In mode B with RdhRewriter enabled, text types are rewritten instead of copied.
+                // In mode B with domain removal on, text types are rewritten instead of copied.
                 // The extension checks are case-handled by IsEquals.
                 if (GlobalState.G9 == CrawlMode.B && DomainRemover.HasDomains)
                 {
@@ -338,14 +338,14 @@ namespace Tool.Handler
                             {
                                 return;
                             }
-                            System.Threading.Thread.Sleep(200);
+                            Thread.Sleep(200);
                             TryWrite(directoryPath + obj.FileName, html, obj);
                             return;
                         }
                     }
                 }
 
-                // The plain File.Copy runs only when FileHashGuard.IsSameFile returns false. Bduy.Cf is called only
+                // The plain File.Copy runs only when FileHashGuard.IsSameFile returns false. LocalResponseCache.Cf is called only
                 // when the target exists afterwards.
                 if (!FileHashGuard.IsSameFile(sourcePath, directoryPath + obj.FileName))
                 {
@@ -480,7 +480,7 @@ namespace Tool.Handler
                 content = Djc.A(content);
                 string relative = CmsService.Gfn(obj.ObjectUrl);
                 content = CftRewriter.J(content, relative, obj.ObjectUrl);
-                // The RdhRewriter pass applies here in every mode, while CopyFile applies it only
+                // Domain removal applies here in every mode, while CopyFile applies it only
                 // in mode B.
                 if (DomainRemover.HasDomains)
                 {

@@ -12,15 +12,15 @@ namespace Tool.Handler
     {
         internal static void RewriteLinks(Dict dict, LinkResource obj, ReportContext report)
         {
-            AssetCatalog boundaryHeader = null;
-            string str = Pms.Inc(obj, out boundaryHeader);
+            AssetCatalog sheet = null;
+            string str = Pms.Inc(obj, out sheet);
             if (str.HasValue())
             {
-                if (boundaryHeader != null)
+                if (sheet != null)
                 {
                     var list = new System.Collections.Generic.List<KeyValue>();
 
-                    foreach (BackgroundImageReference bgImg in boundaryHeader.BodyItems)
+                    foreach (BackgroundImageReference bgImg in sheet.BodyItems)
                     {
                         try
                         {
@@ -30,9 +30,9 @@ namespace Tool.Handler
                             {
                                 string itemPath = bgImgHt.FilePath + bgImgHt.FileName;
 
-                                string a = CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, itemPath);
+                                string relative = CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, itemPath);
 
-                                list.Add(new KeyValue(bgImg.BgImgHref, a));
+                                list.Add(new KeyValue(bgImg.BgImgHref, relative));
                             }
                             //图片可能是跨域引用的不在资源库中
                             else if (ShouldReplace(bgImg.BgImgHref))
@@ -46,7 +46,7 @@ namespace Tool.Handler
                         catch (Exception) { }
                     }
 
-                    foreach (FontReference ft in boundaryHeader.HeaderItems)
+                    foreach (FontReference ft in sheet.HeaderItems)
                     {
                         try
                         {
@@ -56,43 +56,43 @@ namespace Tool.Handler
                             {
                                 string itemPath = fontHt.FilePath + fontHt.FileName;
 
-                                string a = CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, itemPath);
+                                string relative = CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, itemPath);
 
-                                list.Add(new KeyValue(ft.FontHref, a));
+                                list.Add(new KeyValue(ft.FontHref, relative));
                             }
                             //字体可能是跨域引用的不在资源库中
                             else if (ShouldReplace(ft.FontHref))
                             {
-                                string a = null;
-                                if (UrlModeSettings.TryGetLinkUrl(itemUrl, out a))
+                                string fontPath = null;
+                                if (UrlModeSettings.TryGetLinkUrl(itemUrl, out fontPath))
                                 {
-                                    list.Add(new KeyValue(ft.FontHref, a));
+                                    list.Add(new KeyValue(ft.FontHref, fontPath));
                                 }
                             }
                         }
                         catch (Exception) { }
                     }
 
-                    foreach (LinkItem a in boundaryHeader.LinkItems)
+                    foreach (LinkItem link in sheet.LinkItems)
                     {
                         try
                         {
-                            string itemUrl = a.LinkUrl;
+                            string itemUrl = link.LinkUrl;
 
                             if (dict.A9ObjectUrl.TryGetValue(itemUrl, out LinkResource linkHt) && linkHt?.FilePath != null && linkHt.FileName != null)
                             {
                                 string linkPath = linkHt.FilePath + linkHt.FileName;
 
-                                string b = CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, linkPath);
+                                string relative = CommonExtensions.MakeRelativePath(obj.FilePath + obj.FileName, linkPath);
 
-                                list.Add(new KeyValue(a.LinkHref, b));
+                                list.Add(new KeyValue(link.LinkHref, relative));
                             }
                             //CSS样式表可能是跨域引用的不在资源库中
-                            else if (ShouldReplace(a.LinkHref))
+                            else if (ShouldReplace(link.LinkHref))
                             {
                                 if (UrlModeSettings.TryGetStyleUrl(itemUrl, out string linkPath))
                                 {
-                                    list.Add(new KeyValue(a.LinkHref, linkPath));
+                                    list.Add(new KeyValue(link.LinkHref, linkPath));
                                 }
                             }
                         }

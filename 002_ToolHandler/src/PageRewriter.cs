@@ -20,7 +20,7 @@ namespace Tool.Handler
     /// </summary>
     class PageRewriter
     {
-        internal static void RewriteDocument(Dict dict, PageResource obj, LinkMatcher pm1, ReportContext rpt, PageResource home)
+        internal static void RewriteDocument(Dict dict, PageResource obj, LinkMatcher matcher, ReportContext rpt, PageResource home)
         {
             string html = CommonExtensions.ReadHtmlSheet(obj);//
             // The declared charset is rewritten only when one is found and differs from the
@@ -95,8 +95,7 @@ namespace Tool.Handler
             List<KeyValue> lst = new List<KeyValue>();
             // Links deferred into ml as types 2 and 3, plus the file links, are resolved here
             // rather than in the DOM passes.
-            List<KeyValue> lst11 = pm1.MatchLink(obj, ml);//补充代码20200708
-            lst.AddRange(lst11);
+            lst.AddRange(matcher.MatchLink(obj, ml));//补充代码20200708
             // The CSS pairs are built from doc after the earlier passes, but they are applied to
             // the string already held by replaceBiz.
             List<KeyValue> lst2 = ReplaceCssDocUrlModel(dict, obj, doc);
@@ -178,11 +177,11 @@ namespace Tool.Handler
             if (!A19) return;
             var list = doc.QuerySelectorAll(ErrorMessages.Lp);
             if (!list.HasRow()) return;
-            foreach (var footList in list)
+            foreach (var node in list)
             {
                 // Removal happens while looping over a list already built by the selector, so
                 // removing nodes does not disturb the loop.
-                if (CmpHelper.Ipl(footList)) footList.Remove();
+                if (CmpHelper.Ipl(node)) node.Remove();
             }
 
         }

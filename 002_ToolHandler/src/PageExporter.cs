@@ -29,7 +29,7 @@ namespace Tool.Handler
                 return false;
             }
 
-            List<ExportedPage>  pointDataModels = new List<ExportedPage>();
+            List<ExportedPage> pages = new List<ExportedPage>();
 
             string dirPath = SaveLocation.GetSaveDirPath();
 
@@ -41,17 +41,15 @@ namespace Tool.Handler
             {
                 if (report.IsCancel()) { break; }
 
-                var n = string.Format(FormatStrings.F, count, dict.Count);
-
-                CommonExtensions.Msg(report, n);
+                CommonExtensions.Msg(report, string.Format(FormatStrings.F, count, dict.Count));
 
                 count++;
 
                 try
                 {
-                    if (ExportPage(item, dirPath, out ExportedPage pdm, phpCode, report))
+                    if (ExportPage(item, dirPath, out ExportedPage page, phpCode, report))
                     {
-                        pointDataModels.Add(pdm);
+                        pages.Add(page);
                     }
                 }
                 catch (Exception e)
@@ -60,24 +58,24 @@ namespace Tool.Handler
                 }
             }
 
-            if (pointDataModels.Count == 0)
+            if (pages.Count == 0)
             {
                 list = null;
                 return false;
             }
 
-            list = pointDataModels;
+            list = pages;
 
             return true;
         }
 
-        private static bool ExportPage(KeyValuePair<string, List<SourceEntry>> d, string rt, out ExportedPage r, string pc, ReportContext rpt)
+        private static bool ExportPage(KeyValuePair<string, List<SourceEntry>> group, string dirPath, out ExportedPage page, string phpCode, ReportContext rpt)
         {
-            Uri uri = d.Key.ToUri();
+            Uri uri = group.Key.ToUri();
 
             if (uri == null)
             {
-                r = null;
+                page = null;
                 return false;
             }
 
@@ -87,24 +85,24 @@ namespace Tool.Handler
 
             string fileName = ext == LazyTextStore.CachedTextT81 ? requestUri : string.Format("{0}" + LazyTextStore.CachedTextT81, requestUri);
 
-            string filePath = string.Format(ChunkMessages.Ob, rt, fileName);
+            string filePath = string.Format(ChunkMessages.Ob, dirPath, fileName);
 
-            if (!IsUnderDir(rt, filePath))
+            if (!IsUnderDir(dirPath, filePath))
             {
-                r = null;
+                page = null;
                 return false;
             }
 
             filePath = filePath.CreateDirByFilePath();
 
-            RenderModel pdm = new RenderModel
+            RenderModel model = new RenderModel
             {
                 FileName = Path.GetFileName(fileName),
-                ContentType = d.Value.FirstOrDefault()?.Ct ?? MimeDefaults.G,
+                ContentType = group.Value.FirstOrDefault()?.Ct ?? MimeDefaults.G,
                 RegexReplace = Bar.C2()
             };
 
-            string html = pc.RenderHtml(pdm);
+            string html = phpCode.RenderHtml(model);
 
             if (File.Exists(filePath))
             {
@@ -117,12 +115,12 @@ namespace Tool.Handler
                 File.WriteAllText(filePath, html, new UTF8Encoding(false));
             }
 
-            string saveCacheDir = CommonExtensions.UniqueFilePath(rt.Combine("php_data", Path.GetFileName(fileName)).CreateDirByFilePath(), ext);
+            string saveCacheDir = CommonExtensions.UniqueFilePath(dirPath.Combine("php_data", Path.GetFileName(fileName)).CreateDirByFilePath(), ext);
 
             if (File.Exists(filePath))
             {
                 //第一次阅读的时候，下载缓存，下次阅读的时候直接访问缓存，避免重复下载缓存
-                var list = d.Value.OrderBy(p => p.Dt).ToList();
+                var list = group.Value.OrderBy(p => p.Dt).ToList();
 
                 bool isCopy = false;
 
@@ -132,7 +130,7 @@ namespace Tool.Handler
 
                     if (File.Exists(f))
                     {
-                        var ft = HttpFileTypeUtility.GetFileType(d.Key, item.Ct, null, delegate { return item.Cd; }, true);
+                        var ft = HttpFileTypeUtility.GetFileType(group.Key, item.Ct, null, delegate { return item.Cd; }, true);
 
                         if (!isCopy)
                         {
@@ -151,19 +149,19 @@ namespace Tool.Handler
                 }
             }
 
-            string rhp = Path.GetDirectoryName(filePath).ToFullPath().Replace(rt.ToFullPath(), "");
+            string relativeDir = Path.GetDirectoryName(filePath).ToFullPath().Replace(dirPath.ToFullPath(), "");
 
-            r = new ExportedPage();
+            page = new ExportedPage();
 
-            r.Mth = ExportMode.Php;
+            page.Mth = ExportMode.Php;
 
-            r.Fn = Path.GetFileName(requestUri);
+            page.Fn = Path.GetFileName(requestUri);
 
-            r.Nn = Path.GetFileName(fileName);
+            page.Nn = Path.GetFileName(fileName);
 
-            r.Fnp = rhp.Combine(r.Fn).Replace(@"\", "/");
+            page.Fnp = relativeDir.Combine(page.Fn).Replace(@"\", "/");
 
-            r.Nnp = rhp.Combine(r.Nn).Replace(@"\", "/");
+            page.Nnp = relativeDir.Combine(page.Nn).Replace(@"\", "/");
 
             return true;
         }

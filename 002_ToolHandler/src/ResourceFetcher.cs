@@ -485,44 +485,44 @@ namespace Tool.Handler
         /// <summary>
         /// 测试代理
         /// </summary>
-        internal static bool TestProxy(List<string> us, string hp, int pt, string un, string pd)
+        internal static bool TestProxy(List<string> urls, string host, int port, string userName, string password)
         {
-            if (hp.IsWhiteSpace())
+            if (host.IsWhiteSpace())
             {
                 return false;
             }
             // A host without a scheme gets MimeTypes.Yk prefixed so WebProxy can parse
             // "host:port".
-            if (!hp.IsHttpUrl())
+            if (!host.IsHttpUrl())
             {
-                hp = MimeTypes.Yk + hp;
+                host = MimeTypes.Yk + host;
             }
 
-            var wp = new WebProxy($"{hp}:{pt}");
+            var wp = new WebProxy($"{host}:{port}");
             // Credentials are set when either name or password is non-blank; both are trimmed.
-            if (!un.IsWhiteSpace() || !pd.IsWhiteSpace())
+            if (!userName.IsWhiteSpace() || !password.IsWhiteSpace())
             {
-                wp.Credentials = new NetworkCredential(un.Trim(), pd.Trim());
+                wp.Credentials = new NetworkCredential(userName.Trim(), password.Trim());
             }
-            var ck = false;
+            var ok = false;
             var hr = new HttpRequest(new HttpParam
             {
                 DownloadTimeout = 10000,
                 WebProxy = wp,
                 SetHostFirst = true
             });
-            foreach (var url in us)
+            foreach (var url in urls)
             {
                 var res = ExecuteWithCookies(hr, url);
-                if (res.IsSuccessful && res.StatusCode == System.Net.HttpStatusCode.OK &&
+                if (res.IsSuccessful && res.StatusCode == HttpStatusCode.OK &&
                     res.Content.IsContains(Resources.Dv))
                 {
-                    ck = true;
+                    ok = true;
                     break;
                 }
             }
 
-            return ck;
+            return ok;
         }
     }
 }

@@ -143,9 +143,9 @@ namespace Tool.Handler
                 return p;
             }).ToList();
 
-            // Pages use C5 as their extension. Because of the TempFileType.A check,
+            // Pages use C5 as their extension. Because of the TempFileType.Page check,
             // GeneratePathName never overwrites a page extension that is already set.
-            GeneratePathName(ref list, AssetSaver.SaveDocument, TempFileType.A, p => GlobalState.C5, rpt);
+            GeneratePathName(ref list, AssetSaver.SaveDocument, TempFileType.Page, p => GlobalState.C5, rpt);
 
             // This copies the final page names back onto the matching file records. Without it,
             // the same URL would be saved under two different names.
@@ -215,7 +215,7 @@ namespace Tool.Handler
             }
 
             var myList = list.Where(p => CommonExtensions.IsSpecialFileType(p)).ToList();
-            GeneratePathName(ref myList, AssetSaver.SaveTag, TempFileType.B, p => DefaultExtensions.Uy, rpt);
+            GeneratePathName(ref myList, AssetSaver.SaveTag, TempFileType.Link, p => DefaultExtensions.Uy, rpt);
 
             CommonExtensions.Msg(rpt, ProcessLabels.Gf);
 
@@ -234,7 +234,7 @@ namespace Tool.Handler
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveScript, TempFileType.C, p => DefaultExtensions.Nq, rpt);
+            GeneratePathName(ref list, AssetSaver.SaveScript, TempFileType.Script, p => DefaultExtensions.Nq, rpt);
 
             CommonExtensions.Msg(rpt, ProcessLabels.Wv);
 
@@ -256,7 +256,7 @@ namespace Tool.Handler
             }
 
             // If a picture URL has no picture extension, it falls back to DefaultExtensions.Ey.
-            GeneratePathName(ref list, AssetSaver.SavePicture, TempFileType.D, p =>
+            GeneratePathName(ref list, AssetSaver.SavePicture, TempFileType.Picture, p =>
             {
                 var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 if (CommonExtensions.IsPicture(ext)) return ext;
@@ -281,13 +281,13 @@ namespace Tool.Handler
         internal static void GenerateBgImgPathName(ReportContext rpt)
         {
             // Only background images with FileCustomType 2 are named here.
-            var list = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == 2).ToList();
+            var list = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList();
             if (list.Count == 0)
             {
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveFrame, TempFileType.E, p =>
+            GeneratePathName(ref list, AssetSaver.SaveFrame, TempFileType.BackgroundImage, p =>
             {
                 var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 if (CommonExtensions.IsPicture(ext)) return ext;
@@ -311,13 +311,13 @@ namespace Tool.Handler
         {
             // Fonts are stored as FontResource records with FileCustomType 8. If the URL has no
             // extension, the name is left without one.
-            var list = DaUrl.GetList<FontResource>().Where(p => p.FileCustomType == 8).ToList();
+            var list = DaUrl.GetList<FontResource>().Where(p => p.FileCustomType == (int)Pjp.Gd).ToList();
             if (list.Count == 0)
             {
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveImport, TempFileType.F, p =>
+            GeneratePathName(ref list, AssetSaver.SaveImport, TempFileType.Font, p =>
             {
                 var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 if (!string.IsNullOrWhiteSpace(ext)) return ext;
@@ -337,7 +337,7 @@ namespace Tool.Handler
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveStyle, TempFileType.G, p =>
+            GeneratePathName(ref list, AssetSaver.SaveStyle, TempFileType.Flash, p =>
             {
                 var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 if (!string.IsNullOrWhiteSpace(ext)) return ext;
@@ -357,7 +357,7 @@ namespace Tool.Handler
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveMedia, TempFileType.H, p =>
+            GeneratePathName(ref list, AssetSaver.SaveMedia, TempFileType.File, p =>
             {
                 string ext;
                 // Mode Z prefers the URL's extension over the stored one. All other modes prefer
@@ -436,7 +436,7 @@ namespace Tool.Handler
                 if (!File.Exists(GlobalState.D5 + q.TempPathName + q.TempFileName)) return default;
                 p.TempFilePath = q.TempPathName;
                 p.TempFileName = q.TempFileName;
-                if (typeEnum != TempFileType.A && p.FileExtensionName.IsWhiteSpace()) p.FileExtensionName = setNameExt(p);
+                if (typeEnum != TempFileType.Page && p.FileExtensionName.IsWhiteSpace()) p.FileExtensionName = setNameExt(p);
                 return p;
             }).ToList();
             if (Cte.IsCancel(rpt)) return;

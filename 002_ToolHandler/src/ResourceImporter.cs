@@ -20,8 +20,8 @@ namespace Tool.Handler
             /**********  实例化任务配置模型  **********/
             var dataModel = new AssetCatalog
             {
-                FileUrlItems = UrlData.GetList<PictureResource>().Where(p => p.FileCustomType == 2).ToList(),
-                ImageUrlItems = UrlData.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == 2).ToList(),
+                FileUrlItems = UrlData.GetList<PictureResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
+                ImageUrlItems = UrlData.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
                 BgImageUrlItems = UrlData.GetList<FileResource>()
             };
             if (GlobalState.A10 == IndexConstants.I)

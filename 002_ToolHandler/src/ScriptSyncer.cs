@@ -14,12 +14,12 @@ namespace Tool.Handler
     {
         internal static List<ScriptResource> SyncScripts(Action<ProgressReport> report, DownloadSession dym)
         {
-            CommonExtensions.Msg(report, $"{MimeTypes.Vx}{TempFileType.E2.ToTypeName()}");
+            CommonExtensions.Msg(report, $"{MimeTypes.Vx}{TempFileType.Script.ToTypeName()}");
 
             List<ScriptResource> a = DaUrl.GetList<ScriptReference>().ToDict(p => p.ScriptUrl ?? "", p => p, true, Scof.DictSc).Select(p =>
                 new ScriptResource { ScriptUrlGuid = Guid.NewGuid(), ObjectUrl = p.Key, PageUrl = p.Value.PageUrl, PageGuid = p.Value.PageGuid, HrefType = p.Value.HrefType }).ToList();
-            CommonExtensions.Msg(report, $"{MimeTypes.Aa}{TempFileType.E2.ToTypeName()}");
-            List<ScriptResource> lists = Start(a, TempFileType.E2, report, dym);
+            CommonExtensions.Msg(report, $"{MimeTypes.Aa}{TempFileType.Script.ToTypeName()}");
+            List<ScriptResource> lists = Start(a, TempFileType.Script, report, dym);
 
             if (dym.IsCancel()) { return new List<ScriptResource>(); }
 

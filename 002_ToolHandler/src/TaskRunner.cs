@@ -49,7 +49,7 @@ namespace Tool.Handler
             InsertData(cat.MetaItems, report);
             InsertData(cat.FileItems, report);
             InsertData(cat.ScriptUrlItems.Except(DaUrl.GetList<LinkResource>(), p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList(), report);
-            InsertData(items.Where(p => p.FileCustomType == 2).Select(p => To(p, new PictureResource { PictureUrlGuid = Guid.NewGuid(), Depth = p.Depth })).ToList(), report);
+            InsertData(items.Where(p => p.FileCustomType == (int)Pjp.Pd).Select(p => To(p, new PictureResource { PictureUrlGuid = Guid.NewGuid(), Depth = p.Depth })).ToList(), report);
             InsertData(items.Where(p => p.FileCustomType == 3).Select(p => To(p, new FileResource { FileUrlGuid = Guid.NewGuid(), Depth = p.Depth }))
                 .Concat(cat.FileItems.ToDict(p => p.FileUrl ?? "", p => p, true, Scof.DictSc).Where(p => !seen.Contains(p.Key))
                     .Select(p => new FileResource { FileUrlGuid = Guid.NewGuid(), ObjectUrl = p.Key, PageUrl = p.Value.PageUrl, FileType = p.Value.FileType })).ToList(), report);

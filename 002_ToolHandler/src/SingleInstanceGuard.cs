@@ -65,15 +65,15 @@ namespace Tool.Handler
                 // process exits with code 1.
                 if (total == 1)
                 {
-                    var temp = list.FirstOrDefault();
+                    var instance = list.FirstOrDefault();
 
                     const int normalState = 1;
 
-                    if (temp != null)
+                    if (instance != null)
                     {
-                        WinApi.ShowWindowAsync(temp.MainWindowHandle, normalState);
+                        WinApi.ShowWindowAsync(instance.MainWindowHandle, normalState);
 
-                        WinApi.SetForegroundWindow(temp.MainWindowHandle);
+                        WinApi.SetForegroundWindow(instance.MainWindowHandle);
 
                         act.Invoke(1);
 
@@ -106,15 +106,15 @@ namespace Tool.Handler
         /// <summary>
         /// 获取当前主进程
         /// </summary>
-        /// <param name="cp"></param>
+        /// <param name="current"></param>
         /// <returns></returns>
-        internal static Process[] GetSameNamedProcesses(out Process cp)
+        internal static Process[] GetSameNamedProcesses(out Process current)
         {
-            cp = Process.GetCurrentProcess();
+            current = Process.GetCurrentProcess();
 
             // Matching is by process name only, so any process with the same name counts as an
             // instance.
-            return Process.GetProcessesByName(cp.ProcessName);
+            return Process.GetProcessesByName(current.ProcessName);
         }
         
         /// <summary>

@@ -28,14 +28,14 @@ namespace Tool.Handler
             foreach (var page in pages)
             {
                 if (dym.IsCancel()) { return; }
-                var c = Phr.GetPageUrl(page);
-                cat.LinkItems.AddRange(c.LinkItems);
-                cat.ScriptItems.AddRange(c.ScriptItems);
-                cat.BodyItems.AddRange(c.BodyItems);
-                cat.PictureItems.AddRange(c.PictureItems);
-                cat.HeaderItems.AddRange(c.HeaderItems);
-                cat.MetaItems.AddRange(c.MetaItems);
-                cat.FileItems.AddRange(c.FileItems);
+                var assets = Phr.GetPageUrl(page);
+                cat.LinkItems.AddRange(assets.LinkItems);
+                cat.ScriptItems.AddRange(assets.ScriptItems);
+                cat.BodyItems.AddRange(assets.BodyItems);
+                cat.PictureItems.AddRange(assets.PictureItems);
+                cat.HeaderItems.AddRange(assets.HeaderItems);
+                cat.MetaItems.AddRange(assets.MetaItems);
+                cat.FileItems.AddRange(assets.FileItems);
             }
             Chd.Gcl(ref cat, ResourceFetcher.FetchModelPage, report, (l, t) => ResultCollector.Collect(l, dym, report, t), dym);
             if (dym.IsCancel()) { return; }

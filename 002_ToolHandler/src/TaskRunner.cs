@@ -28,14 +28,14 @@ namespace Tool.Handler
             foreach (var page in pages)
             {
                 if (dym.IsCancel()) { return; }
-                var c = Phr.GetPageUrl(page);
-                cat.LinkItems.AddRange(c.LinkItems);
-                cat.ScriptItems.AddRange(c.ScriptItems);
-                cat.BodyItems.AddRange(c.BodyItems);
-                cat.PictureItems.AddRange(c.PictureItems);
-                cat.HeaderItems.AddRange(c.HeaderItems);
-                cat.MetaItems.AddRange(c.MetaItems);
-                cat.FileItems.AddRange(c.FileItems);
+                var assets = Phr.GetPageUrl(page);
+                cat.LinkItems.AddRange(assets.LinkItems);
+                cat.ScriptItems.AddRange(assets.ScriptItems);
+                cat.BodyItems.AddRange(assets.BodyItems);
+                cat.PictureItems.AddRange(assets.PictureItems);
+                cat.HeaderItems.AddRange(assets.HeaderItems);
+                cat.MetaItems.AddRange(assets.MetaItems);
+                cat.FileItems.AddRange(assets.FileItems);
             }
             Chd.Gcl(ref cat, ResourceFetcher.FetchModelPage, report, (l, t) => ResultCollector.Collect(l, dym, report, t), dym);
             if (dym.IsCancel()) { return; }
@@ -49,7 +49,7 @@ namespace Tool.Handler
             InsertData(cat.MetaItems, report);
             InsertData(cat.FileItems, report);
             InsertData(cat.ScriptUrlItems.Except(DaUrl.GetList<LinkResource>(), p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList(), report);
-            InsertData(items.Where(p => p.FileCustomType == 2).Select(p => To(p, new PictureResource { PictureUrlGuid = Guid.NewGuid(), Depth = p.Depth })).ToList(), report);
+            InsertData(items.Where(p => p.FileCustomType == (int)Pjp.Pd).Select(p => To(p, new PictureResource { PictureUrlGuid = Guid.NewGuid(), Depth = p.Depth })).ToList(), report);
             InsertData(items.Where(p => p.FileCustomType == 3).Select(p => To(p, new FileResource { FileUrlGuid = Guid.NewGuid(), Depth = p.Depth }))
                 .Concat(cat.FileItems.ToDict(p => p.FileUrl ?? "", p => p, true, Scof.DictSc).Where(p => !seen.Contains(p.Key))
                     .Select(p => new FileResource { FileUrlGuid = Guid.NewGuid(), ObjectUrl = p.Key, PageUrl = p.Value.PageUrl, FileType = p.Value.FileType })).ToList(), report);

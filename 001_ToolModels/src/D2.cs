@@ -93,8 +93,8 @@ namespace Tool.Models
         /// </summary>
         public string UserAgent { get; set; } = "";
         public string Cookies { get; set; } = "";
-        public System.Text.Encoding DefaultEncoding { get; set; }
-        public System.Text.Encoding FileEncoding { get; set; }
+        public Encoding DefaultEncoding { get; set; }
+        public Encoding FileEncoding { get; set; }
         public string FileEncodingName { get; set; }
         public Dictionary<string, KeyValue> CookieMap { get; set; }
     }
@@ -105,7 +105,7 @@ namespace Tool.Models
     {
         public HtmlDocument Doc { get; set; }
         public string Markup { get; set; }
-        public System.Guid Guid { get; set; }
+        public Guid Guid { get; set; }
 
         public Uri ResUri { get; set; }
         public string Url { get; set; }
@@ -158,7 +158,7 @@ namespace Tool.Models
 
     internal class CssSource
     {
-        public System.Guid Guid { get; set; }
+        public Guid Guid { get; set; }
         public Uri Uri { get; set; }
         public string Url { get; set; }
 

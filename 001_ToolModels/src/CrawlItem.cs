@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Tool.Models
 {
     /// <summary>
-    /// A crawled page (D60 in Tool.Parse): its download record and the page links found on it.
+    /// A crawled page: its download record and the page links found on it.
     /// </summary>
     internal class CrawlItem : IDownloadable, IRecord
     {

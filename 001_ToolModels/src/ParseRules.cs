@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace Tool.Models
 {
     /// <summary>
-    /// Selectors and URL lists the page parser reads (E in Tool.Parse). A2 and E5 are the run's include and
-    /// exclude strings, A3 the picture URL fragments to skip.
+    /// Selectors and URL lists the page parser reads. Include and Exclude are the run's include and
+    /// exclude strings, SkippedPictureParts the picture URL fragments to skip.
     /// </summary>
     internal class LinkRules
     {
@@ -31,7 +31,7 @@ namespace Tool.Models
         public bool Font { get; set; } = true;
     }
 
-    /// <summary>Which kinds a page gives: IsDf parses at all, A2 link tags, A3 scripts, IsPi pictures, A5 embeds, A6 files.</summary>
+    /// <summary>Which kinds a page gives: Enabled parses at all, Links link tags, Scripts scripts, Pictures pictures, Flash embeds, Files files.</summary>
     internal class PageParseOptions
     {
         public bool IsDf { get; set; } = true;
@@ -42,7 +42,7 @@ namespace Tool.Models
         public bool A6 { get; set; } = true;
     }
 
-    /// <summary>Parse options of the run: G for pages, B for linked and inline styles, C for a single sheet.</summary>
+    /// <summary>Parse options of the run: Page for pages, Styles for linked and inline styles, Sheet for a single sheet.</summary>
     internal class Ndf
     {
         internal static PageParseOptions G { get; set; } = new PageParseOptions();

@@ -13,7 +13,7 @@ namespace Tool.Models
     }
 
     /// <summary>
-    /// Download slot I: A is 0 when the slot is freed, 1 when a download starts, 2 while bytes arrive.
+    /// The download slot Slot: State is 0 when the slot is freed, 1 when a download starts, 2 while bytes arrive.
     /// </summary>
     internal class DownloadProgress
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Tool.Models
 {
     /// <summary>
-    /// A word list rule: Sl is the mode (0 off, 1 built-in list, 2 user list), Ai marks the built-in list.
+    /// A word list rule: Mode is the mode (0 off, 1 built-in list, 2 user list), IsBuiltIn marks the built-in list.
     /// </summary>
     internal class RuleSet
     {

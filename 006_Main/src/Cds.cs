@@ -72,10 +72,10 @@ namespace Main
         /// </summary>
         /// <param name="btn"></param>
         /// <param name="tbx"></param>
-        /// <param name="t"></param>
-        /// <param name="e"></param>
-        internal static void Sel(Button btn, TextBox tbx, string t,
-            string e, Action<string> action = null)
+        /// <param name="title"></param>
+        /// <param name="filter"></param>
+        internal static void Sel(Button btn, TextBox tbx, string title,
+            string filter, Action<string> action = null)
         {
             var dir = "";
             // The dialog starts in GlobalState.D5 when the box is empty, holds an http address, or holds a
@@ -110,7 +110,7 @@ namespace Main
                 // The callback receives the text as it stands in the box after assignment, not the
                 // raw value picked in the dialog.
                 action?.Invoke(tbx.Text);
-            }, e, t);
+            }, filter, title);
         }
 
         /// <summary>

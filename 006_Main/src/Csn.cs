@@ -17,16 +17,16 @@ namespace Main
         {
             // Every name here is deleted relative to GlobalState.D5. Folders and any other files are left
             // untouched.
-            var arry = new List<string>();
-            arry.Add(Nz.Bm);
-            arry.Add(Nz.Na);
-            arry.Add(Nz.Yz);
-            arry.Add(Nz.Vv);
-            arry.Add(Srs.Df);
-            arry.Add(Srs.Pz);
-            arry.Add(Srs.Rl);
+            var files = new List<string>();
+            files.Add(Nz.Bm);
+            files.Add(Nz.Na);
+            files.Add(Nz.Yz);
+            files.Add(Nz.Vv);
+            files.Add(Srs.Df);
+            files.Add(Srs.Pz);
+            files.Add(Srs.Rl);
 
-            foreach (var item in arry)
+            foreach (var item in files)
             {
                 FileHelper.DeleteFile(GlobalState.D5 + item, false);
             }

@@ -413,7 +413,7 @@ namespace Main
                 } while (!(p is Form));
                 // A Form that is not a Bfm will throw on this cast, and the catch turns that into
                 // null.
-                return (p is Form) ? (Bfm)(object)p : null;
+                return (p is Form) ? (Bfm)p : null;
             }
             catch (Exception)
             {

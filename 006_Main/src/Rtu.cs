@@ -34,7 +34,7 @@ namespace Main
         /// </summary>
         static void Ud(Lrt self, bool b)
         {
-            System.Drawing.Point pos = new System.Drawing.Point(0, 0);
+            Point pos = new Point(0, 0);
             int firstIndex = self.rtb.GetCharIndexFromPosition(pos);
             int firstLine = self.rtb.GetLineFromCharIndex(firstIndex);
             pos.X = self.ClientRectangle.Width;
@@ -42,10 +42,10 @@ namespace Main
             int lastIndex = self.rtb.GetCharIndexFromPosition(pos);
             int lastLine = self.rtb.GetLineFromCharIndex(lastIndex);
             pos = self.rtb.GetPositionFromCharIndex(lastIndex);
-            // Shifts the margin up by the part of a line that is cut off. With Y=47, Nt=7, so the
+            // Shifts the margin up by the part of a line that is cut off. With Y=47, cut=7, so the
             // margin sits at -13 and stays aligned with the partly visible top line.
-            int Nt = pos.Y % Hl;
-            self.ln.Location = new Point(0, Nt > 0 ? Nt - Hl : 0);
+            int cut = pos.Y % Hl;
+            self.ln.Location = new Point(0, cut > 0 ? cut - Hl : 0);
             // One extra line of height covers the gap left by the negative offset.
             if (self.ln.Height != self.ClientRectangle.Height + Hl)
                 self.ln.Height = self.ClientRectangle.Height + Hl;

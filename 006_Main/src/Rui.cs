@@ -48,11 +48,11 @@ namespace Main
                     var result = (KeyValue<bool, string>)e.UserState;
                     if (result.Key)
                     {
-                        var xml = TextTables.BuildFirstText();
-                        t.B.Text = xml;
+                        var text = TextTables.BuildFirstText();
+                        t.B.Text = text;
 
                         Spd();
-                        Tool.Common.CmpHelper.Pp();
+                        CmpHelper.Pp();
 
                         // Restart closes forms, which can raise Closing again. The counter lets
                         // only the first call restart and exit.
@@ -64,7 +64,7 @@ namespace Main
                             Environment.Exit(0);
                         };
                         // Su receives the same text shown in B. Returning skips the failure alert.
-                        t.Su(xml);
+                        t.Su(text);
                         return;
                     }
                     // A failed result with an empty message shows nothing.
@@ -119,7 +119,7 @@ namespace Main
             t.Lf.Text = Zz.Kt;
             t.Q.Click += (s, e) =>
             {
-                Cds.Ps(string.Format(t.Z ? Srs.Ym : Srs.Sp, Tool.Common.Qk.Tn));
+                Cds.Ps(string.Format(t.Z ? Srs.Ym : Srs.Sp, Qk.Tn));
             };
             t.Q.Tip(Srs.Af);
         }       

@@ -7,11 +7,11 @@ using System.Windows.Forms;
 namespace Main
 {
     /// <summary>
-    /// Base of the main window and of every form (Oen.Gp casts a screen's form to it).
+    /// Base of the main window and of every form (FormExtensions.GetForm casts a screen's form to it).
     /// </summary>
     internal class Bfm : Form
     {
-        /// <summary>Oen.Sde switches it between Cong's active and inactive colours.</summary>
+        /// <summary>FormExtensions.TrackActivation switches it between TitleColors' active and inactive colours.</summary>
         internal Color TitleBackColor { get; set; }
     }
 

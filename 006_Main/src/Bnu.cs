@@ -119,7 +119,7 @@ namespace Main
         {
             m.Btn.Text = GlobalState.A18;
             m.Btn.Enabled = true;
-            // Clicking the button reopens Ugd, and one Ugd is also opened straight away.
+            // Clicking the button reopens UpgradeForm, and one UpgradeForm is also opened straight away.
             m.Btn.Click += (a, b) =>
             {
                 Oen.Of(m.Uc, new Ugd(true), null);
@@ -149,7 +149,7 @@ namespace Main
 
         private static void NextBtn(Nm m)
         {
-            // Single-address screens are checked with Cou and multi-line screens with Cmu. Any
+            // Single-address screens are checked with CheckUrl and multi-line screens with CheckUrls. Any
             // other screen goes ahead with no check.
             if (m.Uc is Smn || m.Uc is Sig || m.Uc is Sul || m.Uc is Sdl)
             {

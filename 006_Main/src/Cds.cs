@@ -189,7 +189,7 @@ namespace Main
         /// </summary>
         internal static void Ivp()
         {
-            // GlobalState.A28 is assigned between Inx.A and Rjs.A; keep this order if later steps read the
+            // GlobalState.A28 is assigned between UserFolder.Create and Rjs.A; keep this order if later steps read the
             // delegate.
             Inx.A();
 

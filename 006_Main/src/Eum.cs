@@ -3,7 +3,7 @@ using System.Windows.Forms;
 namespace Main
 {
     /// <summary>
-    /// Holds the controls that Euu.A wires up for searching file contents.
+    /// Holds the controls that FolderTools.BindSearch wires up for searching file contents.
     /// </summary>
     internal class Eum
     {
@@ -50,7 +50,7 @@ namespace Main
     }
 
     /// <summary>
-    /// The controls that Euu.Q wires up for extracting attribute values: the folder controls of Eum and the rule's boxes.
+    /// The controls that FolderTools.BindAttributeExtraction wires up for extracting attribute values: the folder controls of FolderToolControls and the rule's boxes.
     /// </summary>
     internal class Eqm : Eum
     {

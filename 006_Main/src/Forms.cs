@@ -7,7 +7,7 @@ using Tool.Models;
 namespace Main
 {
     /// <summary>
-    /// 清理缓存: OK deletes the cache files (Csn.A).
+    /// 清理缓存: OK deletes the cache files (CacheCleaner.Clear).
     /// </summary>
     internal class Crd : Ofm
     {
@@ -47,7 +47,7 @@ namespace Main
     }
 
     /// <summary>
-    /// 注册: the controls that Rui.A binds.
+    /// 注册: the controls that RegisterBinder.Bind binds.
     /// </summary>
     internal class Rsw : Ofm
     {
@@ -83,7 +83,7 @@ namespace Main
     }
 
     /// <summary>
-    /// 插件: the plugin list (Pib).
+    /// 插件: the plugin list (PluginList).
     /// </summary>
     internal class Pls : Ofm
     {

@@ -17,16 +17,16 @@ namespace Main
         internal static string Xv => "Nz.Xv";
         internal static string Zr => "Nz.Zr";
         internal static string Zt => "Nz.Zt";
-        // Bnu's session file (GlobalState.D6 + Sn.Dr + Ow + md5 + Io) and rejected URL list (Ea.Ft/Srs.Nr + Uk).
+        // UrlStep's session file (GlobalState.D6 + Sn.Dr + Ow + md5 + Io) and rejected URL list (Ea.Ft/Srs.Nr + Uk).
         internal const string Ow = "url_";
         internal const string Io = ".txt";
         internal const string Uk = ".txt";
-        // Euu's result parts: D5 + Js + Zz.Mf (+ _n), parts 1..n; part 1 is opened.
+        // FolderTools' result parts: D5 + Js + Zz.Mf (+ _n), parts 1..n; part 1 is opened.
         internal const string Js = "search/";
         internal const string Fr = "{0}/{1}.txt";
         internal const string Qw = "/1.txt";
 
-        // Csn.A's cache files, relative to GlobalState.D5: the run databases in the default temp folder (AppConfig.TempSaveDir).
+        // CacheCleaner.Clear's cache files, relative to GlobalState.D5: the run databases in the default temp folder (AppConfig.TempSaveDir).
         internal const string Bm = "temp/crawl.db";
         internal const string Na = "temp/url.db";
         internal const string Yz = "temp/map.db";
@@ -35,12 +35,12 @@ namespace Main
 
     internal class Srs
     {
-        // More of Csn.A's cache files: the run's charset cache, and the two lists of rejected URLs (Cds.ImportUrls, Bnu.Oeu).
+        // More of CacheCleaner.Clear's cache files: the run's charset cache, and the two lists of rejected URLs (FileActions.ImportUrls, UrlStep.OpenBadUrls).
         internal const string Df = "temp/charset.txt";
         internal const string Pz = "error_urls.txt";
         internal const string Rl = "error/urls.txt";
 
-        // Name of the plugin grid's id column: it is bound to Plm.Id.
+        // Name of the plugin grid's id column: it is bound to PluginRow.Id.
         internal const string Kn = "Id";
         internal static string Af => "Srs.Af";
         internal static string Sp => "Srs.Sp";
@@ -76,7 +76,7 @@ namespace Main
         internal static string Jm => "Ja.Jm";
         internal static string Ms => "Ja.Ms";
         internal static string Nw => "Ja.Nw";
-        /// <summary>Default timeout in seconds (a Tms value).</summary>
+        /// <summary>Default timeout in seconds (a TimeoutChoice value).</summary>
         internal const string Xr = "10";
     }
 
@@ -85,7 +85,7 @@ namespace Main
         internal static string Fa => "Ro.Fa";
         internal static string Fl => "Ro.Fl";
         internal static string Fv => "Ro.Fv";
-        // The rejected lines of an imported URL file: one of Csn's cache files.
+        // The rejected lines of an imported URL file: one of CacheCleaner's cache files.
         internal const string Ui = Srs.Pz;
     }
 

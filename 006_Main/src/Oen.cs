@@ -158,7 +158,7 @@ namespace Main
         /// <param name="time"></param>
         internal static void Message(this UserControl uc, string msg, int time = 2000)
         {
-            // If the control is not inside a form, Gp returns null and the call runs on a null
+            // If the control is not inside a form, GetForm returns null and the call runs on a null
             // form.
             uc.Gp().Tf(msg, time, Color.FromArgb(245, 108, 108));
         }
@@ -371,7 +371,7 @@ namespace Main
         {
             if (form == null) return;
             var alert = new Cmb(msg, yes, no, acceptBtn);
-            // acceptBtn is passed to Cmb as given. The UserControl overload always passes false.
+            // acceptBtn is passed to ConfirmForm as given. The UserControl overload always passes false.
             form.Of(alert, null, true);
         }
         /// <summary>
@@ -411,7 +411,7 @@ namespace Main
                     if (p == null) return null;
                     p = p.Parent;
                 } while (!(p is Form));
-                // A Form that is not a Bfm will throw on this cast, and the catch turns that into
+                // A Form that is not a BaseForm will throw on this cast, and the catch turns that into
                 // null.
                 return (p is Form) ? (Bfm)p : null;
             }

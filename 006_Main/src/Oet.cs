@@ -57,7 +57,7 @@ namespace Main
     internal static class Cbe
     {
         /// <summary>
-        /// Link-rule source (RuleCache.Sk): 0 none, 1 the built-in list, Opl.Sv the user's text.
+        /// Link-rule source (RuleCache.Sk): 0 none, 1 the built-in list, MatchReplace.CustomValue the user's text.
         /// </summary>
         internal static void SetLink(ComboBox cbx)
         {
@@ -80,7 +80,7 @@ namespace Main
             cbx.DataSource = vs.Select(v => new KeyValuePair<string, T>(v.ToString(), v)).ToList();
         }
 
-        // Item 0 is CrawlRunner.Same (off); Gd reads any other text as on.
+        // Item 0 is CrawlRunner.Same (off); SettingsStep.GetSettings reads any other text as on.
         internal static void SetSt(this ComboBox cbx) => Two(cbx);
 
         internal static void SetFt(this ComboBox cbx) => Two(cbx);
@@ -124,7 +124,7 @@ namespace Main
     }
 
     /// <summary>
-    /// A rich text box with line numbers or group names (Rtu) and a row count.
+    /// A rich text box with line numbers or group names (LineNumbers) and a row count.
     /// </summary>
     internal class Lrt : UserControl
     {
@@ -140,7 +140,7 @@ namespace Main
         internal Lrt()
         {
             Size = new Size(400, 200);
-            // Sls's font is larger than the one Rtu's number widths were made for.
+            // Sls's font is larger than the one LineNumbers' widths were made for.
             AddWidth = 8;
             sc.Panel1.Controls.Add(ln);
             sc.Panel2.Controls.Add(rtb);
@@ -185,7 +185,7 @@ namespace Main
     }
 
     /// <summary>
-    /// A plugin row of Pls.
+    /// A plugin row of PluginsForm.
     /// </summary>
     internal class Plm
     {

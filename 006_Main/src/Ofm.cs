@@ -26,12 +26,12 @@ namespace Main
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
-            // Sho keeps the shake logic in WndProc from running before the form is first shown.
+            // IsShown keeps the shake logic in WndProc from running before the form is first shown.
             this.Sho = true;
         }
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
-            // Cls is set before the base call, so messages raised during closing no longer focus
+            // IsClosing is set before the base call, so messages raised during closing no longer focus
             // or shake the form.
             this.Cls = true;
             base.OnClosing(e);

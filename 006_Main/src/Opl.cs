@@ -30,7 +30,7 @@ namespace Main
 
         private static void B(TextBox tbx, Label lbl, int v, Label tip)
         {
-            // The text box and its label appear only when the selected value equals Sv; otherwise
+            // The text box and its label appear only when the selected value equals CustomValue; otherwise
             // the tip label is shown instead.
             var b = v == Sv;
             tbx.Visible = lbl.Visible = b;

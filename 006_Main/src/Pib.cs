@@ -93,7 +93,7 @@ namespace Main
                 if (!WebView2Helper.IsInstalledRuntime())
                 {
                     var urls = Endpoints.GetB3.Select(p => string.Format(So.Ym, p)).ToList();
-                    // So.Yd is tried after the mirror addresses built from Dos.GetB3.
+                    // So.Yd is tried after the mirror addresses built from Endpoints.GetB3.
                     urls.Add(So.Yd);
                     //下载
                     bgw.Rep(20, new KeyValue<int, string>(0, So.Yl));

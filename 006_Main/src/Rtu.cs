@@ -30,7 +30,7 @@ namespace Main
 
         /// <summary>
         /// b is true when the text or size changed and labels must be rebuilt. A scroll alone
-        /// reuses Ns.
+        /// reuses LineLabels.
         /// </summary>
         static void Ud(Lrt self, bool b)
         {
@@ -83,7 +83,7 @@ namespace Main
                 self.ln.Text = "";
                 StringBuilder s = new StringBuilder();
 
-                // A trailing newline adds an empty last line, so one more label is drawn. Ns keys
+                // A trailing newline adds an empty last line, so one more label is drawn. LineLabels keys
                 // are 1-based, hence j+1.
                 for (int i = self.rtb.Text.EndsWith("\n") ? 1 : 0, j = firstLine; j <= lastLine + i; j++)
                 {

@@ -63,7 +63,7 @@ namespace Main
                             Application.Restart();
                             Environment.Exit(0);
                         };
-                        // Su receives the same text shown in B. Returning skips the failure alert.
+                        // OnSuccess receives the same text shown in Status. Returning skips the failure alert.
                         t.Su(text);
                         return;
                     }
@@ -77,7 +77,7 @@ namespace Main
             };
             bgw.RunWorkerCompleted += (s, e) =>
             {
-                // F is re-enabled on both success and failure, because completion always fires.
+                // BtnRegister is re-enabled on both success and failure, because completion always fires.
                 t.F.Enabled = true;
             };
             t.E.Click += (s, e) =>

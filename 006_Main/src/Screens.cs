@@ -8,7 +8,7 @@ using Tool.Models;
 namespace Main
 {
     /// <summary>
-    /// A screen of the main window. Its Name is its class name: Bnu keys the saved input by it.
+    /// A screen of the main window. Its Name is its class name: UrlStep keys the saved input by it.
     /// </summary>
     internal class Scn : UserControl
     {
@@ -18,7 +18,7 @@ namespace Main
             Dock = DockStyle.Fill;
         }
 
-        /// <summary>A folder tool's controls (Euu binds them): folder, extensions, the tool's own controls, then its button; the messages below.</summary>
+        /// <summary>A folder tool's controls (FolderTools binds them): folder, extensions, the tool's own controls, then its button; the messages below.</summary>
         protected void Folder(Eum m, string btn, params Control[] own)
         {
             m.TbxDir = new TextBox { Width = 300 };
@@ -39,7 +39,7 @@ namespace Main
     }
 
     /// <summary>
-    /// A screen that starts with the URL step (Bnu: Tbx, Btn, Lbl, Clear in the panel Step; Imp feeds Cds.ImportUrls on the
+    /// A screen that starts with the URL step (UrlStep: Tbx, Btn, Lbl, Clear in the panel Step; Import feeds FileActions.ImportUrls on the
     /// multi-URL screens). Next says whether the input is kept; here no job follows.
     /// </summary>
     internal class Usc : Scn
@@ -78,7 +78,7 @@ namespace Main
     }
 
     /// <summary>
-    /// A screen whose Next builds the settings step (Stu.Rd) with the boxes its job reads: crawl adds the site limits,
+    /// A screen whose Next builds the settings step (SettingsStep.Bind) with the boxes its job reads: crawl adds the site limits,
     /// img the picture filters, multi the URL file button.
     /// </summary>
     internal class Tsc : Usc, IFc
@@ -184,7 +184,7 @@ namespace Main
     internal class Dbh : Tsc { internal Dbh() : base(true, Dte.Dbh, true) { } }
 
     /// <summary>
-    /// 包含指定字符串的链接: the folder keyword search controls that Euu.A binds.
+    /// 包含指定字符串的链接: the folder keyword search controls that FolderTools.BindSearch binds.
     /// </summary>
     internal class Bqi : Scn
     {
@@ -202,7 +202,7 @@ namespace Main
     }
 
     /// <summary>
-    /// 提取属性值: the folder tool that Euu.Q binds, with the selector, the attributes ('|' between them) and the wrapping text.
+    /// 提取属性值: the folder tool that FolderTools.BindAttributeExtraction binds, with the selector, the attributes ('|' between them) and the wrapping text.
     /// </summary>
     internal class Euq : Scn
     {

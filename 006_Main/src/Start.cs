@@ -4,7 +4,7 @@ using Tool.Models;
 
 namespace Main
 {
-    // Steps of the start (Cds.Ivp) and of the registration form that have no body anywhere: the least each caller needs.
+    // Steps of the start (FileActions.InitUserFolder) and of the registration form that have no body anywhere: the least each caller needs.
 
     /// <summary>用户文件夹初始化: the data folders exist.</summary>
     internal class Inx

@@ -10,7 +10,7 @@ using Tool.Handler;
 namespace Main
 {
     /// <summary>
-    /// The URL step of a screen (Bnu.A): Next builds the settings step and says whether the input is kept.
+    /// The URL step of a screen (UrlStep.Bind): Next builds the settings step and says whether the input is kept.
     /// </summary>
     internal class Nm
     {
@@ -25,7 +25,7 @@ namespace Main
     }
 
     /// <summary>
-    /// The settings step of a screen (Stu.Rd): the controls its job needs; Stu skips those left null.
+    /// The settings step of a screen (SettingsStep.Bind): the controls its job needs; SettingsStep skips those left null.
     /// </summary>
     internal class Sts
     {
@@ -42,7 +42,7 @@ namespace Main
     }
 
     /// <summary>
-    /// A screen's job (Dw, on the worker), its progress (Pc) and its completion (Rc).
+    /// A screen's job (DoWork, on the worker), its progress (ShowProgress) and its completion (Complete).
     /// </summary>
     internal interface IFc
     {
@@ -98,7 +98,7 @@ namespace Main
     }
 
     /// <summary>
-    /// The boxes whose defaults Mtd.Def sets: A depth, B pages, C connections, D St, E encoding, F timeout, J save folder, K Ft.
+    /// The boxes whose defaults Defaults.Fill sets; St and Ft as in SettingsStepControls.
     /// </summary>
     internal class Mod
     {

@@ -20,7 +20,7 @@ internal class Stu
         var tm = new Tmr(m.Time);
         CancelState cts = null;
         BackgroundWorker bgw = new() { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
-        // Runs the job through Sta.R with a fresh cancel source from Ctr.A. The completion and
+        // Runs the job through JobRunner.Run with a fresh cancel source from CancelStates.Create. The completion and
         // Cancel handlers read that source through the captured cts variable. The record is
         // updated even when the job throws, because the exception is logged and kept as the result.
         bgw.DoWork += (s, e) =>
@@ -70,7 +70,7 @@ internal class Stu
             if (m.Pgb2 != null) m.Pgb2.Value = 100;
             // 完成
             self.Rc(e);
-            // Site map, both search modes and download skip Cmp.A after completion.
+            // Site map, both search modes and download skip CmpHelper.A after completion.
             if (!new List<Dte> { Dte.SiteMap1, Dte.PcSearch, Dte.MobileSearch, Dte.Download }.Contains(dte))
                 CmpHelper.A(Cds.Ps);
 
@@ -169,7 +169,7 @@ internal class Stu
             Oet.Tip(m.Include, Vex.En);
             string th = null;
             if (GlobalState.A19 && CmpHelper.Sil(host, ref th)) m.Include.Text = th;
-            // A stored record overrides the include pattern filled in by Cmp.Sil.
+            // A stored record overrides the include pattern filled in by CmpHelper.Sil.
             if (p7 != null) m.Include.Text = p7.IncludeUrl;
         }
 
@@ -496,7 +496,7 @@ internal class Stu
 
                 Oen.Confirm(m.Self, So.Cn, () =>
                 {
-                    // Cancels in three places: the job's token, Dph.Ca and the worker itself. The
+                    // Cancels in three places: the job's token, CancellationRegistry.CancelAll and the worker itself. The
                     // buttons are reset at once rather than waiting for RunWorkerCompleted.
                     Cte.Gts(cts)?.Cancel();
                     CancellationRegistry.CancelAll();
@@ -513,7 +513,7 @@ internal class Stu
             m.BtnAu.Text = So.Fi;
             Oet.Tip(m.BtnAu, Tz.Ru);
 
-            // Loads the URL list from a file and stores the path and list in Tag; Gd reads the Tag
+            // Loads the URL list from a file and stores the path and list in Tag; GetSettings reads the Tag
             // to merge the list. Does nothing outside GlobalState.A19 mode.
             void Sf(string ph)
             {
@@ -532,7 +532,7 @@ internal class Stu
                     return;
                 }
 
-                // Cancelling the file dialog clears the Tag, so Gd merges no file.
+                // Cancelling the file dialog clears the Tag, so GetSettings merges no file.
                 Cds.Stp(out var filepath);
                 if (filepath == null)
                 {
@@ -566,7 +566,7 @@ internal class Stu
 
     private static void Sms(Sts m, string dir, Point ps)
     {
-        // The numbers 0 to 2 are passed to Wsh.A with the directory to tell the three menu entries
+        // The numbers 0 to 2 are passed to WebsiteLauncher.Launch with the directory to tell the three menu entries
         // apart.
         var ds = new Dictionary<string, int>
         {
@@ -840,7 +840,7 @@ internal class Stu
         if (set.Encoding.IsWhiteSpace())
             set.Encoding = Go.Xy;
 
-        // Ip is true only when GlobalState.A10 is 0. The debug override in Rd reads this flag back from the
+        // Ip is true only when GlobalState.A10 is 0. The debug override in Bind reads this flag back from the
         // stored record.
         set.Ip = GlobalState.A10 == 0;
         var key = Key(m.Urls, dte);

@@ -14,7 +14,7 @@ namespace Tool.Models
         internal static HttpSettings RequestModel { get; set; } = new HttpSettings();
         internal static List<string> Hosts { get; set; } = new List<string>();
         /// <summary>Page and link keys already replaced in this run.</summary>
-        internal static HashSet<string> Hs { get; set; } = new HashSet<string>();
+        internal static HashSet<string> ReplacedKeys { get; set; } = new HashSet<string>();
         internal static string SaveDir { get; set; }
         internal static string TempSaveDir { get; set; } = "temp";
     }

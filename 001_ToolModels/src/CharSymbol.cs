@@ -3,7 +3,7 @@ namespace Tool.Models
     /// <summary>
     /// Symbol defaults to '\0' until it is set.
     /// </summary>
-    internal class Ccim
+    internal class CharSymbol
     {
         public char Symbol { get; set; }
     }

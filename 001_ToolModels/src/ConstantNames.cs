@@ -5,14 +5,14 @@ namespace Tool.Models
     /// </summary>
     internal class ConstantNames
     {
-        internal const string Wz = "link";
-        internal const string Ma = "href";
-        internal const string Nw = "script";
-        internal const string Dx = "src";
-        internal const string Ww = "img";
-        internal const string Vu = "data-src";
-        internal const string Fs = "iframe";
-        internal const string Ja = "data-original";
-        internal const string Dt = "data-lazy-src";
+        internal const string LinkTag = "link";
+        internal const string Href = "href";
+        internal const string ScriptTag = "script";
+        internal const string Src = "src";
+        internal const string ImgTag = "img";
+        internal const string DataSrc = "data-src";
+        internal const string IframeTag = "iframe";
+        internal const string DataOriginal = "data-original";
+        internal const string DataLazySrc = "data-lazy-src";
     }
 }

@@ -34,16 +34,16 @@ namespace Tool.Models
         /// Each instance gets a fresh list seeded from ConstantNames. Edits to one instance's rules
         /// never touch another's, and the seeded entries keep the order written here.
         /// </summary>
-        internal List<AttributeSelector> PrimaryRules { get; set; } = new List<AttributeSelector>() {new AttributeSelector(ConstantNames.Wz, ConstantNames.Ma), new AttributeSelector(ConstantNames.Nw, ConstantNames.Dx)};
+        internal List<AttributeSelector> PrimaryRules { get; set; } = new List<AttributeSelector>() {new AttributeSelector(ConstantNames.LinkTag, ConstantNames.Href), new AttributeSelector(ConstantNames.ScriptTag, ConstantNames.Src)};
 
         /// <summary>
         /// Like PrimaryRules, this is a new list per instance with one seeded selector.
         /// </summary>
-        internal List<AttributeSelector> SecondaryRules { get; set; } = new List<AttributeSelector>() {new AttributeSelector(ConstantNames.Ww, ConstantNames.Dx)};
+        internal List<AttributeSelector> SecondaryRules { get; set; } = new List<AttributeSelector>() {new AttributeSelector(ConstantNames.ImgTag, ConstantNames.Src)};
 
-        internal List<AttributeSelector> FallbackRules { get; set; } = new List<AttributeSelector>() {new AttributeSelector(ConstantNames.Ww, ConstantNames.Vu)};
+        internal List<AttributeSelector> FallbackRules { get; set; } = new List<AttributeSelector>() {new AttributeSelector(ConstantNames.ImgTag, ConstantNames.DataSrc)};
 
-        internal List<AttributeSelector> ExtraRules { get; set; } = new List<AttributeSelector>() {new AttributeSelector(ConstantNames.Fs, ConstantNames.Dx)};
+        internal List<AttributeSelector> ExtraRules { get; set; } = new List<AttributeSelector>() {new AttributeSelector(ConstantNames.IframeTag, ConstantNames.Src)};
 
         internal bool IsSecure { get; set; }
 

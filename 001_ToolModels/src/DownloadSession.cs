@@ -9,11 +9,11 @@ namespace Tool.Models
     /// </summary>
     internal class DownloadSession
     {
-        public Dictionary<string, TempFileInfo> Mps { get; set; }
-        public Dictionary<string, HttpErrorInfo> Ers { get; set; }
+        public Dictionary<string, TempFileInfo> TempFiles { get; set; }
+        public Dictionary<string, HttpErrorInfo> Errors { get; set; }
         public System.Threading.CancellationTokenSource Cts { get; set; } = new System.Threading.CancellationTokenSource();
-        public System.Threading.CancellationTokenSource Gts() => Cts;
-        public Dictionary<string, CrawlItem> Dls { get; set; }
+        public System.Threading.CancellationTokenSource GetTokenSource() => Cts;
+        public Dictionary<string, CrawlItem> CrawlItems { get; set; }
     }
 
     internal class TempFileInfo

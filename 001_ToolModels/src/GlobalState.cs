@@ -17,7 +17,7 @@ namespace Tool.Models
         /// <summary>Path of the key list database.</summary>
         internal static string A4 { get; set; }
         /// <summary>Hosts that the crawl keeps to; empty means the start host.</summary>
-        internal static List<string> A5 { get; set; } = new List<string>();
+        internal static List<string> CrawlHosts { get; set; } = new List<string>();
         internal static string A6 { get; set; }
         /// <summary>Machine id.</summary>
         internal static string A7 { get; set; }
@@ -52,32 +52,32 @@ namespace Tool.Models
         internal static Func<DwrUtility.KeyValue> A28 { get; set; }
         internal static string B { get; set; }
         /// <summary>Encoding of the run, or the auto value.</summary>
-        internal static string B1 { get; set; }
+        internal static string EncodingName { get; set; }
         /// <summary>Cookies of the run.</summary>
-        internal static string B2 { get; set; }
+        internal static string Cookies { get; set; }
         /// <summary>User agent of the run.</summary>
-        internal static string C3 { get; set; }
+        internal static string UserAgent { get; set; }
         /// <summary>Extension of saved pages.</summary>
-        internal static string C5 { get; set; } = ".html";
+        internal static string PageExtension { get; set; } = ".html";
         internal static bool D1 { get; set; }
         internal static int D2B { get; set; }
         /// <summary>Base folder of the program's data, ending with a separator.</summary>
         internal static string D5 { get; set; } = AppDomain.CurrentDomain.BaseDirectory;
-        internal static string D6 { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data") + Path.DirectorySeparatorChar;
+        internal static string DataDir { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data") + Path.DirectorySeparatorChar;
         internal static string E2 { get; set; }
         internal static string E2A { get; set; }
         /// <summary>Extensions taken for pages.</summary>
-        internal static List<string> F10 { get; set; } = new List<string> { ".html", ".htm", ".shtml", ".xhtml", ".php", ".asp", ".aspx", ".jsp" };
+        internal static List<string> PageExtensions { get; set; } = new List<string> { ".html", ".htm", ".shtml", ".xhtml", ".php", ".asp", ".aspx", ".jsp" };
         /// <summary>Extensions taken for pictures.</summary>
-        internal static List<string> F9 { get; set; } = new List<string> { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp", ".ico", ".svg" };
+        internal static List<string> PictureExtensions { get; set; } = new List<string> { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp", ".ico", ".svg" };
         /// <summary>Extensions taken for files.</summary>
-        internal static List<string> G5 { get; set; } = new List<string> { ".zip", ".rar", ".7z", ".gz", ".tar", ".pdf", ".doc", ".docx", ".xls", ".xlsx", ".ppt", ".pptx", ".txt", ".exe", ".apk", ".mp3", ".mp4", ".avi", ".wmv", ".flv" };
+        internal static List<string> FileExtensions { get; set; } = new List<string> { ".zip", ".rar", ".7z", ".gz", ".tar", ".pdf", ".doc", ".docx", ".xls", ".xlsx", ".ppt", ".pptx", ".txt", ".exe", ".apk", ".mp3", ".mp4", ".avi", ".wmv", ".flv" };
         internal static bool G { get; set; }
         /// <summary>Characters not allowed in file names.</summary>
-        internal static List<char> G1 { get; set; } = new List<char>(Path.GetInvalidFileNameChars()) { '\\', '/', ':', '*', '?', '"', '<', '>', '|' };
+        internal static List<char> InvalidFileNameChars { get; set; } = new List<char>(Path.GetInvalidFileNameChars()) { '\\', '/', ':', '*', '?', '"', '<', '>', '|' };
         /// <summary>Mode of the current run.</summary>
         internal static CrawlMode G9 { get; set; }
-        internal static int G10 { get; set; }
+        internal static int Timeout { get; set; }
         internal static int[] G14 { get; set; }
         internal static int[] G15 { get; set; }
         internal static int[] G16 { get; set; }
@@ -87,8 +87,8 @@ namespace Tool.Models
         internal static int G19 { get; set; }
         internal static int G20 { get; set; }
         /// <summary>Host of the current screen.</summary>
-        internal static string Ht { get; set; }
+        internal static string ScreenHost { get; set; }
         /// <summary>FileCustomType values named as scripts.</summary>
-        internal static List<int> Js { get; set; } = new List<int> { 5 };
+        internal static List<int> ScriptTypes { get; set; } = new List<int> { 5 };
     }
 }

@@ -31,18 +31,18 @@ namespace Tool.Models
     /// </summary>
     internal class Dict
     {
-        public Dictionary<string, LinkResource> A9ObjectUrl { get; set; } = new Dictionary<string, LinkResource>();
-        public Dictionary<string, BackgroundImageResource> A12ObjectUrl { get; set; } = new Dictionary<string, BackgroundImageResource>();
-        public Dictionary<string, FontResource> A13ObjectUrl { get; set; } = new Dictionary<string, FontResource>();
+        public Dictionary<string, LinkResource> LinksByUrl { get; set; } = new Dictionary<string, LinkResource>();
+        public Dictionary<string, BackgroundImageResource> BgImagesByUrl { get; set; } = new Dictionary<string, BackgroundImageResource>();
+        public Dictionary<string, FontResource> FontsByUrl { get; set; } = new Dictionary<string, FontResource>();
         public Dictionary<string, JsLink> DjsLink { get; set; } = new Dictionary<string, JsLink>();
         public Dictionary<string, JsLink> DpicLink { get; set; } = new Dictionary<string, JsLink>();
         public Dictionary<string, JsLink> DcssLink { get; set; } = new Dictionary<string, JsLink>();
         public Dictionary<string, JsLink> DpageLink { get; set; } = new Dictionary<string, JsLink>();
-        public Dictionary<string, string> A8ObjectUrl { get; set; } = new Dictionary<string, string>();
-        public Dictionary<string, ScriptResource> A10ObjectUrl { get; set; } = new Dictionary<string, ScriptResource>();
-        public Dictionary<string, PictureResource> A11ObjectUrl { get; set; } = new Dictionary<string, PictureResource>();
-        public Dictionary<string, FileResource> A15ObjectUrl { get; set; } = new Dictionary<string, FileResource>();
-        public Dictionary<string, FlashResource> A14ObjectUrl { get; set; } = new Dictionary<string, FlashResource>();
+        public Dictionary<string, string> PagePathsByUrl { get; set; } = new Dictionary<string, string>();
+        public Dictionary<string, ScriptResource> ScriptsByUrl { get; set; } = new Dictionary<string, ScriptResource>();
+        public Dictionary<string, PictureResource> PicturesByUrl { get; set; } = new Dictionary<string, PictureResource>();
+        public Dictionary<string, FileResource> FilesByUrl { get; set; } = new Dictionary<string, FileResource>();
+        public Dictionary<string, FlashResource> FlashesByUrl { get; set; } = new Dictionary<string, FlashResource>();
     }
 
     internal class AssetCatalog
@@ -56,26 +56,26 @@ namespace Tool.Models
         public List<LinkItem> LinkItems { get; set; } = new List<LinkItem>();
 
         public List<ScriptReference> ScriptItems { get; set; } = new List<ScriptReference>();
-        public List<BackgroundImageReference> BodyItems { get; set; } = new List<BackgroundImageReference>();
+        public List<BackgroundImageReference> BgImageItems { get; set; } = new List<BackgroundImageReference>();
         public List<PictureReference> PictureItems { get; set; } = new List<PictureReference>();
-        public List<FontReference> HeaderItems { get; set; } = new List<FontReference>();
-        public List<FlashReference> MetaItems { get; set; } = new List<FlashReference>();
+        public List<FontReference> FontItems { get; set; } = new List<FontReference>();
+        public List<FlashReference> FlashItems { get; set; } = new List<FlashReference>();
         public List<FileReference> FileItems { get; set; } = new List<FileReference>();
 
-        public List<PageResource> PageItems { get; set; } = new List<PageResource>();
+        public List<PageResource> PageResources { get; set; } = new List<PageResource>();
         public List<PageReference> PageAliases { get; set; } = new List<PageReference>();
-        public List<LinkResource> ScriptUrlItems { get; set; } = new List<LinkResource>();
-        public List<ScriptResource> LinkUrlItems { get; set; } = new List<ScriptResource>();
-        public List<PictureResource> FileUrlItems { get; set; } = new List<PictureResource>();
-        public List<BackgroundImageResource> ImageUrlItems { get; set; } = new List<BackgroundImageResource>();
-        public List<FontResource> FontUrlItems { get; set; } = new List<FontResource>();
-        public List<FlashResource> FlashUrlItems { get; set; } = new List<FlashResource>();
-        public List<FileResource> BgImageUrlItems { get; set; } = new List<FileResource>();
+        public List<LinkResource> LinkResources { get; set; } = new List<LinkResource>();
+        public List<ScriptResource> ScriptResources { get; set; } = new List<ScriptResource>();
+        public List<PictureResource> PictureResources { get; set; } = new List<PictureResource>();
+        public List<BackgroundImageResource> BgImageResources { get; set; } = new List<BackgroundImageResource>();
+        public List<FontResource> FontResources { get; set; } = new List<FontResource>();
+        public List<FlashResource> FlashResources { get; set; } = new List<FlashResource>();
+        public List<FileResource> FileResources { get; set; } = new List<FileResource>();
 
         public List<JsLink> JsLinks { get; set; } = new List<JsLink>();
-        public List<JsLink> Dpic { get; set; } = new List<JsLink>();
+        public List<JsLink> PicLinks { get; set; } = new List<JsLink>();
         public List<JsLink> CssLinks { get; set; } = new List<JsLink>();
-        public List<JsLink> Dpage { get; set; } = new List<JsLink>();
+        public List<JsLink> PageLinks { get; set; } = new List<JsLink>();
     }
 
     internal class JsLink

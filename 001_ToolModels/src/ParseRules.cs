@@ -8,23 +8,23 @@ namespace Tool.Models
     /// </summary>
     internal class LinkRules
     {
-        internal static List<string> A2 { get; set; } = new List<string>();
-        internal static List<string> A3 { get; set; } = new List<string>();
-        internal static List<string> E5 { get; set; } = new List<string>();
+        internal static List<string> Include { get; set; } = new List<string>();
+        internal static List<string> SkippedPictureParts { get; set; } = new List<string>();
+        internal static List<string> Exclude { get; set; } = new List<string>();
         /// <summary>Link prefixes that are not addresses.</summary>
-        internal static List<string> G4 { get; set; } = new List<string> { "javascript:", "mailto:", "tel:" };
+        internal static List<string> NonAddressPrefixes { get; set; } = new List<string> { "javascript:", "mailto:", "tel:" };
         /// <summary>Page links.</summary>
-        internal static List<AttributeSelector> B3 { get; set; } = new List<AttributeSelector> { new AttributeSelector("a", ConstantNames.Ma), new AttributeSelector(ConstantNames.Fs, ConstantNames.Dx) };
+        internal static List<AttributeSelector> PageSelectors { get; set; } = new List<AttributeSelector> { new AttributeSelector("a", ConstantNames.Href), new AttributeSelector(ConstantNames.IframeTag, ConstantNames.Src) };
         /// <summary>Pictures.</summary>
-        internal static List<AttributeSelector> B4 { get; set; } = new List<AttributeSelector> { new AttributeSelector(ConstantNames.Ww, ConstantNames.Dx), new AttributeSelector(ConstantNames.Ww, ConstantNames.Vu), new AttributeSelector("input", ConstantNames.Dx) };
+        internal static List<AttributeSelector> PictureSelectors { get; set; } = new List<AttributeSelector> { new AttributeSelector(ConstantNames.ImgTag, ConstantNames.Src), new AttributeSelector(ConstantNames.ImgTag, ConstantNames.DataSrc), new AttributeSelector("input", ConstantNames.Src) };
         /// <summary>Picture sets.</summary>
-        internal static List<AttributeSelector> B5 { get; set; } = new List<AttributeSelector> { new AttributeSelector(ConstantNames.Ww, "srcset"), new AttributeSelector("source", "srcset") };
+        internal static List<AttributeSelector> SrcsetSelectors { get; set; } = new List<AttributeSelector> { new AttributeSelector(ConstantNames.ImgTag, "srcset"), new AttributeSelector("source", "srcset") };
         /// <summary>Scripts.</summary>
-        internal static List<AttributeSelector> C1 { get; set; } = new List<AttributeSelector> { new AttributeSelector(ConstantNames.Nw, ConstantNames.Dx) };
+        internal static List<AttributeSelector> ScriptSelectors { get; set; } = new List<AttributeSelector> { new AttributeSelector(ConstantNames.ScriptTag, ConstantNames.Src) };
     }
 
     /// <summary>Which kinds a style sheet gives: imports, background images, fonts.</summary>
-    internal class Cdp
+    internal class StyleParseOptions
     {
         public bool Link { get; set; } = true;
         public bool BgImg { get; set; } = true;
@@ -34,19 +34,19 @@ namespace Tool.Models
     /// <summary>Which kinds a page gives: Enabled parses at all, Links link tags, Scripts scripts, Pictures pictures, Flash embeds, Files files.</summary>
     internal class PageParseOptions
     {
-        public bool IsDf { get; set; } = true;
-        public bool A2 { get; set; } = true;
-        public bool A3 { get; set; } = true;
-        public bool IsPi { get; set; } = true;
-        public bool A5 { get; set; } = true;
-        public bool A6 { get; set; } = true;
+        public bool Enabled { get; set; } = true;
+        public bool Links { get; set; } = true;
+        public bool Scripts { get; set; } = true;
+        public bool Pictures { get; set; } = true;
+        public bool Flash { get; set; } = true;
+        public bool Files { get; set; } = true;
     }
 
     /// <summary>Parse options of the run: Page for pages, Styles for linked and inline styles, Sheet for a single sheet.</summary>
-    internal class Ndf
+    internal class ParseOptions
     {
-        internal static PageParseOptions G { get; set; } = new PageParseOptions();
-        internal static Cdp B { get; set; } = new Cdp();
-        internal static Cdp C { get; set; } = new Cdp();
+        internal static PageParseOptions Page { get; set; } = new PageParseOptions();
+        internal static StyleParseOptions Styles { get; set; } = new StyleParseOptions();
+        internal static StyleParseOptions Sheet { get; set; } = new StyleParseOptions();
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Tool.Models
 {
     //处理结果
-    internal class Res : IRecord
+    internal class ProcessResult : IRecord
     {
         public int RecordId { get; set; }
         /// <summary>

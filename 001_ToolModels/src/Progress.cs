@@ -9,7 +9,7 @@ namespace Tool.Models
     {
         public string Message { get; set; }
         public int Type { get; set; }
-        public DownloadProgress Dpm { get; set; }
+        public DownloadProgress Download { get; set; }
     }
 
     /// <summary>
@@ -19,32 +19,32 @@ namespace Tool.Models
     {
         internal DownloadProgress(int i)
         {
-            I = i;
+            Slot = i;
         }
 
         internal DownloadProgress(int i, string url) : this(i)
         {
-            A = 1;
+            State = 1;
             Url = url;
         }
 
         internal DownloadProgress(int i, string url, long v, long total) : this(i, url)
         {
-            A = 2;
-            V = v;
+            State = 2;
+            Received = v;
             Total = total;
         }
 
-        public int I { get; set; }
-        public int A { get; set; }
+        public int Slot { get; set; }
+        public int State { get; set; }
         public string Url { get; set; }
-        public long V { get; set; }
+        public long Received { get; set; }
         public long Total { get; set; }
     }
 
     internal class ReportContext
     {
-        public Action<ProgressReport> Rt { get; set; }
+        public Action<ProgressReport> Report { get; set; }
         public System.Threading.CancellationTokenSource Cts { get; set; }
     }
 }

@@ -2,7 +2,7 @@ using DwrUtility;
 
 namespace Tool.Models
 {
-    internal class RequestOptions2
+    internal class RequestOptions
     {
         public long Offset { get; set; }
         public bool IsChunked { get; set; }

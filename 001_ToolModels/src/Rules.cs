@@ -7,12 +7,12 @@ namespace Tool.Models
     /// </summary>
     internal class RuleSet
     {
-        public int Sl { get; set; }
-        public bool Ai { get; set; }
+        public int Mode { get; set; }
+        public bool IsBuiltIn { get; set; }
         public List<string> List { get; set; }
     }
 
-    internal class Arr
+    internal class CodeEntry
     {
         public string Code { get; set; }
     }
@@ -20,9 +20,9 @@ namespace Tool.Models
     internal class UrlMapping
     {
         /// <summary>Original text.</summary>
-        public string A { get; set; }
+        public string Original { get; set; }
         /// <summary>Placeholder that stands for it while the text is rewritten.</summary>
-        public string B { get; set; }
+        public string Placeholder { get; set; }
     }
 
     /// <summary>

@@ -65,7 +65,7 @@ namespace Tool.Models
         /// </summary>
         public List<ElementMatch> Page { get; set; }
         public List<ElementMatch> Link { get; set; }
-        public List<ElementMatch> Scriipt { get; set; }
+        public List<ElementMatch> Script { get; set; }
         public List<ElementMatch> Picture { get; set; }
 
         public List<ElementMatch> BgImg { get; set; }

@@ -91,14 +91,14 @@ namespace Tool.Handler
             // Step counts the progress messages, so each message shows which loading stage is
             // running.
             var step = 1;
-            if (dym.Dls == null)
+            if (dym.CrawlItems == null)
             {
                 CommonExtensions.Msg(report, CmsSettingKeys.Zt, step++);
                 var ds = Da.GetList<CrawlItem>();
                 CommonExtensions.Msg(report, CmsSettingKeys.Zt, step++);
                 // The first load keys every row by its lower-cased, normalised URL. Later lookups
                 // must build the key the same way or they will miss.
-                dym.Dls = ds.ToDict(p => ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(p.ObjectUrl)), p => p, true);
+                dym.CrawlItems = ds.ToDict(p => ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(p.ObjectUrl)), p => p, true);
             }
             else
             {
@@ -107,12 +107,12 @@ namespace Tool.Handler
                 foreach (var list in lists)
                 {
                     var key = ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(list.ObjectUrl));
-                    if (!dym.Dls.ContainsKey(key))
-                        dym.Dls.Add(key, list);
+                    if (!dym.CrawlItems.ContainsKey(key))
+                        dym.CrawlItems.Add(key, list);
                 }
             }
 
-            if (dym.Mps == null)
+            if (dym.TempFiles == null)
             {
                 CommonExtensions.Msg(report, CmsSettingKeys.Zt, step++);
                 var ms = DaMapper.GetList<TempFileInfo>();
@@ -135,17 +135,17 @@ namespace Tool.Handler
                 }
 
                 CommonExtensions.Msg(report, CmsSettingKeys.Zt, step++);
-                dym.Mps = ms.ToDict(p => ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(p.Url)), p => p, true);
+                dym.TempFiles = ms.ToDict(p => ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(p.Url)), p => p, true);
             }
 
             // Error records are loaded once per run. Filter uses them to refuse links that failed
             // before.
-            if (dym.Ers == null)
+            if (dym.Errors == null)
             {
                 CommonExtensions.Msg(report, CmsSettingKeys.Zt, step++);
                 var es = DaMapper.GetList<HttpErrorInfo>();
                 CommonExtensions.Msg(report, CmsSettingKeys.Zt, step++);
-                dym.Ers = es.ToDict(p => ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(p.Url)), p => p, true);
+                dym.Errors = es.ToDict(p => ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(p.Url)), p => p, true);
             }
         }
 
@@ -162,7 +162,7 @@ namespace Tool.Handler
             if (GlobalState.G9 == CrawlMode.SinglePage)
             {
                 //单页面
-                single = dym.Dls.Select(p => p.Value).Where(p =>
+                single = dym.CrawlItems.Select(p => p.Value).Where(p =>
                 {
                     //只取未下载的
                     if (p.IsDown)
@@ -183,7 +183,7 @@ namespace Tool.Handler
             else if (GlobalState.G9 == CrawlMode.TargetImages)
             {
                 //目标图片，不甄别文件类型
-                single = dym.Dls.Select(p => p.Value).Where(p =>
+                single = dym.CrawlItems.Select(p => p.Value).Where(p =>
                 {
                     //只取未下载的
                     if (p.IsDown)
@@ -200,7 +200,7 @@ namespace Tool.Handler
             {
                 // Whole-site mode puts shallow pages first, then the oldest by CreateDate, so the
                 // crawl is breadth-first.
-                var ps = dym.Dls.Select(p => p.Value).Where(p =>
+                var ps = dym.CrawlItems.Select(p => p.Value).Where(p =>
                     {
                         //只取未下载的
                         if (p.IsDown)
@@ -216,7 +216,7 @@ namespace Tool.Handler
                     .ThenBy(t => t.CreateDate).ToList();
                 // Pending pages whose URL is already in the resource map are preferred, up to 1000
                 // of them. Only if there are none does it take the first 200 of the ordered list.
-                var tempPs = ps.Join(dym.Mps, p => ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(p.ObjectUrl)), p => p.Key, (p, q) => p)
+                var tempPs = ps.Join(dym.TempFiles, p => ContentFilter.ApplyThirdFilter(CommonExtensions.ToLowerIfConfigured(p.ObjectUrl)), p => p.Key, (p, q) => p)
                     .Distinct().Take(1000).ToList();
                 single = tempPs.Count > 0 ? tempPs : ps.Take(200).ToList();
             }
@@ -230,7 +230,7 @@ namespace Tool.Handler
                 return false;
             }
 
-            var downed = dym.Dls.Count(p => p.Value.IsDown);
+            var downed = dym.CrawlItems.Count(p => p.Value.IsDown);
             //已下载
             var total = downed;
             var filePath = CommonExtensions.ToTempPath(TempFileType.Page);
@@ -266,11 +266,11 @@ namespace Tool.Handler
             };
             spiderlists.RunTaskLimited(taskCount, download, new TaskMessage<CrawlItem>
             {
-                Start = () => { CommonExtensions.Msg(report, Format(FormatStrings2.Go, renderTotal, dym.Dls.Count)); },
+                Start = () => { CommonExtensions.Msg(report, Format(FormatStrings2.Go, renderTotal, dym.CrawlItems.Count)); },
                 Processed = (id, item, s, t) =>
                 {
                     var u = ContentFilter.ChooseReplacement(item.ObjectUrl, item.ObjectUrlReal);
-                    CommonExtensions.Msg(report, $"{StatusMessages.Tm}{renderTotal + s}~{renderTotal + t}/{dym.Dls.Count}：{u}");
+                    CommonExtensions.Msg(report, $"{StatusMessages.Tm}{renderTotal + s}~{renderTotal + t}/{dym.CrawlItems.Count}：{u}");
                 }
             }, Cte.Gts(dym));
             if (Cte.IsCancel(dym))
@@ -330,10 +330,10 @@ namespace Tool.Handler
                     var url = p.PageHyperLinkToUrl;
                     url = ContentFilter.ApplyThirdFilter(url);
                     //已下载完成队列，不可爬取
-                    if (dym.Dls.ContainsKey(url))
+                    if (dym.CrawlItems.ContainsKey(url))
                         return false;
                     //下载错误队列，不可爬取
-                    if (dym.Ers.ContainsKey(url))
+                    if (dym.Errors.ContainsKey(url))
                         return false;
                     return true;
                 }).ToList();
@@ -361,7 +361,7 @@ namespace Tool.Handler
                     var key = item.ObjectUrl;
                     key = ContentFilter.ApplyThirdFilter(key);
                     //已在目标
-                    if (dym.Mps.TryGetValue(key, out var mo))
+                    if (dym.TempFiles.TryGetValue(key, out var mo))
                     {
                         item.ContentType = mo.ContentType;
                         item.FileCustomType = mo.FileCustomType;
@@ -383,19 +383,19 @@ namespace Tool.Handler
                             item.FileCustomType = 4;
                             item.FileExtensionName = Empty;
                         }
-                        else if (GlobalState.F10.Contains(ext))
+                        else if (GlobalState.PageExtensions.Contains(ext))
                         {
                             item.ContentType = StatusMessages.Li;
                             item.FileCustomType = 1;
                             item.FileExtensionName = Ku.Uk;
                         }
-                        else if (GlobalState.F9.Contains(ext))
+                        else if (GlobalState.PictureExtensions.Contains(ext))
                         {
                             item.ContentType = MimeTypes.Rb;
                             item.FileCustomType = 2;
                             item.FileExtensionName = ext.ToLower();
                         }
-                        else if (GlobalState.G5.Contains(ext))
+                        else if (GlobalState.FileExtensions.Contains(ext))
                         {
                             item.ContentType = StatusMessages.Kl;
                             item.FileCustomType = 3;
@@ -416,32 +416,32 @@ namespace Tool.Handler
             // the count cap.
             var res = temps.OrderBy(p => p.Depth).ToList();
             var step = 1;
-            CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+            CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.CrawlItems.Count}", step++);
             // What returns from selection and DuplicateFilter.Filter becomes both the saved batch Added and
             // the new entries of the download cache.
-            var spiderlists = DuplicateFilter.B(SelectDownloadItems(dym.Dls.Select(p => p.Value).ToList(), level, n, res));
+            var spiderlists = DuplicateFilter.B(SelectDownloadItems(dym.CrawlItems.Select(p => p.Value).ToList(), level, n, res));
             var batch = new ResultBatch();
             //替换到下载集合：取出来要下载的项，包括目标子链，不包括已下载和错误的项
             if (spiderlists.Count > 0)
             {
-                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.CrawlItems.Count}", step++);
                 batch.A = spiderlists;
-                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.CrawlItems.Count}", step++);
                 //遍历得到的子链列表才是需要下载的列表
                 foreach (var item in spiderlists)
                 {
                     var url = item.ObjectUrl;
                     url = ContentFilter.ApplyThirdFilter(url);
                     //不包括已在下载集合中的项
-                    if (!dym.Dls.ContainsKey(url))
-                        dym.Dls.Add(url, item);
+                    if (!dym.CrawlItems.ContainsKey(url))
+                        dym.CrawlItems.Add(url, item);
                 }
             }
 
             //关联子链接表（不等于下载列表）
             if (GlobalState.G9 == CrawlMode.LinkRelations)
             {
-                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.CrawlItems.Count}", step++);
                 var histories = new List<DownloadHistory>();
                 lists.ForEach(p =>
                 {
@@ -456,17 +456,17 @@ namespace Tool.Handler
                         histories.AddRange(ps);
                     }
                 });
-                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.CrawlItems.Count}", step++);
                 batch.C = histories;
             }
 
             //添加主下载队列
             if (lists.Count > 0)
             {
-                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.CrawlItems.Count}", step++);
                 //清空页内超链接，内存占用小
                 lists.ForEach(p => { p.PageHyperLinks = null; });
-                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.Dls.Count}", step++);
+                CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.CrawlItems.Count}", step++);
                 batch.B = lists;
             }
 

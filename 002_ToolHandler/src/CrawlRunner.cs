@@ -51,13 +51,13 @@ namespace Tool.Handler
 
             Sp(report, i++);
 
-            var enc = CommonExtensions.IsEqual(GlobalState.B1, Eb.Si) ? charset : GlobalState.B1;
+            var enc = CommonExtensions.IsEqual(GlobalState.EncodingName, Eb.Si) ? charset : GlobalState.EncodingName;
             var fileEncoding = CommonExtensions.IsEqual(enc, Go.Xy) ? new UTF8Encoding(false) : Encoding.GetEncoding(enc);
 
             Dictionary<string, KeyValue> cookies = new Dictionary<string, KeyValue>(StringComparer.OrdinalIgnoreCase);
-            if (ObjectExt.HasValue(GlobalState.B2))
+            if (ObjectExt.HasValue(GlobalState.Cookies))
             {
-                foreach (var v in GlobalState.B2.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList())
+                foreach (var v in GlobalState.Cookies.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList())
                 {
                     int index = v.IndexOf('=');
                     if (index > -1)
@@ -69,13 +69,13 @@ namespace Tool.Handler
                 }
             }
             var ce = Encoding.GetEncoding(charset);
-            AppConfig.RequestModel = new HttpSettings() { FileEncoding = fileEncoding, FileEncodingName = enc, DefaultEncoding = ce, Cookies = GlobalState.B2, CookieMap = cookies, UserAgent = GlobalState.C3 };
+            AppConfig.RequestModel = new HttpSettings() { FileEncoding = fileEncoding, FileEncodingName = enc, DefaultEncoding = ce, Cookies = GlobalState.Cookies, CookieMap = cookies, UserAgent = GlobalState.UserAgent };
 
             Sp(report, i++);
 
             List<string> hosts = new List<string>();
-            hosts.AddRange(GlobalState.A5);
-            if (GlobalState.A5.Count == 0)
+            hosts.AddRange(GlobalState.CrawlHosts);
+            if (GlobalState.CrawlHosts.Count == 0)
             {
                 string host = s.A13 ? CmsService.Ghs(url, true) : url.ToUri().Host;
                 hosts.Add(host);
@@ -204,7 +204,7 @@ namespace Tool.Handler
             {
                 Task<IRestResponse> t = Task.Run(() =>
                 {
-                    return ResourceFetcher.FetchPage(url, GlobalState.C3, GlobalState.B2, report, 0, -1);
+                    return ResourceFetcher.FetchPage(url, GlobalState.UserAgent, GlobalState.Cookies, report, 0, -1);
                 }, Cte.Gt(cts));
                 t.TaskStatus(1000, () => Sp(report, i++, FileMessages.Cr));
 
@@ -306,8 +306,8 @@ namespace Tool.Handler
                     }
                     else
                     {
-                        xm.A14.Add(new AttributeSelector(ConstantNames.Ww, ConstantNames.Ja));
-                        xm.A14.Add(new AttributeSelector(ConstantNames.Ww, ConstantNames.Dt));
+                        xm.A14.Add(new AttributeSelector(ConstantNames.ImgTag, ConstantNames.DataOriginal));
+                        xm.A14.Add(new AttributeSelector(ConstantNames.ImgTag, ConstantNames.DataLazySrc));
 
                         var lessCols = AppConfig.IndexConfig?.C1;
                         if (lessCols != null && lessCols.Count > 0)

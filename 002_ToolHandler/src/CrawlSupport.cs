@@ -15,22 +15,22 @@ namespace Tool.Handler
         internal static void Scs(ConfigModel m)
         {
             GlobalState.G9 = m.A30;
-            GlobalState.B1 = m.A4;
-            GlobalState.B2 = m.A5;
-            GlobalState.C3 = m.A6;
+            GlobalState.EncodingName = m.A4;
+            GlobalState.Cookies = m.A5;
+            GlobalState.UserAgent = m.A6;
             GlobalState.A13 = m.A9;
             GlobalState.A14 = m.A11;
-            GlobalState.G10 = m.A31;
-            GlobalState.A5 = Lines(m.A2);
+            GlobalState.Timeout = m.A31;
+            GlobalState.CrawlHosts = Lines(m.A2);
             GlobalState.G14 = new[] { m.A36, m.A37 };
             GlobalState.G15 = new[] { m.A38, m.A39 };
             GlobalState.G16 = new[] { m.A40, m.A41 };
-            LinkRules.A2 = Lines(m.A10);
-            LinkRules.E5 = Lines(m.A3);
-            Add(LinkRules.B3, m.A12);
-            Add(LinkRules.C1, m.A13);
-            Add(LinkRules.B4, m.A14);
-            Add(LinkRules.B5, m.A15);
+            LinkRules.Include = Lines(m.A10);
+            LinkRules.Exclude = Lines(m.A3);
+            Add(LinkRules.PageSelectors, m.A12);
+            Add(LinkRules.ScriptSelectors, m.A13);
+            Add(LinkRules.PictureSelectors, m.A14);
+            Add(LinkRules.SrcsetSelectors, m.A15);
         }
 
         private static List<string> Lines(string s) => (s ?? "").Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim()).Where(p => p.Length > 0).ToList();
@@ -72,7 +72,7 @@ namespace Tool.Handler
     {
         internal static string Gdn(string host) => host.ToExcludeInvalidCharacters();
         internal static string Gtd(string name) => "temp/" + name;
-        internal static string Gsd(string name) => GlobalState.D6 + name;
+        internal static string Gsd(string name) => GlobalState.DataDir + name;
     }
 
     internal class Cus
@@ -80,7 +80,7 @@ namespace Tool.Handler
         /// <summary>True with the final address when url answers (redirects followed).</summary>
         internal static bool Gn(string url, out string red)
         {
-            var r = ResourceFetcher.FetchPage(url, GlobalState.C3, GlobalState.B2, null);
+            var r = ResourceFetcher.FetchPage(url, GlobalState.UserAgent, GlobalState.Cookies, null);
             red = r?.ResponseUri?.ToString();
             return r != null && r.IsSuccessful && red != null;
         }

@@ -74,7 +74,7 @@ namespace Tool.Handler
 
             //设置遇到未处理的异常取消继续执行(TaskCanceledException、OperationCanceledException)
 
-            var ct = dym.Gts();
+            var ct = dym.GetTokenSource();
 
             int maxThread = ThreadSettings.A();
 

@@ -54,11 +54,11 @@ namespace Tool.Handler
             // dict leaves the empty one in place, so lookups never see null.
             if (IsMatchLink)
             {
-                if (dict.A8ObjectUrl != null) A8ObjectUrl = dict.A8ObjectUrl;
-                if (dict.A10ObjectUrl != null) A10ObjectUrl = dict.A10ObjectUrl;
-                if (dict.A9ObjectUrl != null) A9ObjectUrl = dict.A9ObjectUrl;
-                if (dict.A11ObjectUrl != null) A11ObjectUrl = dict.A11ObjectUrl;
-                if (dict.A15ObjectUrl != null) A15ObjectUrl = dict.A15ObjectUrl;
+                if (dict.PagePathsByUrl != null) A8ObjectUrl = dict.PagePathsByUrl;
+                if (dict.ScriptsByUrl != null) A10ObjectUrl = dict.ScriptsByUrl;
+                if (dict.LinksByUrl != null) A9ObjectUrl = dict.LinksByUrl;
+                if (dict.PicturesByUrl != null) A11ObjectUrl = dict.PicturesByUrl;
+                if (dict.FilesByUrl != null) A15ObjectUrl = dict.FilesByUrl;
             }
         }
 

@@ -20,13 +20,13 @@ namespace Tool.Handler
                 {
                     var list = new System.Collections.Generic.List<KeyValue>();
 
-                    foreach (BackgroundImageReference bgImg in sheet.BodyItems)
+                    foreach (BackgroundImageReference bgImg in sheet.BgImageItems)
                     {
                         try
                         {
                             string itemUrl = bgImg.BgImgUrl;
 
-                            if (dict.A12ObjectUrl.TryGetValue(itemUrl, out BackgroundImageResource bgImgHt) && bgImgHt?.FilePath != null && bgImgHt.FileName != null)
+                            if (dict.BgImagesByUrl.TryGetValue(itemUrl, out BackgroundImageResource bgImgHt) && bgImgHt?.FilePath != null && bgImgHt.FileName != null)
                             {
                                 string itemPath = bgImgHt.FilePath + bgImgHt.FileName;
 
@@ -46,13 +46,13 @@ namespace Tool.Handler
                         catch (Exception) { }
                     }
 
-                    foreach (FontReference ft in sheet.HeaderItems)
+                    foreach (FontReference ft in sheet.FontItems)
                     {
                         try
                         {
                             string itemUrl = ft.FontUrl;
 
-                            if (dict.A13ObjectUrl.TryGetValue(itemUrl, out FontResource fontHt) && fontHt?.FilePath != null && fontHt.FileName != null)
+                            if (dict.FontsByUrl.TryGetValue(itemUrl, out FontResource fontHt) && fontHt?.FilePath != null && fontHt.FileName != null)
                             {
                                 string itemPath = fontHt.FilePath + fontHt.FileName;
 
@@ -79,7 +79,7 @@ namespace Tool.Handler
                         {
                             string itemUrl = link.LinkUrl;
 
-                            if (dict.A9ObjectUrl.TryGetValue(itemUrl, out LinkResource linkHt) && linkHt?.FilePath != null && linkHt.FileName != null)
+                            if (dict.LinksByUrl.TryGetValue(itemUrl, out LinkResource linkHt) && linkHt?.FilePath != null && linkHt.FileName != null)
                             {
                                 string linkPath = linkHt.FilePath + linkHt.FileName;
 

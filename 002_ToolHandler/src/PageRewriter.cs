@@ -88,7 +88,7 @@ namespace Tool.Handler
             // Pairs collected by AddMap are applied as plain text replacements over the whole
             // page, keyed by B with A as the new text; the true flag is passed to ToDict so
             // duplicate keys are allowed to collapse.
-            replaceBiz.Replace(map.ToDict(p => p.B, p => p.A, true).ToArray());
+            replaceBiz.Replace(map.ToDict(p => p.Placeholder, p => p.Original, true).ToArray());
             #endregion
 
             #region ReplaceMap2
@@ -249,7 +249,7 @@ namespace Tool.Handler
                     // form, then the IsR fallback, and UrlModeSettings.TryGetRootUrl last.
                     string hyperLinkToUrl = item.PageHyperLinkToUrl;
                     hyperLinkToUrl = ContentFilter.ApplyThirdFilter(hyperLinkToUrl);//修正Url
-                    if (dict.A8ObjectUrl.TryGetValue(hyperLinkToUrl, out string value))
+                    if (dict.PagePathsByUrl.TryGetValue(hyperLinkToUrl, out string value))
                     {
                         string vw = CommonExtensions.GetUrlHashTag(item.HtmlAttribute.Value);
                         // The hash tag taken from the old value is re-appended after the
@@ -328,14 +328,14 @@ namespace Tool.Handler
                     string linkUrl = item.LinkUrl;
                     // The A9 entry is used only when both FilePath and FileName are set; otherwise
                     // the normalized A8 lookup is tried.
-                    if (dict.A9ObjectUrl.TryGetValue(linkUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
+                    if (dict.LinksByUrl.TryGetValue(linkUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
                         item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName).AddMap(mum);
                         return;
                     }
                     string linkUrl2 = linkUrl;
                     linkUrl2 = ContentFilter.ApplyThirdFilter(linkUrl2);//20200516
-                    if (dict.A8ObjectUrl.TryGetValue(linkUrl2, out var l2)) //20200515
+                    if (dict.PagePathsByUrl.TryGetValue(linkUrl2, out var l2)) //20200515
                     {
                         item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).MakeRelativePath(l2).AddMap(mum);
                         return;
@@ -354,7 +354,7 @@ namespace Tool.Handler
                 try
                 {
                     string linkUrl = item.LinkUrl;
-                    if (dict.A9ObjectUrl.TryGetValue(linkUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
+                    if (dict.LinksByUrl.TryGetValue(linkUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
                         string href = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName);
                         item.HtmlNode.InnerHtml = (item.HtmlNode.InnerHtml.Replace(item.LinkHref, href)).AddMap(mum);
@@ -394,7 +394,7 @@ namespace Tool.Handler
                 try
                 {
                     string scriptUrl = item.ScriptUrl;
-                    if (dict.A10ObjectUrl.TryGetValue(scriptUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
+                    if (dict.ScriptsByUrl.TryGetValue(scriptUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
                         item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName).AddMap(mum);
                         return;
@@ -413,7 +413,7 @@ namespace Tool.Handler
                 try
                 {
                     string scriptUrl = item.ScriptUrl;
-                    if (dict.A10ObjectUrl.TryGetValue(scriptUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
+                    if (dict.ScriptsByUrl.TryGetValue(scriptUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
                         string href = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName);
                         item.HtmlNode.InnerHtml = item.HtmlNode.InnerHtml.Replace(item.ScriptHref, href);
@@ -443,7 +443,7 @@ namespace Tool.Handler
             {
                 try
                 {
-                    if (dict.A11ObjectUrl.TryGetValue(item.PictureUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
+                    if (dict.PicturesByUrl.TryGetValue(item.PictureUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
                         item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName).AddMap(mum);
                         continue;
@@ -477,7 +477,7 @@ namespace Tool.Handler
                 try
                 {
                     string pictureUrl = item.PictureUrl;
-                    if (dict.A11ObjectUrl.TryGetValue(pictureUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
+                    if (dict.PicturesByUrl.TryGetValue(pictureUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
                         item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName).AddMap(mum);
                         return;
@@ -503,7 +503,7 @@ namespace Tool.Handler
                     foreach (var item in tlist.ToDist(((p, q) => string.Equals(p.PictureHref, q.PictureHref, StringComparison.OrdinalIgnoreCase))).ToList())
                     {
                         string pictureUrl = item.PictureUrl;
-                        if (dict.A11ObjectUrl.TryGetValue(pictureUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
+                        if (dict.PicturesByUrl.TryGetValue(pictureUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                         {
                             string href = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName);
                             // Replace acts on the growing hz, so a new href that contains a later
@@ -538,12 +538,12 @@ namespace Tool.Handler
                 ResUri = CommonExtensions.ToBothUri(obj.ResUrl, obj.ObjectUrl)
             }, ref rt);
             //组装数据
-            rt.MetaItems.ForEach(item =>
+            rt.FlashItems.ForEach(item =>
             {
                 try
                 {
                     string flashUrl = item.FlashUrl;
-                    if (dict.A14ObjectUrl.TryGetValue(flashUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
+                    if (dict.FlashesByUrl.TryGetValue(flashUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
                         item.HtmlAttribute.Value = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName).AddMap(mum);
                         return;
@@ -589,16 +589,16 @@ namespace Tool.Handler
                 Guid = obj.Guid,
                 Url = obj.ObjectUrl,
                 ResUri = CommonExtensions.ToBothUri(obj.ResUrl, obj.ObjectUrl)
-            }, ref rt, Ndf.B);
+            }, ref rt, ParseOptions.Styles);
             // Same rules as the later string replace: hrefs of 4 characters or less are dropped
             // and the rest are ordered longest first.
-            var list1 = rt.BodyItems.Where(p => p.BgImgHref.Length > 4).OrderByDescending(p => p.BgImgHref.Length).ToList();//倒序
+            var list1 = rt.BgImageItems.Where(p => p.BgImgHref.Length > 4).OrderByDescending(p => p.BgImgHref.Length).ToList();//倒序
             foreach (var item in list1)
             {
                 try
                 {
                     string bgImgUrl = item.BgImgUrl;
-                    if (dict.A12ObjectUrl.TryGetValue(bgImgUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
+                    if (dict.BgImagesByUrl.TryGetValue(bgImgUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
                         string href = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName);
                         list.Add(new KeyValue(item.BgImgHref, href));
@@ -613,12 +613,12 @@ namespace Tool.Handler
             }
             // Font hrefs are added in extraction order, not sorted; the caller's sort by key
             // length is what keeps replacement order safe.
-            foreach (var item in rt.HeaderItems)
+            foreach (var item in rt.FontItems)
             {
                 try
                 {
                     string fontUrl = item.FontUrl;
-                    if (dict.A13ObjectUrl.TryGetValue(fontUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
+                    if (dict.FontsByUrl.TryGetValue(fontUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
                         string href = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName);
                         list.Add(new KeyValue(item.FontHref, href));
@@ -638,7 +638,7 @@ namespace Tool.Handler
                 try
                 {
                     string linkUrl = item.LinkUrl;
-                    if (dict.A9ObjectUrl.TryGetValue(linkUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
+                    if (dict.LinksByUrl.TryGetValue(linkUrl, out var l1) && l1?.FilePath != null && l1.FileName != null)
                     {
                         string href = (obj.FilePath + obj.FileName).MakeRelativePath(l1.FilePath + l1.FileName);
                         list.Add(new KeyValue(item.LinkHref, href));

@@ -145,7 +145,7 @@ namespace Tool.Handler
 
             // Pages use C5 as their extension. Because of the TempFileType.Page check,
             // GeneratePathName never overwrites a page extension that is already set.
-            GeneratePathName(ref list, AssetSaver.SaveDocument, TempFileType.Page, p => GlobalState.C5, rpt);
+            GeneratePathName(ref list, AssetSaver.SaveDocument, TempFileType.Page, p => GlobalState.PageExtension, rpt);
 
             // This copies the final page names back onto the matching file records. Without it,
             // the same URL would be saved under two different names.
@@ -228,7 +228,7 @@ namespace Tool.Handler
         internal static void GenerateScriptPathName(ReportContext rpt)
         {
             // Only scripts whose FileCustomType appears in GlobalState.Js are named.
-            var list = DaUrl.GetList<ScriptResource>().Where(p => GlobalState.Js.Contains(p.FileCustomType)).ToList();
+            var list = DaUrl.GetList<ScriptResource>().Where(p => GlobalState.ScriptTypes.Contains(p.FileCustomType)).ToList();
             if (list.Count == 0)
             {
                 return;

@@ -147,7 +147,7 @@ namespace Tool.Handler
             #endregion
 
             //蒐尋目錄
-            PathNameGenerator.GenerateAllPathNames(new ReportContext() { Rt = (p) => { report(p, 4); }, Cts = cts });
+            PathNameGenerator.GenerateAllPathNames(new ReportContext() { Report = (p) => { report(p, 4); }, Cts = cts });
             CommonExtensions.Msg(report, LevelNames.Gt, 4);
             if (Cte.IsCancel(cts)) { return false; }
 
@@ -183,14 +183,14 @@ namespace Tool.Handler
             #endregion
 
             //壓縮根目錄下的內容
-            ExportDispatcher.Dispatch(new ReportContext() { Rt = (p) => { report(p, 5); }, Cts = cts });
+            ExportDispatcher.Dispatch(new ReportContext() { Report = (p) => { report(p, 5); }, Cts = cts });
             if (Cte.IsCancel(cts)) { return false; }
             #endregion  
 
             #region 清除暫存
             // Clears the shared set so the next run starts empty. It keeps the comparer named in
             // CommonOptions.Sc.
-            AppConfig.Hs = new HashSet<string>(CommonOptions.Sc);
+            AppConfig.ReplacedKeys = new HashSet<string>(CommonOptions.Sc);
 
             Notifier.NtfNone?.Invoke(5000, Resources.Jl, Resources.Jh);
             #endregion

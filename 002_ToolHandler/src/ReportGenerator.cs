@@ -27,26 +27,26 @@ namespace Tool.Handler
             //处理数据   
             var dataModel = new AssetCatalog
             {
-                PageItems = DaUrl.GetList<PageResource>().Where(p => p.FileCustomType != 0).ToList(),
-                ScriptUrlItems = DaUrl.GetList<LinkResource>().Where(p => p.IsSpecialFileType()).ToList(),
-                LinkUrlItems = DaUrl.GetList<ScriptResource>().Where(p => Js.Contains(p.FileCustomType)).ToList(),
-                FileUrlItems = DaUrl.GetList<PictureResource>().Where(p => p.Pic()).ToList(),
-                ImageUrlItems = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
-                FontUrlItems = DaUrl.GetList<FontResource>().Where(p => p.FileCustomType == (int)Pjp.Gd).ToList(),
-                FlashUrlItems = DaUrl.GetList<FlashResource>(),
-                BgImageUrlItems = DaUrl.GetList<FileResource>()
+                PageResources = DaUrl.GetList<PageResource>().Where(p => p.FileCustomType != 0).ToList(),
+                LinkResources = DaUrl.GetList<LinkResource>().Where(p => p.IsSpecialFileType()).ToList(),
+                ScriptResources = DaUrl.GetList<ScriptResource>().Where(p => ScriptTypes.Contains(p.FileCustomType)).ToList(),
+                PictureResources = DaUrl.GetList<PictureResource>().Where(p => p.Pic()).ToList(),
+                BgImageResources = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
+                FontResources = DaUrl.GetList<FontResource>().Where(p => p.FileCustomType == (int)Pjp.Gd).ToList(),
+                FlashResources = DaUrl.GetList<FlashResource>(),
+                FileResources = DaUrl.GetList<FileResource>()
             };
 
             //完善资源文件A8信息=图片->模板
-            List<PageResource> pages = dataModel.PageItems;
+            List<PageResource> pages = dataModel.PageResources;
             // Filling in pages happens only when it already has entries and RuntimeOptions.A4 is 0;
             // otherwise pictures and files are never merged into it.
             if (pages.Count > 0 && RuntimeOptions.A4 == 0)
             {
                 //完善页面图片信息
-                if (dataModel.FileUrlItems != null && dataModel.FileUrlItems.Count > 0)
+                if (dataModel.PictureResources != null && dataModel.PictureResources.Count > 0)
                 {
-                    List<PictureResource> pictures = dataModel.FileUrlItems.Where(p => p.FileCustomType == (int)Pjp.Pd).ToList();
+                    List<PictureResource> pictures = dataModel.PictureResources.Where(p => p.FileCustomType == (int)Pjp.Pd).ToList();
                     // Join is used only for its side effect: each page resource whose ObjectUrl
                     // matches a Pd picture takes that picture's saved path, name and Md5. The
                     // ToList forces the lazy join to run; without it nothing would be copied.
@@ -85,11 +85,11 @@ namespace Tool.Handler
                 }
 
                 //完善模板地址信息
-                if (dataModel.BgImageUrlItems != null && dataModel.BgImageUrlItems.Count > 0)
+                if (dataModel.FileResources != null && dataModel.FileResources.Count > 0)
                 {
                     // As above, but the saved path is copied only when the file is a Td template;
                     // other matched files leave the page resource as it was.
-                    pages.Join(dataModel.BgImageUrlItems, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
+                    pages.Join(dataModel.FileResources, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
                         {
                             if (q.FileCustomType == (int)Pjp.Td)
                             {
@@ -101,7 +101,7 @@ namespace Tool.Handler
                         }).ToList();
 
                     //差集  求出在dataModel.BgImageUrlItems里，但不在pages里的内容                       
-                    var except = ObjectExt.LeftJoin(dataModel.BgImageUrlItems, pages, p => p.ObjectUrl, p => p.ObjectUrl,
+                    var except = ObjectExt.LeftJoin(dataModel.FileResources, pages, p => p.ObjectUrl, p => p.ObjectUrl,
                         (p, q) => new { p, q }).Where(m => m.q == null).ToList();
                     pages.AddRange(except.Select(p =>
                     {
@@ -137,21 +137,21 @@ namespace Tool.Handler
                 // Only script references of type Js are mapped. A reference whose ScriptUrl
                 // matches no downloaded script is dropped by the inner join.
                 dataModel.JsLinks.AddRange(DaUrl.GetList<ScriptReference>().Where(p => p.HrefType == (int)Hf.Js)
-                    .Join(dataModel.LinkUrlItems, p => p.ScriptUrl, q => q.ObjectUrl, (p, q) => new JsLink
+                    .Join(dataModel.ScriptResources, p => p.ScriptUrl, q => q.ObjectUrl, (p, q) => new JsLink
                     {
                         Link = p.ScriptHref,
                         Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
                     }).ToList());
 
-                dataModel.Dpic.AddRange(DaUrl.GetList<BackgroundImageReference>().Where(p => p.HrefType == (int)Hf.Js)
-                    .Join(dataModel.ImageUrlItems, p => p.BgImgUrl, q => q.ObjectUrl, (p, q) => new JsLink
+                dataModel.PicLinks.AddRange(DaUrl.GetList<BackgroundImageReference>().Where(p => p.HrefType == (int)Hf.Js)
+                    .Join(dataModel.BgImageResources, p => p.BgImgUrl, q => q.ObjectUrl, (p, q) => new JsLink
                     {
                         Link = p.BgImgHref,
                         Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
                     }).ToList());
 
                 dataModel.CssLinks.AddRange(DaUrl.GetList<LinkItem>().Where(p => p.LinkType == (int)Hf.Ct || p.LinkType == (int)Hf.Js)
-                    .Join(dataModel.ScriptUrlItems, p => p.LinkUrl, q => q.ObjectUrl, (p, q) => new JsLink
+                    .Join(dataModel.LinkResources, p => p.LinkUrl, q => q.ObjectUrl, (p, q) => new JsLink
                     {
                         Link = p.LinkHref,
                         Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
@@ -160,8 +160,8 @@ namespace Tool.Handler
                 var linkRefs = DaUrl.GetList<LinkReference>();
                 // Dpage is replaced rather than appended. It keeps ScriptUrl because one link text
                 // can point to different targets depending on the script it came from.
-                dataModel.Dpage = linkRefs
-                    .Join(dataModel.PageItems, p => p.ToUrl, q => q.ObjectUrl, (p, q) => new JsLink
+                dataModel.PageLinks = linkRefs
+                    .Join(dataModel.PageResources, p => p.ToUrl, q => q.ObjectUrl, (p, q) => new JsLink
                     {
                         JsUrl = p.ScriptUrl,
                         Link = p.Link,
@@ -230,19 +230,19 @@ namespace Tool.Handler
             // to path plus name.
             dataModel.Dict = new Dict
             {
-                A8ObjectUrl = dataModel.PageItems.Where(p => p.FilePath != null && p.FileName != null)
+                PagePathsByUrl = dataModel.PageResources.Where(p => p.FilePath != null && p.FileName != null)
                     .ToDict(p => ContentFilter.ApplyThirdFilter(p.ObjectUrl), p => p.FilePath + p.FileName, true, Scof.DictSc),
-                A9ObjectUrl = dataModel.ScriptUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                A12ObjectUrl = dataModel.ImageUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                A13ObjectUrl = dataModel.FontUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                A10ObjectUrl = dataModel.LinkUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                A11ObjectUrl = dataModel.FileUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                A15ObjectUrl = dataModel.BgImageUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
-                A14ObjectUrl = dataModel.FlashUrlItems.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                LinksByUrl = dataModel.LinkResources.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                BgImagesByUrl = dataModel.BgImageResources.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                FontsByUrl = dataModel.FontResources.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                ScriptsByUrl = dataModel.ScriptResources.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                PicturesByUrl = dataModel.PictureResources.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                FilesByUrl = dataModel.FileResources.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
+                FlashesByUrl = dataModel.FlashResources.ToDict(p => p.ObjectUrl, p => p, true, Scof.DictSc),
                 DjsLink = dataModel.JsLinks.ToDict(p => p.Link, p => p, true, Scof.DictSc),
-                DpicLink = dataModel.Dpic.ToDict(p => p.Link, p => p, true, Scof.DictSc),
+                DpicLink = dataModel.PicLinks.ToDict(p => p.Link, p => p, true, Scof.DictSc),
                 DcssLink = dataModel.CssLinks.ToDict(p => p.Link, p => p, true, Scof.DictSc),
-                DpageLink = dataModel.Dpage.ToDict(p => p.Link + "|" + p.JsUrl, p => p, true, Scof.DictSc)
+                DpageLink = dataModel.PageLinks.ToDict(p => p.Link + "|" + p.JsUrl, p => p, true, Scof.DictSc)
             };
         }
     }

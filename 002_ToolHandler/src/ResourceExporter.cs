@@ -113,7 +113,7 @@ namespace Tool.Handler
         {
             // Keeps only pages with FileCustomType 1 whose ObjectUrl does not also appear in the
             // file list (A15). GroupJoin with an empty match group acts as a left anti-join.
-            List<PageResource> page = dataModel.PageItems.GroupJoin(dataModel.BgImageUrlItems, a => a.ObjectUrl, b => b.ObjectUrl, (a, temp) => new { a, temp }).Where(a => !a.temp.Any() && a.a.FileCustomType == 1).Select(a => a.a).ToList();
+            List<PageResource> page = dataModel.PageResources.GroupJoin(dataModel.FileResources, a => a.ObjectUrl, b => b.ObjectUrl, (a, temp) => new { a, temp }).Where(a => !a.temp.Any() && a.a.FileCustomType == 1).Select(a => a.a).ToList();
             // The page cap is a product of index constants rather than a literal. Change those
             // constants and the cap changes with them.
             int maxPagingListTaskMax = IndexConstants.R * (IndexConstants.E + IndexConstants.T) * (IndexConstants.Q + IndexConstants.O);
@@ -196,7 +196,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void Link(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.ScriptUrlItems, rpt), TempFileType.Link, (item, rp) =>
+            RunSaveTasks(SkipExisting(dataModel.LinkResources, rpt), TempFileType.Link, (item, rp) =>
             {
                 LinkRewriter.RewriteLinks(dataModel.Dict, item, rp);
             }, rpt);
@@ -209,7 +209,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void Script(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.LinkUrlItems, rpt), TempFileType.Script, (item, rp) =>
+            RunSaveTasks(SkipExisting(dataModel.ScriptResources, rpt), TempFileType.Script, (item, rp) =>
             {
                 CopyScript(item, dataModel, dataModel.Dict, rp);
             }, rpt);
@@ -220,7 +220,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void Picture(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.FileUrlItems, rpt), TempFileType.Picture, CopyFile, rpt);
+            RunSaveTasks(SkipExisting(dataModel.PictureResources, rpt), TempFileType.Picture, CopyFile, rpt);
         }
 
         /// <summary>
@@ -228,7 +228,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void BgImg(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.ImageUrlItems, rpt), TempFileType.BackgroundImage, CopyFile, rpt);
+            RunSaveTasks(SkipExisting(dataModel.BgImageResources, rpt), TempFileType.BackgroundImage, CopyFile, rpt);
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void Font(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.FontUrlItems, rpt), TempFileType.Font, CopyFile, rpt);
+            RunSaveTasks(SkipExisting(dataModel.FontResources, rpt), TempFileType.Font, CopyFile, rpt);
         }
 
         /// <summary>
@@ -244,7 +244,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void Flash(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.FlashUrlItems, rpt), TempFileType.Flash, CopyFile, rpt);
+            RunSaveTasks(SkipExisting(dataModel.FlashResources, rpt), TempFileType.Flash, CopyFile, rpt);
         }
 
         /// <summary>
@@ -252,7 +252,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void File(AssetCatalog dataModel, ReportContext rpt)
         {
-            RunSaveTasks(SkipExisting(dataModel.BgImageUrlItems, rpt), TempFileType.File, CopyFile, rpt);
+            RunSaveTasks(SkipExisting(dataModel.FileResources, rpt), TempFileType.File, CopyFile, rpt);
         }
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace Tool.Handler
                 {
                     foreach (UrlMapping model in urlList)
                     {
-                        sb.Replace(model.B, model.A);
+                        sb.Replace(model.Placeholder, model.Original);
                     }
                 }
                 PlaceholderReplacer.ApplyReplacements(ref sb);

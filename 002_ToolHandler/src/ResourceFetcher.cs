@@ -42,9 +42,9 @@ namespace Tool.Handler
             };
             // G10 is read as seconds; pages get double the allowance of resources, so G10 = 15
             // gives 30000 ms here.
-            if (GlobalState.G10 > 0)
+            if (GlobalState.Timeout > 0)
             {
-                param.DownloadTimeout = GlobalState.G10 * 2000;
+                param.DownloadTimeout = GlobalState.Timeout * 2000;
             }
             ApplyProxy(param, ProxyScope.Lget);
             var http = new HttpRequest(param);
@@ -125,9 +125,9 @@ namespace Tool.Handler
                 CancellationTokenSource = cts,
                 SetHostFirst = true
             };
-            if (GlobalState.G10 > 0)
+            if (GlobalState.Timeout > 0)
             {
-                param.DownloadTimeout = GlobalState.G10 * 1000;
+                param.DownloadTimeout = GlobalState.Timeout * 1000;
             }
             ApplyProxy(param, ProxyScope.Lget);
             var http = new HttpRequest(param);
@@ -262,9 +262,9 @@ namespace Tool.Handler
             {
                 param.Referer = model.PageUrl;
             }
-            if (GlobalState.G10 > 0)
+            if (GlobalState.Timeout > 0)
             {
-                param.DownloadTimeout = GlobalState.G10 * 1000;
+                param.DownloadTimeout = GlobalState.Timeout * 1000;
             }
             ApplyProxy(param, ProxyScope.Lget);
             var http = new HttpRequest(param);
@@ -360,9 +360,9 @@ namespace Tool.Handler
             {
                 param.Referer = model.PageUrl;
             }
-            if (GlobalState.G10 > 0)
+            if (GlobalState.Timeout > 0)
             {
-                param.DownloadTimeout = GlobalState.G10 * 1000;
+                param.DownloadTimeout = GlobalState.Timeout * 1000;
             }
             ApplyProxy(param, ProxyScope.Ldown);
             var http = new HttpRequest(param);
@@ -448,10 +448,10 @@ namespace Tool.Handler
             {
                 param.Referer = model.PageUrl;
             }
-            if (GlobalState.G10 > 0)
+            if (GlobalState.Timeout > 0)
             {
                 // Same doubled allowance as FetchPage: G10 = 15 gives 30000 ms.
-                param.DownloadTimeout = GlobalState.G10 * 2000;
+                param.DownloadTimeout = GlobalState.Timeout * 2000;
             }
             ApplyProxy(param, ProxyScope.Limg);
             var http = new HttpRequest(param);

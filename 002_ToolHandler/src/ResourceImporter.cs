@@ -20,9 +20,9 @@ namespace Tool.Handler
             /**********  实例化任务配置模型  **********/
             var dataModel = new AssetCatalog
             {
-                FileUrlItems = UrlData.GetList<PictureResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
-                ImageUrlItems = UrlData.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
-                BgImageUrlItems = UrlData.GetList<FileResource>()
+                PictureResources = UrlData.GetList<PictureResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
+                BgImageResources = UrlData.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
+                FileResources = UrlData.GetList<FileResource>()
             };
             if (GlobalState.A10 == IndexConstants.I)
             {
@@ -49,19 +49,19 @@ namespace Tool.Handler
                 GlobalState.G16 = new[] { MimeTypes.Ql, MimeTypes.Jc }.Select(int.Parse).ToArray();
             }
             /**********  删除无效的文件 重新读取  **********/
-            if (dataModel.FileUrlItems.Count > 0)
+            if (dataModel.PictureResources.Count > 0)
             {
                 // Entries whose temp file fails the check are dropped before export. Nothing is
                 // deleted from disk here.
-                dataModel.FileUrlItems = dataModel.FileUrlItems.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                dataModel.PictureResources = dataModel.PictureResources.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
             }
-            if (dataModel.ImageUrlItems.Count > 0)
+            if (dataModel.BgImageResources.Count > 0)
             {
-                dataModel.ImageUrlItems = dataModel.ImageUrlItems.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                dataModel.BgImageResources = dataModel.BgImageResources.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
             }
-            if (dataModel.BgImageUrlItems.Count > 0)
+            if (dataModel.FileResources.Count > 0)
             {
-                dataModel.BgImageUrlItems = dataModel.BgImageUrlItems.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                dataModel.FileResources = dataModel.FileResources.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
             }
             ResourceExporter.Picture(dataModel, rpt);
             ResourceExporter.BgImg(dataModel, rpt);

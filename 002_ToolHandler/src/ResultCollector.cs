@@ -89,7 +89,7 @@ namespace Tool.Handler
                     // path.
                     var url = p.ObjectUrl;
                     url = ContentFilter.ApplyThirdFilter(url);
-                    if (dym.Mps.ContainsKey(url))
+                    if (dym.TempFiles.ContainsKey(url))
                     {
                         return false;
                     }
@@ -130,9 +130,9 @@ namespace Tool.Handler
 
                     key = ContentFilter.ApplyThirdFilter(key);
                     //URL是否存在
-                    if (!dym.Mps.ContainsKey(key))
+                    if (!dym.TempFiles.ContainsKey(key))
                     {
-                        dym.Mps.Add(key, model);
+                        dym.TempFiles.Add(key, model);
 
                         success.Add(model);
                     }
@@ -182,7 +182,7 @@ namespace Tool.Handler
 
                     url = ContentFilter.ApplyThirdFilter(url);
 
-                    if (dym.Ers.ContainsKey(url))
+                    if (dym.Errors.ContainsKey(url))
                     {
                         return false;
                     }
@@ -211,7 +211,7 @@ namespace Tool.Handler
 
                         // TryAddDict gives the same first-wins deduplication for failures within
                         // one batch.
-                        if (dym.Ers.TryAddDict(key, model))
+                        if (dym.Errors.TryAddDict(key, model))
                         {
                             fails.Add(model);
                         }

@@ -16,11 +16,11 @@ namespace Tool.Handler
     {
         internal static void A(DownloadSession dym, Action<ProgressReport> report)
         {
-            if (dym.Dls == null) { return; }
+            if (dym.CrawlItems == null) { return; }
             var seen = new HashSet<string>(DaUrl.GetList<PageResource>().Select(p => p.ObjectUrl)
                 .Concat(DaUrl.GetList<PictureResource>().Select(p => p.ObjectUrl))
                 .Concat(DaUrl.GetList<FileResource>().Select(p => p.ObjectUrl)), CommonOptions.Sc);
-            var items = dym.Dls.Values.Where(p => p.IsDown && !StatusCodeChecker.A(p.HttpStatusCode) && !seen.Contains(p.ObjectUrl))
+            var items = dym.CrawlItems.Values.Where(p => p.IsDown && !StatusCodeChecker.A(p.HttpStatusCode) && !seen.Contains(p.ObjectUrl))
                 .OrderBy(p => p.Depth).ThenBy(p => p.CreateDate).ToList();
             var pages = items.Where(p => p.FileCustomType == 1).ToList();
 
@@ -31,10 +31,10 @@ namespace Tool.Handler
                 var assets = Phr.GetPageUrl(page);
                 cat.LinkItems.AddRange(assets.LinkItems);
                 cat.ScriptItems.AddRange(assets.ScriptItems);
-                cat.BodyItems.AddRange(assets.BodyItems);
+                cat.BgImageItems.AddRange(assets.BgImageItems);
                 cat.PictureItems.AddRange(assets.PictureItems);
-                cat.HeaderItems.AddRange(assets.HeaderItems);
-                cat.MetaItems.AddRange(assets.MetaItems);
+                cat.FontItems.AddRange(assets.FontItems);
+                cat.FlashItems.AddRange(assets.FlashItems);
                 cat.FileItems.AddRange(assets.FileItems);
             }
             Chd.Gcl(ref cat, ResourceFetcher.FetchModelPage, report, (l, t) => ResultCollector.Collect(l, dym, report, t), dym);
@@ -43,12 +43,12 @@ namespace Tool.Handler
             InsertData(pages.Select(p => To(p, new PageResource { Guid = p.PageGuid, Depth = p.Depth })).ToList(), report);
             InsertData(cat.LinkItems, report);
             InsertData(cat.ScriptItems, report);
-            InsertData(cat.BodyItems, report);
+            InsertData(cat.BgImageItems, report);
             InsertData(cat.PictureItems, report);
-            InsertData(cat.HeaderItems, report);
-            InsertData(cat.MetaItems, report);
+            InsertData(cat.FontItems, report);
+            InsertData(cat.FlashItems, report);
             InsertData(cat.FileItems, report);
-            InsertData(cat.ScriptUrlItems.Except(DaUrl.GetList<LinkResource>(), p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList(), report);
+            InsertData(cat.LinkResources.Except(DaUrl.GetList<LinkResource>(), p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList(), report);
             InsertData(items.Where(p => p.FileCustomType == (int)Pjp.Pd).Select(p => To(p, new PictureResource { PictureUrlGuid = Guid.NewGuid(), Depth = p.Depth })).ToList(), report);
             InsertData(items.Where(p => p.FileCustomType == 3).Select(p => To(p, new FileResource { FileUrlGuid = Guid.NewGuid(), Depth = p.Depth }))
                 .Concat(cat.FileItems.ToDict(p => p.FileUrl ?? "", p => p, true, Scof.DictSc).Where(p => !seen.Contains(p.Key))

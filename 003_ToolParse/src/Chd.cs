@@ -126,7 +126,7 @@ namespace Tool.Parse
                     HrefType = g.Value.LinkType
                 }).ToList();
 
-            dataModel.ScriptUrlItems.AddRange(linkUrls);
+            dataModel.LinkResources.AddRange(linkUrls);
             TempFileType typeEnum = TempFileType.B;
             int taskCount = ThreadSettings.A();
             string filePath = typeEnum.ToTempPath();
@@ -134,7 +134,7 @@ namespace Tool.Parse
             // ExpList returns the items still to fetch. Counting the others as done lets the
             // progress text start past them; for example, 12 links with 5 left begins at 7/12.
             int downTotal = linkUrls.Count - toFetch.Count;
-            CancellationTokenSource cts = session.Gts();
+            CancellationTokenSource cts = session.GetTokenSource();
 
             Func<LinkResource, Action<ProgressReport>, IRestResponse> fetch = (item, rp) =>
             {
@@ -176,7 +176,7 @@ namespace Tool.Parse
                             Uri = uri,
                             Css = sheet,
                         };
-                        Gu(doc, param, ref parsed, Ndf.B);
+                        Gu(doc, param, ref parsed, ParseOptions.Styles);
                     }
                 }
             }, new TaskMessage<LinkResource>
@@ -198,12 +198,12 @@ namespace Tool.Parse
                 var newLinks = parsed.LinkItems.Except(dataModel.LinkItems, p => new { p.LinkType, p.LinkHref, p.LinkUrl },
                     p => new { p.LinkType, p.LinkHref, p.LinkUrl }).ToList();
                 dataModel.LinkItems.AddRange(newLinks);
-                var newBgImgs = parsed.BodyItems.Except(dataModel.BodyItems, p => new { p.HrefType, p.BgImgHref, p.BgImgUrl },
+                var newBgImgs = parsed.BgImageItems.Except(dataModel.BgImageItems, p => new { p.HrefType, p.BgImgHref, p.BgImgUrl },
                     p => new { p.HrefType, p.BgImgHref, p.BgImgUrl }).ToList();
-                dataModel.BodyItems.AddRange(newBgImgs);
-                var newFonts = parsed.HeaderItems.Except(dataModel.HeaderItems, p => new { p.FontHref, p.FontUrl },
+                dataModel.BgImageItems.AddRange(newBgImgs);
+                var newFonts = parsed.FontItems.Except(dataModel.FontItems, p => new { p.FontHref, p.FontUrl },
                     p => new { p.FontHref, p.FontUrl }).ToList();
-                dataModel.HeaderItems.AddRange(newFonts);
+                dataModel.FontItems.AddRange(newFonts);
             }
             // False means this round did work, so DownloadStyleSheets may run another round.
             return false;
@@ -244,7 +244,7 @@ namespace Tool.Parse
         /// Flags in options choose which of links, background images and fonts are collected. Each list
         /// is appended under the shared lock, because CollectLinks is called from parallel tasks.
         /// </summary>
-        internal static void Gu(StyleSheet doc, CssSource param, ref AssetCatalog dataModel, Cdp options)
+        internal static void Gu(StyleSheet doc, CssSource param, ref AssetCatalog dataModel, StyleParseOptions options)
         {
             if (options.Link)
             {
@@ -259,7 +259,7 @@ namespace Tool.Parse
                 var bgImgs = Fcd.Gbu(doc, param);
                 lock (Obj)
                 {
-                    dataModel.BodyItems.AddRange(bgImgs);
+                    dataModel.BgImageItems.AddRange(bgImgs);
                 }
             }
             if (options.Font)
@@ -267,7 +267,7 @@ namespace Tool.Parse
                 var fonts = Fcd.Gfu(doc, param);
                 lock (Obj)
                 {
-                    dataModel.HeaderItems.AddRange(fonts);
+                    dataModel.FontItems.AddRange(fonts);
                 }
             }
         }

@@ -271,9 +271,9 @@ namespace Tool.Parse
 
             var haLists = new List<PageItem>();
 
-            if (LinkRules.B3 != null && LinkRules.B3.Count > 0)
+            if (LinkRules.PageSelectors != null && LinkRules.PageSelectors.Count > 0)
             {
-                foreach (var querySelector in LinkRules.B3)
+                foreach (var querySelector in LinkRules.PageSelectors)
                 {
                     // Selector-based anchor links are added first, then pattern matches, then
                     // regex-rule matches. Duplicates across the three passes are not removed here.
@@ -418,7 +418,7 @@ namespace Tool.Parse
                 {
                     var text = attr.Value;
                     //这里如果是a标签并且有js前缀不提取 20210513
-                    if (LinkRules.G4.Exists(p => text.IsStartsWith(p)))
+                    if (LinkRules.NonAddressPrefixes.Exists(p => text.IsStartsWith(p)))
                     {
                         continue;
                     }
@@ -493,8 +493,8 @@ namespace Tool.Parse
 
             // Exclusion or inclusion lists are applied only when the flag is on and the list has
             // entries. An empty list never filters.
-            var exclusion = useExclusion && LinkRules.E5.HasRow();
-            var include = userInclude && LinkRules.A2.HasRow();
+            var exclusion = useExclusion && LinkRules.Exclude.HasRow();
+            var include = userInclude && LinkRules.Include.HasRow();
             if (!CmsService.Exi(toUrl, exclusion, include))
             {
                 return false;
@@ -513,9 +513,9 @@ namespace Tool.Parse
         {
             SetBaseHref(ref param);
 
-            if (LinkRules.B4 != null && LinkRules.B4.Count > 0)
+            if (LinkRules.PictureSelectors != null && LinkRules.PictureSelectors.Count > 0)
             {
-                foreach (var querySelector in LinkRules.B4)
+                foreach (var querySelector in LinkRules.PictureSelectors)
                 {
                     GetPictureUrlDetail(param, querySelector, ref dataModel);
                 }
@@ -579,9 +579,9 @@ namespace Tool.Parse
                 }
 
                 // A URL containing any A3 fragment is dropped. An empty A3 disables this test.
-                if (LinkRules.A3.Count > 0)
+                if (LinkRules.SkippedPictureParts.Count > 0)
                 {
-                    if (LinkRules.A3.Exists(p => toUrl.IsContain(p)))
+                    if (LinkRules.SkippedPictureParts.Exists(p => toUrl.IsContain(p)))
                     {
                         continue;
                     }
@@ -636,9 +636,9 @@ namespace Tool.Parse
                     continue;
                 }
 
-                if (LinkRules.A3.Count > 0)
+                if (LinkRules.SkippedPictureParts.Count > 0)
                 {
-                    if (LinkRules.A3.Exists(p => toUrl.IsContain(p)))
+                    if (LinkRules.SkippedPictureParts.Exists(p => toUrl.IsContain(p)))
                     {
                         continue;
                     }
@@ -698,9 +698,9 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    if (LinkRules.A3.Count > 0)
+                    if (LinkRules.SkippedPictureParts.Count > 0)
                     {
-                        if (LinkRules.A3.Exists(p => toUrl.IsContain(p)))
+                        if (LinkRules.SkippedPictureParts.Exists(p => toUrl.IsContain(p)))
                         {
                             continue;
                         }
@@ -748,9 +748,9 @@ namespace Tool.Parse
             SetBaseHref(ref param);
 
             //获取Srcset链接地址 https://www.qq.com/# 20200421
-            if (LinkRules.B5 != null && LinkRules.B5.Count > 0)
+            if (LinkRules.SrcsetSelectors != null && LinkRules.SrcsetSelectors.Count > 0)
             {
-                foreach (var querySelector in LinkRules.B5)
+                foreach (var querySelector in LinkRules.SrcsetSelectors)
                 {
                     GetPictureUrlDetailSrcset(param, querySelector, ref dataModel);
                 }
@@ -837,9 +837,9 @@ namespace Tool.Parse
                                         continue;
                                     }
 
-                                    if (LinkRules.A3.Count > 0)
+                                    if (LinkRules.SkippedPictureParts.Count > 0)
                                     {
-                                        if (LinkRules.A3.Exists(p => toUrl.IsContain(p)))
+                                        if (LinkRules.SkippedPictureParts.Exists(p => toUrl.IsContain(p)))
                                         {
                                             continue;
                                         }
@@ -867,7 +867,7 @@ namespace Tool.Parse
         }
 
         //特殊处理CSS样式中的背景链接地址
-        internal static List<string> GetCssDocUrl(PageSource param, ref AssetCatalog dataModel, Cdp options)
+        internal static List<string> GetCssDocUrl(PageSource param, ref AssetCatalog dataModel, StyleParseOptions options)
         {
             var cssList = new List<string>();
             var outCssList = new List<string>();
@@ -932,9 +932,9 @@ namespace Tool.Parse
         {
             SetBaseHref(ref param);
 
-            if (LinkRules.C1 != null && LinkRules.C1.Count > 0)
+            if (LinkRules.ScriptSelectors != null && LinkRules.ScriptSelectors.Count > 0)
             {
-                foreach (var querySelector in LinkRules.C1)
+                foreach (var querySelector in LinkRules.ScriptSelectors)
                 {
                     GetScriptUrlDetail(param, querySelector, ref dataModel);
                 }
@@ -1248,7 +1248,7 @@ namespace Tool.Parse
                         HtmlAttribute = attr
                     };
 
-                    dataModel.MetaItems.Add(md);
+                    dataModel.FlashItems.Add(md);
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace Tool.Parse
         internal static AssetCatalog GetPageUrl(CrawlItem model)
         {
             var result = new AssetCatalog();
-            if (!Ndf.G.IsDf) return result;
+            if (!ParseOptions.Page.Enabled) return result;
 
             // 不是html，返回空
             if (model.FileCustomType != 1) return result;
@@ -38,18 +38,18 @@ namespace Tool.Parse
                 Url = model.ObjectUrl,
                 ResUri = CommonExtensions.ToBothUri(model.ResUrl, model.ObjectUrl)
             };
-            var settings = Ndf.G;
-            if (settings.A2)
+            var settings = ParseOptions.Page;
+            if (settings.Links)
             {
                 // 处理link节点的href属性或meta节点的content属性
                 Fph.GetLinkUrl(page, ref result);
             }
-            if (settings.A3)
+            if (settings.Scripts)
             {
                 //处理script标签的src属性
                 Fph.GetScriptUrl(page, ref result);
             }
-            if (settings.IsPi)
+            if (settings.Pictures)
             {
                 // 处理img,input和style节点的style属性中的url。
                 Fph.GetPictureUrl(page, ref result);
@@ -96,18 +96,18 @@ namespace Tool.Parse
                     return result;
                 }
             }
-            if (settings.A5)
+            if (settings.Flash)
             {
                 // 处理embed节点的src属性
                 Fph.GetFlashUrl(page, ref result);
             }
-            if (settings.A6)
+            if (settings.Files)
             {
                 // 处理下载链接
                 Fph.GetFileUrl(page, ref result);
             }
             // 处理css内容中的url
-            Fph.GetCssDocUrl(page, ref result, Ndf.B);
+            Fph.GetCssDocUrl(page, ref result, ParseOptions.Styles);
             {
                 //尝试处理查询资源
                 Fph.GetFileQueryLink(page, ref result);

@@ -78,7 +78,7 @@ namespace Tool.Parse
 
         internal static List<NameValue> A(string s, Lte t)
         {
-            var exts = t == Lte.C ? new List<string> { ".js" } : GlobalState.F10;
+            var exts = t == Lte.C ? new List<string> { ".js" } : GlobalState.PageExtensions;
             return Pair.Matches(s ?? "").Cast<Match>()
                 .Where(m => exts.Contains(m.Groups["v"].Value.GetUrlExtension()))
                 .Select(m => new NameValue { Name = m.Value, Value = m.Groups["v"].Value }).ToList();

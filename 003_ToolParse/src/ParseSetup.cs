@@ -38,7 +38,7 @@ namespace Tool.Parse
                 Css = sheet,
             };
             // Ndf.C decides which kinds of links CollectLinks collects for this single sheet.
-            Chd.Gu(doc, param, ref data, Ndf.C);
+            Chd.Gu(doc, param, ref data, ParseOptions.Sheet);
             return sheet;
         }
 

@@ -56,7 +56,7 @@ namespace Tool.Parse
                 }
                 // The extra JSON-style search runs only when Sl is positive. It keeps only the
                 // hits whose Value is not already among the plain matches.
-                if (RuleCache.Secondary.Sl > 0)
+                if (RuleCache.Secondary.Mode > 0)
                 {
                     var htmlLinkJsonObjs = Jlrh.A(content, Lte.C);
                     if (htmlLinkJsonObjs.HasRow())
@@ -85,7 +85,7 @@ namespace Tool.Parse
                         .OrderByDescending(p => p.Length).ToList();
                     links.Page.AddRange(aLinkUrls);
                 }
-                if (RuleCache.Primary.Sl > 0)
+                if (RuleCache.Primary.Mode > 0)
                 {
                     var aLinkJsonObjs = Hlrh.A(content, Lte.A);
                     if (aLinkJsonObjs.HasRow())

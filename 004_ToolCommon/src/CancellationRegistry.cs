@@ -83,11 +83,11 @@ namespace Tool.Common
         internal static void SetVal(DownloadProgress pm)
         {
             // A zero A frees slot I; the listener is notified outside the lock.
-            if (pm.A == 0)
+            if (pm.State == 0)
             {
                 lock (ActiveTokens)
                 {
-                    ActiveTokens.Remove(pm.I);
+                    ActiveTokens.Remove(pm.Slot);
                 }
             }
             SetValue?.Invoke(pm);

@@ -7,7 +7,7 @@ namespace Tool.Common
     internal abstract class CodeCache
     {
         private static bool IrKv { get; set; }
-        private static List<Arr> Kvs { get; } = new List<Arr>();
+        private static List<CodeEntry> Kvs { get; } = new List<CodeEntry>();
 
         /// <summary>
         /// A key starting with "(" matches by prefix and returns codes wrapped in parentheses.
@@ -32,7 +32,7 @@ namespace Tool.Common
             }
         }
 
-        internal static Arr Get(string code)
+        internal static CodeEntry Get(string code)
         {
             lock (Kvs)
             {
@@ -40,7 +40,7 @@ namespace Tool.Common
             }
         }
 
-        internal static void Add(Arr m)
+        internal static void Add(CodeEntry m)
         {
             lock (Kvs)
             {
@@ -57,7 +57,7 @@ namespace Tool.Common
         /// func runs only on the first call, under the lock. IsCreated is set before func runs, so a
         /// func that throws is never retried.
         /// </summary>
-        internal static void Create(System.Func<List<Arr>> func)
+        internal static void Create(System.Func<List<CodeEntry>> func)
         {
             lock (Kvs)
             {

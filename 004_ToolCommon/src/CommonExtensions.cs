@@ -249,7 +249,7 @@ namespace Tool.Common
             // becomes "//" rather than "/". The scheme placeholder set above is what keeps a
             // leading "//" from being collapsed here.
             s = s.Replace("\\/", "/").Replace(@"\\", "/").Replace("//", "/");
-            return mappings.Aggregate(s, (current, item) => current.Replace(item.B, item.A));
+            return mappings.Aggregate(s, (current, item) => current.Replace(item.Placeholder, item.Original));
         }
 
         internal static List<string> SplitNull(this string s, params char[] sp)
@@ -341,7 +341,7 @@ namespace Tool.Common
         internal static void Msg(this ReportContext rpt, string msg)
         {
             // A null Rt is tolerated, but rpt itself must not be null.
-            rpt.Rt?.Invoke(new ProgressReport {Message = msg});
+            rpt.Report?.Invoke(new ProgressReport {Message = msg});
         }
 
         /// <summary>
@@ -387,7 +387,7 @@ namespace Tool.Common
 
             if (report != null)
             {
-                report(new ProgressReport {Type = 1, Dpm = new DownloadProgress(pi)});
+                report(new ProgressReport {Type = 1, Download = new DownloadProgress(pi)});
             }
         }
 
@@ -400,7 +400,7 @@ namespace Tool.Common
 
             if (report != null)
             {
-                report(new ProgressReport {Type = 1, Dpm = new DownloadProgress(pi, url)});
+                report(new ProgressReport {Type = 1, Download = new DownloadProgress(pi, url)});
             }
         }
 
@@ -417,7 +417,7 @@ namespace Tool.Common
 
             if (report != null)
             {
-                report(new ProgressReport {Type = 1, Dpm = new DownloadProgress(pi, url, v, total)});
+                report(new ProgressReport {Type = 1, Download = new DownloadProgress(pi, url, v, total)});
             }
         }
 
@@ -681,13 +681,13 @@ namespace Tool.Common
                 // already mapped.
                 var item = new UrlMapping
                 {
-                    A = newUrl,
-                    B = string.Format(CatalogStrings.CatalogText44, Guid.NewGuid().ToString("N").ToLower())
+                    Original = newUrl,
+                    Placeholder = string.Format(CatalogStrings.CatalogText44, Guid.NewGuid().ToString("N").ToLower())
                 };
 
                 mappings.Add(item);
 
-                return item.B;
+                return item.Placeholder;
             }
         }
 
@@ -722,13 +722,13 @@ namespace Tool.Common
             var key = $"{pageGuid}_{oldHref}";
             lock (LinkLock)
             {
-                if (AppConfig.Hs.Contains(key, CommonOptions.Sc))
+                if (AppConfig.ReplacedKeys.Contains(key, CommonOptions.Sc))
                 {
                     return content;
                 }
                 else
                 {
-                    AppConfig.Hs.Add(key);
+                    AppConfig.ReplacedKeys.Add(key);
                 }
             }
 
@@ -1375,7 +1375,7 @@ namespace Tool.Common
             var pending = new List<T>();
 
             // When both caches are empty, every item is returned as-is and renders stays empty.
-            if (dym.Mps.Count == 0 && dym.Ers.Count == 0)
+            if (dym.TempFiles.Count == 0 && dym.Errors.Count == 0)
             {
                 pending.AddRange(lists);
             }
@@ -1393,7 +1393,7 @@ namespace Tool.Common
 
                     // The cached-error check runs before the cached-file check. An item with an
                     // allowed error status is marked as downloaded and placed in neither list.
-                    if (dym.Ers.TryGetValue(href, out httpModel) && httpModel != null &&
+                    if (dym.Errors.TryGetValue(href, out httpModel) && httpModel != null &&
                         AllowList.IsAllowed(httpModel.HttpStatusCode))
                     {
                         item.HttpStatusCode = httpModel.HttpStatusCode;
@@ -1404,7 +1404,7 @@ namespace Tool.Common
 
                     // A cache hit copies the stored temp file details onto the item in place and
                     // moves it to renders. Anything not found is returned for download.
-                    if (dym.Mps.TryGetValue(href, out model) && model != null)
+                    if (dym.TempFiles.TryGetValue(href, out model) && model != null)
                     {
                         item.HttpStatusCode = 200;
                         item.IsDown = true;
@@ -1469,7 +1469,7 @@ namespace Tool.Common
                 return false;
             }
 
-            return GlobalState.G5.Contains(s);
+            return GlobalState.FileExtensions.Contains(s);
         }
 
         internal static bool IsPicture(this string ext)
@@ -1479,7 +1479,7 @@ namespace Tool.Common
                 return false;
             }
 
-            return GlobalState.F9.Contains(ext);
+            return GlobalState.PictureExtensions.Contains(ext);
         }
 
         /// <summary>
@@ -1494,7 +1494,7 @@ namespace Tool.Common
 
             // Whitespace characters and every character in G1 are removed, so "a b" becomes "ab".
             var list = name.ToCharArray().Where(c => !string.IsNullOrWhiteSpace(c.ToString())
-                                                     && !GlobalState.G1.Contains(c)).ToList();
+                                                     && !GlobalState.InvalidFileNameChars.Contains(c)).ToList();
             return string.Join("", list);
         }
 

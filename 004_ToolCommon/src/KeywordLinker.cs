@@ -81,7 +81,7 @@ namespace Tool.Common
             List<string> ds = new List<string>();
             foreach (string line in lines)
             {
-                List<string> dx = FindTerms(line, rules.List, rules.Ai, options);
+                List<string> dx = FindTerms(line, rules.List, rules.IsBuiltIn, options);
                 // FindTerms returns null for a whitespace-only line.
                 if (dx.HasRow())
                 {

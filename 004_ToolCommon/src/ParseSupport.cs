@@ -104,8 +104,8 @@ namespace Tool.Common
         /// <summary>False when the URL holds an exclude string (LinkRules.E5) or, with include on, none of the include strings (LinkRules.A2).</summary>
         internal static bool Exi(string u, bool exclusion, bool include)
         {
-            if (exclusion && LinkRules.E5.Exists(p => u.IsContains(p))) return false;
-            if (include && !LinkRules.A2.Exists(p => u.IsContains(p))) return false;
+            if (exclusion && LinkRules.Exclude.Exists(p => u.IsContains(p))) return false;
+            if (include && !LinkRules.Include.Exists(p => u.IsContains(p))) return false;
             return true;
         }
 

@@ -80,14 +80,14 @@ namespace Tool.Common
         {
             if (v <= 0)
             {
-                return new RuleSet { Sl = 0, Ai = false, List = null };
+                return new RuleSet { Mode = 0, IsBuiltIn = false, List = null };
             }
 
             if (v == 1)
             {
                 RuleSet rules = new RuleSet();
-                rules.Sl = 1;
-                rules.Ai = true;
+                rules.Mode = 1;
+                rules.IsBuiltIn = true;
                 rules.List = def.SplitNull('|');
                 return rules;
             }
@@ -95,13 +95,13 @@ namespace Tool.Common
             if (v == 2)
             {
                 RuleSet rules = new RuleSet();
-                rules.Sl = 2;
-                rules.Ai = false;
+                rules.Mode = 2;
+                rules.IsBuiltIn = false;
                 rules.List = t.SplitNull('|');
                 return rules;
             }
 
-            return new RuleSet { Sl = 0, Ai = false, List = null };
+            return new RuleSet { Mode = 0, IsBuiltIn = false, List = null };
         }
     }
 }

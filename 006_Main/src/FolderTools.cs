@@ -53,7 +53,7 @@ namespace Main
 
                     var param = new RuleSet()
                     {
-                        Ai = false,
+                        IsBuiltIn = false,
 
                         List = setWords
                     };

@@ -165,7 +165,7 @@ namespace Main
         {
             S.Pgb1.Value = Math.Min(100, e.ProgressPercentage * 20);
             if (!(e.UserState is ProgressReport r)) return;
-            if (r.Type == 1 && r.Dpm?.Total > 0) S.Pgb2.Value = (int)Math.Min(100, r.Dpm.V * 100 / r.Dpm.Total);
+            if (r.Type == 1 && r.Download?.Total > 0) S.Pgb2.Value = (int)Math.Min(100, r.Download.Received * 100 / r.Download.Total);
             if (r.Message != null) S.Msg.Text = r.Message;
         }
 

@@ -153,7 +153,7 @@ internal class Stu
 
         var host = Gul(m.Urls);
         var dm = host.ToUri()?.Host;
-        GlobalState.Ht = dm;
+        GlobalState.ScreenHost = dm;
         if (m.Domain != null)
         {
             Oet.Tip(m.Domain, Vex.Eg);

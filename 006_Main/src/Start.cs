@@ -12,7 +12,7 @@ namespace Main
         internal static void A()
         {
             Directory.CreateDirectory(GlobalState.D5);
-            Directory.CreateDirectory(GlobalState.D6);
+            Directory.CreateDirectory(GlobalState.DataDir);
         }
     }
 

@@ -119,7 +119,7 @@ namespace Main
             if (m.K != null) m.K.SelectedIndex = 0;
             if (m.E != null) m.E.Text = Eb.Si;
             if (m.F != null) m.F.Text = Ja.Xr;
-            if (m.J != null) m.J.Text = GlobalState.D6 + "site";
+            if (m.J != null) m.J.Text = GlobalState.DataDir + "site";
         }
     }
 
@@ -130,7 +130,7 @@ namespace Main
     {
         private static string F(string key)
         {
-            var f = GlobalState.D6 + "record/" + key.ToMd5() + ".json";
+            var f = GlobalState.DataDir + "record/" + key.ToMd5() + ".json";
             f.CreateDirByFilePath();
             return f;
         }

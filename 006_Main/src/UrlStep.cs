@@ -307,7 +307,7 @@ namespace Main
         {
             // Each screen has its own session file, keyed by the MD5 of the control's Name, so two
             // controls with the same Name would share one file.
-            var f = GlobalState.D6 + Sn.Dr + Nz.Ow + m.Uc.Name.ToMd5() + Nz.Io;
+            var f = GlobalState.DataDir + Sn.Dr + Nz.Ow + m.Uc.Name.ToMd5() + Nz.Io;
             f.CreateDirByFilePath();
             return f;
         }

@@ -120,10 +120,10 @@ namespace Tool.Tests
         [Fact]
         public void SplitsDownloadsByWhatTheRunAlreadyHas()
         {
-            var s = new DownloadSession { Mps = new Dictionary<string, TempFileInfo>(), Ers = new Dictionary<string, HttpErrorInfo>() };
-            s.Ers["http://a.com/404"] = new HttpErrorInfo { HttpStatusCode = 404 };
-            s.Ers["http://a.com/500"] = new HttpErrorInfo { HttpStatusCode = 500 };
-            s.Mps["http://a.com/got.css"] = new TempFileInfo { TempPathName = "t/", TempFileName = "1.css", ContentType = "text/css" };
+            var s = new DownloadSession { TempFiles = new Dictionary<string, TempFileInfo>(), Errors = new Dictionary<string, HttpErrorInfo>() };
+            s.Errors["http://a.com/404"] = new HttpErrorInfo { HttpStatusCode = 404 };
+            s.Errors["http://a.com/500"] = new HttpErrorInfo { HttpStatusCode = 500 };
+            s.TempFiles["http://a.com/got.css"] = new TempFileInfo { TempPathName = "t/", TempFileName = "1.css", ContentType = "text/css" };
             var items = new List<LinkResource>
             {
                 new LinkResource { ObjectUrl = "http://a.com/404" },

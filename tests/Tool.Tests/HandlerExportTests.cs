@@ -83,21 +83,21 @@ namespace Tool.Tests
             // The catalog and dictionaries as ReportGenerator.Generate builds them, then its export order.
             var dm = new AssetCatalog
             {
-                PageItems = _url.GetList<PageResource>(),
-                ScriptUrlItems = _url.GetList<LinkResource>().Where(p => p.IsSpecialFileType()).ToList(),
-                LinkUrlItems = _url.GetList<ScriptResource>().Where(p => GlobalState.Js.Contains(p.FileCustomType)).ToList(),
-                FileUrlItems = _url.GetList<PictureResource>().Where(p => p.Pic()).ToList(),
-                ImageUrlItems = _url.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == 2).ToList(),
-                FontUrlItems = _url.GetList<FontResource>(),
-                FlashUrlItems = _url.GetList<FlashResource>(),
-                BgImageUrlItems = _url.GetList<FileResource>()
+                PageResources = _url.GetList<PageResource>(),
+                LinkResources = _url.GetList<LinkResource>().Where(p => p.IsSpecialFileType()).ToList(),
+                ScriptResources = _url.GetList<ScriptResource>().Where(p => GlobalState.ScriptTypes.Contains(p.FileCustomType)).ToList(),
+                PictureResources = _url.GetList<PictureResource>().Where(p => p.Pic()).ToList(),
+                BgImageResources = _url.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == 2).ToList(),
+                FontResources = _url.GetList<FontResource>(),
+                FlashResources = _url.GetList<FlashResource>(),
+                FileResources = _url.GetList<FileResource>()
             };
             dm.Dict = new Dict
             {
-                A9ObjectUrl = dm.ScriptUrlItems.ToDictionary(p => p.ObjectUrl, StringComparer.OrdinalIgnoreCase),
-                A10ObjectUrl = dm.LinkUrlItems.ToDictionary(p => p.ObjectUrl, StringComparer.OrdinalIgnoreCase),
-                A11ObjectUrl = dm.FileUrlItems.ToDictionary(p => p.ObjectUrl, StringComparer.OrdinalIgnoreCase),
-                A12ObjectUrl = dm.ImageUrlItems.ToDictionary(p => p.ObjectUrl, StringComparer.OrdinalIgnoreCase)
+                LinksByUrl = dm.LinkResources.ToDictionary(p => p.ObjectUrl, StringComparer.OrdinalIgnoreCase),
+                ScriptsByUrl = dm.ScriptResources.ToDictionary(p => p.ObjectUrl, StringComparer.OrdinalIgnoreCase),
+                PicturesByUrl = dm.PictureResources.ToDictionary(p => p.ObjectUrl, StringComparer.OrdinalIgnoreCase),
+                BgImagesByUrl = dm.BgImageResources.ToDictionary(p => p.ObjectUrl, StringComparer.OrdinalIgnoreCase)
             };
             ResourceExporter.Link(dm, _rpt);
             ResourceExporter.Script(dm, _rpt);
@@ -160,8 +160,8 @@ namespace Tool.Tests
             Licensed();
             var dict = new Dict
             {
-                A10ObjectUrl = new Dictionary<string, ScriptResource> { ["http://a.com/js/a.js"] = new ScriptResource { FilePath = "/js/", FileName = "a.js" } },
-                A11ObjectUrl = new Dictionary<string, PictureResource> { ["http://a.com/img/p.png"] = new PictureResource { FilePath = "/img/", FileName = "p.png" } }
+                ScriptsByUrl = new Dictionary<string, ScriptResource> { ["http://a.com/js/a.js"] = new ScriptResource { FilePath = "/js/", FileName = "a.js" } },
+                PicturesByUrl = new Dictionary<string, PictureResource> { ["http://a.com/img/p.png"] = new PictureResource { FilePath = "/img/", FileName = "p.png" } }
             };
             var ml = new PageAssets();
             ml.Script.Add(new ScriptReference { ScriptHref = "/js/a.js", ScriptUrl = "http://a.com/js/a.js" });

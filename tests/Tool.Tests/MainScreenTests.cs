@@ -16,7 +16,7 @@ namespace Tool.Tests
     public class MainScreenTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "scr" + Guid.NewGuid().ToString("N")) + "/";
-        private readonly string _d5 = GlobalState.D5, _d6 = GlobalState.D6;
+        private readonly string _d5 = GlobalState.D5, _d6 = GlobalState.DataDir;
         private readonly SynchronizationContext _sc = SynchronizationContext.Current;
 
         static MainScreenTests() => XDisplay.Ensure();
@@ -24,8 +24,8 @@ namespace Tool.Tests
         public MainScreenTests()
         {
             GlobalState.D5 = _dir;
-            GlobalState.D6 = _dir + "data/";
-            Directory.CreateDirectory(GlobalState.D6);
+            GlobalState.DataDir = _dir + "data/";
+            Directory.CreateDirectory(GlobalState.DataDir);
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
         }
 
@@ -33,7 +33,7 @@ namespace Tool.Tests
         {
             SynchronizationContext.SetSynchronizationContext(_sc);
             GlobalState.D5 = _d5;
-            GlobalState.D6 = _d6;
+            GlobalState.DataDir = _d6;
             GlobalState.A19 = false;
             GlobalState.A10 = 0;
             GlobalState.A9 = null;
@@ -72,7 +72,7 @@ namespace Tool.Tests
             c = Run(new Sig(), s => Assert.True(s.Depth.ReadOnly && s.Pn.ReadOnly && s.WidthFrom.ReadOnly && s.SizeTo.ReadOnly));
             Assert.Equal(new[] { 3, 500, 0, 99999, 0, 99999, 0, 99999 }, new[] { c.A9, c.A11, c.A36, c.A37, c.A38, c.A39, c.A40, c.A41 });
             Assert.Equal(new[] { "http://a.com/p" }, c.A1);
-            Assert.Equal(new object[] { "a.com", CrawlMode.A, Path.GetFullPath(GlobalState.D6 + "site") }, new object[] { c.A2, c.A30, c.A19 });
+            Assert.Equal(new object[] { "a.com", CrawlMode.A, Path.GetFullPath(GlobalState.DataDir + "site") }, new object[] { c.A2, c.A30, c.A19 });
         }
 
         [Fact]

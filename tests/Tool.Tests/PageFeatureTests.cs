@@ -63,7 +63,7 @@ namespace Tool.Tests
         {
             DomainRemover.LoadDomains(new SiteSettings { P1 = true, P2 = " cdn.b.com \r\n\r\n" }, new List<string> { "http://a.com/x", "" });
             var msgs = new List<string>();
-            var rpt = new ReportContext { Rt = p => msgs.Add(p.Message) };
+            var rpt = new ReportContext { Report = p => msgs.Add(p.Message) };
             string html = "<a href=\"a.com/p.html\">a.com</a><img src='cdn.b.com/i.png'><a href=\"nota.com/q\">";
             Assert.Equal("<a href=\"/p.html\">a.com</a><img src='/i.png'><a href=\"nota.com/q\">", DomainRemover.RemoveDomains(html, rpt));
             Assert.Equal(2, msgs.Count);

@@ -34,7 +34,7 @@ namespace Tool.Tests
             GlobalState.A19 = false;
             Hrs.C = false;
             AppConfig.Hosts = new List<string>();
-            LinkRules.E5 = new List<string>();
+            LinkRules.Exclude = new List<string>();
         }
 
         private static PageSource NewPage()
@@ -53,7 +53,7 @@ namespace Tool.Tests
             Fph.GetPictureUrl(NewPage(), ref data);
             if (GlobalState.A19) Fph.GetPictureUrlSrcset(NewPage(), ref data);
             Fph.GetFlashUrl(NewPage(), ref data);
-            Fph.GetCssDocUrl(NewPage(), ref data, Ndf.B);
+            Fph.GetCssDocUrl(NewPage(), ref data, ParseOptions.Styles);
             return data;
         }
 
@@ -64,8 +64,8 @@ namespace Tool.Tests
             Assert.Equal(new[] { "http://a.com/site/css/a.css", "http://a.com/site/p.css" }, data.LinkItems.Select(p => p.LinkUrl));
             Assert.Equal(new[] { "http://a.com/site/js/app.js" }, data.ScriptItems.Select(p => p.ScriptUrl));
             Assert.Equal(new[] { "http://a.com/site/img/i.png" }, data.PictureItems.Select(p => p.PictureUrl));
-            Assert.Equal(new[] { "http://a.com/site/f.swf" }, data.MetaItems.Select(p => p.FlashUrl));
-            Assert.Equal(new[] { "http://a.com/site/img/b.png", "http://a.com/site/img/d.png" }, data.BodyItems.Select(p => p.BgImgUrl));
+            Assert.Equal(new[] { "http://a.com/site/f.swf" }, data.FlashItems.Select(p => p.FlashUrl));
+            Assert.Equal(new[] { "http://a.com/site/img/b.png", "http://a.com/site/img/d.png" }, data.BgImageItems.Select(p => p.BgImgUrl));
             Assert.False(data.LinkItems[1].IsPreFile);
         }
 
@@ -84,7 +84,7 @@ namespace Tool.Tests
         public void PageLinksKeepToTheSiteAndSkipExcludedOnes()
         {
             AppConfig.Hosts = new List<string> { "a.com" };
-            LinkRules.E5 = new List<string> { "/skip/" };
+            LinkRules.Exclude = new List<string> { "/skip/" };
             var links = Fph.GetHyperLinkUrl(false, NewPage(), true, true, false);
             Assert.Equal(new[] { "http://a.com/site/next.html", "http://other.com/frame.html" }, links.Select(p => p.PageHyperLinkToUrl));
             Assert.True(links[1].IsIframe);

@@ -55,20 +55,20 @@ namespace Tool.Tests
             Assert.Equal(new[] { "http://a.com/css/base.css", "http://a.com/print.css" }, data.LinkItems.Select(p => p.LinkUrl));
             Assert.All(data.LinkItems, p => Assert.Equal(4, p.LinkType));
             Assert.Equal(new[] { "http://a.com/img/bg.png", "http://a.com/css/a.png", "http://a.com/css/b.png", "http://a.com/css/m.png" },
-                data.BodyItems.Select(p => p.BgImgUrl));
-            Assert.Equal(new[] { "http://a.com/css/f.woff2", "http://a.com/fonts/f.ttf" }, data.HeaderItems.Select(p => p.FontUrl));
+                data.BgImageItems.Select(p => p.BgImgUrl));
+            Assert.Equal(new[] { "http://a.com/css/f.woff2", "http://a.com/fonts/f.ttf" }, data.FontItems.Select(p => p.FontUrl));
         }
 
         [Fact]
         public void RegisteredRunAlsoSearchesTheSheetText()
         {
             // Rules the parser does not read (@supports) are found only by the registered text search.
-            Assert.DoesNotContain(ParseSheet(Sheet).BodyItems, p => p.BgImgHref == "s.png");
+            Assert.DoesNotContain(ParseSheet(Sheet).BgImageItems, p => p.BgImgHref == "s.png");
             GlobalState.A19 = true;
             var data = ParseSheet(Sheet);
-            Assert.Contains(data.BodyItems, p => p.BgImgUrl == "http://a.com/css/s.png");
+            Assert.Contains(data.BgImageItems, p => p.BgImgUrl == "http://a.com/css/s.png");
             Assert.Equal(2, data.LinkItems.Count);
-            Assert.Contains(data.HeaderItems, p => p.FontUrl == "http://a.com/fonts/f.ttf");
+            Assert.Contains(data.FontItems, p => p.FontUrl == "http://a.com/fonts/f.ttf");
         }
 
         [Fact]
@@ -93,14 +93,14 @@ namespace Tool.Tests
                     StatusCode = HttpStatusCode.OK, ResponseStatus = ResponseStatus.Completed, ContentType = "text/css",
                     Content = sheets[item.ObjectUrl], RawBytes = Encoding.UTF8.GetBytes(sheets[item.ObjectUrl])
                 };
-            }, r => { }, (items, t) => { }, new DownloadSession { Mps = new Dictionary<string, TempFileInfo>(), Ers = new Dictionary<string, HttpErrorInfo>() });
+            }, r => { }, (items, t) => { }, new DownloadSession { TempFiles = new Dictionary<string, TempFileInfo>(), Errors = new Dictionary<string, HttpErrorInfo>() });
             // base.css imports site.css again: it is not fetched twice.
             Assert.Equal(new[] { "http://a.com/css/site.css", "http://a.com/css/base.css", "http://a.com/css/i.png" }, fetched);
             // The image is saved as fetched, not as text.
-            var img = model.ScriptUrlItems.Single(p => p.ObjectUrl == "http://a.com/css/i.png");
+            var img = model.LinkResources.Single(p => p.ObjectUrl == "http://a.com/css/i.png");
             Assert.Equal(png, File.ReadAllBytes(GlobalState.D5 + img.TempFilePath + img.TempFileName));
-            Assert.Equal(new[] { "http://a.com/css/a.png" }, model.BodyItems.Select(p => p.BgImgUrl));
-            Assert.Equal(new[] { "http://a.com/css/f.woff" }, model.HeaderItems.Select(p => p.FontUrl));
+            Assert.Equal(new[] { "http://a.com/css/a.png" }, model.BgImageItems.Select(p => p.BgImgUrl));
+            Assert.Equal(new[] { "http://a.com/css/f.woff" }, model.FontItems.Select(p => p.FontUrl));
         }
     }
 }

@@ -574,7 +574,7 @@ namespace Tool.Handler
                 ResUri = CommonExtensions.ToBothUri(item.ResUrl, item.ObjectUrl)
             };
 
-            item.PageHyperLinks = Fph.GetHyperLinkUrl(false, sd, true, true, false);
+            item.PageHyperLinks = PageLinkFinder.GetHyperLinkUrl(false, sd, true, true, false);
             //对页内超链接进行层级累加，同时继续处理页内超链接
             if (item.PageHyperLinks.HasRow())
             {

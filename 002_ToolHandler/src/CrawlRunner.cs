@@ -25,7 +25,7 @@ namespace Tool.Handler
         {
             int i = 0;
             Sp(report, i++);
-            Pms.A();
+            ParseSetup.ConfigureMappings();
             PlaceholderReplacer.InitReplacements(url);
 
             var s = AppConfig.IndexConfig;

@@ -13,7 +13,7 @@ namespace Tool.Handler
         internal static void RewriteLinks(Dict dict, LinkResource obj, ReportContext report)
         {
             AssetCatalog sheet = null;
-            string str = Pms.Inc(obj, out sheet);
+            string str = ParseSetup.ReadStyleSheet(obj, out sheet);
             if (str.HasValue())
             {
                 if (sheet != null)

@@ -72,7 +72,7 @@ namespace Tool.Handler
             #endregion
 
             #region 删除页码工具路径，<base href>
-            Tool.Parse.Fph.RemovePageBaseTag(ref doc);//头部文件base标签
+            Tool.Parse.PageLinkFinder.RemovePageBaseTag(ref doc);//头部文件base标签
             #endregion
 
             #region script
@@ -219,7 +219,7 @@ namespace Tool.Handler
             }
             // The PageSource is built from the current doc, so earlier removals by Dpl and
             // DomCleaner already affect which links are found.
-            List<PageItem> lst = Tool.Parse.Fph.GetHyperLinkUrl(true, new PageSource
+            List<PageItem> lst = Tool.Parse.PageLinkFinder.GetHyperLinkUrl(true, new PageSource
             {
                 Doc = doc,
                 Markup = html,
@@ -308,7 +308,7 @@ namespace Tool.Handler
         private static bool ReplaceLinkUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, string html, List<UrlMapping> mum, ref PageAssets ml)
         {
             AssetCatalog rt = new AssetCatalog();
-            Tool.Parse.Fph.GetLinkUrl(new PageSource
+            Tool.Parse.PageLinkFinder.GetLinkUrl(new PageSource
             {
                 Doc = doc,
                 Markup = html,
@@ -377,7 +377,7 @@ namespace Tool.Handler
         private static bool ReplaceScriptUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, string html, List<UrlMapping> mum, ref PageAssets ml)
         {
             AssetCatalog rt = new AssetCatalog();
-            Tool.Parse.Fph.GetScriptUrl(new PageSource
+            Tool.Parse.PageLinkFinder.GetScriptUrl(new PageSource
             {
                 Doc = doc,
                 Markup = html,
@@ -430,7 +430,7 @@ namespace Tool.Handler
         private static void ReplacePictureUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, string html, List<UrlMapping> mum, ref PageAssets ml)
         {
             AssetCatalog rt = new AssetCatalog();
-            Tool.Parse.Fph.GetPictureUrl(new PageSource
+            Tool.Parse.PageLinkFinder.GetPictureUrl(new PageSource
             {
                 Doc = doc,
                 Markup = html,
@@ -464,7 +464,7 @@ namespace Tool.Handler
         private static void ReplacePictureSrcsetUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, List<UrlMapping> mum)
         {
             AssetCatalog rt = new AssetCatalog();
-            Tool.Parse.Fph.GetPictureUrlSrcset(new PageSource
+            Tool.Parse.PageLinkFinder.GetPictureUrlSrcset(new PageSource
             {
                 Doc = doc,
                 Guid = obj.Guid,
@@ -530,7 +530,7 @@ namespace Tool.Handler
         private static void ReplaceFlashUrlModel(Dict dict, PageResource obj, ref HtmlDocument doc, List<UrlMapping> mum)
         {
             AssetCatalog rt = new AssetCatalog();
-            Tool.Parse.Fph.GetFlashUrl(new PageSource
+            Tool.Parse.PageLinkFinder.GetFlashUrl(new PageSource
             {
                 Doc = doc,
                 Guid = obj.Guid,
@@ -563,7 +563,7 @@ namespace Tool.Handler
         private static void ReplaceFileUrlModel(PageResource obj, ref HtmlDocument doc, string html, ref PageAssets ml)
         {
             AssetCatalog rt = new AssetCatalog();
-            Tool.Parse.Fph.GetFileUrl(new PageSource
+            Tool.Parse.PageLinkFinder.GetFileUrl(new PageSource
             {
                 Doc = doc,
                 Markup = html,
@@ -583,7 +583,7 @@ namespace Tool.Handler
 
             #region css
             AssetCatalog rt = new AssetCatalog();
-            Tool.Parse.Fph.GetCssDocUrl(new PageSource
+            Tool.Parse.PageLinkFinder.GetCssDocUrl(new PageSource
             {
                 Doc = doc,
                 Guid = obj.Guid,

@@ -387,7 +387,7 @@ namespace Tool.Handler
                     content = "";
                 }
                 List<UrlMapping> urlList = new List<UrlMapping>();
-                JsBundle fResultModel = Fjs.Gu(content);
+                JsBundle fResultModel = ScriptLinkFinder.GetLinks(content);
                 StringBuilder sb = new StringBuilder(content);
                 if (fResultModel?.Js != null && fResultModel.Js.Count > 0)
                 {

@@ -28,7 +28,7 @@ namespace Tool.Handler
             foreach (var page in pages)
             {
                 if (dym.IsCancel()) { return; }
-                var assets = Phr.GetPageUrl(page);
+                var assets = PageResourceFinder.GetPageUrl(page);
                 cat.LinkItems.AddRange(assets.LinkItems);
                 cat.ScriptItems.AddRange(assets.ScriptItems);
                 cat.BgImageItems.AddRange(assets.BgImageItems);
@@ -37,7 +37,7 @@ namespace Tool.Handler
                 cat.FlashItems.AddRange(assets.FlashItems);
                 cat.FileItems.AddRange(assets.FileItems);
             }
-            Chd.Gcl(ref cat, ResourceFetcher.FetchModelPage, report, (l, t) => ResultCollector.Collect(l, dym, report, t), dym);
+            Chd.DownloadStyleSheets(ref cat, ResourceFetcher.FetchModelPage, report, (l, t) => ResultCollector.Collect(l, dym, report, t), dym);
             if (dym.IsCancel()) { return; }
 
             InsertData(pages.Select(p => To(p, new PageResource { Guid = p.PageGuid, Depth = p.Depth })).ToList(), report);
@@ -83,11 +83,11 @@ namespace Tool.Handler
             var data = new JsBundleByKind();
             foreach (var s in ScriptSyncer.SyncScripts(report, dym).Where(p => p.IsDown && !StatusCodeChecker.A(p.HttpStatusCode)))
             {
-                var b = Fjs.Gu(s.ReadSheet());
-                Fjs.A(s, b.Js.Concat(b.JsDetails.Select(p => p.Value)).ToList(), ref data);
-                Fjs.B(s, b.Picture, ref data);
-                Fjs.C(s, b.Css, ref data);
-                Fjs.D(s, b.Page.Concat(b.Page1.Select(p => p.Value)).ToList(), ref data);
+                var b = ScriptLinkFinder.GetLinks(s.ReadSheet());
+                ScriptLinkFinder.AddScriptLinks(s, b.Js.Concat(b.JsDetails.Select(p => p.Value)).ToList(), ref data);
+                ScriptLinkFinder.AddPictureLinks(s, b.Picture, ref data);
+                ScriptLinkFinder.AddCssLinks(s, b.Css, ref data);
+                ScriptLinkFinder.AddPageLinks(s, b.Page.Concat(b.Page1.Select(p => p.Value)).ToList(), ref data);
             }
             InsertData(data.Page, report);
             InsertData(data.Js.Select(p => new ScriptReference { ScriptGuid = Guid.NewGuid(), PageGuid = p.PageGuid, PageUrl = p.PageUrl, ScriptHref = p.Link, ScriptUrl = p.ToUrl, HrefType = (int)Hf.Js }).ToList(), report);

@@ -27,7 +27,7 @@ namespace Tool.Parse
         /// sheets that need another round. It stops when DownloadRound reports nothing is left, when
         /// continueByR becomes false, or when the licence check fails.
         /// </summary>
-        internal static void Gcl(ref AssetCatalog dataModel, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report, Action<List<LinkResource>, TempFileType> collect, DownloadSession session)
+        internal static void DownloadStyleSheets(ref AssetCatalog dataModel, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report, Action<List<LinkResource>, TempFileType> collect, DownloadSession session)
         {
             //3.10 获取下载视图
             bool continueByR = true;
@@ -40,7 +40,7 @@ namespace Tool.Parse
                 {
                     break;
                 }
-                if (Gc(ref dataModel, getRequest, report, collect, session, ref continueByR))
+                if (DownloadRound(ref dataModel, getRequest, report, collect, session, ref continueByR))
                 {
                     break;
                 }
@@ -91,7 +91,7 @@ namespace Tool.Parse
                 #endregion
             } while (continueByR);
         }
-        private static bool Gc(ref AssetCatalog dataModel, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report, Action<List<LinkResource>, TempFileType> collect, DownloadSession session, ref bool next)
+        private static bool DownloadRound(ref AssetCatalog dataModel, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report, Action<List<LinkResource>, TempFileType> collect, DownloadSession session, ref bool next)
         {
             // Only LinkItems entries with IsDownload false are candidates. An empty set ends the loop
             // through next = false and a true return.
@@ -138,7 +138,7 @@ namespace Tool.Parse
 
             Func<LinkResource, Action<ProgressReport>, IRestResponse> fetch = (item, rp) =>
             {
-                return Rc(item, getRequest, report);
+                return RequestSheet(item, getRequest, report);
             };
             toFetch.RunTaskLimitedBatchProcessing(taskCount, 50, true, item =>
             {
@@ -167,7 +167,7 @@ namespace Tool.Parse
                 if (!string.IsNullOrWhiteSpace(sheet))
                 {
                     var uri = item.ObjectUrl.ToUr();
-                    if (uri != null && Pen.AsSheet(sheet, out StyleSheet doc))
+                    if (uri != null && StyleSheetParser.AsSheet(sheet, out StyleSheet doc))
                     {
                         var param = new CssSource()
                         {
@@ -176,7 +176,7 @@ namespace Tool.Parse
                             Uri = uri,
                             Css = sheet,
                         };
-                        Gu(doc, param, ref parsed, ParseOptions.Styles);
+                        CollectLinks(doc, param, ref parsed, ParseOptions.Styles);
                     }
                 }
             }, new TaskMessage<LinkResource>
@@ -208,7 +208,7 @@ namespace Tool.Parse
             // False means this round did work, so DownloadStyleSheets may run another round.
             return false;
         }
-        private static IRestResponse Rc(LinkResource item, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report)
+        private static IRestResponse RequestSheet(LinkResource item, Func<IDownloadable, Action<ProgressReport>, IRestResponse> getRequest, Action<ProgressReport> report)
         {
             var response = getRequest(item, report);
             var ft = response.GetFileType();
@@ -231,9 +231,9 @@ namespace Tool.Parse
                         Logger.Log(item.ObjectUrl, ex);
                     }
                 }
-                if (Dcd.D() && (ft == null || ft.FileType != FileTypeEnum.Image))
+                if (SheetCharset.ConvertToUtf8() && (ft == null || ft.FileType != FileTypeEnum.Image))
                 {
-                    response.Content = response.Content.Rcc();
+                    response.Content = response.Content.RemoveCharsetRule();
                     // Keeps RawBytes of text in step with the rewritten Content, as UTF-8.
                     response.RawBytes = Encoding.UTF8.GetBytes(response.Content);
                 }
@@ -244,11 +244,11 @@ namespace Tool.Parse
         /// Flags in options choose which of links, background images and fonts are collected. Each list
         /// is appended under the shared lock, because CollectLinks is called from parallel tasks.
         /// </summary>
-        internal static void Gu(StyleSheet doc, CssSource param, ref AssetCatalog dataModel, StyleParseOptions options)
+        internal static void CollectLinks(StyleSheet doc, CssSource param, ref AssetCatalog dataModel, StyleParseOptions options)
         {
             if (options.Link)
             {
-                var links = Fcd.Glu(doc, param);
+                var links = CssLinkFinder.GetLinkItems(doc, param);
                 lock (Obj)
                 {
                     dataModel.LinkItems.AddRange(links);
@@ -256,7 +256,7 @@ namespace Tool.Parse
             }
             if (options.BgImg)
             {
-                var bgImgs = Fcd.Gbu(doc, param);
+                var bgImgs = CssLinkFinder.GetBgImgReferences(doc, param);
                 lock (Obj)
                 {
                     dataModel.BgImageItems.AddRange(bgImgs);
@@ -264,7 +264,7 @@ namespace Tool.Parse
             }
             if (options.Font)
             {
-                var fonts = Fcd.Gfu(doc, param);
+                var fonts = CssLinkFinder.GetFontReferences(doc, param);
                 lock (Obj)
                 {
                     dataModel.FontItems.AddRange(fonts);

@@ -6,10 +6,10 @@ using Tool.Common;
 
 namespace Tool.Parse
 {
-    class Fhe
+    class CommentLinkFinder
     {
-        static readonly Regex RegexScript = new Regex(Cx.Ip, CommonOptions.Sic);
-        static readonly Regex RegexLink = new Regex(Cx.Bm, CommonOptions.Sic);
+        static readonly Regex RegexScript = new Regex(PageSelectors.ScriptTagPattern, CommonOptions.Sic);
+        static readonly Regex RegexLink = new Regex(PageSelectors.LinkTagPattern, CommonOptions.Sic);
         internal static List<HtmlNode> GetComments(HtmlDocument doc)
         {
             List<HtmlNode> list = new List<HtmlNode>();

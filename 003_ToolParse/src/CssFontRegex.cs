@@ -8,7 +8,7 @@ namespace Tool.Parse
     /// <summary>
     /// Font解析CSS
     /// </summary>
-    internal class Frf
+    internal class CssFontRegex
     {
         /// <summary>
         /// These are cached lazily in static properties, and there is no lock around the first
@@ -21,7 +21,7 @@ namespace Tool.Parse
         /// 获取url(xxx)
         /// </summary>
         /// <returns></returns>
-        internal static Regex R1()
+        internal static Regex GetFontUrlRegex()
         {
             if (FontUrlRegex != null) return FontUrlRegex;
             // Ss.Hm finds url() fragments in the raw CSS anywhere, not only inside @font-face, so
@@ -34,7 +34,7 @@ namespace Tool.Parse
         /// 获取url中的内容
         /// </summary>
         /// <returns></returns>
-        internal static Regex R2()
+        internal static Regex GetFontUrlContentRegex()
         {
             if (FontUrlContentRegex != null) return FontUrlContentRegex;
             FontUrlContentRegex = new Regex(Ss.Mz, CommonOptions.Sic);
@@ -46,16 +46,16 @@ namespace Tool.Parse
         /// </summary>
         /// <param name="s">CSS</param>
         /// <returns>字体列表</returns>
-        internal static List<string> Gfl(string s)
+        internal static List<string> FindFonts(string s)
         {
             if (s.IsWhiteSpace()) return new List<string>();
             // Blank input returns an empty list before any regex is built.
-            MatchCollection mc = R1().Matches(s);
+            MatchCollection mc = GetFontUrlRegex().Matches(s);
             if (mc.Count == 0) return new List<string>();
             List<string> paths = new List<string>();
             foreach (Match m in mc)
             {
-                var urlLst = Gfln(m.Value);
+                var urlLst = FindUrls(m.Value);
                 paths.AddRange(urlLst);
             }
             // Results are neither filtered nor de-duplicated here, because GetFontReferences applies Distinct
@@ -69,17 +69,17 @@ namespace Tool.Parse
         /// </summary>
         /// <param name="s">CSS</param>
         /// <returns></returns>
-        internal static List<string> Gfln(string s)
+        internal static List<string> FindUrls(string s)
         {
             List<string> res = new List<string>();
             if (s == null) return res;
-            MatchCollection mc = R2().Matches(s);
+            MatchCollection mc = GetFontUrlContentRegex().Matches(s);
             if (mc.Count == 0) return res;
             // CssUrlText.TryUnquote fills p, and only a true result adds p to the list.
             string p = default;
             foreach (Match m in mc)
             {
-                if (Oms.Crq(m.Value,ref p))
+                if (CssUrlText.TryUnquote(m.Value,ref p))
                 {
                     res.Add(p);
                 }

@@ -5,7 +5,7 @@ namespace Tool.Parse
     using System.Text.RegularExpressions;
     using DwrUtility;
     using Tool.Common;
-    internal class Frb
+    internal class CssImageRegex
     {
         /// <summary>
         /// Both regexes are built lazily and cached in static properties. The null check is not
@@ -19,7 +19,7 @@ namespace Tool.Parse
         /// 获取url(xxx)
         /// </summary>
         /// <returns></returns>
-        internal static Regex R1()
+        internal static Regex GetUrlRegex()
         {
             if (UrlRegex != null) return UrlRegex;
             // The six patterns are joined with "|", so a match from any one of them counts as a
@@ -33,7 +33,7 @@ namespace Tool.Parse
         /// 获取url中的内容
         /// </summary>
         /// <returns></returns>
-        internal static Regex R2()
+        internal static Regex GetUrlContentRegex()
         {
             if (UrlContentRegex != null) return UrlContentRegex;
             // The inner patterns pull one or more URL bodies out of each fragment found by GetUrlRegex.
@@ -47,17 +47,17 @@ namespace Tool.Parse
         /// </summary>
         /// <param name="s">CSS</param>
         /// <returns>图片列表</returns>
-        internal static List<string> Gbl(string s)
+        internal static List<string> FindImages(string s)
         {
             if (s.IsWhiteSpace()) return new List<string>();
             // This pass has two stages: GetUrlRegex finds the url() fragments, and FindUrls then extracts their
             // contents.
-            MatchCollection mc = R1().Matches(s);
+            MatchCollection mc = GetUrlRegex().Matches(s);
             if (mc.Count == 0) return new List<string>();
             List<string> paths = new List<string>();
             foreach (Match m in mc)
             {
-                var urlLst = Gbln(m.Value);
+                var urlLst = FindUrls(m.Value);
                 paths.AddRange(urlLst);
             }
             // The IsNotExcludedUrl filter matches the one used on parsed background images, so regex
@@ -71,18 +71,18 @@ namespace Tool.Parse
         /// </summary>
         /// <param name="s">CSS</param>
         /// <returns></returns>
-        internal static List<string> Gbln(string s)
+        internal static List<string> FindUrls(string s)
         {
             List<string> res = new List<string>();
             if (s == null) return res;
-            MatchCollection mc = R2().Matches(s);
+            MatchCollection mc = GetUrlContentRegex().Matches(s);
             if (mc.Count == 0) return res;
             // p is reused on each loop, and CssUrlText.TryUnquote sets it only when it returns true. Only that
             // case is added to the list.
             string p = default;
             foreach (Match m in mc)
             {
-                if (Oms.Crq(m.Value,ref p))
+                if (CssUrlText.TryUnquote(m.Value,ref p))
                 {
                     res.Add(p);
                 }

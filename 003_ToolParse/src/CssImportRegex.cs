@@ -4,7 +4,7 @@ namespace Tool.Parse
     using System.Text.RegularExpressions;
     using DwrUtility;
     using Tool.Common;
-    internal class Fri
+    internal class CssImportRegex
     {
         /// <summary>
         /// Each regex is created on first use and cached for the process, with no locking.
@@ -15,7 +15,7 @@ namespace Tool.Parse
         /// 获取@import(xxx)
         /// </summary>
         /// <returns></returns>
-        internal static Regex R1()
+        internal static Regex GetImportRegex()
         {
             if (ImportRegex != null) return ImportRegex;
             // GetImportRegex finds whole @import statements, and FindImportUrls then decides which inner pattern applies
@@ -30,7 +30,7 @@ namespace Tool.Parse
         /// 获取"xxx"
         /// </summary>
         /// <returns></returns>
-        internal static Regex R2A()
+        internal static Regex GetImportUrlRegex()
         {
             if (ImportUrlRegex != null) return ImportUrlRegex;
             ImportUrlRegex = new Regex(Ss.Pz, CommonOptions.Sic);
@@ -42,7 +42,7 @@ namespace Tool.Parse
         /// 获取"xxx"
         /// </summary>
         /// <returns></returns>
-        internal static Regex R2B()
+        internal static Regex GetImportStringRegex()
         {
             if (ImportStringRegex != null) return ImportStringRegex;
             var regStr = new List<string>() { Ss.Lx, Ss.To };
@@ -57,15 +57,15 @@ namespace Tool.Parse
         /// </summary>
         /// <param name="s">CSS</param>
         /// <returns>链接列表</returns>
-        internal static List<string> Gil(string s)
+        internal static List<string> FindImports(string s)
         {
             if (s.IsWhiteSpace()) return new List<string>();
-            MatchCollection mc = R1().Matches(s);
+            MatchCollection mc = GetImportRegex().Matches(s);
             if (mc.Count == 0) return new List<string>();
             List<string> paths = new List<string>();
             foreach (Match m in mc)
             {
-                var urlLst = Giln(m.Value);
+                var urlLst = FindImportUrls(m.Value);
                 paths.AddRange(urlLst);
             }
             // No IsNotExcludedUrl filter is used and duplicates are kept, since GetLinkItems removes them later.
@@ -78,7 +78,7 @@ namespace Tool.Parse
         /// </summary>
         /// <param name="s">CSS url/"xxx"</param>
         /// <returns></returns>
-        internal static List<string> Giln(string s)
+        internal static List<string> FindImportUrls(string s)
         {
             if (s == null) return new List<string>();
             //@import url("4c7adb.css");或 import "4c7adb.css";
@@ -94,14 +94,14 @@ namespace Tool.Parse
         private static  List<string> GetUrlImports(string s)
         {
             List<string> res = new List<string>();
-            MatchCollection mc = R2A().Matches(s);
+            MatchCollection mc = GetImportUrlRegex().Matches(s);
             if (mc.Count == 0) return res;
             // p is only trusted when CssUrlText.TryUnquote returns true, and its previous value is overwritten
             // on the next match.
             string p = default;
             foreach (Match m in mc)
             {
-                if (Oms.Crq(m.Value,ref p))
+                if (CssUrlText.TryUnquote(m.Value,ref p))
                 {
                     res.Add(p);
                 }
@@ -116,14 +116,14 @@ namespace Tool.Parse
         private static List<string> GetStringImports(string s)
         {
             List<string> res = new List<string>();
-            MatchCollection mc = R2B().Matches(s);
+            MatchCollection mc = GetImportStringRegex().Matches(s);
             if (mc.Count == 0) return res;
             // This uses the same extraction rule as GetUrlImports, so both forms give the same
             // kind of href.
             string p = default;
             foreach (Match m in mc)
             {
-                if (Oms.Crq(m.Value,ref p))
+                if (CssUrlText.TryUnquote(m.Value,ref p))
                 {
                     res.Add(p);
                 }

@@ -6,7 +6,7 @@ namespace Tool.Parse
     using ExCSS;
     using Tool.Common;
     using Tool.Models;
-    internal abstract partial class Fcd
+    internal abstract partial class CssLinkFinder
     {
         /// <summary>
         /// 从CSS获取URL
@@ -14,14 +14,14 @@ namespace Tool.Parse
         /// <param name="doc"></param>
         /// <param name="param"></param>
         /// <returns></returns>
-        internal static List<BackgroundImageReference> Gbu(StyleSheet doc, CssSource param)
+        internal static List<BackgroundImageReference> GetBgImgReferences(StyleSheet doc, CssSource param)
         {
             // Parsed results come first and regex results from the raw CSS are appended when
             // GlobalState.A19 is set.
             List<string> bgImg = GetBgImg(doc);
             if (GlobalState.A19)
             {
-                var urlFromFile = Frb.Gbl(param.Css);
+                var urlFromFile = CssImageRegex.FindImages(param.Css);
                 bgImg.AddRange(urlFromFile);
             }
             if (bgImg.Count == 0)

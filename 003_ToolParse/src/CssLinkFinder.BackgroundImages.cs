@@ -7,7 +7,7 @@ namespace Tool.Parse
     using ExCSS;
     using Tool.Common;
     using Tool.Models;
-    internal abstract partial class Fcd
+    internal abstract partial class CssLinkFinder
     {
         /// <summary>
         /// 获取背景图

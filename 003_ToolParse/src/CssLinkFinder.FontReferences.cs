@@ -6,7 +6,7 @@ namespace Tool.Parse
     using ExCSS;
     using Tool.Common;
     using Tool.Models;
-    internal abstract partial class Fcd
+    internal abstract partial class CssLinkFinder
     {
         /// <summary>
         /// 从CSS获取字体文件
@@ -14,7 +14,7 @@ namespace Tool.Parse
         /// <param name="doc"></param>
         /// <param name="param"></param>
         /// <returns></returns>
-        internal static List<FontReference> Gfu(StyleSheet doc, CssSource param)
+        internal static List<FontReference> GetFontReferences(StyleSheet doc, CssSource param)
         {
             // Results from the parsed stylesheet come first, and regex matches on the raw CSS are
             // appended after them when GlobalState.A19 is set.
@@ -23,7 +23,7 @@ namespace Tool.Parse
             {
                 // Assumes param.Css holds the raw text of the same stylesheet; CssFontRegex.FindFonts returns an
                 // empty list for blank text.
-                var urlFromFile = Frf.Gfl(param.Css);
+                var urlFromFile = CssFontRegex.FindFonts(param.Css);
                 fonts.AddRange(urlFromFile);
             }
             if (fonts.Count == 0)

@@ -3,7 +3,7 @@ namespace Tool.Parse
     using System.Collections.Generic;
     using System.Linq;
     using ExCSS;
-    internal abstract partial class Fcd
+    internal abstract partial class CssLinkFinder
     {
         #region 获取 FontFace
 

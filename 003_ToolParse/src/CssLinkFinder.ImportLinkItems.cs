@@ -6,7 +6,7 @@ namespace Tool.Parse
     using ExCSS;
     using Tool.Common;
     using Tool.Models;
-    internal abstract partial class Fcd
+    internal abstract partial class CssLinkFinder
     {
         /// <summary>
         /// 从CSS获取URL
@@ -14,14 +14,14 @@ namespace Tool.Parse
         /// <param name="doc"></param>
         /// <param name="param"></param>
         /// <returns></returns>
-        internal static List<LinkItem> Glu(StyleSheet doc, CssSource param)
+        internal static List<LinkItem> GetLinkItems(StyleSheet doc, CssSource param)
         {
             // Import links from the parser come first, then regex matches from param.Css when
             // GlobalState.A19 is set.
             var links = GetLink(doc);
             if (GlobalState.A19)
             {
-                var urlFromFile = Fri.Gil(param.Css);
+                var urlFromFile = CssImportRegex.FindImports(param.Css);
                 links.AddRange(urlFromFile);
             }
             if (links.Count == 0)

@@ -2,7 +2,7 @@ namespace Tool.Parse
 {
     using System.Collections.Generic;
     using ExCSS;
-    internal abstract partial class Fcd
+    internal abstract partial class CssLinkFinder
     {
         #region 获取link
 

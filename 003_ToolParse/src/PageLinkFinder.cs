@@ -14,7 +14,7 @@ namespace Tool.Parse
     /// <summary>
     /// 获取页面地址
     /// </summary>
-    internal abstract class Fph
+    internal abstract class PageLinkFinder
     {
         /// <summary>
         /// Appends links found by the configured regex rules to haLists. It does nothing when no
@@ -501,7 +501,7 @@ namespace Tool.Parse
             }
 
             //参数程序中特殊情况下使用
-            toUrl = Aog.B(toUrl, ref toRealUrl);
+            toUrl = RequestUrl.Map(toUrl, ref toRealUrl);
             return true;
         }
 
@@ -874,7 +874,7 @@ namespace Tool.Parse
             SetBaseHref(ref param);
 
             //标签块
-            var cdStyleNodes = param.Doc.QuerySelectorAll(Cx.Ey);
+            var cdStyleNodes = param.Doc.QuerySelectorAll(PageSelectors.Style);
 
             //20210226 style="background:url(.?)
             if (cdStyleNodes.HasRow())
@@ -890,12 +890,12 @@ namespace Tool.Parse
             //20200430 background:background-color:#1d2023;background-size:auto;background-repeat:inherit;background-attachment:inherit;background-position:0% 0%;background-image:url(data:image/png;charset=utf-8;pTkRxd-sticky-icon.ico);background-origin:padding-box;background-clip:border-box;background-color:#1d2023
             //https://cn.bing.com/
             //新增下面CSS html标签style内容为空一样处理
-            var attrStyleNodes = param.Doc.QuerySelectorAll("[" + Cx.Ey + "]");
+            var attrStyleNodes = param.Doc.QuerySelectorAll("[" + PageSelectors.Style + "]");
             if (attrStyleNodes.HasRow())
             {
                 //获取CSS文本块
                 var cssTextList = attrStyleNodes
-                    .Select(p => p.Attributes.FirstOrDefault(g => g.Name == Cx.Ey)?.Value)
+                    .Select(p => p.Attributes.FirstOrDefault(g => g.Name == PageSelectors.Style)?.Value)
                     .Where(p => !p.IsWhiteSpace()).Distinct(CommonOptions.Sc).ToList();
 
                 //保存到输出变量中，不会出现占位符情况
@@ -903,7 +903,7 @@ namespace Tool.Parse
 
                 // Inline declarations are wrapped in one rule under the Cx.Sb class so the sheet
                 // parser accepts them. outCssList keeps the unwrapped values.
-                var mergeCss = "." + Cx.Sb + "{" + string.Join(";", cssTextList) + "}";
+                var mergeCss = "." + PageSelectors.InlineStyleClass + "{" + string.Join(";", cssTextList) + "}";
 
                 cssList.Add(mergeCss);
             }
@@ -912,7 +912,7 @@ namespace Tool.Parse
             //多块CSS串联成一个DOCUMENT
             var text = string.Join(";", cssList);
 
-            if (Pen.AsSheet(text, out var sheet))
+            if (StyleSheetParser.AsSheet(text, out var sheet))
             {
                 var md = new CssSource
                 {
@@ -922,7 +922,7 @@ namespace Tool.Parse
                     Css = text
                 };
 
-                Chd.Gu(sheet, md, ref dataModel, options);
+                Chd.CollectLinks(sheet, md, ref dataModel, options);
             }
 
             return outCssList;
@@ -1040,13 +1040,13 @@ namespace Tool.Parse
         private static void GetCommentScriptUrlDetail(PageSource param, ref AssetCatalog dataModel)
         {
             //这里只到第一层IWebElement
-            var htmlNodes = Fhe.GetComments(param.Doc);
+            var htmlNodes = CommentLinkFinder.GetComments(param.Doc);
 
             foreach (var node in htmlNodes)
             {
                 // Only script sources written inside comments are read. The comment node itself is
                 // stored so the caller can rewrite it.
-                var scriptList = Fhe.GetCommentScriptSrc(node.InnerHtml);
+                var scriptList = CommentLinkFinder.GetCommentScriptSrc(node.InnerHtml);
                 foreach (var text in scriptList)
                 {
                     var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
@@ -1077,7 +1077,7 @@ namespace Tool.Parse
         {
             SetBaseHref(ref param);
 
-            var allNodes = param.Doc.QuerySelectorAll(Cx.Mv);
+            var allNodes = param.Doc.QuerySelectorAll(PageSelectors.LinkTag);
 
             if (allNodes.HasRow())
             {
@@ -1182,11 +1182,11 @@ namespace Tool.Parse
         private static void GetCommentLinkUrl(PageSource param, AssetCatalog dataModel)
         {
             //这里只到第一层IWebElement
-            var htmlNodes = Fhe.GetComments(param.Doc);
+            var htmlNodes = CommentLinkFinder.GetComments(param.Doc);
 
             foreach (var node in htmlNodes)
             {
-                var linkSrcList = Fhe.GetCommentLinkHref(node.InnerHtml);
+                var linkSrcList = CommentLinkFinder.GetCommentLinkHref(node.InnerHtml);
                 foreach (var text in linkSrcList)
                 {
                     var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
@@ -1217,7 +1217,7 @@ namespace Tool.Parse
         {
             SetBaseHref(ref param);
 
-            var allNodes = param.Doc.QuerySelectorAll(Cx.Md);
+            var allNodes = param.Doc.QuerySelectorAll(PageSelectors.EmbedTag);
 
             if (!allNodes.HasRow())
             {

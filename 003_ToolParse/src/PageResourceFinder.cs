@@ -6,7 +6,7 @@ using Tool.Models;
 
 namespace Tool.Parse
 {
-    internal abstract class Phr
+    internal abstract class PageResourceFinder
     {
         /// <summary>
         /// Builds one result per page; each enabled step appends its links to the same result
@@ -42,20 +42,20 @@ namespace Tool.Parse
             if (settings.Links)
             {
                 // 处理link节点的href属性或meta节点的content属性
-                Fph.GetLinkUrl(page, ref result);
+                PageLinkFinder.GetLinkUrl(page, ref result);
             }
             if (settings.Scripts)
             {
                 //处理script标签的src属性
-                Fph.GetScriptUrl(page, ref result);
+                PageLinkFinder.GetScriptUrl(page, ref result);
             }
             if (settings.Pictures)
             {
                 // 处理img,input和style节点的style属性中的url。
-                Fph.GetPictureUrl(page, ref result);
+                PageLinkFinder.GetPictureUrl(page, ref result);
                 // Srcset images are read only when picture collection is on and GlobalState.A19 is also
                 // set.
-                if (GlobalState.A19) Fph.GetPictureUrlSrcset(page, ref result);
+                if (GlobalState.A19) PageLinkFinder.GetPictureUrlSrcset(page, ref result);
             }
 
             //验证
@@ -99,18 +99,18 @@ namespace Tool.Parse
             if (settings.Flash)
             {
                 // 处理embed节点的src属性
-                Fph.GetFlashUrl(page, ref result);
+                PageLinkFinder.GetFlashUrl(page, ref result);
             }
             if (settings.Files)
             {
                 // 处理下载链接
-                Fph.GetFileUrl(page, ref result);
+                PageLinkFinder.GetFileUrl(page, ref result);
             }
             // 处理css内容中的url
-            Fph.GetCssDocUrl(page, ref result, ParseOptions.Styles);
+            PageLinkFinder.GetCssDocUrl(page, ref result, ParseOptions.Styles);
             {
                 //尝试处理查询资源
-                Fph.GetFileQueryLink(page, ref result);
+                PageLinkFinder.GetFileQueryLink(page, ref result);
             }
             return result;
         }

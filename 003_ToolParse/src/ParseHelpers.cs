@@ -8,16 +8,16 @@ using Tool.Models;
 namespace Tool.Parse
 {
     /// <summary>Selectors, attribute names and patterns of the page parser.</summary>
-    internal class Cx
+    internal class PageSelectors
     {
-        internal const string Mv = "link";
-        internal const string Md = "embed";
-        internal const string Ey = "style";
+        internal const string LinkTag = "link";
+        internal const string EmbedTag = "embed";
+        internal const string Style = "style";
         // Class of the rule that wraps a page's inline style attributes.
-        internal const string Sb = "inline-style";
+        internal const string InlineStyleClass = "inline-style";
         // Script and link tags written inside comments.
-        internal const string Ip = @"<script\b[^>]*>";
-        internal const string Bm = @"<link\b[^>]*>";
+        internal const string ScriptTagPattern = @"<script\b[^>]*>";
+        internal const string LinkTagPattern = @"<link\b[^>]*>";
     }
 
     /// <summary>The device and stored time a licence token is compared with.</summary>
@@ -27,10 +27,10 @@ namespace Tool.Parse
         public long Ticks { get; set; }
     }
 
-    internal class Oms
+    internal class CssUrlText
     {
         /// <summary>The address in a matched url()/import text without quotes; false when blank.</summary>
-        internal static bool Crq(string s, ref string p)
+        internal static bool TryUnquote(string s, ref string p)
         {
             var v = s.Rq();
             if (v.IsWhiteSpace()) return false;
@@ -39,23 +39,23 @@ namespace Tool.Parse
         }
     }
 
-    internal class Aog
+    internal class RequestUrl
     {
         /// <summary>The address to request for u; real gets the original when they differ. No rewriting is defined, so u is kept.</summary>
-        internal static string B(string u, ref string real) => u;
+        internal static string Map(string u, ref string real) => u;
     }
 
-    internal static class Dcd
+    internal static class SheetCharset
     {
         /// <summary>Style sheets are kept as UTF-8 text.</summary>
-        internal static bool D() => true;
+        internal static bool ConvertToUtf8() => true;
 
         /// <summary>Removes the @charset rule, which no longer holds once the text is UTF-8.</summary>
-        internal static string Rcc(this string s) => s == null ? null : Regex.Replace(s, @"@charset\s+[^;]*;", "", RegexOptions.IgnoreCase);
+        internal static string RemoveCharsetRule(this string s) => s == null ? null : Regex.Replace(s, @"@charset\s+[^;]*;", "", RegexOptions.IgnoreCase);
     }
 
     /// <summary>Mapping set-up the store needs besides the ignores in ParseSetup.ConfigureMappings; none is known, so nothing is added.</summary>
-    internal class Cks
+    internal class StoreMappings
     {
         internal static void All() { }
     }
@@ -69,21 +69,21 @@ namespace Tool.Parse
     }
 
     /// <summary>Kind of link looked for as a JSON value: A pages, C scripts.</summary>
-    internal enum Lte { A, B, C }
+    internal enum JsonLinkKind { A, B, C }
 
     /// <summary>Links written as JSON values ("key":"link"): Name is the whole pair, Value the link.</summary>
-    internal class Hlrh
+    internal class JsonLinkFinder
     {
         private static readonly Regex Pair = new Regex(@"""[\w\-]+""\s*:\s*""(?<v>[^""\s]+)""");
 
-        internal static List<NameValue> A(string s, Lte t)
+        internal static List<NameValue> Find(string s, JsonLinkKind t)
         {
-            var exts = t == Lte.C ? new List<string> { ".js" } : GlobalState.PageExtensions;
+            var exts = t == JsonLinkKind.C ? new List<string> { ".js" } : GlobalState.PageExtensions;
             return Pair.Matches(s ?? "").Cast<Match>()
                 .Where(m => exts.Contains(m.Groups["v"].Value.GetUrlExtension()))
                 .Select(m => new NameValue { Name = m.Value, Value = m.Groups["v"].Value }).ToList();
         }
     }
 
-    internal class Jlrh : Hlrh { }
+    internal class JsonScriptLinkFinder : JsonLinkFinder { }
 }

@@ -9,13 +9,13 @@ using Tool.Models;
 
 namespace Tool.Parse
 {
-    class Pms
+    class ParseSetup
     {
         /// <summary>
         /// Returns the sheet text in every case. data is null when the sheet is blank or cannot be
         /// parsed, so callers must check it before use.
         /// </summary>
-        internal static string Inc(LinkResource obj, out AssetCatalog data)
+        internal static string ReadStyleSheet(LinkResource obj, out AssetCatalog data)
         {
             data = null;
             string sheet = obj.ReadSheet();
@@ -24,7 +24,7 @@ namespace Tool.Parse
                 return sheet;
             }
 
-            if (!Pen.AsSheet(sheet, out StyleSheet doc))
+            if (!StyleSheetParser.AsSheet(sheet, out StyleSheet doc))
             {
                 return sheet;
             }
@@ -38,7 +38,7 @@ namespace Tool.Parse
                 Css = sheet,
             };
             // Ndf.C decides which kinds of links CollectLinks collects for this single sheet.
-            Chd.Gu(doc, param, ref data, ParseOptions.Sheet);
+            Chd.CollectLinks(doc, param, ref data, ParseOptions.Sheet);
             return sheet;
         }
 
@@ -46,31 +46,31 @@ namespace Tool.Parse
         /// Guards against running ConfigureMappings twice. IsConfigured is set before the work, so a failure inside still
         /// counts as done.
         /// </summary>
-        static bool F { get; set; } = false;
-        internal static void A()
+        static bool IsConfigured { get; set; } = false;
+        internal static void ConfigureMappings()
         {
-            if (F)
+            if (IsConfigured)
             {
                 return;
             }
 
-            F = true;
+            IsConfigured = true;
             try
             {
                 // Exceptions are swallowed here and in each Ignore method, so a failed mapping
                 // step does not stop the ones after it.
-                Cks.All();
-                IgnoreD7();
-                IgnoreD8();
-                IgnoreD10();
-                IgnoreD14();
-                IgnoreD16();
+                StoreMappings.All();
+                IgnorePageItem();
+                IgnoreLinkItem();
+                IgnoreScriptReference();
+                IgnoreFlashReference();
+                IgnorePictureReference();
             }
             catch (Exception ex)
             {
             }
         }
-        static void IgnoreD7()
+        static void IgnorePageItem()
         {
             try
             {
@@ -85,7 +85,7 @@ namespace Tool.Parse
             {
             }
         }
-        static void IgnoreD8()
+        static void IgnoreLinkItem()
         {
             try
             {
@@ -97,7 +97,7 @@ namespace Tool.Parse
             {
             }
         }
-        static void IgnoreD10()
+        static void IgnoreScriptReference()
         {
             try
             {
@@ -109,7 +109,7 @@ namespace Tool.Parse
             {
             }
         }
-        static void IgnoreD14()
+        static void IgnoreFlashReference()
         {
             try
             {
@@ -120,7 +120,7 @@ namespace Tool.Parse
             {
             }
         }
-        static void IgnoreD16()
+        static void IgnorePictureReference()
         {
             try
             {

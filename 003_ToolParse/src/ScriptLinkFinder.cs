@@ -13,13 +13,13 @@ using Tool.Models;
 
 namespace Tool.Parse
 {
-    class Fjs
+    class ScriptLinkFinder
     {
         /// <summary>
         /// Returns an empty JsBundle when the GlobalState.A19 switch is off or the content is blank. Each link
         /// kind is searched only if its RuleCache pattern is set.
         /// </summary>
-        internal static JsBundle Gu(string content)
+        internal static JsBundle GetLinks(string content)
         {
             JsBundle links = new JsBundle();
             //1.5 链接分析 js
@@ -58,7 +58,7 @@ namespace Tool.Parse
                 // hits whose Value is not already among the plain matches.
                 if (RuleCache.Secondary.Mode > 0)
                 {
-                    var htmlLinkJsonObjs = Jlrh.A(content, Lte.C);
+                    var htmlLinkJsonObjs = JsonScriptLinkFinder.Find(content, JsonLinkKind.C);
                     if (htmlLinkJsonObjs.HasRow())
                     {
                         var htmlLinks1 = htmlLinkJsonObjs.Except(htmlLinks, p => p.Value, p => p).ToList();
@@ -87,7 +87,7 @@ namespace Tool.Parse
                 }
                 if (RuleCache.Primary.Mode > 0)
                 {
-                    var aLinkJsonObjs = Hlrh.A(content, Lte.A);
+                    var aLinkJsonObjs = JsonLinkFinder.Find(content, JsonLinkKind.A);
                     if (aLinkJsonObjs.HasRow())
                     {
                         var aLinks1 = aLinkJsonObjs.Except(aLinks, p => p.Value, p => p).ToList();
@@ -101,39 +101,39 @@ namespace Tool.Parse
         /// AddScriptLinks, AddPictureLinks, AddCssLinks and AddPageLinks each append to a different JsBundleByKind list. Null or empty links leave data
         /// unchanged.
         /// </summary>
-        internal static void A(ScriptResource param, List<string> links, ref JsBundleByKind data)
+        internal static void AddScriptLinks(ScriptResource param, List<string> links, ref JsBundleByKind data)
         {
             if (links == null || links.Count == 0)
             {
                 return;
             }
-            GetValue(param, data.Js, links);
+            AddLinks(param, data.Js, links);
         }
-        internal static void B(ScriptResource param, List<string> links, ref JsBundleByKind data)
+        internal static void AddPictureLinks(ScriptResource param, List<string> links, ref JsBundleByKind data)
         {
             if (links == null || links.Count == 0)
             {
                 return;
             }
-            GetValue(param, data.Picture, links);
+            AddLinks(param, data.Picture, links);
         }
-        internal static void C(ScriptResource param, List<string> links, ref JsBundleByKind data)
+        internal static void AddCssLinks(ScriptResource param, List<string> links, ref JsBundleByKind data)
         {
             if (links == null || links.Count == 0)
             {
                 return;
             }
-            GetValue(param, data.Css, links);
+            AddLinks(param, data.Css, links);
         }
-        internal static void D(ScriptResource param, List<string> links, ref JsBundleByKind data)
+        internal static void AddPageLinks(ScriptResource param, List<string> links, ref JsBundleByKind data)
         {
             if (links == null || links.Count == 0)
             {
                 return;
             }
-            GetValue(param, data.Page, links);
+            AddLinks(param, data.Page, links);
         }
-        private static void GetValue(ScriptResource param, List<LinkReference> data, List<string> links)
+        private static void AddLinks(ScriptResource param, List<LinkReference> data, List<string> links)
         {
             // Links are resolved against the page URL, not the script URL. An unparsable page URL
             // adds nothing.

@@ -5,7 +5,7 @@ using Tool.Common;
 
 namespace Tool.Parse
 {
-    internal static class Pen
+    internal static class StyleSheetParser
     {
         private static readonly Regex RegCss = new Regex(Zz.Uj, CommonOptions.Sic);
 
@@ -14,7 +14,7 @@ namespace Tool.Parse
         /// </summary>
         /// <param name="s"></param>
         /// <returns></returns>
-        internal static string Csc(string s)
+        internal static string StripWhitespace(string s)
         {
             // The regex removes every match inside the string, and Trim then strips spaces, tabs
             // and line breaks from both ends.
@@ -39,7 +39,7 @@ namespace Tool.Parse
             var parser = new Parser();
             try
             {
-                sheet = parser.Parse(Csc(css));
+                sheet = parser.Parse(StripWhitespace(css));
                 return true;
             }
             catch (Exception)

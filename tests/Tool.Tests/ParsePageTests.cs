@@ -48,12 +48,12 @@ namespace Tool.Tests
         private static AssetCatalog ParsePage()
         {
             var data = new AssetCatalog();
-            Fph.GetLinkUrl(NewPage(), ref data);
-            Fph.GetScriptUrl(NewPage(), ref data);
-            Fph.GetPictureUrl(NewPage(), ref data);
-            if (GlobalState.A19) Fph.GetPictureUrlSrcset(NewPage(), ref data);
-            Fph.GetFlashUrl(NewPage(), ref data);
-            Fph.GetCssDocUrl(NewPage(), ref data, ParseOptions.Styles);
+            PageLinkFinder.GetLinkUrl(NewPage(), ref data);
+            PageLinkFinder.GetScriptUrl(NewPage(), ref data);
+            PageLinkFinder.GetPictureUrl(NewPage(), ref data);
+            if (GlobalState.A19) PageLinkFinder.GetPictureUrlSrcset(NewPage(), ref data);
+            PageLinkFinder.GetFlashUrl(NewPage(), ref data);
+            PageLinkFinder.GetCssDocUrl(NewPage(), ref data, ParseOptions.Styles);
             return data;
         }
 
@@ -85,7 +85,7 @@ namespace Tool.Tests
         {
             AppConfig.Hosts = new List<string> { "a.com" };
             LinkRules.Exclude = new List<string> { "/skip/" };
-            var links = Fph.GetHyperLinkUrl(false, NewPage(), true, true, false);
+            var links = PageLinkFinder.GetHyperLinkUrl(false, NewPage(), true, true, false);
             Assert.Equal(new[] { "http://a.com/site/next.html", "http://other.com/frame.html" }, links.Select(p => p.PageHyperLinkToUrl));
             Assert.True(links[1].IsIframe);
         }
@@ -94,10 +94,10 @@ namespace Tool.Tests
         public void ScriptLinksResolveAgainstThePage()
         {
             var data = new JsBundleByKind();
-            Fjs.D(new ScriptResource { PageUrl = "http://a.com/dir/page.html", ObjectUrl = "http://cdn.com/app.js" }, new List<string> { "/p.html", "q.html" }, ref data);
+            ScriptLinkFinder.AddPageLinks(new ScriptResource { PageUrl = "http://a.com/dir/page.html", ObjectUrl = "http://cdn.com/app.js" }, new List<string> { "/p.html", "q.html" }, ref data);
             Assert.Equal(new[] { "http://a.com/p.html", "http://a.com/dir/q.html" }, data.Page.Select(p => p.ToUrl));
             // Unregistered, scripts are not searched for links.
-            Assert.Empty(Fjs.Gu("var u = \"/x.html\";").Page);
+            Assert.Empty(ScriptLinkFinder.GetLinks("var u = \"/x.html\";").Page);
         }
     }
 }

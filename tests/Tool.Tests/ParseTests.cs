@@ -44,7 +44,7 @@ namespace Tool.Tests
         private AssetCatalog ParseSheet(string css)
         {
             File.WriteAllText(_dir + "site.css", css);
-            Pms.Inc(new LinkResource { ObjectUrl = "http://a.com/css/site.css", TempFilePath = "", TempFileName = "site.css" }, out var data);
+            ParseSetup.ReadStyleSheet(new LinkResource { ObjectUrl = "http://a.com/css/site.css", TempFilePath = "", TempFileName = "site.css" }, out var data);
             return data;
         }
 
@@ -83,7 +83,7 @@ namespace Tool.Tests
             var fetched = new List<string>();
             var model = new AssetCatalog();
             model.LinkItems.Add(new LinkItem { LinkUrl = "http://a.com/css/site.css", PageUrl = "http://a.com/", LinkType = 1 });
-            Chd.Gcl(ref model, (item, rp) =>
+            Chd.DownloadStyleSheets(ref model, (item, rp) =>
             {
                 lock (fetched) fetched.Add(item.ObjectUrl);
                 if (item.ObjectUrl.EndsWith(".png"))

@@ -30,7 +30,7 @@ namespace Tool.Handler
 
             List<BackgroundImageResource> databaseList = DaUrl.GetList<BackgroundImageResource>();
             //排除掉内存和数据库有的数据
-            if (Scof.ScBgImg == CommonOptions.Sc)
+            if (Scof.ScBgImg == CommonOptions.IgnoreCaseComparer)
             {
                 var list = lists.Except(databaseList, p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList();
 

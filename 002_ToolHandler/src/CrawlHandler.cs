@@ -234,7 +234,7 @@ namespace Tool.Handler
             //已下载
             var total = downed;
             var filePath = CommonExtensions.ToTempPath(TempFileType.Page);
-            var spiderlists = CommonExtensions.ExpList(single, dym, report, out var spiders);
+            var spiderlists = CommonExtensions.ExcludeCached(single, dym, report, out var spiders);
             //表格总行数作为进度分母
             var renderTotal = downed + spiders.Count;
             // Ten parallel tasks run for link parsing, or twenty when GlobalState.G is set.
@@ -250,7 +250,7 @@ namespace Tool.Handler
             {
                 Start = () => { CommonExtensions.Msg(report, Format(FormatStrings2.Ql, total, renderTotal)); },
                 Processed = (id, item, s, t) => { CommonExtensions.Msg(report, $"{StatusMessages.Os}{total + s}~{total + t}/{renderTotal}：{item.ObjectUrl}"); }
-            }, Cte.Gts(dym));
+            }, Cte.GetTokenSource(dym));
             // Cancellation is checked between phases, so a cancelled run neither downloads files
             // nor saves a half-filled batch.
             if (Cte.IsCancel(dym))
@@ -272,7 +272,7 @@ namespace Tool.Handler
                     var u = ContentFilter.ChooseReplacement(item.ObjectUrl, item.ObjectUrlReal);
                     CommonExtensions.Msg(report, $"{StatusMessages.Tm}{renderTotal + s}~{renderTotal + t}/{dym.CrawlItems.Count}：{u}");
                 }
-            }, Cte.Gts(dym));
+            }, Cte.GetTokenSource(dym));
             if (Cte.IsCancel(dym))
                 return false;
 
@@ -387,7 +387,7 @@ namespace Tool.Handler
                         {
                             item.ContentType = StatusMessages.Li;
                             item.FileCustomType = 1;
-                            item.FileExtensionName = Ku.Uk;
+                            item.FileExtensionName = PageExtensions.Default;
                         }
                         else if (GlobalState.PictureExtensions.Contains(ext))
                         {
@@ -558,7 +558,7 @@ namespace Tool.Handler
         {
             // Parsing is skipped when the item's URL cannot be turned into a URI or the content is
             // not an HTML document. PageHyperLinks then stays unchanged.
-            if (CommonExtensions.ToUr(item.ObjectUrl) == null)
+            if (CommonExtensions.ToRepairedUri(item.ObjectUrl) == null)
                 return;
             var html = CommonExtensions.AsHtmlDocument(content);
             if (html == null)
@@ -706,7 +706,7 @@ namespace Tool.Handler
                     Depth = depth,
                     //默认是Html页，一定是个页面。注意：在下载时会计算网页类型并更新为下载的真实类型
                     FileCustomType = 1,
-                    FileExtensionName = Ku.Uk
+                    FileExtensionName = PageExtensions.Default
                 };
                 //插入本地库
                 Da.Insert(mod);

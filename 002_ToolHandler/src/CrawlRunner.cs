@@ -77,7 +77,7 @@ namespace Tool.Handler
             hosts.AddRange(GlobalState.CrawlHosts);
             if (GlobalState.CrawlHosts.Count == 0)
             {
-                string host = s.A13 ? CmsService.Ghs(url, true) : url.ToUri().Host;
+                string host = s.A13 ? CmsService.GetHost(url, true) : url.ToUri().Host;
                 hosts.Add(host);
             }
             AppConfig.Hosts = hosts.OrderBy(p => p).ToList();
@@ -104,7 +104,7 @@ namespace Tool.Handler
             TokenReplacer.Configure(s);
             TaaRewriter.A(s);
             HtmlAttributeInjector.Configure(s);
-            Tool.Common.FileListReport.Prepare(s, url);
+            Tool.Common.SitemapWriter.Prepare(s, url);
             HtmlMetaOverride.Configure(s);
             HtmlMetaOverrides.LoadOverrides(s, url);
             RandomTextInjector.Load(s);
@@ -124,8 +124,8 @@ namespace Tool.Handler
             CftRewriter.A(s);
             RpyRewriter.A(s);
             CpyRewriter.A(s);
-            ConfigLoader.Load(s);
-            MappingLoader.Load(s);
+            GoogleTranslatorLoader.Load(s);
+            BaiduTranslatorLoader.Load(s);
             ContentRetryPolicy.Configure(s);
             Bar.A(s);
             Bacf.A(s);
@@ -143,7 +143,7 @@ namespace Tool.Handler
                 bool succ = Cus.Gn(url, out string redUrl);
                 if (succ)
                 {
-                    var host = CommonExtensions.ToUr(redUrl).Host;
+                    var host = CommonExtensions.ToRepairedUri(redUrl).Host;
                     AppConfig.TempSaveDir = Dms.Gtd(host);
                     AppConfig.SaveDir = Dms.Gsd(host);
                     return 1;
@@ -163,7 +163,7 @@ namespace Tool.Handler
             string res = null;
             if (GlobalState.G9 == CrawlMode.Group)
             {
-                res = CmpHelper.Sd(url, false);
+                res = CmpHelper.GetUrlDirectory(url, false);
                 if (ObjectExt.HasValue(res))
                 {
                     res = res.Replace("/", "_").Trim('_', ' ');
@@ -205,7 +205,7 @@ namespace Tool.Handler
                 Task<IRestResponse> t = Task.Run(() =>
                 {
                     return ResourceFetcher.FetchPage(url, GlobalState.UserAgent, GlobalState.Cookies, report, 0, -1);
-                }, Cte.Gt(cts));
+                }, Cte.GetCancellationToken(cts));
                 t.TaskStatus(1000, () => Sp(report, i++, FileMessages.Cr));
 
                 var response = t.Result;

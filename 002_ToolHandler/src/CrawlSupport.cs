@@ -62,7 +62,7 @@ namespace Tool.Handler
         internal static void A(bool j2) => J2 = j2;
 
         /// <summary>With the setting on, later items whose address repeats (ignoring case) are dropped.</summary>
-        internal static List<CrawlItem> B(List<CrawlItem> list) => J2 ? list.GroupBy(p => p.ObjectUrl, CommonOptions.Sc).Select(g => g.First()).ToList() : list;
+        internal static List<CrawlItem> B(List<CrawlItem> list) => J2 ? list.GroupBy(p => p.ObjectUrl, CommonOptions.IgnoreCaseComparer).Select(g => g.First()).ToList() : list;
     }
 
     /// <summary>

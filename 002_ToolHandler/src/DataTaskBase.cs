@@ -60,7 +60,7 @@ namespace Tool.Handler
 
         private static void DownLoad<T>(List<T> lists, TempFileType typeEnum, int total, Action<ProgressReport> report, DownloadSession dym) where T : class, IDownloadable
         {
-            List<T> rs = lists.ExpList(dym, report, out List<T> errLists);
+            List<T> rs = lists.ExcludeCached(dym, report, out List<T> errLists);
 
             if (rs.Count == 0) { return; }
 

@@ -62,12 +62,12 @@ namespace Tool.Handler
             // Providers run in a fixed order, each over the whole list, so a file the first
             // provider rewrote is read again and passed to the second.
             var translators = new List<ITranslator>();
-            var baiDuM = MappingLoader.Get();
+            var baiDuM = BaiduTranslatorLoader.Get();
             if (baiDuM != null)
             {
                 translators.Add(baiDuM);
             }
-            var tenCentM = ConfigLoader.Get();
+            var tenCentM = GoogleTranslatorLoader.Get();
             if (tenCentM != null)
             {
                 translators.Add(tenCentM);

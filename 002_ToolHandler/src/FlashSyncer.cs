@@ -27,7 +27,7 @@ namespace Tool.Handler
 
             List<FlashResource> databaseList = DaUrl.GetList<FlashResource>();
 
-            if (Scof.ScFlash == CommonOptions.Sc)
+            if (Scof.ScFlash == CommonOptions.IgnoreCaseComparer)
             {
                 var list = lists.Except(databaseList, p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList();
 

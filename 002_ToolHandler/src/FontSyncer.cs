@@ -25,7 +25,7 @@ namespace Tool.Handler
 
             List<FontResource> databaseList = DaUrl.GetList<FontResource>();
 
-            if (Scof.ScFont == CommonOptions.Sc)
+            if (Scof.ScFont == CommonOptions.IgnoreCaseComparer)
             {
                 var list = lists.Except(databaseList, p => p.ObjectUrl?.ToLower(), p => p.ObjectUrl?.ToLower()).ToList();
 

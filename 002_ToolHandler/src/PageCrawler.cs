@@ -46,8 +46,8 @@ namespace Tool.Handler
                 AllowAutoRedirect = false,
                 DownloadTimeout = 10000
             };
-            Reg = new Regex(ConfigKeys.Ws, CommonOptions.Sic);
-            Reg2 = new Regex(ConfigKeys.Su, CommonOptions.Sic);
+            Reg = new Regex(ConfigKeys.Ws, CommonOptions.SingleLineIgnoreCase);
+            Reg2 = new Regex(ConfigKeys.Su, CommonOptions.SingleLineIgnoreCase);
             Rand = new Random();
         }
         /// <summary>
@@ -108,7 +108,7 @@ namespace Tool.Handler
                     break;
                 }
                 List<string> itemLinks = null;
-                List<KeyValue<int, string>> pageLinks = CmsService.Rpg(page, ref itemLinks, pn, Msg);
+                List<KeyValue<int, string>> pageLinks = CmsService.ParseSearchPage(page, ref itemLinks, pn, Msg);
                 Entries.Add(itemLinks.Select(p => new PageEntry()
                 {
                     C = pn,

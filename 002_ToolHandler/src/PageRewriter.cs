@@ -257,7 +257,7 @@ namespace Tool.Handler
                         item.HtmlAttribute.Value = ((obj.FilePath + obj.FileName).MakeRelativePath(value) + vw).AddMap(mum);
                         continue;
                     }
-                    if (AppConfig.IndexConfig.A9 == 4 && obj.ObjectUrl.ToUr().TryParseUri(item.PageHyperLink, out Uri res))
+                    if (AppConfig.IndexConfig.A9 == 4 && obj.ObjectUrl.ToRepairedUri().TryParseUri(item.PageHyperLink, out Uri res))
                     {
                         item.HtmlAttribute.Value = $"{FfHelper.A1()}('{System.Web.HttpUtility.JavaScriptStringEncode(res.ToString())}');".AddMap(mum);
                         if (A19) RwSelf(item.HtmlAttribute);

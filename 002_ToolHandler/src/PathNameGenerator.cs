@@ -482,10 +482,10 @@ namespace Tool.Handler
             }).ToList();
 
             if (Cte.IsCancel(rpt)) return;
-            var outs = CmsService.Gd(urls, out var outs2);
+            var outs = CmsService.FindNameClashes(urls, out var outs2);
             if (outs.Count > 0)
             {
-                CmsService.Rn(outs, outs2, rpt, typeEnumName);
+                CmsService.RenameClashes(outs, outs2, rpt, typeEnumName);
             }
 
             if (!CommonExtensions.IsEqual(RuntimeOptions.A1, CmsSettingKeys.Sk) && !CommonExtensions.IsEqual(RuntimeOptions.A1, CmsSettingKeys.Ka)) return;

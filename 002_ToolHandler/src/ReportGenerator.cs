@@ -211,7 +211,7 @@ namespace Tool.Handler
 
             if (rpt.IsCancel())
                 return;
-            Tool.Common.FileListReport.Export(list.ToList<IDownloadable>(), rpt);
+            Tool.Common.SitemapWriter.Export(list.ToList<IDownloadable>(), rpt);
 
             // A27 is set only when every stage finished. An early return on cancel leaves it
             // unchanged.

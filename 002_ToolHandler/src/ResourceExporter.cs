@@ -103,7 +103,7 @@ namespace Tool.Handler
                 {
                     CommonExtensions.Msg(rpt, string.Format(HtmlTemplates.Lo, name));
                 }
-            }, Cte.Gts(rpt.Cts));
+            }, Cte.GetTokenSource(rpt.Cts));
         }
 
         /// <summary>
@@ -381,7 +381,7 @@ namespace Tool.Handler
                 }
                 string directoryPath = SaveLocation.GetSaveDirPath() + obj.FilePath;
                 CommonExtensions.CreateDirectory(directoryPath);
-                string content = FileIo.Racs(sourcePath, Encoding.UTF8);
+                string content = FileIo.ReadSheetOrScript(sourcePath, Encoding.UTF8);
                 if (string.IsNullOrWhiteSpace(content))
                 {
                     content = "";

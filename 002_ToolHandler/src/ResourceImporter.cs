@@ -53,15 +53,15 @@ namespace Tool.Handler
             {
                 // Entries whose temp file fails the check are dropped before export. Nothing is
                 // deleted from disk here.
-                dataModel.PictureResources = dataModel.PictureResources.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                dataModel.PictureResources = dataModel.PictureResources.Where(item => CmsService.PassesSizeFilters(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
             }
             if (dataModel.BgImageResources.Count > 0)
             {
-                dataModel.BgImageResources = dataModel.BgImageResources.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                dataModel.BgImageResources = dataModel.BgImageResources.Where(item => CmsService.PassesSizeFilters(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
             }
             if (dataModel.FileResources.Count > 0)
             {
-                dataModel.FileResources = dataModel.FileResources.Where(item => CmsService.Img(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                dataModel.FileResources = dataModel.FileResources.Where(item => CmsService.PassesSizeFilters(GlobalState.D5 + item.TempFilePath + item.TempFileName)).ToList();
             }
             ResourceExporter.Picture(dataModel, rpt);
             ResourceExporter.BgImg(dataModel, rpt);

@@ -19,7 +19,7 @@ namespace Tool.Handler
             if (dym.CrawlItems == null) { return; }
             var seen = new HashSet<string>(DaUrl.GetList<PageResource>().Select(p => p.ObjectUrl)
                 .Concat(DaUrl.GetList<PictureResource>().Select(p => p.ObjectUrl))
-                .Concat(DaUrl.GetList<FileResource>().Select(p => p.ObjectUrl)), CommonOptions.Sc);
+                .Concat(DaUrl.GetList<FileResource>().Select(p => p.ObjectUrl)), CommonOptions.IgnoreCaseComparer);
             var items = dym.CrawlItems.Values.Where(p => p.IsDown && !StatusCodeChecker.A(p.HttpStatusCode) && !seen.Contains(p.ObjectUrl))
                 .OrderBy(p => p.Depth).ThenBy(p => p.CreateDate).ToList();
             var pages = items.Where(p => p.FileCustomType == 1).ToList();

@@ -130,7 +130,7 @@ namespace Tool.Parse
             TempFileType typeEnum = TempFileType.B;
             int taskCount = ThreadSettings.A();
             string filePath = typeEnum.ToTempPath();
-            var toFetch = linkUrls.ExpList(session, report, out var done);
+            var toFetch = linkUrls.ExcludeCached(session, report, out var done);
             // ExpList returns the items still to fetch. Counting the others as done lets the
             // progress text start past them; for example, 12 links with 5 left begins at 7/12.
             int downTotal = linkUrls.Count - toFetch.Count;
@@ -166,7 +166,7 @@ namespace Tool.Parse
                 string sheet = item.ReadSheet();
                 if (!string.IsNullOrWhiteSpace(sheet))
                 {
-                    var uri = item.ObjectUrl.ToUr();
+                    var uri = item.ObjectUrl.ToRepairedUri();
                     if (uri != null && StyleSheetParser.AsSheet(sheet, out StyleSheet doc))
                     {
                         var param = new CssSource()

@@ -8,8 +8,8 @@ namespace Tool.Parse
 {
     class CommentLinkFinder
     {
-        static readonly Regex RegexScript = new Regex(PageSelectors.ScriptTagPattern, CommonOptions.Sic);
-        static readonly Regex RegexLink = new Regex(PageSelectors.LinkTagPattern, CommonOptions.Sic);
+        static readonly Regex RegexScript = new Regex(PageSelectors.ScriptTagPattern, CommonOptions.SingleLineIgnoreCase);
+        static readonly Regex RegexLink = new Regex(PageSelectors.LinkTagPattern, CommonOptions.SingleLineIgnoreCase);
         internal static List<HtmlNode> GetComments(HtmlDocument doc)
         {
             List<HtmlNode> list = new List<HtmlNode>();

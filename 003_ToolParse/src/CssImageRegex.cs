@@ -25,7 +25,7 @@ namespace Tool.Parse
             // The six patterns are joined with "|", so a match from any one of them counts as a
             // url() fragment.
             List<string> regStr=new List<string>(){Ss.Tm,Ss.Ic,Ss.Pc,Ss.My,Ss.Gk,Ss.Wu};
-            UrlRegex = new Regex(regStr.ToStr("|"), CommonOptions.Sic);
+            UrlRegex = new Regex(regStr.ToStr("|"), CommonOptions.SingleLineIgnoreCase);
             return UrlRegex;
         }
 
@@ -38,7 +38,7 @@ namespace Tool.Parse
             if (UrlContentRegex != null) return UrlContentRegex;
             // The inner patterns pull one or more URL bodies out of each fragment found by GetUrlRegex.
             var regStr = new List<string>() { Ss.Rn, Ss.Cu, Ss.Ly };
-            UrlContentRegex = new Regex(regStr.ToStr("|"), CommonOptions.Sic);
+            UrlContentRegex = new Regex(regStr.ToStr("|"), CommonOptions.SingleLineIgnoreCase);
             return UrlContentRegex;
         }
         /// <summary>

@@ -20,7 +20,7 @@ namespace Tool.Parse
             if (ImportRegex != null) return ImportRegex;
             // GetImportRegex finds whole @import statements, and FindImportUrls then decides which inner pattern applies
             // to each one.
-            ImportRegex = new Regex(Ss.Xo, CommonOptions.Sic);
+            ImportRegex = new Regex(Ss.Xo, CommonOptions.SingleLineIgnoreCase);
             return ImportRegex;
         }
 
@@ -33,7 +33,7 @@ namespace Tool.Parse
         internal static Regex GetImportUrlRegex()
         {
             if (ImportUrlRegex != null) return ImportUrlRegex;
-            ImportUrlRegex = new Regex(Ss.Pz, CommonOptions.Sic);
+            ImportUrlRegex = new Regex(Ss.Pz, CommonOptions.SingleLineIgnoreCase);
             return ImportUrlRegex;
         }
         private static Regex ImportStringRegex { get; set; }
@@ -47,7 +47,7 @@ namespace Tool.Parse
             if (ImportStringRegex != null) return ImportStringRegex;
             var regStr = new List<string>() { Ss.Lx, Ss.To };
             // The two string-form patterns are joined, so either quoted form is matched.
-            ImportStringRegex = new Regex(string.Join("|", regStr), CommonOptions.Sic);
+            ImportStringRegex = new Regex(string.Join("|", regStr), CommonOptions.SingleLineIgnoreCase);
             return ImportStringRegex;
         }
 

@@ -880,7 +880,7 @@ namespace Tool.Parse
             if (cdStyleNodes.HasRow())
             {
                 //获取CSS文本块
-                var cssTextList = cdStyleNodes.Select(p => p.InnerText).Where(p => !p.IsWhiteSpace()).Distinct(CommonOptions.Sc)
+                var cssTextList = cdStyleNodes.Select(p => p.InnerText).Where(p => !p.IsWhiteSpace()).Distinct(CommonOptions.IgnoreCaseComparer)
                     .ToList();
                 outCssList.AddRange(cssTextList);
                 cssList.AddRange(cssTextList);
@@ -896,7 +896,7 @@ namespace Tool.Parse
                 //获取CSS文本块
                 var cssTextList = attrStyleNodes
                     .Select(p => p.Attributes.FirstOrDefault(g => g.Name == PageSelectors.Style)?.Value)
-                    .Where(p => !p.IsWhiteSpace()).Distinct(CommonOptions.Sc).ToList();
+                    .Where(p => !p.IsWhiteSpace()).Distinct(CommonOptions.IgnoreCaseComparer).ToList();
 
                 //保存到输出变量中，不会出现占位符情况
                 outCssList.AddRange(cssTextList);

@@ -34,7 +34,7 @@ namespace Tool.Parse
             {
                 Guid = obj.Guid,
                 Url = obj.ObjectUrl,
-                Uri = obj.ObjectUrl.ToUr(),
+                Uri = obj.ObjectUrl.ToRepairedUri(),
                 Css = sheet,
             };
             // Ndf.C decides which kinds of links CollectLinks collects for this single sheet.

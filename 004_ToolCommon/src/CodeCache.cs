@@ -6,8 +6,8 @@ namespace Tool.Common
 {
     internal abstract class CodeCache
     {
-        private static bool IrKv { get; set; }
-        private static List<CodeEntry> Kvs { get; } = new List<CodeEntry>();
+        private static bool IsCreated { get; set; }
+        private static List<CodeEntry> Codes { get; } = new List<CodeEntry>();
 
         /// <summary>
         /// A key starting with "(" matches by prefix and returns codes wrapped in parentheses.
@@ -18,37 +18,37 @@ namespace Tool.Common
             if (key.StartsWith("("))
             {
                 key = key.Substring(1, key.Length - 1);
-                lock (Kvs)
+                lock (Codes)
                 {
-                    return Kvs.Where(p => p.Code.StartsWith(key)).Take(20).Select(p => "(" + p.Code + ")").ToList();
+                    return Codes.Where(p => p.Code.StartsWith(key)).Take(20).Select(p => "(" + p.Code + ")").ToList();
                 }
             }
             else
             {
-                lock (Kvs)
+                lock (Codes)
                 {
-                    return Kvs.Where(p => p.Code.StartsWith(key)).Take(20).Select(p => p.Code).ToList();
+                    return Codes.Where(p => p.Code.StartsWith(key)).Take(20).Select(p => p.Code).ToList();
                 }
             }
         }
 
         internal static CodeEntry Get(string code)
         {
-            lock (Kvs)
+            lock (Codes)
             {
-                return Kvs.Find(p => p.Code == code || "(" + p.Code + ")" == code);
+                return Codes.Find(p => p.Code == code || "(" + p.Code + ")" == code);
             }
         }
 
         internal static void Add(CodeEntry m)
         {
-            lock (Kvs)
+            lock (Codes)
             {
                 // A code counts as present whether it is stored bare or in parentheses, so neither
                 // form is added twice.
-                if (!Kvs.Exists(p => p.Code == m.Code || "(" + p.Code + ")" == m.Code))
+                if (!Codes.Exists(p => p.Code == m.Code || "(" + p.Code + ")" == m.Code))
                 {
-                    Kvs.Add(m);
+                    Codes.Add(m);
                 }
             }
         }
@@ -59,16 +59,16 @@ namespace Tool.Common
         /// </summary>
         internal static void Create(System.Func<List<CodeEntry>> func)
         {
-            lock (Kvs)
+            lock (Codes)
             {
-                if (IrKv)
+                if (IsCreated)
                 {
                     return;
                 }
 
-                IrKv = true;
+                IsCreated = true;
 
-                Kvs.AddRange(func());
+                Codes.AddRange(func());
             }
         }
     }

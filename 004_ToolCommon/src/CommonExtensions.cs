@@ -507,7 +507,7 @@ namespace Tool.Common
 
             // The five texts are joined with '|' into one regex, so any regex syntax inside them
             // is active.
-            Regex reg = new Regex(string.Join("|", patterns), CommonOptions.Sic);
+            Regex reg = new Regex(string.Join("|", patterns), CommonOptions.SingleLineIgnoreCase);
             if (reg.IsMatch(u))
             {
                 return false;
@@ -722,7 +722,7 @@ namespace Tool.Common
             var key = $"{pageGuid}_{oldHref}";
             lock (LinkLock)
             {
-                if (AppConfig.ReplacedKeys.Contains(key, CommonOptions.Sc))
+                if (AppConfig.ReplacedKeys.Contains(key, CommonOptions.IgnoreCaseComparer))
                 {
                     return content;
                 }
@@ -872,7 +872,7 @@ namespace Tool.Common
 
             if (UnicodeRegex == null)
             {
-                UnicodeRegex = new Regex(CachedStrings.Ui, CommonOptions.Ic);
+                UnicodeRegex = new Regex(CachedStrings.Ui, CommonOptions.IgnoreCase);
             }
 
             var matches = UnicodeRegex.Matches(s);
@@ -999,7 +999,7 @@ namespace Tool.Common
             return newRelativePath + des;
         }
 
-        internal static Uri ToUr(this string url)
+        internal static Uri ToRepairedUri(this string url)
         {
             if (string.IsNullOrWhiteSpace(url))
             {
@@ -1042,7 +1042,7 @@ namespace Tool.Common
         internal static bool TryParseUri(this string url, out Uri uri)
         {
             uri = null;
-            var element = url.ToUr();
+            var element = url.ToRepairedUri();
             if (element == null)
             {
                 return false;
@@ -1365,7 +1365,7 @@ namespace Tool.Common
         /// <param name="report"></param>
         /// <param name="renders"></param>
         /// <returns></returns>
-        internal static List<T> ExpList<T>(this List<T> lists, DownloadSession dym,
+        internal static List<T> ExcludeCached<T>(this List<T> lists, DownloadSession dym,
             Action<ProgressReport> report, out List<T> renders) where T : class, IDownloadable
         {
             report.Msg(ResourceText.CachedText77);
@@ -1513,7 +1513,7 @@ namespace Tool.Common
                 .ToList();
         }
         
-        static readonly Regex SkipUrlRegex = new Regex(CatalogStrings.CatalogText43, CommonOptions.Sic);
+        static readonly Regex SkipUrlRegex = new Regex(CatalogStrings.CatalogText43, CommonOptions.SingleLineIgnoreCase);
         static readonly object LinkLock = new object();
 
         internal static void SetFilePathAndName<T>(this T item, string defaultName, TempFileType typeEnum, NameOptions fe)
@@ -1551,7 +1551,7 @@ namespace Tool.Common
                 return "";
             }
 
-            var uri = url.ToUr();
+            var uri = url.ToRepairedUri();
             if (uri == null)
             {
                 return "";
@@ -1608,7 +1608,7 @@ namespace Tool.Common
 
             try
             {
-                return FileIo.Rahs(file, Encoding.UTF8);
+                return FileIo.ReadPage(file, Encoding.UTF8);
             }
             catch (Exception)
             {
@@ -1628,7 +1628,7 @@ namespace Tool.Common
 
             try
             {
-                return FileIo.Racs(file, Encoding.UTF8);
+                return FileIo.ReadSheetOrScript(file, Encoding.UTF8);
             }
             catch (Exception)
             {

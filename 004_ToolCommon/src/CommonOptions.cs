@@ -5,9 +5,9 @@ namespace Tool.Common
 {
     internal class CommonOptions
     {
-        internal const RegexOptions Sic = RegexOptions.Singleline | RegexOptions.IgnoreCase;
-        internal const RegexOptions Ic = RegexOptions.IgnoreCase;
-        internal static readonly StringComparer Sc = StringComparer.OrdinalIgnoreCase;
+        internal const RegexOptions SingleLineIgnoreCase = RegexOptions.Singleline | RegexOptions.IgnoreCase;
+        internal const RegexOptions IgnoreCase = RegexOptions.IgnoreCase;
+        internal static readonly StringComparer IgnoreCaseComparer = StringComparer.OrdinalIgnoreCase;
     }
 
     internal class IntegerValues
@@ -27,10 +27,10 @@ namespace Tool.Common
     /// <summary>
     /// Page extensions.
     /// </summary>
-    internal class Ku
+    internal class PageExtensions
     {
-        internal const string Uk = ".html";
-        internal const string Uq = ".html|.htm|.shtml|.php|.asp|.aspx|.jsp";
+        internal const string Default = ".html";
+        internal const string All = ".html|.htm|.shtml|.php|.asp|.aspx|.jsp";
     }
 
     /// <summary>

@@ -47,22 +47,22 @@ namespace Tool.Common
             UseReplacement = md.K2 == 2;
             if (stripOnly || UseReplacement)
             {
-                FirstPattern = new Regex(CatalogStrings.CatalogText19, CommonOptions.Sic);
+                FirstPattern = new Regex(CatalogStrings.CatalogText19, CommonOptions.SingleLineIgnoreCase);
             }
             if (md.K3)
             {
-                SecondPattern = new Regex(CatalogStrings.CatalogText20, CommonOptions.Sic);
+                SecondPattern = new Regex(CatalogStrings.CatalogText20, CommonOptions.SingleLineIgnoreCase);
             }
             // K4 selects CatalogText23; without it, CatalogText24 is used only when K2 is 1 or 2.
             if (md.K4)
             {
-                ThirdPattern = new Regex(CatalogStrings.CatalogText23, CommonOptions.Sic);
+                ThirdPattern = new Regex(CatalogStrings.CatalogText23, CommonOptions.SingleLineIgnoreCase);
             }
             else
             {
                 if (stripOnly || UseReplacement)
                 {
-                    ThirdPattern = new Regex(CatalogStrings.CatalogText24, CommonOptions.Sic);
+                    ThirdPattern = new Regex(CatalogStrings.CatalogText24, CommonOptions.SingleLineIgnoreCase);
                 }
             }
             TrimmingEnabled = md.K5;

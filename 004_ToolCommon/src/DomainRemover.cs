@@ -9,7 +9,7 @@ namespace Tool.Common
 {
     internal class DomainRemover : RemovalBase
     {
-        private static List<string> Dm { get; set; }
+        private static List<string> Domains { get; set; }
 
         /// <summary>
         /// Domains is rebuilt from scratch. With A19 off, or when no domains are found, Domains stays null
@@ -17,7 +17,7 @@ namespace Tool.Common
         /// </summary>
         internal static void LoadDomains(SiteSettings md, List<string> urls)
         {
-            Dm = null;
+            Domains = null;
 
             if (!GlobalState.A19)
             {
@@ -45,7 +45,7 @@ namespace Tool.Common
                         return uri.Host;
                     }
                     return $@"{uri.Host}:{uri.Port}";
-                }).Where(p => !p.IsWhiteSpace()).Distinct(CommonOptions.Sc).ToList();
+                }).Where(p => !p.IsWhiteSpace()).Distinct(CommonOptions.IgnoreCaseComparer).ToList();
                 domains.AddRange(l1);
             }
 
@@ -62,7 +62,7 @@ namespace Tool.Common
                 return;
             }
 
-            Dm = Tl(domains);
+            Domains = DistinctLongestFirst(domains);
         }
 
         internal static void AddCachedDomains(SiteSettings md)
@@ -79,31 +79,31 @@ namespace Tool.Common
                 HashSet<string> cached = Bduz.Gh();
                 if (cached.Count > 0)
                 {
-                    if (Dm.HasRow())
+                    if (Domains.HasRow())
                     {
                         List<string> l = new List<string>();
-                        l.AddRange(Dm);
+                        l.AddRange(Domains);
                         l.AddRange(cached);
-                        Dm = Tl(l);
+                        Domains = DistinctLongestFirst(l);
                     }
                     else
                     {
-                        Dm = Tl(cached.ToList());
+                        Domains = DistinctLongestFirst(cached.ToList());
                     }
                 }
             }
         }
 
-        private static List<string> Tl(List<string> rs)
+        private static List<string> DistinctLongestFirst(List<string> rs)
         {
             return rs.ToHashSetNew().OrderByDescending(p => p.Length).ToList();
         }
 
         internal static string RemoveDomains(string s, ReportContext rpt)
         {
-            return RemoveAll(s, Dm, rpt);
+            return RemoveAll(s, Domains, rpt);
         }
 
-        internal static bool HasDomains => Dm != null && Dm.Count > 0;
+        internal static bool HasDomains => Domains != null && Domains.Count > 0;
     }
 }

@@ -10,7 +10,7 @@ namespace Tool.Common
         /// <summary>
         /// Reads a saved page.
         /// </summary>
-        internal static string Rahs(string file, Encoding enc)
+        internal static string ReadPage(string file, Encoding enc)
         {
             return File.ReadAllText(file, enc);
         }
@@ -18,7 +18,7 @@ namespace Tool.Common
         /// <summary>
         /// Reads a saved sheet or script.
         /// </summary>
-        internal static string Racs(string file, Encoding enc)
+        internal static string ReadSheetOrScript(string file, Encoding enc)
         {
             return File.ReadAllText(file, enc);
         }
@@ -26,7 +26,7 @@ namespace Tool.Common
         /// <summary>
         /// The file's non-blank lines, trimmed; none when the file is missing.
         /// </summary>
-        internal static List<string> Rtl(string file)
+        internal static List<string> ReadTrimmedLines(string file)
         {
             if (!File.Exists(file)) return new List<string>();
             return File.ReadAllLines(file, Encoding.UTF8).Select(p => p.Trim()).Where(p => p.Length > 0).ToList();

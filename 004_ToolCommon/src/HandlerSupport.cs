@@ -12,16 +12,16 @@ namespace Tool.Common
 {
     internal static partial class CmsService
     {
-        private static readonly HashSet<string> Sld = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "com", "net", "org", "gov", "edu", "co" };
+        private static readonly HashSet<string> SecondLevelDomains = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "com", "net", "org", "gov", "edu", "co" };
 
         /// <summary>The URL's host, or with root its registrable domain ("www.a.com" gives "a.com", "x.a.com.cn" gives "a.com.cn").</summary>
-        internal static string Ghs(string url, bool root)
+        internal static string GetHost(string url, bool root)
         {
             var u = url.ToUri();
             string host = u?.Host;
             if (!root || host == null || u.HostNameType != UriHostNameType.Dns) return host;
             var ps = host.Split('.');
-            int n = ps.Length >= 3 && ps[ps.Length - 1].Length == 2 && Sld.Contains(ps[ps.Length - 2]) ? 3 : 2;
+            int n = ps.Length >= 3 && ps[ps.Length - 1].Length == 2 && SecondLevelDomains.Contains(ps[ps.Length - 2]) ? 3 : 2;
             return ps.Length <= n ? host : string.Join(".", ps.Skip(ps.Length - n));
         }
 
@@ -32,7 +32,7 @@ namespace Tool.Common
         /// The temp file exists and passes the size filter G16 (KB); a picture also passes the width
         /// (G14) and height (G15) filters. An upper bound of 0 means none.
         /// </summary>
-        internal static bool Img(string path)
+        internal static bool PassesSizeFilters(string path)
         {
             if (!File.Exists(path) || !InRange(new FileInfo(path).Length / 1024, GlobalState.G16)) return false;
             try
@@ -56,7 +56,7 @@ namespace Tool.Common
         internal static string Gs() => "CmsService.Gs";
 
         /// <summary>Items whose path and name another item with a different hash also uses (the first of each name keeps it); all is the list.</summary>
-        internal static List<T> Gd<T>(List<T> list, out List<T> all) where T : IDownloadable
+        internal static List<T> FindNameClashes<T>(List<T> list, out List<T> all) where T : IDownloadable
         {
             all = list;
             return list.Where(p => !p.FileName.IsWhiteSpace())
@@ -67,7 +67,7 @@ namespace Tool.Common
         }
 
         /// <summary>Gives each item of outs a free name by appending _1, _2 ... to its base name; items with the same hash share it.</summary>
-        internal static void Rn<T>(List<T> outs, List<T> all, ReportContext rpt, string name) where T : IDownloadable
+        internal static void RenameClashes<T>(List<T> outs, List<T> all, ReportContext rpt, string name) where T : IDownloadable
         {
             var used = new HashSet<string>(all.Select(p => p.FilePath + p.FileName), StringComparer.OrdinalIgnoreCase);
             foreach (var g in outs.GroupBy(p => p.Md5Value))
@@ -89,18 +89,18 @@ namespace Tool.Common
         /// Result items and pager links of a search listing page. The markup rules of the listing are
         /// not present, so no items and no pager are found.
         /// </summary>
-        internal static List<KeyValue<int, string>> Rpg(string html, ref List<string> items, int pn, Action<string> msg)
+        internal static List<KeyValue<int, string>> ParseSearchPage(string html, ref List<string> items, int pn, Action<string> msg)
         {
             items = new List<string>();
             return new List<KeyValue<int, string>>();
         }
 
         /// <summary>The static property member of the type ns.type found among the loaded assemblies.</summary>
-        internal static object A(string ns, string type, string member) => Sp(ns, type, member)?.GetValue(null);
+        internal static object A(string ns, string type, string member) => FindStaticProperty(ns, type, member)?.GetValue(null);
 
-        internal static void B(string ns, string type, string member, object value) => Sp(ns, type, member)?.SetValue(null, value);
+        internal static void B(string ns, string type, string member, object value) => FindStaticProperty(ns, type, member)?.SetValue(null, value);
 
-        private static PropertyInfo Sp(string ns, string type, string member)
+        private static PropertyInfo FindStaticProperty(string ns, string type, string member)
         {
             var t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(ns + "." + type)).FirstOrDefault(p => p != null);
             return t?.GetProperty(member, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
@@ -145,7 +145,7 @@ namespace Tool.Common
         }
 
         /// <summary>The folder part of the URL's path, e.g. "/a/b/" for "http://h/a/b/c.html".</summary>
-        internal static string Sd(string url, bool file)
+        internal static string GetUrlDirectory(string url, bool file)
         {
             string p = url.ToUri()?.AbsolutePath;
             return p == null ? null : p.Substring(0, p.LastIndexOf('/') + 1);
@@ -193,11 +193,11 @@ namespace Tool.Common
 
         internal static bool IsCancel(this DownloadSession dym) => dym?.Cts.IsCancel() == true;
 
-        internal static CancellationTokenSource Gts(this CancellationTokenSource cts) => cts;
+        internal static CancellationTokenSource GetTokenSource(this CancellationTokenSource cts) => cts;
 
-        internal static CancellationTokenSource Gts(this DownloadSession dym) => dym?.Cts;
+        internal static CancellationTokenSource GetTokenSource(this DownloadSession dym) => dym?.Cts;
 
-        internal static CancellationToken Gt(this CancellationTokenSource cts) => cts?.Token ?? CancellationToken.None;
+        internal static CancellationToken GetCancellationToken(this CancellationTokenSource cts) => cts?.Token ?? CancellationToken.None;
     }
 
     internal partial class RuntimeOptions

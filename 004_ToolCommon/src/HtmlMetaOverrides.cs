@@ -10,10 +10,10 @@ namespace Tool.Common
 {
     internal class HtmlMetaOverrides
     {
-        private static bool O { get; set; }
-        private static string T { get; set; }
-        private static string K { get; set; }
-        private static string D { get; set; }
+        private static bool Enabled { get; set; }
+        private static string Title { get; set; }
+        private static string Keywords { get; set; }
+        private static string Description { get; set; }
 
         /// <summary>
         /// State is reset first, so a URL with no matching row leaves Enabled false and ApplyOverrides
@@ -21,10 +21,10 @@ namespace Tool.Common
         /// </summary>
         internal static void LoadOverrides(SiteSettings m, string url)
         {
-            O = false;
-            D = null;
-            K = null;
-            T = null;
+            Enabled = false;
+            Description = null;
+            Keywords = null;
+            Title = null;
 
             if (!GlobalState.A19)
             {
@@ -47,15 +47,15 @@ namespace Tool.Common
 
             // When E27 is set, the stored value is the ToUnicodeEscaped form, not the raw text.
             if (row.T.HasValue())
-                T = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.T) : row.T;
+                Title = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.T) : row.T;
 
             if (row.K.HasValue())
-                K = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.K) : row.K;
+                Keywords = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.K) : row.K;
 
             if (row.D.HasValue())
-                D = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.D) : row.D;
+                Description = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.D) : row.D;
 
-            O = true;
+            Enabled = true;
         }
 
         internal static string ApplyOverrides(string s)
@@ -63,24 +63,24 @@ namespace Tool.Common
             if (s.IsWhiteSpace())
                 return s;
 
-            if (!O)
+            if (!Enabled)
                 return s;
 
             // Only fields that were loaded are replaced, in the order title, keywords,
             // description. A null field leaves that part of the page as it was.
-            if (T != null)
-                s = s.SetHtmlTitle(T);
-            if (K != null)
-                s = s.SetHtmlKeywords(K);
-            if (D != null)
-                s = s.SetHtmlDescription(D);
+            if (Title != null)
+                s = s.SetHtmlTitle(Title);
+            if (Keywords != null)
+                s = s.SetHtmlKeywords(Keywords);
+            if (Description != null)
+                s = s.SetHtmlDescription(Description);
             return s;
         }
 
         //-----------------------------------------------------------
 
-        private static int G = 7;
-        private static int R = 1;
+        private static int BlockSize = 7;
+        private static int GapSize = 1;
 
         /// <summary>
         /// Each block needs exactly BlockSize (7) fields: Dm, T, K, D, U, Hd, Bd. A bad block adds a
@@ -89,7 +89,7 @@ namespace Tool.Common
         /// </summary>
         internal static List<MetaRow> ParseRows(string s, out List<string> msgs)
         {
-            LineBlockSplitter splitter = new LineBlockSplitter(G, R);
+            LineBlockSplitter splitter = new LineBlockSplitter(BlockSize, GapSize);
             List<string[]> blocks = splitter.SplitBlocks(s, out msgs);
             if (!blocks.HasRow())
             {
@@ -106,7 +106,7 @@ namespace Tool.Common
             {
                 n++;
 
-                if (fields.Length != G)
+                if (fields.Length != BlockSize)
                 {
                     string msg = string.Format(SettingsCache2.SettingText079, n);
                     msgs.Add(msg);
@@ -160,7 +160,7 @@ namespace Tool.Common
             if (rs == null)
                 return null;
 
-            LineBlockSplitter splitter = new LineBlockSplitter(G, R);
+            LineBlockSplitter splitter = new LineBlockSplitter(BlockSize, GapSize);
             // The field order must match the indexes read in ParseRows, so saved rows parse back
             // the same.
             return splitter.JoinBlocks(rs.Select(p => new[] { p.Dm, p.T, p.K, p.D, p.U, p.Hd, p.Bd }).ToList());

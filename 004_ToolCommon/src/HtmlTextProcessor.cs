@@ -11,9 +11,9 @@ namespace Tool.Common
 {
     internal class HtmlTextProcessor
     {
-        private static readonly Regex RegDsp = new Regex(ResourceText.CachedText11, CommonOptions.Sic);
-        private static readonly Regex RegDspt=new Regex(ResourceText.CachedText12,CommonOptions.Sic);
-        private static readonly Regex RegDspRn=new Regex(ResourceText.CachedText13,CommonOptions.Sic);
+        private static readonly Regex TextBlockRegex = new Regex(ResourceText.CachedText11, CommonOptions.SingleLineIgnoreCase);
+        private static readonly Regex InnerTextRegex=new Regex(ResourceText.CachedText12,CommonOptions.SingleLineIgnoreCase);
+        private static readonly Regex LineBreakRegex=new Regex(ResourceText.CachedText13,CommonOptions.SingleLineIgnoreCase);
 
         /// <summary>
         /// Marks items that need no request as translated, keeping their original text: blank,
@@ -101,8 +101,8 @@ namespace Tool.Common
         internal static List<TextItem> ExtractTexts(ref string html, out List<TagInfo> map)
         {
             //多次替换，这部分替换可以将一些SCRIPT，代码，TAG替换掉
-            map = Rt(ref html);
-            return Dsp(ref html);
+            map = ReplaceTags(ref html);
+            return FindTexts(ref html);
         }
 
         /// <summary>
@@ -110,15 +110,15 @@ namespace Tool.Common
         /// </summary>
         /// <param name="s"></param>
         /// <returns></returns>
-        private static List<TextItem> Dsp(ref string s)
+        private static List<TextItem> FindTexts(ref string s)
         {
             List<TextItem> texts = new List<TextItem>();
 
-            foreach (Match match in RegDsp.Matches(s))
+            foreach (Match match in TextBlockRegex.Matches(s))
             {
                 string value = match.Value;
 
-                Match textMatch = RegDspt.Match(value);
+                Match textMatch = InnerTextRegex.Match(value);
 
 
 
@@ -127,7 +127,7 @@ namespace Tool.Common
                     // RepText keeps the full match for verbatim replacement later. OriginalText
                     // has its line breaks removed and is trimmed of ASCII and full-width spaces.
                     // PreSpace and EndSpace record only ASCII spaces.
-                    string text = RegDspRn.Replace(textMatch.Value,"");//剔除换行符
+                    string text = LineBreakRegex.Replace(textMatch.Value,"");//剔除换行符
 
                     texts.Add(new TextItem()
                     {
@@ -147,15 +147,15 @@ namespace Tool.Common
         /// 替换掉含有Tag的文本，比如Script
         /// </summary>
         /// <returns></returns>
-        private static List<TagInfo> Rt(ref string s)
+        private static List<TagInfo> ReplaceTags(ref string s)
         {
             List<TagInfo> tags = new List<TagInfo>();
             // Each pattern runs on the output of the previous one, so later matches can contain
             // earlier placeholders.
-            tags.AddRange(Rtd(ref s, ResourceText.CachedText14));
-            tags.AddRange(Rtd(ref s, ResourceText.CachedText15));
-            tags.AddRange(Rtd(ref s, ResourceText.CachedText16));
-            tags.AddRange(Rtd(ref s, ResourceText.CachedText17));
+            tags.AddRange(ReplaceWithPlaceholders(ref s, ResourceText.CachedText14));
+            tags.AddRange(ReplaceWithPlaceholders(ref s, ResourceText.CachedText15));
+            tags.AddRange(ReplaceWithPlaceholders(ref s, ResourceText.CachedText16));
+            tags.AddRange(ReplaceWithPlaceholders(ref s, ResourceText.CachedText17));
 
 
             //用于记录显示TDK
@@ -173,9 +173,9 @@ namespace Tool.Common
             return tags;
         }
 
-        private static List<TagInfo> Rtd(ref string s, string t)
+        private static List<TagInfo> ReplaceWithPlaceholders(ref string s, string t)
         {
-            Regex reg = new Regex(t, CommonOptions.Sic);
+            Regex reg = new Regex(t, CommonOptions.SingleLineIgnoreCase);
 
             var matches = reg.Matches(s);
             List<string> values = new List<string>();
@@ -254,12 +254,12 @@ namespace Tool.Common
             }
 
 
-            rs.AddRange(Gtv(doc, SettingsCache2.SettingText109, SettingsCache2.SettingText110).Select(p => new AttributeText() { A = p }));
+            rs.AddRange(GetAttributeValues(doc, SettingsCache2.SettingText109, SettingsCache2.SettingText110).Select(p => new AttributeText() { A = p }));
 
 
-            rs.AddRange(Gtv(doc, SettingsCache2.SettingText111, SettingsCache2.SettingText112).Select(p => new AttributeText() { A = p }));
+            rs.AddRange(GetAttributeValues(doc, SettingsCache2.SettingText111, SettingsCache2.SettingText112).Select(p => new AttributeText() { A = p }));
 
-            rs.AddRange(Gtv(doc, SettingsCache2.SettingText113, SettingsCache2.SettingText114).Select(p => new AttributeText() { A = p }));
+            rs.AddRange(GetAttributeValues(doc, SettingsCache2.SettingText113, SettingsCache2.SettingText114).Select(p => new AttributeText() { A = p }));
 
             // Later Meta lookups depend on the html being in this serialised form.
             s = doc.DocumentNode.OuterHtml;
@@ -298,13 +298,13 @@ namespace Tool.Common
             }
 
             //此处是获取译文替换文本
-            return Tc(text, translations);
+            return TranslateAttributes(text, translations);
         }
 
         /// <summary>
         /// 获取翻译文本
         /// </summary>
-        private static HtmlDocument Tc(string text, Dictionary<string, string> dict)
+        private static HtmlDocument TranslateAttributes(string text, Dictionary<string, string> dict)
         {
             HtmlDocument doc = text.AsHtmlDocument();
 
@@ -322,9 +322,9 @@ namespace Tool.Common
 
             // Same three query and attribute pairs as in ExtractHtmlAttributes, so the values
             // collected there are the ones rewritten here.
-            Stv(ref doc, SettingsCache2.SettingText109, SettingsCache2.SettingText110, translate);
-            Stv(ref doc, SettingsCache2.SettingText111, SettingsCache2.SettingText112, translate);
-            Stv(ref doc, SettingsCache2.SettingText113, SettingsCache2.SettingText114, translate);
+            SetAttributeValues(ref doc, SettingsCache2.SettingText109, SettingsCache2.SettingText110, translate);
+            SetAttributeValues(ref doc, SettingsCache2.SettingText111, SettingsCache2.SettingText112, translate);
+            SetAttributeValues(ref doc, SettingsCache2.SettingText113, SettingsCache2.SettingText114, translate);
 
             return doc;
         }
@@ -332,7 +332,7 @@ namespace Tool.Common
         /// <summary>
         /// 获取指定节点的text，q,表示css查询；a,表示属性名
         /// </summary>
-        private static List<string> Gtv(HtmlDocument doc, string q, string a)
+        private static List<string> GetAttributeValues(HtmlDocument doc, string q, string a)
         {
             #region 获取页面的二个路径
             List<string> results = new List<string>();
@@ -361,7 +361,7 @@ namespace Tool.Common
         /// a，属性名；
         /// func,转换函数
         /// </summary>
-        private static void Stv(ref HtmlDocument doc, string q, string a, Func<string, string> func)
+        private static void SetAttributeValues(ref HtmlDocument doc, string q, string a, Func<string, string> func)
         {
             #region 修改二个路径
 

@@ -89,7 +89,7 @@ namespace Tool.Common
                 }
             }
             // Duplicates across lines and keys are removed with the CommonOptions.Sc comparer.
-            return ds.Distinct(CommonOptions.Sc).ToList();
+            return ds.Distinct(CommonOptions.IgnoreCaseComparer).ToList();
         }
         /// <summary>
         /// Collects the term around every case-insensitive occurrence of each key in line. Keys are

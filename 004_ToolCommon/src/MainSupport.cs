@@ -74,7 +74,7 @@ namespace Tool.Common
         /// <summary>Sets the static property member of the type ns.type back to its default (A reads it, B sets it).</summary>
         internal static void C(string ns, string type, string member)
         {
-            var p = Sp(ns, type, member);
+            var p = FindStaticProperty(ns, type, member);
             p?.SetValue(null, p.PropertyType.IsValueType ? Activator.CreateInstance(p.PropertyType) : null);
         }
     }

@@ -226,7 +226,7 @@ namespace Tool.Common
     /// </summary>
     internal class Bduz
     {
-        private static readonly HashSet<string> Hs = new HashSet<string>(CommonOptions.Sc);
+        private static readonly HashSet<string> Hs = new HashSet<string>(CommonOptions.IgnoreCaseComparer);
 
         internal static HashSet<string> Gh() => Hs;
     }

@@ -22,7 +22,7 @@ namespace Tool.Common
             {
                 return;
             }
-            Reg = new Regex(LazyTextCache.CachedTextC13, CommonOptions.Sic);
+            Reg = new Regex(LazyTextCache.CachedTextC13, CommonOptions.SingleLineIgnoreCase);
             Enabled = true;
         }
 

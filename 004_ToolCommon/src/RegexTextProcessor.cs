@@ -13,7 +13,7 @@ namespace Tool.Common
 {
     internal class RegexTextProcessor
     {
-        private static readonly Regex Reg = new Regex(LazyTextCache.CachedTextC03, CommonOptions.Sic);
+        private static readonly Regex Reg = new Regex(LazyTextCache.CachedTextC03, CommonOptions.SingleLineIgnoreCase);
         /// <summary>
         /// Applies func to each non-blank piece of s between Reg matches. Text matched by any of
         /// regs is swapped for placeholders first, so func never sees it. Blank s, no regs or null

@@ -58,7 +58,7 @@ namespace Tool.Common
                 return;
             }
 
-            _clt = Sk(m.C2, m.C3, Ku.Uq);
+            _clt = Sk(m.C2, m.C3, PageExtensions.All);
             _clt1 = Sk(m.C4, m.C5, ResourceCatalog.Resource025);
             _clt2 = Sk(m.C6, m.C7, ResourceCatalog.Resource026);
             _clt3 = Sk(m.C8, m.C9, ResourceCatalog.Resource027);

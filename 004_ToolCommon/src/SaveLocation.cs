@@ -42,7 +42,7 @@ namespace Tool.Common
         /// </summary>
         internal static void Gpnbu(string url, out string path, out string name, string defaultName, TempFileType type, string headerName, NameOptions fe)
         {
-            var u = url.ToUr();
+            var u = url.ToRepairedUri();
             var p = u == null ? "/" : u.AbsolutePath;
             var i = p.LastIndexOf('/');
             path = i < 0 ? "/" : p.Substring(0, i + 1);

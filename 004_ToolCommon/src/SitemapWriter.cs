@@ -12,11 +12,11 @@ namespace Tool.Common
     /// Builds the sitemap files and a text report for a mirrored site. Prepare stores static state
     /// that Export reads later, so Prepare must run before Export for each site.
     /// </summary>
-    internal class FileListReport
+    internal class SitemapWriter
     {
         private static BatchSettings Settings { get; set; }
 
-        public static string ReportText { get; set; }
+        public static string RobotsText { get; set; }
 
         internal static void Prepare(
             SiteSettings m,
@@ -26,7 +26,7 @@ namespace Tool.Common
             // previous site's values.
             Settings =
                 null;
-            ReportText =
+            RobotsText =
                 null;
             if (!GlobalState.A19)
             {
@@ -104,7 +104,7 @@ namespace Tool.Common
                         sitemapLine);
                 }
 
-                ReportText =
+                RobotsText =
                     string.Join("\r\n\r\n",
                         list);
             }
@@ -128,7 +128,7 @@ namespace Tool.Common
                         sitemapLine);
                 }
 
-                ReportText =
+                RobotsText =
                     string.Join("\r\n\r\n",
                         list);
             }
@@ -154,12 +154,12 @@ namespace Tool.Common
                     Settings.Domain);
             }
 
-            if (ReportText !=
+            if (RobotsText !=
                 null)
             {
                 CommonExtensions.Msg(rpt,
                     CatalogStrings.CatalogText02);
-                WriteText(ReportText,
+                WriteText(RobotsText,
                     dirPath);
             }
         }

@@ -40,7 +40,7 @@ namespace Tool.Common
                 var uri = url.ToUri();
                 lock (Obj)
                 {
-                    if (Dict == null) Dict = new Dictionary<string, HostRoute>(CommonOptions.Sc);
+                    if (Dict == null) Dict = new Dictionary<string, HostRoute>(CommonOptions.IgnoreCaseComparer);
                     Dict.TryAddDict(uri.Host, new HostRoute { Dir = dir, Ps = rules });
                 }
                 onStarted?.Invoke(new LaunchInfo { D = dir, U = url, Dm = mode });

@@ -53,10 +53,10 @@ namespace Tool.Common
 
             var tokens =
                 FileIo
-                .Rtl(md.D1);
+                .ReadTrimmedLines(md.D1);
             var words =
                 FileIo
-                .Rtl(md.D2);
+                .ReadTrimmedLines(md.D2);
             // If either file yields nothing, the feature is disabled.
             if (tokens.Count ==
                 0 ||

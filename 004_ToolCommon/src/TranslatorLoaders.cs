@@ -3,10 +3,10 @@ using Tool.Models;
 
 namespace Tool.Common
 {
-    internal class ConfigLoader
+    internal class GoogleTranslatorLoader
     {
-        private static bool M { get; set; }
-        private static GoogleTranslator G { get; set; }
+        private static bool IsLoaded { get; set; }
+        private static GoogleTranslator Translator { get; set; }
 
         /// <summary>
         /// Every early return leaves IsLoaded false and Translator null. Get therefore returns null unless A19,
@@ -14,8 +14,8 @@ namespace Tool.Common
         /// </summary>
         internal static void Load(SiteSettings md)
         {
-            M = false;
-            G = null;
+            IsLoaded = false;
+            Translator = null;
 
             if (!GlobalState.A19)
             {
@@ -36,25 +36,25 @@ namespace Tool.Common
                 return;
             }
 
-            G = new GoogleTranslator(md.H7, md.H8);
-            M = true;
+            Translator = new GoogleTranslator(md.H7, md.H8);
+            IsLoaded = true;
         }
 
         internal static GoogleTranslator Get()
         {
-            if (!M)
+            if (!IsLoaded)
             {
                 return null;
             }
 
-            return G;
+            return Translator;
         }
     }
 
-    internal class MappingLoader
+    internal class BaiduTranslatorLoader
     {
-        private static bool M { get; set; }
-        private static BaiduTranslator Bd { get; set; }
+        private static bool IsLoaded { get; set; }
+        private static BaiduTranslator Translator { get; set; }
 
         /// <summary>
         /// Translator is built only when H1 and H2 are set and both languages are found. In every other
@@ -62,8 +62,8 @@ namespace Tool.Common
         /// </summary>
         internal static void Load(SiteSettings md)
         {
-            M = false;
-            Bd = null;
+            IsLoaded = false;
+            Translator = null;
 
             if (!GlobalState.A19)
             {
@@ -94,18 +94,18 @@ namespace Tool.Common
             }
 
             LanguagePair languages = new LanguagePair { Fm = from, Tm = to };
-            Bd = new BaiduTranslator(md.H1, md.H2, languages, md.H3);
-            M = true;
+            Translator = new BaiduTranslator(md.H1, md.H2, languages, md.H3);
+            IsLoaded = true;
         }
 
         internal static BaiduTranslator Get()
         {
-            if (!M)
+            if (!IsLoaded)
             {
                 return null;
             }
 
-            return Bd;
+            return Translator;
         }
     }
 }

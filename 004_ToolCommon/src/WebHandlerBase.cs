@@ -142,7 +142,7 @@ namespace Tool.Common
 
         private static bool TryGetPagePath(string txt, out string path)
         {
-            var r = new Regex(TextHolder50.Text, CommonOptions.Sic);
+            var r = new Regex(TextHolder50.Text, CommonOptions.SingleLineIgnoreCase);
             var h = r.Match(txt);
             if (h.Success)
             {

@@ -154,7 +154,7 @@ namespace Main
                 return;
             }
 
-            var urls = FileIo.Rtl(path);
+            var urls = FileIo.ReadTrimmedLines(path);
             var errors = urls.Where(p => p.ToUri() == null).ToList();
             // If even one line fails to parse as a Uri, nothing is imported: the bad lines are
             // written to a file and opened, and the box keeps its old text.

@@ -68,7 +68,7 @@ namespace Main
 
                     // Only matches not already collected from earlier files are reported and
                     // added, compared using CommonOptions.Sc.
-                    var results = result.Except(list, CommonOptions.Sc).ToList();
+                    var results = result.Except(list, CommonOptions.IgnoreCaseComparer).ToList();
                     if (results.Count == 0)
                     {
                         continue;
@@ -157,7 +157,7 @@ namespace Main
                     bgw.ReportProgress(80, string.Format(Nz.Rt, i + 1, files.Count, f));
 
                     var result = CommonExtensions.QueryHtmlAttributes(FileHelper.ReadText(f), obj.Options);
-                    var results = result?.Select(p => obj.Pre + p + obj.End).Except(list, CommonOptions.Sc).ToList();
+                    var results = result?.Select(p => obj.Pre + p + obj.End).Except(list, CommonOptions.IgnoreCaseComparer).ToList();
                     if (results == null || results.Count == 0)
                     {
                         continue;
@@ -233,7 +233,7 @@ namespace Main
             }
 
             finalDir.CreateDir();
-            var list2 = list.Distinct(CommonOptions.Sc).ToList();
+            var list2 = list.Distinct(CommonOptions.IgnoreCaseComparer).ToList();
 
             var part = 0;
             // The output is split into files of 20000 lines each; for example, 45000 results
@@ -294,7 +294,7 @@ namespace Main
             exts = new List<string>();
             if (m.CbxHtml.Checked)
             {
-                exts.Add(Ku.Uk);
+                exts.Add(PageExtensions.Default);
             }
             if (m.CbxJs.Checked)
             {

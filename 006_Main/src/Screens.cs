@@ -23,7 +23,7 @@ namespace Main
         {
             m.TbxDir = new TextBox { Width = 300 };
             m.BtnFolder = new Button { Text = "选择文件夹", AutoSize = true };
-            m.CbxHtml = new CheckBox { Text = Ku.Uk, AutoSize = true, Checked = true };
+            m.CbxHtml = new CheckBox { Text = PageExtensions.Default, AutoSize = true, Checked = true };
             m.CbxCss = new CheckBox { Text = Ck.Uy, AutoSize = true };
             m.CbxJs = new CheckBox { Text = Ck.Nq, AutoSize = true };
             m.CbxNo = new CheckBox { Text = "无后缀", AutoSize = true };

@@ -161,7 +161,7 @@ internal class Stu
             if (p7 != null) m.Domain.Text = p7.Domain;
             // 未指定则自动填充
             if (m.Domain.Text.IsWhiteSpace() && host != null)
-                m.Domain.Text = AppConfig.C.A13 ? CmsService.Ghs(host, true) : dm;
+                m.Domain.Text = AppConfig.C.A13 ? CmsService.GetHost(host, true) : dm;
         }
 
         if (m.Include != null)
@@ -498,7 +498,7 @@ internal class Stu
                 {
                     // Cancels in three places: the job's token, CancellationRegistry.CancelAll and the worker itself. The
                     // buttons are reset at once rather than waiting for RunWorkerCompleted.
-                    Cte.Gts(cts)?.Cancel();
+                    Cte.GetTokenSource(cts)?.Cancel();
                     CancellationRegistry.CancelAll();
                     bgw.CancelAsync();
                     m.BtnCc.Enabled = false;
@@ -518,7 +518,7 @@ internal class Stu
             void Sf(string ph)
             {
                 if (!GlobalState.A19) return;
-                var list = FileIo.Rtl(ph);
+                var list = FileIo.ReadTrimmedLines(ph);
                 m.BtnAu.Text = string.Format(Tz.Sb, list.Count);
                 m.BtnAu.Tag = new KeyValue<string, List<string>>(ph, list);
             }
@@ -795,7 +795,7 @@ internal class Stu
 
         if (m.Domain != null)
             set.Domain = string.IsNullOrWhiteSpace(m.Domain.Text)
-                ? CmsService.Ghs(set.Url.First(), true)
+                ? CmsService.GetHost(set.Url.First(), true)
                 : m.Domain.Text.Trim();
 
         if (m.Include != null) set.IncludeUrl = m.Include.Text.Trim();

@@ -131,7 +131,7 @@ namespace Tool.Tests
                 new LinkResource { ObjectUrl = "http://a.com/got.css" },
                 new LinkResource { ObjectUrl = "http://a.com/new.css" }
             };
-            var todo = items.ExpList(s, null, out var done);
+            var todo = items.ExcludeCached(s, null, out var done);
             Assert.True(items[0].IsDown);
             Assert.Equal(new[] { "http://a.com/500", "http://a.com/new.css" }, todo.ConvertAll(p => p.ObjectUrl));
             Assert.Equal("1.css", Assert.Single(done).TempFileName);

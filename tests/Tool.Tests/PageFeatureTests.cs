@@ -79,10 +79,10 @@ namespace Tool.Tests
         [Fact]
         public void RobotsTextTakesTheSiteText()
         {
-            FileListReport.Prepare(new SiteSettings { S2 = true, S3 = " User-agent: *\nDisallow: /tmp/ " }, "http://a.com/");
-            Assert.Equal("User-agent: *\nDisallow: /tmp/", FileListReport.ReportText);
-            FileListReport.Prepare(new SiteSettings { S3 = "x" }, "http://a.com/");
-            Assert.Null(FileListReport.ReportText);
+            SitemapWriter.Prepare(new SiteSettings { S2 = true, S3 = " User-agent: *\nDisallow: /tmp/ " }, "http://a.com/");
+            Assert.Equal("User-agent: *\nDisallow: /tmp/", SitemapWriter.RobotsText);
+            SitemapWriter.Prepare(new SiteSettings { S3 = "x" }, "http://a.com/");
+            Assert.Null(SitemapWriter.RobotsText);
         }
 
         [Fact]

@@ -257,12 +257,12 @@ namespace Tool.Handler
                 return false;
 
             //下载文件
-            var taskCount = ThreadSettings.A();
+            var taskCount = ThreadSettings.DownloadThreads();
             Action<Guid, CrawlItem> download = (id, item) =>
             {
                 // FetchItem is handed in as the fetch step. It fills in the type, extension and
                 // redirect URL on each item.
-                CmsService.Dah(item, filePath, FetchItem, report, TempFileType.Page);
+                CmsService.DownloadAndSave(item, filePath, FetchItem, report, TempFileType.Page);
             };
             spiderlists.RunTaskLimited(taskCount, download, new TaskMessage<CrawlItem>
             {

@@ -52,7 +52,7 @@ namespace Tool.Handler
             Sp(report, i++);
 
             var enc = CommonExtensions.IsEqual(GlobalState.EncodingName, Eb.Si) ? charset : GlobalState.EncodingName;
-            var fileEncoding = CommonExtensions.IsEqual(enc, Go.Xy) ? new UTF8Encoding(false) : Encoding.GetEncoding(enc);
+            var fileEncoding = CommonExtensions.IsEqual(enc, MarkupNames.Utf8) ? new UTF8Encoding(false) : Encoding.GetEncoding(enc);
 
             Dictionary<string, KeyValue> cookies = new Dictionary<string, KeyValue>(StringComparer.OrdinalIgnoreCase);
             if (ObjectExt.HasValue(GlobalState.Cookies))
@@ -198,7 +198,7 @@ namespace Tool.Handler
 
             if (GlobalState.G9 == CrawlMode.Gmn)
             {
-                resCs = Go.Xy;
+                resCs = MarkupNames.Utf8;
             }
             else
             {

@@ -76,7 +76,7 @@ namespace Tool.Handler
 
             var ct = dym.GetTokenSource();
 
-            int maxThread = ThreadSettings.A();
+            int maxThread = ThreadSettings.DownloadThreads();
 
             Func<T, Action<ProgressReport>, IRestResponse> func = (item, rp) =>
             {
@@ -86,7 +86,7 @@ namespace Tool.Handler
 
             rs.RunTaskLimitedBatchProcessing(maxThread, 50, true, item =>
             {
-                CmsService.Dah(item, filePath, func, report, typeEnum);
+                CmsService.DownloadAndSave(item, filePath, func, report, typeEnum);
             }, items =>
             {
                 ResultCollector.Collect(items, dym, report, typeEnum);

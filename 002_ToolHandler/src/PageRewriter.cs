@@ -181,7 +181,7 @@ namespace Tool.Handler
             {
                 // Removal happens while looping over a list already built by the selector, so
                 // removing nodes does not disturb the loop.
-                if (CmpHelper.Ipl(node)) node.Remove();
+                if (CmpHelper.IsPreload(node)) node.Remove();
             }
 
         }

@@ -31,7 +31,7 @@ namespace Tool.Handler
             var param = new HttpParam(new RequestHeader(ParsedPairCache.Pairs), cookie, url)
             {
                 UserAgent = ua,
-                ByteEncoding = Go.Xy,
+                ByteEncoding = MarkupNames.Utf8,
                 Progress = (v, t) =>
                 {
                     CommonExtensions.ReportDownloadProgress(report, pi, url, v, t);
@@ -176,7 +176,7 @@ namespace Tool.Handler
                     if (ft?.FileType == FileTypeEnum.Html)
                     {
                         var code = res.GetResponseEncodingThenGuess();
-                        if (!code.IsEquals(Go.Xy))
+                        if (!code.IsEquals(MarkupNames.Utf8))
                         {
                             res.Content = Encoding.GetEncoding(code).GetString(res.RawBytes);
                             res.RawBytes = Encoding.UTF8.GetBytes(res.Content ?? "");
@@ -284,7 +284,7 @@ namespace Tool.Handler
                 if (!IsTimedOut(res))
                 {
                     var code = res.GetResponseEncodingThenGuess();
-                    if (!code.IsEquals(Go.Xy))
+                    if (!code.IsEquals(MarkupNames.Utf8))
                     {
                         res.Content = Encoding.GetEncoding(code).GetString(res.RawBytes);
                     }
@@ -378,7 +378,7 @@ namespace Tool.Handler
                     if (ft?.FileType == FileTypeEnum.Picture)
                     {
                         var code = res.GetResponseEncodingThenGuess();
-                        if (!code.IsEquals(Go.Xy))
+                        if (!code.IsEquals(MarkupNames.Utf8))
                         {
                             res.Content = Encoding.GetEncoding(code).GetString(res.RawBytes);
                             res.RawBytes = Encoding.UTF8.GetBytes(res.Content ?? "");

@@ -128,7 +128,7 @@ namespace Tool.Parse
 
             dataModel.LinkResources.AddRange(linkUrls);
             TempFileType typeEnum = TempFileType.B;
-            int taskCount = ThreadSettings.A();
+            int taskCount = ThreadSettings.DownloadThreads();
             string filePath = typeEnum.ToTempPath();
             var toFetch = linkUrls.ExcludeCached(session, report, out var done);
             // ExpList returns the items still to fetch. Counting the others as done lets the
@@ -142,7 +142,7 @@ namespace Tool.Parse
             };
             toFetch.RunTaskLimitedBatchProcessing(taskCount, 50, true, item =>
             {
-                item.Dah(filePath, fetch, report, TempFileType.B);
+                item.DownloadAndSave(filePath, fetch, report, TempFileType.B);
             }, items =>
             {
                 collect(items, typeEnum);
@@ -220,7 +220,7 @@ namespace Tool.Parse
                 // Re-decodes RawBytes with the response's declared charset when it differs from
                 // Go.Xy. A charset unknown to Encoding.GetEncoding is logged, and the original
                 // Content is kept.
-                if (!string.IsNullOrWhiteSpace(encoding.ByteEncoding) && !encoding.ByteEncoding.IsEqual(Go.Xy))
+                if (!string.IsNullOrWhiteSpace(encoding.ByteEncoding) && !encoding.ByteEncoding.IsEqual(MarkupNames.Utf8))
                 {
                     try
                     {

@@ -42,7 +42,7 @@ namespace Tool.Parse
             {
                 try
                 {
-                    var src = HtmlNode.CreateNode(match.Value).Attributes.FirstOrDefault(attr => attr.Name == Go.Wh);
+                    var src = HtmlNode.CreateNode(match.Value).Attributes.FirstOrDefault(attr => attr.Name == MarkupNames.Src);
                     if (src == null)
                     {
                         continue;
@@ -66,7 +66,7 @@ namespace Tool.Parse
             {
                 try
                 {
-                    var src = HtmlNode.CreateNode(match.Value).Attributes.FirstOrDefault(attr => attr.Name == Go.Gp);
+                    var src = HtmlNode.CreateNode(match.Value).Attributes.FirstOrDefault(attr => attr.Name == MarkupNames.Href);
                     if (src == null)
                     {
                         continue;

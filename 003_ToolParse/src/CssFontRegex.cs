@@ -26,7 +26,7 @@ namespace Tool.Parse
             if (FontUrlRegex != null) return FontUrlRegex;
             // Ss.Hm finds url() fragments in the raw CSS anywhere, not only inside @font-face, so
             // this can also match image URLs.
-            FontUrlRegex = new Regex(Ss.Hm, CommonOptions.SingleLineIgnoreCase);
+            FontUrlRegex = new Regex(Ss.UrlFragment, CommonOptions.SingleLineIgnoreCase);
             return FontUrlRegex;
         }
 
@@ -37,7 +37,7 @@ namespace Tool.Parse
         internal static Regex GetFontUrlContentRegex()
         {
             if (FontUrlContentRegex != null) return FontUrlContentRegex;
-            FontUrlContentRegex = new Regex(Ss.Mz, CommonOptions.SingleLineIgnoreCase);
+            FontUrlContentRegex = new Regex(Ss.FontUrlAddress, CommonOptions.SingleLineIgnoreCase);
             return FontUrlContentRegex;
         }
         /// <summary>

@@ -24,7 +24,7 @@ namespace Tool.Parse
             if (UrlRegex != null) return UrlRegex;
             // The six patterns are joined with "|", so a match from any one of them counts as a
             // url() fragment.
-            List<string> regStr=new List<string>(){Ss.Tm,Ss.Ic,Ss.Pc,Ss.My,Ss.Gk,Ss.Wu};
+            List<string> regStr=new List<string>(){Ss.UrlDoubleQuoted,Ss.UrlSingleQuoted,Ss.UrlUnquoted,Ss.ImageSetDoubleQuoted,Ss.ImageSetSingleQuoted,Ss.FilterSrc};
             UrlRegex = new Regex(regStr.ToStr("|"), CommonOptions.SingleLineIgnoreCase);
             return UrlRegex;
         }
@@ -37,7 +37,7 @@ namespace Tool.Parse
         {
             if (UrlContentRegex != null) return UrlContentRegex;
             // The inner patterns pull one or more URL bodies out of each fragment found by GetUrlRegex.
-            var regStr = new List<string>() { Ss.Rn, Ss.Cu, Ss.Ly };
+            var regStr = new List<string>() { Ss.UrlAddress, Ss.ImageSetAddress, Ss.FilterSrcAddress };
             UrlContentRegex = new Regex(regStr.ToStr("|"), CommonOptions.SingleLineIgnoreCase);
             return UrlContentRegex;
         }

@@ -20,7 +20,7 @@ namespace Tool.Parse
             if (ImportRegex != null) return ImportRegex;
             // GetImportRegex finds whole @import statements, and FindImportUrls then decides which inner pattern applies
             // to each one.
-            ImportRegex = new Regex(Ss.Xo, CommonOptions.SingleLineIgnoreCase);
+            ImportRegex = new Regex(Ss.ImportRule, CommonOptions.SingleLineIgnoreCase);
             return ImportRegex;
         }
 
@@ -33,7 +33,7 @@ namespace Tool.Parse
         internal static Regex GetImportUrlRegex()
         {
             if (ImportUrlRegex != null) return ImportUrlRegex;
-            ImportUrlRegex = new Regex(Ss.Pz, CommonOptions.SingleLineIgnoreCase);
+            ImportUrlRegex = new Regex(Ss.ImportUrlAddress, CommonOptions.SingleLineIgnoreCase);
             return ImportUrlRegex;
         }
         private static Regex ImportStringRegex { get; set; }
@@ -45,7 +45,7 @@ namespace Tool.Parse
         internal static Regex GetImportStringRegex()
         {
             if (ImportStringRegex != null) return ImportStringRegex;
-            var regStr = new List<string>() { Ss.Lx, Ss.To };
+            var regStr = new List<string>() { Ss.DoubleQuotedText, Ss.SingleQuotedText };
             // The two string-form patterns are joined, so either quoted form is matched.
             ImportStringRegex = new Regex(string.Join("|", regStr), CommonOptions.SingleLineIgnoreCase);
             return ImportStringRegex;
@@ -82,7 +82,7 @@ namespace Tool.Parse
         {
             if (s == null) return new List<string>();
             //@import url("4c7adb.css");或 import "4c7adb.css";
-            if(!s.IsContains(Ss.Ek))return GetStringImports(s);
+            if(!s.IsContains(Ss.UrlOpen))return GetStringImports(s);
             return GetUrlImports(s);
         }
 

@@ -104,7 +104,7 @@ namespace Tool.Parse
 
             // This tests the current page's URL, not the extracted link, so when it holds, every
             // match found on this page is dropped.
-            if (UrlExclusionRules.A(param.Url))
+            if (UrlExclusionRules.IsExcluded(param.Url))
             {
                 md = null;
                 return false;
@@ -224,7 +224,7 @@ namespace Tool.Parse
                 return;
             }
 
-            var baseNode = param.Doc.QuerySelector(Go.Fv)?.Attributes[Go.Gp];
+            var baseNode = param.Doc.QuerySelector(MarkupNames.Base)?.Attributes[MarkupNames.Href];
             // An empty or whitespace base value is ignored rather than resolving to the page
             // itself.
             if (baseNode == null || baseNode.Value.IsWhiteSpace())
@@ -249,7 +249,7 @@ namespace Tool.Parse
         {
             // Runs after link filtering, so the base tag is still present while links are resolved
             // against BaseUrl.
-            doc.QuerySelector(Go.Fv)?.Remove();
+            doc.QuerySelector(MarkupNames.Base)?.Remove();
         }
 
         private static bool? IsRegistered { get; set; }
@@ -360,7 +360,7 @@ namespace Tool.Parse
                 return;
             }
 
-            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Primary, Ele.Te);
+            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Primary, LinkKind.Te);
 
             if (hrefs == null || hrefs.Count == 0)
             {
@@ -376,7 +376,7 @@ namespace Tool.Parse
                 // A link is skipped when it fails the address filters, or when the current page's
                 // URL satisfies UrlExclusionRules.A.
                 if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, decodeHref, out var toUrl, false,
-                    out string toRealUrl) || UrlExclusionRules.A(param.Url))
+                    out string toRealUrl) || UrlExclusionRules.IsExcluded(param.Url))
                 {
                     continue;
                 }
@@ -425,10 +425,10 @@ namespace Tool.Parse
 
                     // Iframe sources skip the same-site test in GetToUrl, so frames from other
                     // domains are still kept.
-                    var isIframe = querySelector.Selector == Ss.Xw;
+                    var isIframe = querySelector.Selector == Ss.IframeSelector;
                     //这里可以以返回bool值true保留连接进入下一步
                     if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, text, out var toUrl,
-                        isIframe, out string toRealUrl) || UrlExclusionRules.A(param.Url))
+                        isIframe, out string toRealUrl) || UrlExclusionRules.IsExcluded(param.Url))
                     {
                         continue;
                     }
@@ -495,7 +495,7 @@ namespace Tool.Parse
             // entries. An empty list never filters.
             var exclusion = useExclusion && LinkRules.Exclude.HasRow();
             var include = userInclude && LinkRules.Include.HasRow();
-            if (!CmsService.Exi(toUrl, exclusion, include))
+            if (!CmsService.PassesLinkRules(toUrl, exclusion, include))
             {
                 return false;
             }
@@ -618,7 +618,7 @@ namespace Tool.Parse
                 return;
             }
 
-            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Quaternary, Ele.Ea);
+            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Quaternary, LinkKind.Ea);
 
             if (hrefs == null || hrefs.Count == 0)
             {
@@ -775,7 +775,7 @@ namespace Tool.Parse
             // so concurrent first calls may each build one.
             if (Reg == null)
             {
-                Reg = new Regex(Ss.Zk);
+                Reg = new Regex(Ss.SrcsetEntry);
             }
 
             var matches = Reg.Matches(text);
@@ -961,7 +961,7 @@ namespace Tool.Parse
                 return;
             }
 
-            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Secondary, Ele.Et);
+            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Secondary, LinkKind.Et);
 
             if (hrefs == null || hrefs.Count == 0)
             {
@@ -975,7 +975,7 @@ namespace Tool.Parse
 
                 // Unlike page links, scripts are tested with UrlExclusionRules.A on the resolved script URL
                 // itself.
-                if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
+                if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.IsExcluded(toUrl))
                 {
                     continue;
                 }
@@ -1015,7 +1015,7 @@ namespace Tool.Parse
                     var text = attr.Value;
                     var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
-                    if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
+                    if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.IsExcluded(toUrl))
                     {
                         continue;
                     }
@@ -1051,7 +1051,7 @@ namespace Tool.Parse
                 {
                     var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
-                    if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
+                    if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.IsExcluded(toUrl))
                     {
                         continue;
                     }
@@ -1085,7 +1085,7 @@ namespace Tool.Parse
                 {
                     // Only the attribute named by Go.Gp is read; other attributes on these nodes
                     // are ignored.
-                    var attr = node.Attributes.FirstOrDefault(attr => attr.Name == Go.Gp);
+                    var attr = node.Attributes.FirstOrDefault(attr => attr.Name == MarkupNames.Href);
                     if (attr != null)
                     {
                         //20210411 监测是否为src预加载属性(即快速渲染)
@@ -1094,13 +1094,13 @@ namespace Tool.Parse
                         {
                             // The preload check runs only when GlobalState.A19 is set. Otherwise every link
                             // is stored as not preloaded.
-                            isPre = CmpHelper.Ipl(node);
+                            isPre = CmpHelper.IsPreload(node);
                         }
 
                         var text = attr.Value;
                         var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
-                        if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
+                        if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.IsExcluded(toUrl))
                         {
                             continue;
                         }
@@ -1147,7 +1147,7 @@ namespace Tool.Parse
                 return;
             }
 
-            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Tertiary, Ele.Ed);
+            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Tertiary, LinkKind.Ed);
 
             if (hrefs == null || hrefs.Count == 0)
             {
@@ -1160,7 +1160,7 @@ namespace Tool.Parse
 
                 var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, decodeHref);
 
-                if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
+                if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.IsExcluded(toUrl))
                 {
                     continue;
                 }
@@ -1191,7 +1191,7 @@ namespace Tool.Parse
                 {
                     var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
-                    if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.A(toUrl))
+                    if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.IsExcluded(toUrl))
                     {
                         continue;
                     }
@@ -1226,7 +1226,7 @@ namespace Tool.Parse
 
             foreach (var node in allNodes)
             {
-                var attr = node.Attributes.FirstOrDefault(attr => attr.Name == Go.Wh);
+                var attr = node.Attributes.FirstOrDefault(attr => attr.Name == MarkupNames.Src);
                 if (attr != null)
                 {
                     var text = attr.Value;
@@ -1276,7 +1276,7 @@ namespace Tool.Parse
                 return;
             }
 
-            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Quinary, Ele.Gr);
+            var hrefs = KeywordLinker.GetKeywordLinks(param.Markup, RuleCache.Quinary, LinkKind.Gr);
 
             if (hrefs == null || hrefs.Count == 0)
             {

@@ -35,7 +35,7 @@ namespace Tool.Parse
 
             if (RuleCache.Quaternary != null)
             {
-                var imgLinks = KeywordLinker.GetKeywordLinks(content, RuleCache.Quaternary, Ele.B);
+                var imgLinks = KeywordLinker.GetKeywordLinks(content, RuleCache.Quaternary, LinkKind.B);
                 if (imgLinks != null)
                 {
                     // Trailing backslashes are removed because the links come from script strings.
@@ -47,7 +47,7 @@ namespace Tool.Parse
             }
             if (RuleCache.Secondary != null)
             {
-                var htmlLinks = KeywordLinker.GetKeywordLinks(content, RuleCache.Secondary, Ele.C);
+                var htmlLinks = KeywordLinker.GetKeywordLinks(content, RuleCache.Secondary, LinkKind.C);
                 if (htmlLinks != null)
                 {
                     var htmlLinkUrls = htmlLinks.Distinct().Select(link => link.TrimEnd('\\').Trim())
@@ -68,7 +68,7 @@ namespace Tool.Parse
             }
             if (RuleCache.Tertiary != null)
             {
-                var cssLinks = KeywordLinker.GetKeywordLinks(content, RuleCache.Tertiary, Ele.D);
+                var cssLinks = KeywordLinker.GetKeywordLinks(content, RuleCache.Tertiary, LinkKind.D);
                 if (cssLinks != null)
                 {
                     var cssLinkUrls = cssLinks.Distinct().Select(link => link.TrimEnd('\\').Trim())
@@ -78,7 +78,7 @@ namespace Tool.Parse
             }
             if (RuleCache.Primary != null)
             {
-                var aLinks = KeywordLinker.GetKeywordLinks(content, RuleCache.Primary, Ele.A);
+                var aLinks = KeywordLinker.GetKeywordLinks(content, RuleCache.Primary, LinkKind.A);
                 if (aLinks != null)
                 {
                     var aLinkUrls = aLinks.Distinct().Select(link => link.TrimEnd('\\').Trim())
@@ -149,7 +149,7 @@ namespace Tool.Parse
                 string newUrl = uri.ResolveAbsoluteUrl(str);
                 // A link is skipped when it resolves to blank, or when UrlExclusionRules.A rejects the script
                 // URL. In that second case, every link of the call is dropped.
-                if (!newUrl.IsWhiteSpace() && !UrlExclusionRules.A(param.ObjectUrl))
+                if (!newUrl.IsWhiteSpace() && !UrlExclusionRules.IsExcluded(param.ObjectUrl))
                 {
                     list.Add(new LinkReference()
                     {

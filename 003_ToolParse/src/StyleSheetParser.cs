@@ -7,7 +7,7 @@ namespace Tool.Parse
 {
     internal static class StyleSheetParser
     {
-        private static readonly Regex RegCss = new Regex(Zz.Uj, CommonOptions.SingleLineIgnoreCase);
+        private static readonly Regex RegCss = new Regex(Zz.CssCommentsAndBreaks, CommonOptions.SingleLineIgnoreCase);
 
         /// <summary>
         /// 去除css字符串中的空白

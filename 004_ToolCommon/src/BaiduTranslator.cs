@@ -30,10 +30,10 @@ namespace Tool.Common
         {
             this.AppId = appId;
             this.Secret = secret;
-            this.FromCode = languages.Fm;
-            this.TargetCode = languages.Tm;
+            this.FromCode = languages.From;
+            this.TargetCode = languages.To;
             // TargetCode and LanguageCode both hold languages.Tm; only FromCode holds the source.
-            this.LanguageCode = languages.Tm;
+            this.LanguageCode = languages.To;
 
             this.MaxLength = GetMaxLength(version);
         }

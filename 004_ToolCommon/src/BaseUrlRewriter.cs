@@ -31,20 +31,20 @@ namespace Tool.Common
 
             // The Gtm URL takes precedence over E42. E41 sets the mode in either case.
             var gvUrl =
-                ConfigValidator.Gtm(m,
+                ConfigValidator.FindMetaRow(m,
                     url,
                     out var isGetGvUrl);
             if (isGetGvUrl &&
                 gvUrl !=
                     null &&
-                gvUrl.U.HasValue())
+                gvUrl.SiteUrl.HasValue())
             {
                 Enabled =
                     true;
                 Mode =
                     (LinkMode)m.E41;
                 BaseUrl =
-                    gvUrl.U;
+                    gvUrl.SiteUrl;
             }
             else
             if (m.E40)

@@ -1532,7 +1532,7 @@ namespace Tool.Common
                 }
             }
 
-            SaveLocation.Gpnbu(href, out string fileName, out string fileName2, defaultName, typeEnum,
+            SaveLocation.GetPathAndName(href, out string fileName, out string fileName2, defaultName, typeEnum,
                 item.FileHeaderName, fe);
 
             item.FilePath = HttpUtility.UrlDecode(fileName);

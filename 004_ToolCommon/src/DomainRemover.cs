@@ -76,7 +76,7 @@ namespace Tool.Common
             {
                 // Hosts from Bduz.Gh are merged in only when P1 is on. The merged list is
                 // deduplicated and re-sorted.
-                HashSet<string> cached = Bduz.Gh();
+                HashSet<string> cached = CapturedResponseHosts.GetHosts();
                 if (cached.Count > 0)
                 {
                     if (Domains.HasRow())

@@ -32,7 +32,7 @@ namespace Tool.Common
             }
 
             bool found;
-            MetaRow row = ConfigValidator.Gtm(m, url, out found);
+            MetaRow row = ConfigValidator.FindMetaRow(m, url, out found);
             if (row == null)
             {
                 return;
@@ -40,20 +40,20 @@ namespace Tool.Common
 
             // A row whose three fields are all null counts as no override. Fields that fail
             // HasValue below stay null, yet Enabled is still set.
-            if (row.T == null && row.K == null && row.D == null)
+            if (row.Title == null && row.Keywords == null && row.Description == null)
             {
                 return;
             }
 
             // When E27 is set, the stored value is the ToUnicodeEscaped form, not the raw text.
-            if (row.T.HasValue())
-                Title = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.T) : row.T;
+            if (row.Title.HasValue())
+                Title = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.Title) : row.Title;
 
-            if (row.K.HasValue())
-                Keywords = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.K) : row.K;
+            if (row.Keywords.HasValue())
+                Keywords = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.Keywords) : row.Keywords;
 
-            if (row.D.HasValue())
-                Description = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.D) : row.D;
+            if (row.Description.HasValue())
+                Description = m.E27 ? CommonExtensions.ToUnicodeEscaped(row.Description) : row.Description;
 
             Enabled = true;
         }
@@ -139,13 +139,13 @@ namespace Tool.Common
 
                 MetaRow row = new MetaRow
                 {
-                    Dm = fields[0],
-                    T = fields[1],
-                    K = fields[2],
-                    D = fields[3],
-                    U = u,
-                    Hd = fields[5],
-                    Bd = fields[6]
+                    Domain = fields[0],
+                    Title = fields[1],
+                    Keywords = fields[2],
+                    Description = fields[3],
+                    SiteUrl = u,
+                    Head = fields[5],
+                    Body = fields[6]
                 };
 
                 rs.Add(row);
@@ -163,7 +163,7 @@ namespace Tool.Common
             LineBlockSplitter splitter = new LineBlockSplitter(BlockSize, GapSize);
             // The field order must match the indexes read in ParseRows, so saved rows parse back
             // the same.
-            return splitter.JoinBlocks(rs.Select(p => new[] { p.Dm, p.T, p.K, p.D, p.U, p.Hd, p.Bd }).ToList());
+            return splitter.JoinBlocks(rs.Select(p => new[] { p.Domain, p.Title, p.Keywords, p.Description, p.SiteUrl, p.Head, p.Body }).ToList());
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Tool.Common
         /// Returns null when text or the keyword list is null, and also unless A10 equals
         /// IntegerValues.EighthValue, A15 is off and the character check below passes.
         /// </summary>
-        internal static List<string> GetKeywordLinks(string text, RuleSet rules, Ele kind)
+        internal static List<string> GetKeywordLinks(string text, RuleSet rules, LinkKind kind)
         {
             if (text == null || rules?.List == null)
             {
@@ -69,12 +69,12 @@ namespace Tool.Common
             }
             return GetLinksForMode(text, rules, kind);
         }
-        internal static List<string> GetLinksForMode(string text, RuleSet rules, Ele kind)
+        internal static List<string> GetLinksForMode(string text, RuleSet rules, LinkKind kind)
         {
-            Dtm options = BuildTermOptions(kind);
+            TermOptions options = BuildTermOptions(kind);
             return CollectTerms(text, rules, options);
         }
-        private static List<string> CollectTerms(string text, RuleSet rules, Dtm options)
+        private static List<string> CollectTerms(string text, RuleSet rules, TermOptions options)
         {
             // Each non-empty line is searched on its own, so a term never spans a line break.
             List<string> lines = text.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList();
@@ -95,7 +95,7 @@ namespace Tool.Common
         /// Collects the term around every case-insensitive occurrence of each key in line. Keys are
         /// searched independently, so overlapping keys can yield the same term more than once.
         /// </summary>
-        private static List<string> FindTerms(string line, List<string> keys, bool ai, Dtm options)
+        private static List<string> FindTerms(string line, List<string> keys, bool ai, TermOptions options)
         {
             if (line.IsWhiteSpace())
             {
@@ -118,11 +118,11 @@ namespace Tool.Common
                     string text = ExtractTerm(chars, idx, key, out start, out char left, out char right, options);
                     // With BoundaryRule.A a term must sit between matching boundary characters or open with
                     // a quote; a pair of parentheses is accepted except in ExtractMode.A.
-                    if (options.Dy == Dcy.A)
+                    if (options.Boundary == BoundaryRule.A)
                     {
                         if (left == '(' && right == ')')
                         {
-                            if (options.Le == ExtractMode.A)
+                            if (options.Mode == ExtractMode.A)
                             {
                                 continue;
                             }
@@ -136,7 +136,7 @@ namespace Tool.Common
                         }
                     }
                     // Modes A and C drop terms directly followed by '('.
-                    if (options.Le == ExtractMode.A || options.Le == ExtractMode.C)
+                    if (options.Mode == ExtractMode.A || options.Mode == ExtractMode.C)
                     {
                         if (right == '(')
                         {
@@ -161,9 +161,9 @@ namespace Tool.Common
                     // followed by '(' is still dropped.
                     if (ai)
                     {
-                        if (ConfigValidator.Al(text, key, options))
+                        if (ConfigValidator.PathEndsWith(text, key, options))
                         {
-                            if (options.Le == ExtractMode.D || options.Le == ExtractMode.A)
+                            if (options.Mode == ExtractMode.D || options.Mode == ExtractMode.A)
                             {
                                 if (right != '(')
                                 {
@@ -188,7 +188,7 @@ namespace Tool.Common
         /// was met. endIdx ends one past the last character read on the right, for example 11 when
         /// the boundary is at index 10.
         /// </summary>
-        private static string ExtractTerm(char[] s, int idx, string key, out int endIdx, out char left, out char right, Dtm options)
+        private static string ExtractTerm(char[] s, int idx, string key, out int endIdx, out char left, out char right, TermOptions options)
         {
             left = default;
             right = default;
@@ -211,14 +211,14 @@ namespace Tool.Common
                 }
                 // In mode A a ';' closing one of the EntityTokens sequences ends the term on the
                 // left.
-                if (options.Le == ExtractMode.A && c == ';')
+                if (options.Mode == ExtractMode.A && c == ';')
                 {
                     if (ObjectExt.RightToLeftEqualChars(s, f, EntityTokens))
                     {
                         break;
                     }
                 }
-                if (options.Le == ExtractMode.B)
+                if (options.Mode == ExtractMode.B)
                 {
                     if (c == ' ')
                     {
@@ -276,7 +276,7 @@ namespace Tool.Common
                 }
                 // Mode A also stops at an EntityTokens sequence starting with '&', mode B at a
                 // space; neither sets right.
-                if ((options.Le == ExtractMode.A && c == '&' && ObjectExt.LeftToRightEqualChars(s, f, EntityTokens)) || (options.Le == ExtractMode.B && c == ' '))
+                if ((options.Mode == ExtractMode.A && c == '&' && ObjectExt.LeftToRightEqualChars(s, f, EntityTokens)) || (options.Mode == ExtractMode.B && c == ' '))
                 {
                     break;
                 }
@@ -308,11 +308,11 @@ namespace Tool.Common
                 }
             }
             // Mode D needs the same boundary character on both sides.
-            if (options.Le == ExtractMode.D && left != right)
+            if (options.Mode == ExtractMode.D && left != right)
             {
                 return null;
             }
-            if (options.Le == ExtractMode.B)
+            if (options.Mode == ExtractMode.B)
             {
                 // Strips 11 characters from each end, only when the term both starts and ends with
                 // ModelTextCache2.Text092 and is long enough for both.
@@ -356,69 +356,69 @@ namespace Tool.Common
             }
             return false;
         }
-        internal static Dtm BuildTermOptions(Ele kind)
+        internal static TermOptions BuildTermOptions(LinkKind kind)
         {
-            Dtm options = new Dtm { E = kind };
+            TermOptions options = new TermOptions { Kind = kind };
             switch (kind)
             {
-                case Ele.A:
+                case LinkKind.A:
                     {
-                        options.Dy = Dcy.A;
-                        options.Le = ExtractMode.A;
+                        options.Boundary = BoundaryRule.A;
+                        options.Mode = ExtractMode.A;
                     }
                     break;
-                case Ele.B:
+                case LinkKind.B:
                     {
-                        options.Dy = Dcy.A;
-                        options.Le = ExtractMode.B;
+                        options.Boundary = BoundaryRule.A;
+                        options.Mode = ExtractMode.B;
                     }
                     break;
-                case Ele.C:
+                case LinkKind.C:
                     {
-                        options.Dy = Dcy.A;
-                        options.Le = ExtractMode.C;
+                        options.Boundary = BoundaryRule.A;
+                        options.Mode = ExtractMode.C;
                     }
                     break;
-                case Ele.D:
+                case LinkKind.D:
                     {
-                        options.Dy = Dcy.A;
-                        options.Le = ExtractMode.D;
+                        options.Boundary = BoundaryRule.A;
+                        options.Mode = ExtractMode.D;
                     }
                     break;
-                case Ele.E:
+                case LinkKind.E:
                     {
-                        options.Dy = Dcy.B;
-                        options.Le = ExtractMode.A;
+                        options.Boundary = BoundaryRule.B;
+                        options.Mode = ExtractMode.A;
                     }
                     break;
-                case Ele.F:
+                case LinkKind.F:
                     {
-                        options.Dy = Dcy.B;
-                        options.Le = ExtractMode.B;
+                        options.Boundary = BoundaryRule.B;
+                        options.Mode = ExtractMode.B;
                     }
                     break;
-                case Ele.G:
+                case LinkKind.G:
                     {
-                        options.Dy = Dcy.B;
-                        options.Le = ExtractMode.C;
+                        options.Boundary = BoundaryRule.B;
+                        options.Mode = ExtractMode.C;
                     }
                     break;
-                case Ele.H:
+                case LinkKind.H:
                     {
-                        options.Dy = Dcy.B;
-                        options.Le = ExtractMode.D;
+                        options.Boundary = BoundaryRule.B;
+                        options.Mode = ExtractMode.D;
                     }
                     break;
-                case Ele.I:
+                case LinkKind.I:
                     {
-                        options.Dy = Dcy.B;
-                        options.Le = ExtractMode.E;
+                        options.Boundary = BoundaryRule.B;
+                        options.Mode = ExtractMode.E;
                     }
                     break;
                 default:
                     {
-                        options.Dy = Dcy.C;
-                        options.Le = ExtractMode.F;
+                        options.Boundary = BoundaryRule.C;
+                        options.Mode = ExtractMode.F;
                     }
                     break;
             }

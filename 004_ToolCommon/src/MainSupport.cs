@@ -41,7 +41,7 @@ namespace Tool.Common
     internal partial class Zz
     {
         /// <summary>Name of the folder search's result folder (under D5 + Nz.Js).</summary>
-        internal const string Mf = "result";
+        internal const string ResultFolder = "result";
     }
 
     internal partial class Ea
@@ -49,7 +49,7 @@ namespace Tool.Common
         internal static string Eh => "Ea.Eh";
         internal static string Pp => "Ea.Pp";
         /// <summary>Folder (under D5) of the rejected URL list that Bnu writes.</summary>
-        internal const string Ft = "error";
+        internal const string ErrorFolder = "error";
     }
 
     internal static partial class CmpHelper
@@ -60,13 +60,13 @@ namespace Tool.Common
         }
 
         /// <summary>Opens the run's result folder (GlobalState.A27, set by the report step) when it exists.</summary>
-        internal static void A(Action<string> open)
+        internal static void OpenResultFolder(Action<string> open)
         {
             if (GlobalState.A27 is string d && System.IO.Directory.Exists(d)) open(d);
         }
 
         /// <summary>An include pattern known for the host: no list of them is present, so none.</summary>
-        internal static bool Sil(string host, ref string include) => false;
+        internal static bool TryGetHostInclude(string host, ref string include) => false;
     }
 
     internal static partial class CmsService

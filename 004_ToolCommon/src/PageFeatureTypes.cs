@@ -89,13 +89,13 @@ namespace Tool.Common
     /// </summary>
     internal class MetaRow
     {
-        public string Dm { get; set; }
-        public string T { get; set; }
-        public string K { get; set; }
-        public string D { get; set; }
-        public string U { get; set; }
-        public string Hd { get; set; }
-        public string Bd { get; set; }
+        public string Domain { get; set; }
+        public string Title { get; set; }
+        public string Keywords { get; set; }
+        public string Description { get; set; }
+        public string SiteUrl { get; set; }
+        public string Head { get; set; }
+        public string Body { get; set; }
     }
 
     internal class ReplacementValues
@@ -114,10 +114,10 @@ namespace Tool.Common
     /// </summary>
     internal class TokenMapping
     {
-        public bool A { get; set; }
-        public List<KeyValue> B { get; set; }
-        public List<string> C { get; set; }
-        public int D { get; set; }
+        public bool Enabled { get; set; }
+        public List<KeyValue> Tokens { get; set; }
+        public List<string> Words { get; set; }
+        public int MaxWords { get; set; }
     }
 
     /// <summary>
@@ -140,18 +140,18 @@ namespace Tool.Common
     /// <summary>
     /// Term search options built from a LinkKind: boundary rule and extract mode.
     /// </summary>
-    internal class Dtm
+    internal class TermOptions
     {
-        public Ele E { get; set; }
-        public Dcy Dy { get; set; }
-        public ExtractMode Le { get; set; }
+        public LinkKind Kind { get; set; }
+        public BoundaryRule Boundary { get; set; }
+        public ExtractMode Mode { get; set; }
     }
 
     /// <summary>
     /// Link kind searched: A-D in script text (page, picture, script, style), E-I the same in html
     /// (Te, Ea, Et, Ed, Gr), J a plain word search (Er).
     /// </summary>
-    internal enum Ele
+    internal enum LinkKind
     {
         A, B, C, D, E, F, G, H, I, J,
         Te = E, Ea = F, Et = G, Ed = H, Gr = I, Er = J
@@ -160,7 +160,7 @@ namespace Tool.Common
     /// <summary>
     /// A: a term must sit between equal boundaries or open with a quote; B and C: no such check.
     /// </summary>
-    internal enum Dcy
+    internal enum BoundaryRule
     {
         A, B, C
     }
@@ -178,7 +178,7 @@ namespace Tool.Common
     /// <summary>
     /// Random lines inserted at each place: one to four, or (E) two to four at random.
     /// </summary>
-    internal enum Rnb
+    internal enum RandomLineCount
     {
         A = 1, B, C, D, E
     }
@@ -188,7 +188,7 @@ namespace Tool.Common
         /// <summary>
         /// The per-domain row (E26, when E25 is on) whose domain is the host of url; ed tells whether one was found.
         /// </summary>
-        internal static MetaRow Gtm(SiteSettings m, string url, out bool ed)
+        internal static MetaRow FindMetaRow(SiteSettings m, string url, out bool ed)
         {
             ed = false;
             string host = url.ToUri()?.Host;
@@ -196,7 +196,7 @@ namespace Tool.Common
             {
                 return null;
             }
-            MetaRow r = HtmlMetaOverrides.ParseRows(m.E26, out _)?.FirstOrDefault(p => p.Dm.Trim().IsEquals(host));
+            MetaRow r = HtmlMetaOverrides.ParseRows(m.E26, out _)?.FirstOrDefault(p => p.Domain.Trim().IsEquals(host));
             ed = r != null;
             return r;
         }
@@ -204,7 +204,7 @@ namespace Tool.Common
         /// <summary>
         /// Built-in lists hold extensions: a term is kept when its path (before ? or #) ends with the key.
         /// </summary>
-        internal static bool Al(string text, string key, Dtm options)
+        internal static bool PathEndsWith(string text, string key, TermOptions options)
         {
             int i = text.IndexOfAny(new[] { '?', '#' });
             return (i > -1 ? text.Substring(0, i) : text).IsEndsWith(key);
@@ -224,11 +224,11 @@ namespace Tool.Common
     /// <summary>
     /// Hosts of the responses kept by the local response cache (Bduy), filled by that cache.
     /// </summary>
-    internal class Bduz
+    internal class CapturedResponseHosts
     {
         private static readonly HashSet<string> Hs = new HashSet<string>(CommonOptions.IgnoreCaseComparer);
 
-        internal static HashSet<string> Gh() => Hs;
+        internal static HashSet<string> GetHosts() => Hs;
     }
 
     internal class ReplacementLoader
@@ -236,7 +236,7 @@ namespace Tool.Common
         /// <summary>
         /// Pinyin of single characters from the "字:pinyin" lines of pinyin.txt in dir; empty when the file is missing.
         /// </summary>
-        internal static Dictionary<string, string> Hp(string dir)
+        internal static Dictionary<string, string> LoadPinyin(string dir)
         {
             string f = Path.Combine(dir ?? "", "pinyin.txt");
             var d = new Dictionary<string, string>();

@@ -30,45 +30,45 @@ namespace Tool.Common
     }
 
     /// <summary>Tag and attribute names and the encoding name the parsers compare with.</summary>
-    internal class Go
+    internal class MarkupNames
     {
-        internal const string Wh = "src";
-        internal const string Gp = "href";
-        internal const string Fv = "base";
-        internal const string Xy = "utf-8";
+        internal const string Src = "src";
+        internal const string Href = "href";
+        internal const string Base = "base";
+        internal const string Utf8 = "utf-8";
     }
 
     /// <summary>Patterns of the CSS and page parsers.</summary>
     internal partial class Ss
     {
         // url() fragments: double, single and no quotes, image-set() entries and the filter src= form.
-        internal const string Tm = @"url\(\s*""[^""]*""\s*\)";
-        internal const string Ic = @"url\(\s*'[^']*'\s*\)";
-        internal const string Pc = @"url\(\s*[^'""\s\)][^\)]*\)";
-        internal const string My = @"image-set\(\s*""[^""]*""";
-        internal const string Gk = @"image-set\(\s*'[^']*'";
-        internal const string Wu = @"src\s*=\s*['""][^'""]+['""]";
+        internal const string UrlDoubleQuoted = @"url\(\s*""[^""]*""\s*\)";
+        internal const string UrlSingleQuoted = @"url\(\s*'[^']*'\s*\)";
+        internal const string UrlUnquoted = @"url\(\s*[^'""\s\)][^\)]*\)";
+        internal const string ImageSetDoubleQuoted = @"image-set\(\s*""[^""]*""";
+        internal const string ImageSetSingleQuoted = @"image-set\(\s*'[^']*'";
+        internal const string FilterSrc = @"src\s*=\s*['""][^'""]+['""]";
         // The address inside a fragment, quotes kept for Oms.Crq to strip.
-        internal const string Rn = @"(?<=url\(\s*)[^\)]+(?=\))";
-        internal const string Cu = @"(?<=image-set\(\s*)(""[^""]*""|'[^']*')";
-        internal const string Ly = @"(?<=src\s*=\s*)(""[^""]*""|'[^']*')";
-        internal const string Hm = @"url\([^\)]*\)";
-        internal const string Mz = @"(?<=url\(\s*)[^\)]+(?=\))";
+        internal const string UrlAddress = @"(?<=url\(\s*)[^\)]+(?=\))";
+        internal const string ImageSetAddress = @"(?<=image-set\(\s*)(""[^""]*""|'[^']*')";
+        internal const string FilterSrcAddress = @"(?<=src\s*=\s*)(""[^""]*""|'[^']*')";
+        internal const string UrlFragment = @"url\([^\)]*\)";
+        internal const string FontUrlAddress = @"(?<=url\(\s*)[^\)]+(?=\))";
         // @import url("a.css"); or @import "a.css";
-        internal const string Xo = @"@import\s[^;]*;?";
-        internal const string Ek = "url(";
-        internal const string Pz = @"(?<=url\(\s*)[^\)]+(?=\))";
-        internal const string Lx = @"""[^""]+""";
-        internal const string To = @"'[^']+'";
-        internal const string Xw = "iframe[src]";
+        internal const string ImportRule = @"@import\s[^;]*;?";
+        internal const string UrlOpen = "url(";
+        internal const string ImportUrlAddress = @"(?<=url\(\s*)[^\)]+(?=\))";
+        internal const string DoubleQuotedText = @"""[^""]+""";
+        internal const string SingleQuotedText = @"'[^']+'";
+        internal const string IframeSelector = "iframe[src]";
         // One srcset entry: an address and its descriptor, up to the next comma.
-        internal const string Zk = @"[^,\s][^,]*";
+        internal const string SrcsetEntry = @"[^,\s][^,]*";
     }
 
     internal partial class Zz
     {
         // Comments and line breaks in a style sheet.
-        internal const string Uj = @"/\*.*?\*/|[\r\n\t]+";
+        internal const string CssCommentsAndBreaks = @"/\*.*?\*/|[\r\n\t]+";
         internal static string Sb => "Zz.Sb";
     }
 
@@ -87,13 +87,13 @@ namespace Tool.Common
     internal partial class ThreadSettings
     {
         /// <summary>Downloads run at the same time.</summary>
-        internal static int A() => 10;
+        internal static int DownloadThreads() => 10;
     }
 
     internal static partial class CmpHelper
     {
         /// <summary>A link tag that preloads its resource.</summary>
-        internal static bool Ipl(HtmlNode node)
+        internal static bool IsPreload(HtmlNode node)
         {
             return node.GetAttributeValue("rel", "").IsContains("preload");
         }
@@ -102,7 +102,7 @@ namespace Tool.Common
     internal static partial class CmsService
     {
         /// <summary>False when the URL holds an exclude string (LinkRules.E5) or, with include on, none of the include strings (LinkRules.A2).</summary>
-        internal static bool Exi(string u, bool exclusion, bool include)
+        internal static bool PassesLinkRules(string u, bool exclusion, bool include)
         {
             if (exclusion && LinkRules.Exclude.Exists(p => u.IsContains(p))) return false;
             if (include && !LinkRules.Include.Exists(p => u.IsContains(p))) return false;
@@ -110,7 +110,7 @@ namespace Tool.Common
         }
 
         /// <summary>Fetches item through fun and saves its body under filePath in the data folder.</summary>
-        internal static void Dah<T>(this T item, string filePath, Func<T, Action<ProgressReport>, IRestResponse> fun, Action<ProgressReport> report, TempFileType type) where T : IDownloadable
+        internal static void DownloadAndSave<T>(this T item, string filePath, Func<T, Action<ProgressReport>, IRestResponse> fun, Action<ProgressReport> report, TempFileType type) where T : IDownloadable
         {
             var r = fun(item, report);
             item.IsDown = true;

@@ -47,7 +47,7 @@ namespace Tool.Common
         internal static string Ym => "So.Ym";
         internal static string Yw => "So.Yw";
         // Name of the plugin grid's install column (Pls).
-        internal const string Ip = "Op";
+        internal const string InstallColumn = "Op";
         internal static string Bk => "So.Bk";
         internal static string Ca => "So.Ca";
         internal static string Cn => "So.Cn";

@@ -6,7 +6,7 @@ namespace Tool.Common
 {
     internal class ParsedPairCache
     {
-        private static List<KeyValuePair<string, string>> _dc = null;
+        private static List<KeyValuePair<string, string>> _pairs = null;
 
         /// <summary>
         /// Pairs is null, not stale, whenever A19 is off, A15 is set, or A12 is blank or fails to
@@ -16,14 +16,14 @@ namespace Tool.Common
         {
             if (!GlobalState.A19 || GlobalState.A15)
             {
-                _dc = null;
+                _pairs = null;
                 return;
             }
 
             string text = m.A12;
             if (text.IsWhiteSpace())
             {
-                _dc = null;
+                _pairs = null;
             }
             else
             {
@@ -32,15 +32,15 @@ namespace Tool.Common
 
                 bool b = CommonExtensions.TryParseKeyValueLines(text, out parsed, out msg);
                 if (!b)
-                    _dc = null;
+                    _pairs = null;
                 else
-                    _dc = parsed;
+                    _pairs = parsed;
             }
         }
 
         internal static List<KeyValuePair<string, string>> Pairs
         {
-            get { return _dc; }
+            get { return _pairs; }
         }
     }
 }

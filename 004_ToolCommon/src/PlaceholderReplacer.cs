@@ -12,7 +12,7 @@ namespace Tool.Common
     /// </summary>
     internal class PlaceholderReplacer
     {
-        private static Dictionary<string, string> M { get; set; }//字符要换去的字符
+        private static Dictionary<string, string> Replacements { get; set; }//字符要换去的字符
 
 
         internal static void InitReplacements(string url)
@@ -20,7 +20,7 @@ namespace Tool.Common
 
             // Cleared first so every early return leaves replacement off rather than keeping the
             // previous page's map.
-            M = null;
+            Replacements = null;
 
             if (!GlobalState.A19)
             {
@@ -45,10 +45,10 @@ namespace Tool.Common
 
             // The first key maps to two single quotes and every listed row maps to empty. Add
             // throws on a row repeated in the list or equal to the first key.
-            M = new Dictionary<string, string>() { { key, "''" } };
+            Replacements = new Dictionary<string, string>() { { key, "''" } };
             foreach (var row in rows.Split('|').ToList())
             {
-                M.Add(row, "");
+                Replacements.Add(row, "");
             }
 
 
@@ -61,12 +61,12 @@ namespace Tool.Common
         /// </summary>
         internal static void ApplyReplacements(ref StringBuilder sb)
         {
-            if (M == null)
+            if (Replacements == null)
             {
                 return;
             }
 
-            foreach (var pair in M)
+            foreach (var pair in Replacements)
             {
                 sb.Replace(pair.Key, pair.Value);
             }

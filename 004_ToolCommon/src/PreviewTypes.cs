@@ -13,7 +13,7 @@ namespace Tool.Common
     internal class HostRoute
     {
         internal string Dir { get; set; }
-        internal List<KeyValue<Regex, string>> Ps { get; set; }
+        internal List<KeyValue<Regex, string>> Rules { get; set; }
     }
 
     /// <summary>
@@ -21,17 +21,17 @@ namespace Tool.Common
     /// </summary>
     internal class LaunchInfo
     {
-        internal string D { get; set; }
-        internal string U { get; set; }
-        internal int Dm { get; set; }
+        internal string Dir { get; set; }
+        internal string Url { get; set; }
+        internal int Mode { get; set; }
     }
 
-    internal class ParseHelper
+    internal class PortHelper
     {
         /// <summary>
         /// A free local port: ep when it is free, else one the system picks; false when none can be had.
         /// </summary>
-        internal static bool Gup(out int port, int? preferredPort)
+        internal static bool TryGetFreePort(out int port, int? preferredPort)
         {
             try
             {

@@ -7,14 +7,14 @@ namespace Tool.Common
 {
     internal class ProxyConfig
     {
-        private static IWebProxy Wpx { get; set; }
+        private static IWebProxy Proxy { get; set; }
 
         /// <summary>
         /// Proxy is cleared first, so any early return leaves no proxy.
         /// </summary>
         internal static void Initialize(SiteSettings r)
         {
-            Wpx = null;
+            Proxy = null;
             if (GlobalState.A10 == IntegerValues.EighthValue)
             {
                 if (GlobalState.A15)
@@ -67,7 +67,7 @@ namespace Tool.Common
                 wp.Credentials = new NetworkCredential(r.M4 ?? "", r.M5 ?? "");
             }
 
-            Wpx = wp;
+            Proxy = wp;
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Tool.Common
         /// </summary>
         internal static IWebProxy GetProxy(ProxyScope type)
         {
-            if (Wpx == null)
+            if (Proxy == null)
             {
                 return null;
             }
@@ -92,7 +92,7 @@ namespace Tool.Common
                 {
                     return null;
                 }
-                return Wpx;
+                return Proxy;
             }
 
             if (type == ProxyScope.Ldown)
@@ -101,7 +101,7 @@ namespace Tool.Common
                 {
                     return null;
                 }
-                return Wpx;
+                return Proxy;
             }
 
             if (type == ProxyScope.Lget)
@@ -110,7 +110,7 @@ namespace Tool.Common
                 {
                     return null;
                 }
-                return Wpx;
+                return Proxy;
             }
 
             if (type == ProxyScope.Lpost)
@@ -119,7 +119,7 @@ namespace Tool.Common
                 {
                     return null;
                 }
-                return Wpx;
+                return Proxy;
             }
 
             return null;

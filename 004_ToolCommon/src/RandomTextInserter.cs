@@ -51,7 +51,7 @@ namespace Tool.Common
             {
                 return;
             }
-            if (!EnumHelper.GetValueDescriptionDict<Rnb>().ContainsKey(m.D23))
+            if (!EnumHelper.GetValueDescriptionDict<RandomLineCount>().ContainsKey(m.D23))
             {
                 return;
             }

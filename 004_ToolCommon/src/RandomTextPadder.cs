@@ -17,7 +17,7 @@ namespace Tool.Common
             this.Settings.C2 += 1;
             this.Settings.C4 += 1;
             //拼音干扰符
-            if (m.Pin) this.PinyinMap = ReplacementLoader.Hp(GlobalState.D5);
+            if (m.Pin) this.PinyinMap = ReplacementLoader.LoadPinyin(GlobalState.D5);
             //字符干扰
             if (m.Char) this.NoiseChars = DefaultNoiseChars();
         }

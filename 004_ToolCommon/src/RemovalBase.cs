@@ -42,8 +42,8 @@ namespace Tool.Common
             return s;
         }
 
-        private static HashSet<char> Cs { get; set; }
-        private static HashSet<char> Rs { get; set; }
+        private static HashSet<char> Delimiters { get; set; }
+        private static HashSet<char> FollowChars { get; set; }
 
         /// <summary>
         /// Removes each case-insensitive match of hs that is directly followed by a character in
@@ -54,9 +54,9 @@ namespace Tool.Common
         internal static string RemoveOccurrences(string str, string hs)
         {
             int startIndex = 0;
-            if (Cs == null)
+            if (Delimiters == null)
             {
-                Cs = new HashSet<char>
+                Delimiters = new HashSet<char>
                          {
                              '\'',         //单引号
                              '"',          //双引号
@@ -68,9 +68,9 @@ namespace Tool.Common
                              '='
                          };
             }
-            if (Rs == null)
+            if (FollowChars == null)
             {
-                Rs = new HashSet<char>
+                FollowChars = new HashSet<char>
                          {
                              '\'',
                              '"',
@@ -94,14 +94,14 @@ namespace Tool.Common
                 if (str.Length <= startIndex)
                     continue; //还没有结束
                 char next = str[startIndex];
-                if (!Rs.Contains(next))
+                if (!FollowChars.Contains(next))
                     continue; //继续其它
 
                 List<char> befs = new List<char>();
                 for (int j = i - 1; j >= 0; j--)
                 {
                     char c = str[j];
-                    if (Cs.Contains(c))
+                    if (Delimiters.Contains(c))
                         break;
                     befs.Add(c);
                     // At most 16 characters are collected. A longer run can then only match
@@ -148,7 +148,7 @@ namespace Tool.Common
             return sb.ToString();
         }
 
-        private static HashSet<string> Ps { get; set; }
+        private static HashSet<string> Prefixes { get; set; }
 
         /// <summary>
         /// The set is built once and reused, so later changes to the source texts are not picked
@@ -156,14 +156,14 @@ namespace Tool.Common
         /// </summary>
         internal static HashSet<string> GetPrefixes()
         {
-            if (Ps != null)
+            if (Prefixes != null)
             {
-                return Ps;
+                return Prefixes;
             }
 
             var els = new HashSet<string> { TextSource19.CachedText, TextSource20.CachedText, TextSource21.CachedText, TextSource23.CachedText, Egug.CachedText, TextSource22.CachedText, Vief.Text, Husc.Text, Bgas.Text };
-            Ps = els.ToHashSetNew();
-            return Ps;
+            Prefixes = els.ToHashSetNew();
+            return Prefixes;
         }
     }
 }

@@ -8,11 +8,11 @@ namespace Tool.Common
 {
     internal class RuleCache
     {
-        private static RuleSet _clt;
-        private static RuleSet _clt1;
-        private static RuleSet _clt2;
-        private static RuleSet _clt3;
-        private static RuleSet _clt4;
+        private static RuleSet _primary;
+        private static RuleSet _secondary;
+        private static RuleSet _tertiary;
+        private static RuleSet _quaternary;
+        private static RuleSet _quinary;
 
         /// <summary>
         /// All five rule sets are cleared first, so every early return leaves each accessor null
@@ -20,11 +20,11 @@ namespace Tool.Common
         /// </summary>
         internal static void Apply(SiteSettings m)
         {
-            _clt4 = null;
-            _clt3 = null;
-            _clt2 = null;
-            _clt1 = null;
-            _clt = null;
+            _quinary = null;
+            _quaternary = null;
+            _tertiary = null;
+            _secondary = null;
+            _primary = null;
 
             if (m == null)
             {
@@ -58,25 +58,25 @@ namespace Tool.Common
                 return;
             }
 
-            _clt = Sk(m.C2, m.C3, PageExtensions.All);
-            _clt1 = Sk(m.C4, m.C5, ResourceCatalog.Resource025);
-            _clt2 = Sk(m.C6, m.C7, ResourceCatalog.Resource026);
-            _clt3 = Sk(m.C8, m.C9, ResourceCatalog.Resource027);
-            _clt4 = Sk(m.C10, m.C11, ResourceCatalog.Resource028);
+            _primary = BuildRuleSet(m.C2, m.C3, PageExtensions.All);
+            _secondary = BuildRuleSet(m.C4, m.C5, ResourceCatalog.Resource025);
+            _tertiary = BuildRuleSet(m.C6, m.C7, ResourceCatalog.Resource026);
+            _quaternary = BuildRuleSet(m.C8, m.C9, ResourceCatalog.Resource027);
+            _quinary = BuildRuleSet(m.C10, m.C11, ResourceCatalog.Resource028);
         }
 
-        internal static RuleSet Primary { get { return _clt; } }
-        internal static RuleSet Secondary { get { return _clt1; } }
-        internal static RuleSet Tertiary { get { return _clt2; } }
-        internal static RuleSet Quaternary { get { return _clt3; } }
-        internal static RuleSet Quinary { get { return _clt4; } }
+        internal static RuleSet Primary { get { return _primary; } }
+        internal static RuleSet Secondary { get { return _secondary; } }
+        internal static RuleSet Tertiary { get { return _tertiary; } }
+        internal static RuleSet Quaternary { get { return _quaternary; } }
+        internal static RuleSet Quinary { get { return _quinary; } }
 
         /// <summary>
         /// v picks the source. 1 uses the built-in list def and sets Ai; 2 uses the user text t.
         /// Both are split on '|'. Any other value, including zero or negative, gives Sl 0 and a
         /// null List.
         /// </summary>
-        private static RuleSet Sk(int v, string t, string def)
+        private static RuleSet BuildRuleSet(int v, string t, string def)
         {
             if (v <= 0)
             {

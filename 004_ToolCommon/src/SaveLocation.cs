@@ -40,7 +40,7 @@ namespace Tool.Common
         /// under: the URL's own path, the header's file name when given, or defaultName when the URL
         /// names no file; fe.Ext is added to a name without extension.
         /// </summary>
-        internal static void Gpnbu(string url, out string path, out string name, string defaultName, TempFileType type, string headerName, NameOptions fe)
+        internal static void GetPathAndName(string url, out string path, out string name, string defaultName, TempFileType type, string headerName, NameOptions fe)
         {
             var u = url.ToRepairedUri();
             var p = u == null ? "/" : u.AbsolutePath;

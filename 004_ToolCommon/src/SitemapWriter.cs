@@ -34,7 +34,7 @@ namespace Tool.Common
             }
 
             var gvUrl =
-                ConfigValidator.Gtm(m,
+                ConfigValidator.FindMetaRow(m,
                     url,
                     out var isGetGvUrl);
             // The Gtm result counts only when the out flag is set, the result is non-null and U
@@ -43,7 +43,7 @@ namespace Tool.Common
                 isGetGvUrl &&
                 gvUrl !=
                     null &&
-                ObjectExt.HasValue(gvUrl.U);
+                ObjectExt.HasValue(gvUrl.SiteUrl);
             var sitemapNum =
                 m.S4;
             // Batch sizes below 1 or above 50000 fall back to 5000 URLs per file. 50000 is the
@@ -64,7 +64,7 @@ namespace Tool.Common
                     new BatchSettings
                     {
                         BatchSize = sitemapNum,
-                        Domain = gvUrl.U
+                        Domain = gvUrl.SiteUrl
                     };
             }
             else
@@ -96,7 +96,7 @@ namespace Tool.Common
                     null)
                 {
                     string domainUrl =
-                        gvUrl.U.AddEndSlash('/');
+                        gvUrl.SiteUrl.AddEndSlash('/');
                     string sitemapLine =
                         string.Format(SettingsCache2.SettingText102,
                             domainUrl);

@@ -14,7 +14,7 @@ namespace Tool.Common
     {
         private static HashSet<int> UsedPorts { get; set; }
         private static HttpListener Listener { get; set; }
-        private static Dictionary<string, HostRoute> Dict { get; set; }
+        private static Dictionary<string, HostRoute> Routes { get; set; }
         private static readonly object Obj = new object();
         internal static void Start(string dir, Action<string> onError, Action<LaunchInfo> onStarted, int? preferredPort, int mode)
         {
@@ -40,10 +40,10 @@ namespace Tool.Common
                 var uri = url.ToUri();
                 lock (Obj)
                 {
-                    if (Dict == null) Dict = new Dictionary<string, HostRoute>(CommonOptions.IgnoreCaseComparer);
-                    Dict.TryAddDict(uri.Host, new HostRoute { Dir = dir, Ps = rules });
+                    if (Routes == null) Routes = new Dictionary<string, HostRoute>(CommonOptions.IgnoreCaseComparer);
+                    Routes.TryAddDict(uri.Host, new HostRoute { Dir = dir, Rules = rules });
                 }
-                onStarted?.Invoke(new LaunchInfo { D = dir, U = url, Dm = mode });
+                onStarted?.Invoke(new LaunchInfo { Dir = dir, Url = url, Mode = mode });
                 WebHandlerBase.OpenBrowser(dir, url);
             };
             if (isNew)
@@ -80,10 +80,10 @@ namespace Tool.Common
                     string key = context.Request.Url.Host;
                     HostRoute route;
                     bool found;
-                    lock (Obj) found = Dict.TryGetValue(key, out route);
+                    lock (Obj) found = Routes.TryGetValue(key, out route);
                     if (found)
                     {
-                        WebHandlerBase.HandleRequest(context, route.Dir, mimeTypes, route.Ps, staticExts);
+                        WebHandlerBase.HandleRequest(context, route.Dir, mimeTypes, route.Rules, staticExts);
                     }
                 }
                 catch (Exception) { Fail(context); }

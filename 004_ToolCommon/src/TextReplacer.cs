@@ -28,7 +28,7 @@ namespace Tool.Common
             var hasRow =
                 false;
             var row =
-                ConfigValidator.Gtm(m,
+                ConfigValidator.FindMetaRow(m,
                     url,
                     out var found);
             if (found &&
@@ -37,8 +37,8 @@ namespace Tool.Common
             {
                 // FindMetaRow values replace E31 to E37 only when Head or Body holds text.
                 hasRow =
-                    row.Hd.HasValue() ||
-                    row.Bd.HasValue();
+                    row.Head.HasValue() ||
+                    row.Body.HasValue();
             }
 
             if (hasRow)
@@ -46,9 +46,9 @@ namespace Tool.Common
                 // Head and Body are pipe-separated and trimmed. Head fills A to D, Body fills E to G. For
                 // example, Head "x | y" gives A "x" and B "y", while C and D are null.
                 var heads =
-                    row.Hd.HasValue()
+                    row.Head.HasValue()
                         ? row
-                          .Hd
+                          .Head
                           .Split(
                               '|')
                           .Select(p => p
@@ -56,9 +56,9 @@ namespace Tool.Common
                           .ToList()
                         : new List<string>();
                 var bodies =
-                    row.Bd.HasValue()
+                    row.Body.HasValue()
                         ? row
-                          .Bd
+                          .Body
                           .Split(
                               '|')
                           .Select(p => p

@@ -110,9 +110,9 @@ namespace Tool.Common
             Mapping =
                 new TokenMapping
                 {
-                    A =
+                    Enabled =
                         true,
-                    B =
+                    Tokens =
                         tokens
                         .Select(p => new KeyValue
                         {
@@ -126,9 +126,9 @@ namespace Tool.Common
                                     CatalogTextCache.CatalogText37)
                         })
                         .ToList(),
-                    C =
+                    Words =
                         words,
-                    D =
+                    MaxWords =
                         md.D3
                 };
         }
@@ -142,16 +142,16 @@ namespace Tool.Common
                 return s;
             }
 
-            if (!Mapping.A)
+            if (!Mapping.Enabled)
             {
                 return s;
             }
 
             return Insert(
                 s,
-                Mapping.B,
-                Mapping.C,
-                Mapping.D);
+                Mapping.Tokens,
+                Mapping.Words,
+                Mapping.MaxWords);
         }
 
         private static string Insert(

@@ -22,8 +22,8 @@ namespace Tool.Common
 
     internal class LanguagePair
     {
-        internal string Fm { get; set; }
-        internal string Tm { get; set; }
+        internal string From { get; set; }
+        internal string To { get; set; }
     }
 
     internal class TextBatchItem
@@ -52,9 +52,9 @@ namespace Tool.Common
     /// <summary>
     /// Baidu's languages: display name and code, for the source (true) or the target (false).
     /// </summary>
-    internal class Btl
+    internal class BaiduLanguages
     {
-        internal static List<KeyValue> Gl(bool source)
+        internal static List<KeyValue> GetLanguages(bool source)
         {
             return LanguageCodes.GetLanguages(source).Where(p => p.BaiduCode.HasValue()).Select(p => new KeyValue(p.Text, p.BaiduCode.Trim())).ToList();
         }

@@ -84,16 +84,16 @@ namespace Tool.Common
 
             // Gl(true) is the list checked for the source language, and Gl(false) the list checked
             // for the target.
-            if (!Btl.Gl(true).Exists(p => p.Value.IsEqual(from)))
+            if (!BaiduLanguages.GetLanguages(true).Exists(p => p.Value.IsEqual(from)))
             {
                 return;
             }
-            if (!Btl.Gl(false).Exists(p => p.Value.IsEqual(to)))
+            if (!BaiduLanguages.GetLanguages(false).Exists(p => p.Value.IsEqual(to)))
             {
                 return;
             }
 
-            LanguagePair languages = new LanguagePair { Fm = from, Tm = to };
+            LanguagePair languages = new LanguagePair { From = from, To = to };
             Translator = new BaiduTranslator(md.H1, md.H2, languages, md.H3);
             IsLoaded = true;
         }

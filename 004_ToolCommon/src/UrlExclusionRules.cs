@@ -30,7 +30,7 @@ namespace Tool.Common
         /// <summary>
         /// True when url starts with an excluded prefix or matches an excluded wildcard pattern.
         /// </summary>
-        internal static bool A(string url)
+        internal static bool IsExcluded(string url)
         {
             return url.HasValue() && (GetExcludedPrefixes().Exists(p => url.IsStartsWith(p)) || GetExcludedPatterns().Exists(p => url.IsMatchWildcard(p)));
         }

@@ -82,13 +82,13 @@ namespace Tool.Common
         {
             if (Path.GetExtension(fullPath) != LazyTextStore.CachedTextT81)
             {
-                RspStatic(context, fullPath, mimeTypes, staticExts);
+                SendStaticFile(context, fullPath, mimeTypes, staticExts);
                 return;
             }
-            RepDynamics(context, fullPath, dir);
+            SendCachedResponse(context, fullPath, dir);
         }
         private static Regex Reg { get; set; }
-        private static void RepDynamics(HttpListenerContext context, string fullPath, string dir)
+        private static void SendCachedResponse(HttpListenerContext context, string fullPath, string dir)
         {
             var txt = File.ReadAllText(fullPath);
             HttpListenerResponse response = context.Response;
@@ -152,7 +152,7 @@ namespace Tool.Common
             path = null;
             return false;
         }
-        private static void RspStatic(HttpListenerContext context, string fullPath, Dictionary<string, string> mimeTypes, HashSet<string> staticExts)
+        private static void SendStaticFile(HttpListenerContext context, string fullPath, Dictionary<string, string> mimeTypes, HashSet<string> staticExts)
         {
             var response = context.Response;
             string ph = fullPath.ToFullPath();

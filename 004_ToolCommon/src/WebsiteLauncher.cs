@@ -32,7 +32,7 @@ namespace Tool.Common
                 StaticSiteServer.Start(dir, onError, onStarted, preferredPort, mode);
                 return;
             }
-            if (!ParseHelper.Gup(out int port, preferredPort))
+            if (!PortHelper.TryGetFreePort(out int port, preferredPort))
             {
                 onError?.Invoke(ModelTextCache2.Text005);
                 return;
@@ -53,7 +53,7 @@ namespace Tool.Common
                 onError?.Invoke(TextHolder09.Text);
                 return;
             }
-            onStarted?.Invoke(new LaunchInfo { D = dir, U = url, Dm = mode });
+            onStarted?.Invoke(new LaunchInfo { Dir = dir, Url = url, Mode = mode });
             Task.Run(async () =>
             {
                 var mimeTypes = MimeTypeHelper.GetMimeType();

@@ -59,7 +59,7 @@ namespace Main
                     };
 
                     var result
-                    = KeywordLinker.GetKeywordLinks(fileText, param, Ele.Er);
+                    = KeywordLinker.GetKeywordLinks(fileText, param, LinkKind.Er);
 
                     if (result == null || result.Count == 0)
                     {
@@ -221,7 +221,7 @@ namespace Main
         /// <summary>The results, once each, in parts of 20000 lines under a new result folder, which is opened.</summary>
         private static void Save(BackgroundWorker bgw, List<string> list)
         {
-            var resultDir = GlobalState.D5 + Nz.Js + Zz.Mf;
+            var resultDir = GlobalState.D5 + Nz.Js + Zz.ResultFolder;
             var finalDir = resultDir;
             var ct = 0;
             // An existing results folder is never overwritten; the code tries names ending in

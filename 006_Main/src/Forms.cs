@@ -96,7 +96,7 @@ namespace Main
             ClientSize = new Size(640, 240);
             foreach (var n in new[] { Srs.Kn, nameof(Plm.Pname), nameof(Plm.Remark), nameof(Plm.Psize), nameof(Plm.Version) })
                 dgv.Columns.Add(new DataGridViewTextBoxColumn { Name = n, DataPropertyName = n, HeaderText = n });
-            dgv.Columns.Add(new DataGridViewButtonColumn { Name = So.Ip, DataPropertyName = nameof(Plm.IsInstall), HeaderText = So.Ip });
+            dgv.Columns.Add(new DataGridViewButtonColumn { Name = So.InstallColumn, DataPropertyName = nameof(Plm.IsInstall), HeaderText = So.InstallColumn });
             Controls.Add(dgv);
             Controls.Add(tbxMsg);
             Controls.Add(pbr);

@@ -40,7 +40,7 @@ namespace Main
                     return;
                 }
                 //点击操作列
-                if (e.ColumnIndex < 0 || self.dgv.Columns[e.ColumnIndex].Name != So.Ip) { return; }
+                if (e.ColumnIndex < 0 || self.dgv.Columns[e.ColumnIndex].Name != So.InstallColumn) { return; }
                 //按钮命令
                 if (id == 1)
                 {

@@ -72,7 +72,7 @@ internal class Stu
             self.Rc(e);
             // Site map, both search modes and download skip CmpHelper.A after completion.
             if (!new List<Dte> { Dte.SiteMap1, Dte.PcSearch, Dte.MobileSearch, Dte.Download }.Contains(dte))
-                CmpHelper.A(Cds.Ps);
+                CmpHelper.OpenResultFolder(Cds.Ps);
 
             // 更新记录
             Rct.Act();
@@ -168,7 +168,7 @@ internal class Stu
         {
             Oet.Tip(m.Include, Vex.En);
             string th = null;
-            if (GlobalState.A19 && CmpHelper.Sil(host, ref th)) m.Include.Text = th;
+            if (GlobalState.A19 && CmpHelper.TryGetHostInclude(host, ref th)) m.Include.Text = th;
             // A stored record overrides the include pattern filled in by CmpHelper.Sil.
             if (p7 != null) m.Include.Text = p7.IncludeUrl;
         }
@@ -819,7 +819,7 @@ internal class Stu
 
         if (m.Encoding != null)
             set.Encoding = string.IsNullOrWhiteSpace(m.Encoding.Text)
-                ? Go.Xy
+                ? MarkupNames.Utf8
                 : m.Encoding.Text.Trim();
 
         if (m.To != null) set.To = m.To.Text.Trim().ToInt();
@@ -838,7 +838,7 @@ internal class Stu
 
         // Covers the case where Encoding has no control and set.Encoding was never assigned.
         if (set.Encoding.IsWhiteSpace())
-            set.Encoding = Go.Xy;
+            set.Encoding = MarkupNames.Utf8;
 
         // Ip is true only when GlobalState.A10 is 0. The debug override in Bind reads this flag back from the
         // stored record.

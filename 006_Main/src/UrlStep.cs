@@ -268,7 +268,7 @@ namespace Main
         /// </summary>
         private static void Oeu(string txt)
         {
-            var dir = $"{GlobalState.D5}{Ea.Ft}/{Srs.Nr}{Nz.Uk}";
+            var dir = $"{GlobalState.D5}{Ea.ErrorFolder}/{Srs.Nr}{Nz.Uk}";
             dir.CreateDirByFilePath();
             File.WriteAllText(dir, txt, System.Text.Encoding.UTF8);
             if (File.Exists(dir))

@@ -68,7 +68,7 @@ namespace Tool.Tests
         [Fact]
         public void TranslatorsSendTheirRequestAndKeepTheTextOnFailure()
         {
-            var baidu = new BaiduTranslator("app", "secret", new LanguagePair { Fm = "en", Tm = "zh" });
+            var baidu = new BaiduTranslator("app", "secret", new LanguagePair { From = "en", To = "zh" });
             Assert.False(baidu.TryTranslate("hello", out var r, out var msg));
             Assert.Equal("hello", r);
             Assert.NotNull(msg);
@@ -86,7 +86,7 @@ namespace Tool.Tests
             var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "index.html"), "<h1>hi</h1>");
-            Assert.True(ParseHelper.Gup(out int port, null));
+            Assert.True(PortHelper.TryGetFreePort(out int port, null));
             var listener = new HttpListener();
             listener.Prefixes.Add($"http://localhost:{port}/");
             listener.Start();

@@ -110,7 +110,7 @@ namespace Tool.Tests
             Assert.Equal(Page, HtmlMetaOverrides.ApplyOverrides(Page));
             // Blank domain and a URL that is not http are reported; the incomplete last block too.
             var rows = HtmlMetaOverrides.ParseRows("\nT\nK\nD\n\n\n\n\nc.com\nT\nK\nD\nftp://x\n\n\n\nd.com", out var msgs);
-            Assert.Equal("ftp://x", rows.Single().U);
+            Assert.Equal("ftp://x", rows.Single().SiteUrl);
             Assert.Equal(3, msgs.Count);
             Assert.Null(HtmlMetaOverrides.ParseRows(" ", out msgs));
         }
@@ -133,9 +133,9 @@ namespace Tool.Tests
         public void KeywordSearchNeedsTextWordsAndLicence()
         {
             var words = new RuleSet { List = new List<string> { ".html" } };
-            Assert.Null(KeywordLinker.GetKeywordLinks(null, words, Ele.A));
-            Assert.Null(KeywordLinker.GetKeywordLinks("a.html", new RuleSet(), Ele.A));
-            Assert.Null(KeywordLinker.GetKeywordLinks("'a.html'", words, Ele.Er));
+            Assert.Null(KeywordLinker.GetKeywordLinks(null, words, LinkKind.A));
+            Assert.Null(KeywordLinker.GetKeywordLinks("a.html", new RuleSet(), LinkKind.A));
+            Assert.Null(KeywordLinker.GetKeywordLinks("'a.html'", words, LinkKind.Er));
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace Tool.Handler
     /// </summary>
     internal class AssetSaver
     {
-        internal static void SaveDocument<T>(T item) where T : IDownloadable => Save(item, FileNameSettings.Idn, TempFileType.A);
+        internal static void SaveDocument<T>(T item) where T : IDownloadable => Save(item, FileNameSettings.IndexName, TempFileType.A);
         internal static void SaveTag<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.B);
         internal static void SaveScript<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.C);
         internal static void SavePicture<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.D);

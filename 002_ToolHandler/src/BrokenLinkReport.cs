@@ -29,11 +29,11 @@ namespace Tool.Handler
             // sorting give each URL once, in a stable order.
             List<string> failedUrls = crawlItems.Where(p => p.IsDown && p.HttpStatusCode != 200).Select(p => p.ObjectUrl).Distinct().OrderBy(p => p).ToList();
 
-            var path = SaveLocation.GetSaveDirPath() + "/" + ErrorMessages.So;
+            var path = SaveLocation.GetSaveDirPath() + "/" + ErrorMessages.IndexFile;
             path.CreateDirByFilePath();
 
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine(FileMessages.Qy);
+            sb.AppendLine(FileMessages.ReportHead);
             if (failedUrls.Count == 0)
             {
                 sb.AppendLine(FileMessages.Dq);
@@ -51,7 +51,7 @@ namespace Tool.Handler
             var pages = pageGroups.Join(crawlItems, p => p.PageGuid, p => p.PageGuid, (p, q) => new { PageUrl = q.ObjectUrl, Links = p.Links.Select(g => g.HyperLink).Distinct().ToList() }).ToList();
 
             sb.AppendLine(string.Format(FileMessages.Pg, pages.Count));
-            sb.AppendLine(FileMessages.Ln);
+            sb.AppendLine(FileMessages.PageTableStart);
             var index = 0;
             foreach (var mark in pages)
             {
@@ -59,21 +59,21 @@ namespace Tool.Handler
                 // URLs come from crawled pages, so they are HTML-encoded before being placed in
                 // the markup.
                 var pageUrl = WebUtility.HtmlEncode(mark.PageUrl);
-                sb.Append(string.Format(FileMessages.Yr, index, pageUrl, pageUrl));
+                sb.Append(string.Format(FileMessages.PageRowStartFormat, index, pageUrl, pageUrl));
                 foreach (var value in mark.Links)
                 {
-                    sb.Append(string.Format(FileMessages.Ag, WebUtility.HtmlEncode(value)));
+                    sb.Append(string.Format(FileMessages.LinkFormat, WebUtility.HtmlEncode(value)));
                 }
-                sb.AppendLine(FileMessages.Cx);
+                sb.AppendLine(FileMessages.RowEnd);
             }
-            sb.AppendLine(FileMessages.Yo);
+            sb.AppendLine(FileMessages.TableEnd);
 
             WriteFile(path, sb);
         }
 
         private static void WriteFile(string path, StringBuilder sb)
         {
-            var html = string.Format(HtmlTemplates.Tc, HtmlTemplates.Cj, sb);
+            var html = string.Format(HtmlTemplates.ReportPageFormat, HtmlTemplates.Cj, sb);
             // UTF-8 is written without a byte-order mark.
             File.WriteAllText(path, html, new UTF8Encoding(false));
         }

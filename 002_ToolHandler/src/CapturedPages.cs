@@ -12,25 +12,25 @@ namespace Tool.Handler
     /// </summary>
     internal class GroupLoader
     {
-        internal static Dictionary<string, List<SourceEntry>> G(ExportMode mode) => new Dictionary<string, List<SourceEntry>>();
+        internal static Dictionary<string, List<SourceEntry>> Load(ExportMode mode) => new Dictionary<string, List<SourceEntry>>();
     }
 
-    internal class Bdul
+    internal class CapturedBodies
     {
         /// <summary>The file a captured response body is stored in: none is stored.</summary>
-        internal static string Gp(SourceEntry entry) => null;
+        internal static string GetFile(SourceEntry entry) => null;
     }
 
-    internal class CleanupTask
+    internal class CapturedPageExport
     {
         /// <summary>Writes the php stubs of the captured requests after the pages are exported.</summary>
-        internal static void A(ReportContext rpt) => PageExporter.ExportPages(out _, rpt);
+        internal static void Run(ReportContext rpt) => PageExporter.ExportPages(out _, rpt);
 
         /// <summary>
         /// Copies a captured body to its cache file; text bodies lose the site's own domains, as
         /// exported files do (ResourceExporter.CopyFile). True when the target exists afterwards.
         /// </summary>
-        internal static bool Cf(string src, string dst, FileTypeInfo ft, ReportContext rpt)
+        internal static bool CopyBody(string src, string dst, FileTypeInfo ft, ReportContext rpt)
         {
             if (DomainRemover.HasDomains && (ft?.FileType == FileTypeEnum.Html || ft?.FileType == FileTypeEnum.文本))
             {

@@ -75,7 +75,7 @@ namespace Tool.Handler
             ToCache(dym, report, lists);
             // The body is empty on purpose. HandleBatch does one batch per call and returns false when
             // nothing is pending or the run was cancelled, which ends the crawl.
-            while (!Cte.IsCancel(dym) && Handler(report, dym))
+            while (!Cte.IsCancel(dym) && HandleBatch(report, dym))
             {
             }
         }
@@ -153,7 +153,7 @@ namespace Tool.Handler
         ///     处理下载
         /// </summary>
         /// <returns></returns>
-        private static bool Handler(Action<ProgressReport> report, DownloadSession dym)
+        private static bool HandleBatch(Action<ProgressReport> report, DownloadSession dym)
         {
             List<CrawlItem> single;
 
@@ -243,7 +243,7 @@ namespace Tool.Handler
             {
                 // Links are read from the stored HTML only for items whose status passes the check
                 // and that are HTML. Other items keep PageHyperLinks as they are.
-                if (!StatusCodeChecker.A(item.HttpStatusCode) && CommonExtensions.IsHtml(item))
+                if (!StatusCodeChecker.IsFailed(item.HttpStatusCode) && CommonExtensions.IsHtml(item))
                     CrawlHandler.GetPageHyperLink(ref item, CommonExtensions.ReadHtmlSheet<CrawlItem>(item));
             };
             spiders.RunTaskLimited(ParallelWebTaskCount, GetPageHyperLink, new TaskMessage<CrawlItem>
@@ -385,19 +385,19 @@ namespace Tool.Handler
                         }
                         else if (GlobalState.PageExtensions.Contains(ext))
                         {
-                            item.ContentType = StatusMessages.Li;
+                            item.ContentType = StatusMessages.TextHtml;
                             item.FileCustomType = 1;
                             item.FileExtensionName = PageExtensions.Default;
                         }
                         else if (GlobalState.PictureExtensions.Contains(ext))
                         {
-                            item.ContentType = MimeTypes.Rb;
+                            item.ContentType = MimeTypes.ImageJpeg;
                             item.FileCustomType = 2;
                             item.FileExtensionName = ext.ToLower();
                         }
                         else if (GlobalState.FileExtensions.Contains(ext))
                         {
-                            item.ContentType = StatusMessages.Kl;
+                            item.ContentType = StatusMessages.OctetStream;
                             item.FileCustomType = 3;
                             item.FileExtensionName = ext.ToLower();
                         }
@@ -419,13 +419,13 @@ namespace Tool.Handler
             CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.CrawlItems.Count}", step++);
             // What returns from selection and DuplicateFilter.Filter becomes both the saved batch Added and
             // the new entries of the download cache.
-            var spiderlists = DuplicateFilter.B(SelectDownloadItems(dym.CrawlItems.Select(p => p.Value).ToList(), level, n, res));
+            var spiderlists = DuplicateFilter.Filter(SelectDownloadItems(dym.CrawlItems.Select(p => p.Value).ToList(), level, n, res));
             var batch = new ResultBatch();
             //替换到下载集合：取出来要下载的项，包括目标子链，不包括已下载和错误的项
             if (spiderlists.Count > 0)
             {
                 CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.CrawlItems.Count}", step++);
-                batch.A = spiderlists;
+                batch.Added = spiderlists;
                 CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.CrawlItems.Count}", step++);
                 //遍历得到的子链列表才是需要下载的列表
                 foreach (var item in spiderlists)
@@ -457,7 +457,7 @@ namespace Tool.Handler
                     }
                 });
                 CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.CrawlItems.Count}", step++);
-                batch.C = histories;
+                batch.Links = histories;
             }
 
             //添加主下载队列
@@ -467,7 +467,7 @@ namespace Tool.Handler
                 //清空页内超链接，内存占用小
                 lists.ForEach(p => { p.PageHyperLinks = null; });
                 CommonExtensions.Msg(report, $"{CountMessages.Hw}{dym.CrawlItems.Count}", step++);
-                batch.B = lists;
+                batch.Updated = lists;
             }
 
             //全部已缓存到下载集合中
@@ -499,13 +499,13 @@ namespace Tool.Handler
             var res = ResourceFetcher.FetchResource(ContentFilter.ChooseReplacement(item.ObjectUrl, item.ObjectUrlReal), report);
             // Classification runs only when StatusCodeChecker.IsFailed is false for the response code.
             // Otherwise the item is reset to type 0 with empty content type and extension.
-            if (!StatusCodeChecker.A((int)res.StatusCode))
+            if (!StatusCodeChecker.IsFailed((int)res.StatusCode))
             {
                 var conType = res.GetFileType(true);
                 var fileType = conType?.FileType ?? FileTypeEnum.Unknow;
                 if (fileType == FileTypeEnum.Html)
                 {
-                    item.ContentType = ErrorMessages.Jg;
+                    item.ContentType = ErrorMessages.TextHtml;
                     item.FileCustomType = 1;
                     item.ResUrl = res.ResponseUri?.ToString();
                     //获取页内链接
@@ -513,15 +513,15 @@ namespace Tool.Handler
                 }
                 else if (fileType == FileTypeEnum.Image)
                 {
-                    item.ContentType = MimeTypes.Rb;
+                    item.ContentType = MimeTypes.ImageJpeg;
                     item.FileCustomType = 2;
                 }
                 else
                 {
                     // Responses whose content type matches Script or Css are stored as the generic
                     // OctetStream type. All others keep the server's value.
-                    if (res.ContentType.IsContains(MimeTypes.Ty) || res.ContentType.IsContains(MimeTypes.Pq))
-                        item.ContentType = StatusMessages.Kl;
+                    if (res.ContentType.IsContains(MimeTypes.Script) || res.ContentType.IsContains(MimeTypes.Css))
+                        item.ContentType = StatusMessages.OctetStream;
                     else
                         item.ContentType = res.ContentType;
                     item.FileCustomType = 3;

@@ -19,12 +19,12 @@ namespace Tool.Handler
     internal class CrawlRunner
     {
         static readonly MapperDataAccess DaTemp = new MapperDataAccess();
-        internal static readonly string Same = Eb.Si;
+        internal static readonly string Same = Eb.AutoEncoding;
 
         internal static bool CrawlSite(string url, Action<ProgressReport> report, List<string> urls, CancelState cts, string saveDir)
         {
             int i = 0;
-            Sp(report, i++);
+            ReportStep(report, i++);
             ParseSetup.ConfigureMappings();
             PlaceholderReplacer.InitReplacements(url);
 
@@ -32,26 +32,26 @@ namespace Tool.Handler
             FeatureGate.Evaluate(s);
             ParsedPairCache.Load(s);
 
-            var newDir = Cu(url, saveDir) == 1;
+            var newDir = SetRunFolders(url, saveDir) == 1;
             ContentFilter.Configure(s, newDir);
 
-            Sp(report, i++);
+            ReportStep(report, i++);
 
             CommonExtensions.CreateDirectory(GlobalState.D5 + AppConfig.TempSaveDir);
             ProxyConfig.Initialize(s);
             TransferCounter.Reset();
             if (!FeatureGate.ShouldApply)
             {
-                FileHelper.DeleteFilesToRecycleBin(new string[] { GlobalState.D5 + AppConfig.TempSaveDir + Eb.Bg, GlobalState.D5 + AppConfig.TempSaveDir + Eb.Kh });
+                FileHelper.DeleteFilesToRecycleBin(new string[] { GlobalState.D5 + AppConfig.TempSaveDir + Eb.DataDbFile, GlobalState.D5 + AppConfig.TempSaveDir + Eb.UrlDbFile });
             }
 
-            Sp(report, i++);
-            var charset = Wsc(url, report, i, out i, cts); //等待搜索charset完成
+            ReportStep(report, i++);
+            var charset = GetCharset(url, report, i, out i, cts); //等待搜索charset完成
             if (charset == null) return false;
 
-            Sp(report, i++);
+            ReportStep(report, i++);
 
-            var enc = CommonExtensions.IsEqual(GlobalState.EncodingName, Eb.Si) ? charset : GlobalState.EncodingName;
+            var enc = CommonExtensions.IsEqual(GlobalState.EncodingName, Eb.AutoEncoding) ? charset : GlobalState.EncodingName;
             var fileEncoding = CommonExtensions.IsEqual(enc, MarkupNames.Utf8) ? new UTF8Encoding(false) : Encoding.GetEncoding(enc);
 
             Dictionary<string, KeyValue> cookies = new Dictionary<string, KeyValue>(StringComparer.OrdinalIgnoreCase);
@@ -71,7 +71,7 @@ namespace Tool.Handler
             var ce = Encoding.GetEncoding(charset);
             AppConfig.RequestModel = new HttpSettings() { FileEncoding = fileEncoding, FileEncodingName = enc, DefaultEncoding = ce, Cookies = GlobalState.Cookies, CookieMap = cookies, UserAgent = GlobalState.UserAgent };
 
-            Sp(report, i++);
+            ReportStep(report, i++);
 
             List<string> hosts = new List<string>();
             hosts.AddRange(GlobalState.CrawlHosts);
@@ -83,9 +83,9 @@ namespace Tool.Handler
             AppConfig.Hosts = hosts.OrderBy(p => p).ToList();
             DeleteErrorRecord();
 
-            Sp(report, i++);
+            ReportStep(report, i++);
 
-            DuplicateFilter.A(s.J2);
+            DuplicateFilter.Configure(s.J2);
             HtmlFormatter.A(s);
             PrdRewriter.A(s);
             BrdRewriter.A(s);
@@ -93,7 +93,7 @@ namespace Tool.Handler
             ContentTrimmer.A(s);
             UrlModeSettings.Load(s);
             MarkupCleaner.Ini(s);
-            Sp(report, i++);
+            ReportStep(report, i++);
             DelayCalculator.InitializeDelay(s);
             ReplaceConfig.Int(s);
             RuleCache.Apply(s);
@@ -114,7 +114,7 @@ namespace Tool.Handler
             SiteTagSettings.Apply(s);
             FileHashGuard.Configure(s);
             RegexStripper.Configure(s);
-            StatusCodeChecker.Si(s);
+            StatusCodeChecker.Configure(s);
             UrlPatternFilter.Configure(s);
             RreRewriter.A(s);
             GxcRewriter.A(s);
@@ -135,30 +135,30 @@ namespace Tool.Handler
             return true;
         }
 
-        private static int Cu(string url, string saveDir)
+        private static int SetRunFolders(string url, string saveDir)
         {
             string name, tempDirRootName;
             if (GlobalState.A19 && (GlobalState.G9 == CrawlMode.TestPageSpeed || GlobalState.G9 == CrawlMode.PagesSpeed))
             {
-                bool succ = Cus.Gn(url, out string redUrl);
+                bool succ = RedirectProbe.TryGetFinalUrl(url, out string redUrl);
                 if (succ)
                 {
                     var host = CommonExtensions.ToRepairedUri(redUrl).Host;
-                    AppConfig.TempSaveDir = Dms.Gtd(host);
-                    AppConfig.SaveDir = Dms.Gsd(host);
+                    AppConfig.TempSaveDir = RunFolders.TempDir(host);
+                    AppConfig.SaveDir = RunFolders.SaveDir(host);
                     return 1;
                 }
             }
-            string hostName = Dms.Gdn(url.ToUri().Host);
-            tempDirRootName = Gpd(url);
+            string hostName = RunFolders.FromHost(url.ToUri().Host);
+            tempDirRootName = GetGroupSuffix(url);
             name = hostName + tempDirRootName;
 
-            AppConfig.TempSaveDir = Dms.Gtd(name);
-            AppConfig.SaveDir = ObjectExt.HasValue(saveDir) ? saveDir : Dms.Gsd(name);
+            AppConfig.TempSaveDir = RunFolders.TempDir(name);
+            AppConfig.SaveDir = ObjectExt.HasValue(saveDir) ? saveDir : RunFolders.SaveDir(name);
             return 0;
         }
 
-        private static string Gpd(string url)
+        private static string GetGroupSuffix(string url)
         {
             string res = null;
             if (GlobalState.G9 == CrawlMode.Group)
@@ -179,7 +179,7 @@ namespace Tool.Handler
         /// <summary>
         /// 写入charset到utf-8文件
         /// </summary>
-        private static string Wsc(string url, Action<ProgressReport> report, int i, out int n, CancelState cts)
+        private static string GetCharset(string url, Action<ProgressReport> report, int i, out int n, CancelState cts)
         {
             n = i;
             string fp = GlobalState.D5 + AppConfig.TempSaveDir + CmsSettingKeys.Te;
@@ -206,7 +206,7 @@ namespace Tool.Handler
                 {
                     return ResourceFetcher.FetchPage(url, GlobalState.UserAgent, GlobalState.Cookies, report, 0, -1);
                 }, Cte.GetCancellationToken(cts));
-                t.TaskStatus(1000, () => Sp(report, i++, FileMessages.Cr));
+                t.TaskStatus(1000, () => ReportStep(report, i++, FileMessages.Cr));
 
                 var response = t.Result;
                 if (response == null)
@@ -231,13 +231,13 @@ namespace Tool.Handler
             return resCs;
         }
 
-        private static void Sp(Action<ProgressReport> report, int i)
+        private static void ReportStep(Action<ProgressReport> report, int i)
         {
             string s = CommonExtensions.RepeatDots(i);
             CommonExtensions.Msg(report, Dg.Og + s);
         }
 
-        private static void Sp(Action<ProgressReport> report, int i, string mg)
+        private static void ReportStep(Action<ProgressReport> report, int i, string mg)
         {
             string s = CommonExtensions.RepeatDots(i);
             CommonExtensions.Msg(report, mg + s);
@@ -250,7 +250,7 @@ namespace Tool.Handler
             List<int> ids = new List<int>();
             list.ForEach(p =>
             {
-                if (!StatusCodeChecker.A(p.HttpStatusCode)) ids.Add(p.Id);
+                if (!StatusCodeChecker.IsFailed(p.HttpStatusCode)) ids.Add(p.Id);
             });
             DaTemp.Delete<HttpErrorInfo>(ids);
         }
@@ -259,28 +259,28 @@ namespace Tool.Handler
         {
             ConfigModel xm = new ConfigModel
             {
-                A1 = pv.Url,
-                A2 = pv.Domain,
-                A4 = pv.Encoding,
-                A5 = CommonExtensions.TrimShortPrefix(pv.Cookie).EncodeNotAsciiChar(),
-                A3 = pv.ExpUrl,
-                A6 = CommonExtensions.TrimLongPrefix(pv.UserAgent),
-                A9 = pv.Depth,
-                A11 = pv.Pn,
+                Urls = pv.Url,
+                Domain = pv.Domain,
+                Encoding = pv.Encoding,
+                Cookie = CommonExtensions.TrimShortPrefix(pv.Cookie).EncodeNotAsciiChar(),
+                ExcludeUrl = pv.ExpUrl,
+                UserAgent = CommonExtensions.TrimLongPrefix(pv.UserAgent),
+                Depth = pv.Depth,
+                PageCount = pv.Pn,
                 A17B = pv.Cs,
                 A17A = pv.Ft,
                 A16 = pv.St,
-                A10 = pv.IncludeUrl,
-                A30 = pl,
+                IncludeUrl = pv.IncludeUrl,
+                Mode = pl,
                 A31 = pv.To,
                 A34 = pv.Bat,
-                A19 = pv.DirPath.IsWhiteSpace() ? "" : Path.GetFullPath(pv.DirPath),
-                A36 = pv.WidthFrom,
-                A37 = pv.WidthTo,
-                A38 = pv.HeightFrom,
-                A39 = pv.HeightTo,
-                A40 = pv.SizeFrom,
-                A41 = pv.SizeTo,
+                SaveDir = pv.DirPath.IsWhiteSpace() ? "" : Path.GetFullPath(pv.DirPath),
+                WidthFrom = pv.WidthFrom,
+                WidthTo = pv.WidthTo,
+                HeightFrom = pv.HeightFrom,
+                HeightTo = pv.HeightTo,
+                SizeFrom = pv.SizeFrom,
+                SizeTo = pv.SizeTo,
                 A42 = pv.Dbg
             };
 

@@ -12,21 +12,21 @@ namespace Tool.Handler
     /// </summary>
     internal class ConfigHelper
     {
-        internal static void Scs(ConfigModel m)
+        internal static void Apply(ConfigModel m)
         {
-            GlobalState.G9 = m.A30;
-            GlobalState.EncodingName = m.A4;
-            GlobalState.Cookies = m.A5;
-            GlobalState.UserAgent = m.A6;
-            GlobalState.A13 = m.A9;
-            GlobalState.A14 = m.A11;
+            GlobalState.G9 = m.Mode;
+            GlobalState.EncodingName = m.Encoding;
+            GlobalState.Cookies = m.Cookie;
+            GlobalState.UserAgent = m.UserAgent;
+            GlobalState.A13 = m.Depth;
+            GlobalState.A14 = m.PageCount;
             GlobalState.Timeout = m.A31;
-            GlobalState.CrawlHosts = Lines(m.A2);
-            GlobalState.G14 = new[] { m.A36, m.A37 };
-            GlobalState.G15 = new[] { m.A38, m.A39 };
-            GlobalState.G16 = new[] { m.A40, m.A41 };
-            LinkRules.Include = Lines(m.A10);
-            LinkRules.Exclude = Lines(m.A3);
+            GlobalState.CrawlHosts = Lines(m.Domain);
+            GlobalState.G14 = new[] { m.WidthFrom, m.WidthTo };
+            GlobalState.G15 = new[] { m.HeightFrom, m.HeightTo };
+            GlobalState.G16 = new[] { m.SizeFrom, m.SizeTo };
+            LinkRules.Include = Lines(m.IncludeUrl);
+            LinkRules.Exclude = Lines(m.ExcludeUrl);
             Add(LinkRules.PageSelectors, m.A12);
             Add(LinkRules.ScriptSelectors, m.A13);
             Add(LinkRules.PictureSelectors, m.A14);
@@ -50,35 +50,35 @@ namespace Tool.Handler
     internal class StatusCodeChecker
     {
         /// <summary>True for a failed request (no answer, or a status below 200 or from 400).</summary>
-        internal static bool A(int code) => code < 200 || code >= 400;
+        internal static bool IsFailed(int code) => code < 200 || code >= 400;
 
-        internal static void Si(SiteSettings s) { }
+        internal static void Configure(SiteSettings s) { }
     }
 
     internal class DuplicateFilter
     {
         private static bool J2;
 
-        internal static void A(bool j2) => J2 = j2;
+        internal static void Configure(bool j2) => J2 = j2;
 
         /// <summary>With the setting on, later items whose address repeats (ignoring case) are dropped.</summary>
-        internal static List<CrawlItem> B(List<CrawlItem> list) => J2 ? list.GroupBy(p => p.ObjectUrl, CommonOptions.IgnoreCaseComparer).Select(g => g.First()).ToList() : list;
+        internal static List<CrawlItem> Filter(List<CrawlItem> list) => J2 ? list.GroupBy(p => p.ObjectUrl, CommonOptions.IgnoreCaseComparer).Select(g => g.First()).ToList() : list;
     }
 
     /// <summary>
     /// Folder names of a run: FromHost from a host, TempDir the temp folder under D5, SaveDir the save folder.
     /// </summary>
-    internal class Dms
+    internal class RunFolders
     {
-        internal static string Gdn(string host) => host.ToExcludeInvalidCharacters();
-        internal static string Gtd(string name) => "temp/" + name;
-        internal static string Gsd(string name) => GlobalState.DataDir + name;
+        internal static string FromHost(string host) => host.ToExcludeInvalidCharacters();
+        internal static string TempDir(string name) => "temp/" + name;
+        internal static string SaveDir(string name) => GlobalState.DataDir + name;
     }
 
-    internal class Cus
+    internal class RedirectProbe
     {
         /// <summary>True with the final address when url answers (redirects followed).</summary>
-        internal static bool Gn(string url, out string red)
+        internal static bool TryGetFinalUrl(string url, out string red)
         {
             var r = ResourceFetcher.FetchPage(url, GlobalState.UserAgent, GlobalState.Cookies, null);
             red = r?.ResponseUri?.ToString();

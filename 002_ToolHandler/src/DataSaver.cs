@@ -55,13 +55,13 @@ namespace Tool.Handler
             {
                 DataAccessor dtDa = new DataAccessor();
 
-                dtDa.InsertBulk<CrawlItem>(m.A);
-                dtDa.Update<CrawlItem>(m.B);
-                dtDa.InsertBulk<DownloadHistory>(m.C);
+                dtDa.InsertBulk<CrawlItem>(m.Added);
+                dtDa.Update<CrawlItem>(m.Updated);
+                dtDa.InsertBulk<DownloadHistory>(m.Links);
 
                 MapperDataAccess mapDa = new MapperDataAccess();
-                mapDa.InsertBulk<TempFileInfo>(m.D);
-                mapDa.InsertBulk<HttpErrorInfo>(m.E);
+                mapDa.InsertBulk<TempFileInfo>(m.TempFiles);
+                mapDa.InsertBulk<HttpErrorInfo>(m.Errors);
             }
         }
     }

@@ -50,7 +50,7 @@ namespace Tool.Handler
 
             if (dym.IsCancel()) { return new List<T>(); }
 
-            DownLoad(ds, typeEnum, lists.Count, report, dym);
+            Download(ds, typeEnum, lists.Count, report, dym);
 
             //等待任务结束
             ReportTaskStatus(report);
@@ -58,7 +58,7 @@ namespace Tool.Handler
             return ds;
         }
 
-        private static void DownLoad<T>(List<T> lists, TempFileType typeEnum, int total, Action<ProgressReport> report, DownloadSession dym) where T : class, IDownloadable
+        private static void Download<T>(List<T> lists, TempFileType typeEnum, int total, Action<ProgressReport> report, DownloadSession dym) where T : class, IDownloadable
         {
             List<T> rs = lists.ExcludeCached(dym, report, out List<T> errLists);
 

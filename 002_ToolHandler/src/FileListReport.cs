@@ -34,12 +34,12 @@ namespace Tool.Handler
             // Failures are crawl items whose ObjectUrl has no successful file record, so an item
             // that was never downloaded is also listed as failed.
             var fail = crawlItems.Except(success, p => p.ObjectUrl, p => p.ObjectUrl).ToList();
-            string path = directoryPath + "/" + ErrorMessages.So;
+            string path = directoryPath + "/" + ErrorMessages.IndexFile;
             ObjectExt.CreateDirByFilePath(path);
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine(FileMessages.Qy);
+            sb.AppendLine(FileMessages.ReportHead);
             sb.AppendLine(string.Format(FileMessages.Dz, success.Count, fail.Count, directoryPath));
-            sb.AppendLine(FileMessages.Jy);
+            sb.AppendLine(FileMessages.FileTableStart);
             int index = 0;
             foreach (var model in success)
             {
@@ -48,15 +48,15 @@ namespace Tool.Handler
                 // Shows "-" when the recorded file is no longer on disk, so the size column never
                 // throws for missing files.
                 string size = File.Exists(filePath) ? ObjectExt.HumanFilesize(FileHelper.GetFileSize(filePath), 1) : "-";
-                sb.Append(string.Format(FileMessages.Kc, index, model.ObjectUrl, model.FileName, size));
+                sb.Append(string.Format(FileMessages.FileRowFormat, index, model.ObjectUrl, model.FileName, size));
             }
-            sb.AppendLine(FileMessages.Yo);
+            sb.AppendLine(FileMessages.TableEnd);
             if (fail.Count > 0)
             {
                 sb.AppendLine(FileMessages.Yd);
                 foreach (var model in fail)
                 {
-                    sb.AppendLine(string.Format(FileMessages.Bb, model.ObjectUrl));
+                    sb.AppendLine(string.Format(FileMessages.FailedUrlFormat, model.ObjectUrl));
                 }
             }
             WriteFile(path, sb);
@@ -64,7 +64,7 @@ namespace Tool.Handler
 
         private static void WriteFile(string path, StringBuilder sb)
         {
-            string html = string.Format(HtmlTemplates.Tc, HtmlTemplates.Ck, sb);
+            string html = string.Format(HtmlTemplates.ReportPageFormat, HtmlTemplates.Ck, sb);
             // UTF-8 without a byte order mark, whatever the configured page encoding.
             File.WriteAllText(path, html, new UTF8Encoding(false));
         }

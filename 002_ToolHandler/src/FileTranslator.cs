@@ -74,7 +74,7 @@ namespace Tool.Handler
             }
             foreach (var temp in translators)
             {
-                ToNext(list, rpt, temp);
+                TranslateWith(list, rpt, temp);
             }
         }
 
@@ -84,7 +84,7 @@ namespace Tool.Handler
         /// <param name="list"></param>
         /// <param name="rpt"></param>
         /// <param name="pm"></param>
-        internal static void ToNext(List<PageResource> list, ReportContext rpt, ITranslator pm)
+        internal static void TranslateWith(List<PageResource> list, ReportContext rpt, ITranslator pm)
         {
             var fileTranslate = new TextTranslator(pm);
             var tenCentTransMs = 0;

@@ -16,10 +16,10 @@ namespace Tool.Handler
     internal class Eb
     {
         /// <summary>The encoding entry taken as is ("auto": the charset is detected).</summary>
-        internal const string Si = "auto";
+        internal const string AutoEncoding = "auto";
         /// <summary>The run's two databases, deleted at a fresh start.</summary>
-        internal const string Bg = DataAccessor.Fn;
-        internal const string Kh = UrlDataAccess.Fn;
+        internal const string DataDbFile = DataAccessor.Fn;
+        internal const string UrlDbFile = UrlDataAccess.Fn;
         /// <summary>Depth and pages of unregistered runs.</summary>
         internal const string Nk = "3|500";
     }
@@ -34,26 +34,26 @@ namespace Tool.Handler
 
     internal class SsConstants
     {
-        internal const string Yi = "a";
-        internal const string Er = "target";
-        internal const string Yv = "_self";
+        internal const string AnchorTag = "a";
+        internal const string TargetAttr = "target";
+        internal const string SelfTarget = "_self";
     }
 
     internal class FileNameSettings
     {
         /// <summary>Name of the home page: it is set after the page extensions are added, as ErrorMessages.IndexFile.</summary>
-        internal const string Idn = "index.html";
+        internal const string IndexName = "index.html";
     }
 
     internal class ConfigLimits
     {
         /// <summary>Page count from which GlobalState.D2B is 1.</summary>
-        internal const int Mv = 50;
+        internal const int LargeSitePages = 50;
     }
 
     internal class MimeDefaults
     {
-        internal const string G = "text/html";
+        internal const string TextHtml = "text/html";
     }
 
     internal class Uis

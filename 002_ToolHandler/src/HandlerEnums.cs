@@ -1,7 +1,7 @@
 namespace Tool.Handler
 {
     /// <summary>FileCustomType values: picture or background image, font, html template file.</summary>
-    internal enum Pjp
+    internal enum FileCustomKind
     {
         Td = 1,
         Pd = 2,
@@ -9,14 +9,14 @@ namespace Tool.Handler
     }
 
     /// <summary>Where a link was found: in a style sheet (Ct) or in a script (Js).</summary>
-    internal enum Hf
+    internal enum HrefKind
     {
         Ct = 4,
         Js = 5
     }
 
     /// <summary>Settings B1 values that keep root paths.</summary>
-    internal enum Piv
+    internal enum RootDirMode
     {
         HdormblHd = 2,
         MblHdormblHd = 3

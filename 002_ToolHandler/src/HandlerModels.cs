@@ -20,15 +20,15 @@ namespace Tool.Handler
     /// </summary>
     internal class ConfigModel
     {
-        public List<string> A1 { get; set; }
-        public string A2 { get; set; }
-        public string A3 { get; set; }
-        public string A4 { get; set; }
-        public string A5 { get; set; }
-        public string A6 { get; set; }
-        public int A9 { get; set; }
-        public string A10 { get; set; }
-        public int A11 { get; set; }
+        public List<string> Urls { get; set; }
+        public string Domain { get; set; }
+        public string ExcludeUrl { get; set; }
+        public string Encoding { get; set; }
+        public string Cookie { get; set; }
+        public string UserAgent { get; set; }
+        public int Depth { get; set; }
+        public string IncludeUrl { get; set; }
+        public int PageCount { get; set; }
         public List<AttributeSelector> A12 { get; set; } = new List<AttributeSelector>();
         public List<AttributeSelector> A13 { get; set; } = new List<AttributeSelector>();
         public List<AttributeSelector> A14 { get; set; } = new List<AttributeSelector>();
@@ -36,16 +36,16 @@ namespace Tool.Handler
         public bool A16 { get; set; }
         public bool A17A { get; set; }
         public int A17B { get; set; }
-        public string A19 { get; set; }
-        public CrawlMode A30 { get; set; }
+        public string SaveDir { get; set; }
+        public CrawlMode Mode { get; set; }
         public int A31 { get; set; }
         public string A34 { get; set; }
-        public int A36 { get; set; }
-        public int A37 { get; set; }
-        public int A38 { get; set; }
-        public int A39 { get; set; }
-        public int A40 { get; set; }
-        public int A41 { get; set; }
+        public int WidthFrom { get; set; }
+        public int WidthTo { get; set; }
+        public int HeightFrom { get; set; }
+        public int HeightTo { get; set; }
+        public int SizeFrom { get; set; }
+        public int SizeTo { get; set; }
         public bool A42 { get; set; }
     }
 
@@ -55,11 +55,11 @@ namespace Tool.Handler
     /// </summary>
     internal class ResultBatch
     {
-        public List<CrawlItem> A { get; set; }
-        public List<CrawlItem> B { get; set; }
-        public List<DownloadHistory> C { get; set; }
-        public List<TempFileInfo> D { get; set; }
-        public List<HttpErrorInfo> E { get; set; }
+        public List<CrawlItem> Added { get; set; }
+        public List<CrawlItem> Updated { get; set; }
+        public List<DownloadHistory> Links { get; set; }
+        public List<TempFileInfo> TempFiles { get; set; }
+        public List<HttpErrorInfo> Errors { get; set; }
     }
 
     /// <summary>
@@ -156,8 +156,8 @@ namespace Tool.Handler
     /// <summary>A search keyword and the number of listing pages to read.</summary>
     internal class CrawlTask
     {
-        public string A { get; set; }
-        public int B { get; set; }
+        public string Keyword { get; set; }
+        public int Pages { get; set; }
     }
 
     internal class PageEntry

@@ -39,7 +39,7 @@ namespace Tool.Handler
         internal static string Cu => "ChunkMessages.Cu";
         internal static string Mh => "ChunkMessages.Mh";
         // Save dir + request path.
-        internal const string Ob = "{0}{1}";
+        internal const string PathFormat = "{0}{1}";
     }
 
     internal class StatusMessages
@@ -51,8 +51,8 @@ namespace Tool.Handler
         internal static string Pk => "StatusMessages.Pk";
         internal static string Tm => "StatusMessages.Tm";
         internal static string Xf => "StatusMessages.Xf";
-        internal const string Kl = "application/octet-stream";
-        internal const string Li = "text/html";
+        internal const string OctetStream = "application/octet-stream";
+        internal const string TextHtml = "text/html";
     }
 
     internal class ErrorMessages
@@ -69,10 +69,10 @@ namespace Tool.Handler
         internal static string Wp => "ErrorMessages.Wp";
         internal static string Yh => "ErrorMessages.Yh";
         // The root page.
-        internal const string So = "index.html";
-        internal const string Jg = "text/html";
+        internal const string IndexFile = "index.html";
+        internal const string TextHtml = "text/html";
         // Tag of preload links.
-        internal const string Lp = "link";
+        internal const string LinkTag = "link";
     }
 
     internal class ErrorMessages2
@@ -94,18 +94,18 @@ namespace Tool.Handler
         internal static string Pg => "FileMessages.Pg";
         internal static string Yd => "FileMessages.Yd";
         // URL list: save dir (and batch number).
-        internal const string Pi = "{0}/url.txt";
-        internal const string Nn = "{0}/url_{1}.txt";
+        internal const string UrlListFormat = "{0}/url.txt";
+        internal const string UrlListPartFormat = "{0}/url_{1}.txt";
         // Report rows and tables.
-        internal const string Kc = "<tr><td>{0}</td><td>{1}</td><td>{2}</td><td>{3}</td></tr>";
-        internal const string Yr = "<tr><td>{0}</td><td><a href=\"{1}\">{2}</a></td><td>";
-        internal const string Ag = "<p>{0}</p>";
-        internal const string Cx = "</td></tr>";
-        internal const string Bb = "<p>{0}</p>";
-        internal const string Qy = "";
-        internal const string Jy = "<table>";
-        internal const string Ln = "<table>";
-        internal const string Yo = "</table>";
+        internal const string FileRowFormat = "<tr><td>{0}</td><td>{1}</td><td>{2}</td><td>{3}</td></tr>";
+        internal const string PageRowStartFormat = "<tr><td>{0}</td><td><a href=\"{1}\">{2}</a></td><td>";
+        internal const string LinkFormat = "<p>{0}</p>";
+        internal const string RowEnd = "</td></tr>";
+        internal const string FailedUrlFormat = "<p>{0}</p>";
+        internal const string ReportHead = "";
+        internal const string FileTableStart = "<table>";
+        internal const string PageTableStart = "<table>";
+        internal const string TableEnd = "</table>";
     }
 
     internal class FormatStrings
@@ -168,7 +168,7 @@ namespace Tool.Handler
         internal static string Uz => "HtmlTemplates.Uz";
         internal static string Eo => "HtmlTemplates.Eo";
         // Report page: title, body.
-        internal const string Tc = "<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>{0}</title></head><body>{1}</body></html>";
+        internal const string ReportPageFormat = "<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>{0}</title></head><body>{1}</body></html>";
     }
 
     internal class ConfigKeys
@@ -193,16 +193,16 @@ namespace Tool.Handler
         internal static string Zv => "ConfigKeys.Zv";
         internal static string Xl => "ConfigKeys.Xl";
         // Redirect header.
-        internal const string Lo = "Location";
+        internal const string LocationHeader = "Location";
         // Task folder under D5.
-        internal const string Hv = "search/{0}";
+        internal const string SearchDirFormat = "search/{0}";
         // Cached listing page.
-        internal const string Za = "{0}{1}.html";
+        internal const string ListingPageFormat = "{0}{1}.html";
         // Content types whose root-relative links stay absolute.
-        internal const string Wg = "javascript";
-        internal const string Mw = "css";
-        internal const string Kw = "json";
-        internal const string Gn = "xml";
+        internal const string JavaScriptType = "javascript";
+        internal const string CssType = "css";
+        internal const string JsonType = "json";
+        internal const string XmlType = "xml";
         // The watermark text, so it is not added twice.
         internal const string Zz = "CmsService.Gs";
     }
@@ -212,10 +212,10 @@ namespace Tool.Handler
         internal static string Na => "DefaultExtensions.Na";
         internal static string Qw => "DefaultExtensions.Qw";
         internal static string Rd => "DefaultExtensions.Rd";
-        internal const string Uy = ".css";
-        internal const string Nq = ".js";
-        internal const string Ey = ".jpg";
-        internal const string Ce = ".swf";
+        internal const string Css = ".css";
+        internal const string Js = ".js";
+        internal const string Jpg = ".jpg";
+        internal const string Swf = ".swf";
     }
 
     internal class MimeTypes
@@ -224,11 +224,11 @@ namespace Tool.Handler
         internal static string Ec => "MimeTypes.Ec";
         internal static string Vx => "MimeTypes.Vx";
         internal static string Xw => "MimeTypes.Xw";
-        internal const string Rb = "image/jpeg";
-        internal const string Ty = "script";
-        internal const string Pq = "css";
-        internal const string Br = "application/octet-stream";
-        internal const string Yk = "http://";
+        internal const string ImageJpeg = "image/jpeg";
+        internal const string Script = "script";
+        internal const string Css = "css";
+        internal const string OctetStream = "application/octet-stream";
+        internal const string HttpScheme = "http://";
         // Unregistered picture filters: from, width/height to, size to.
         internal const string Ql = "0";
         internal const string Aw = "99999";
@@ -249,9 +249,9 @@ namespace Tool.Handler
         internal static string Le => "SuffixConfig.Le";
         internal static string Lq => "SuffixConfig.Lq";
         internal static string Zi => "SuffixConfig.Zi";
-        internal const string Oj = "target";
-        internal const string Oo = "_blank";
-        internal const string Dx = "_self";
+        internal const string TargetAttr = "target";
+        internal const string BlankTarget = "_blank";
+        internal const string SelfTarget = "_self";
     }
 
     internal class Dg

@@ -10,7 +10,7 @@ namespace Tool.Handler
     /// </summary>
     internal class HtmlConverter
     {
-        internal static string E(string html, bool forward, List<CharPair> pairs)
+        internal static string SwapChars(string html, bool forward, List<CharPair> pairs)
         {
             if (string.IsNullOrEmpty(html) || pairs == null || pairs.Count == 0) return html;
             var map = new Dictionary<char, char>();

@@ -89,23 +89,23 @@ namespace Tool.Handler
             {
                 if (obj.Depth == 1)
                 {
-                    html = HtmlConverter.E(html, true, pairs);
+                    html = HtmlConverter.SwapChars(html, true, pairs);
                 }
             }
             else if (AppConfig.C.L1 == 2)
             {
-                html = HtmlConverter.E(html, true, pairs);
+                html = HtmlConverter.SwapChars(html, true, pairs);
             }
             else if (AppConfig.C.L1 == 3)
             {
                 if (obj.Depth == 1)
                 {
-                    html = HtmlConverter.E(html, false, pairs);
+                    html = HtmlConverter.SwapChars(html, false, pairs);
                 }
             }
             else if (AppConfig.C.L1 == 4)
             {
-                html = HtmlConverter.E(html, false, pairs);
+                html = HtmlConverter.SwapChars(html, false, pairs);
             }
             return html;
         }

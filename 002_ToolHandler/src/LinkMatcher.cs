@@ -79,7 +79,7 @@ namespace Tool.Handler
 
             // For these content types, links that CommonExtensions.IsRootRelative accepts keep the stored target
             // as it is; every other link is made relative to this page's own saved path.
-            var keepAbsolute = obj.ContentType.IsContains(ConfigKeys.Wg) || obj.ContentType.IsContains(ConfigKeys.Mw) || obj.ContentType.IsContains(ConfigKeys.Kw) || obj.ContentType.IsContains(ConfigKeys.Gn);
+            var keepAbsolute = obj.ContentType.IsContains(ConfigKeys.JavaScriptType) || obj.ContentType.IsContains(ConfigKeys.CssType) || obj.ContentType.IsContains(ConfigKeys.JsonType) || obj.ContentType.IsContains(ConfigKeys.XmlType);
 
             if (ml.Page.HasRow())
             {

@@ -34,7 +34,7 @@ namespace Tool.Handler
         {
             // Sets the shared AppConfig.TempSaveDir as a side effect, so the per-task cache folder
             // follows the most recently built crawler.
-            AppConfig.TempSaveDir = string.Format(ConfigKeys.Hv, pm.A);
+            AppConfig.TempSaveDir = string.Format(ConfigKeys.SearchDirFormat, pm.Keyword);
             Path = string.Format("{0}{1}/", GlobalState.D5, AppConfig.TempSaveDir);
             ObjectExt.CreateDir(Path);
             Entries = new EntityStore<PageEntry>();
@@ -60,10 +60,10 @@ namespace Tool.Handler
             int pn = 0;
             bool interrupted = false;
             string end = string.Empty;
-            while (pn < Task.B)
+            while (pn < Task.Pages)
             {
                 pn++;
-                string cacheFile = string.Format(ConfigKeys.Za, Path, pn);
+                string cacheFile = string.Format(ConfigKeys.ListingPageFormat, Path, pn);
                 // A cached page file means the page was already crawled, so it is skipped; url is
                 // cleared, so the next page falls back to a stored or computed link.
                 if (File.Exists(cacheFile))
@@ -75,7 +75,7 @@ namespace Tool.Handler
                 {
                     if (pn == 1)
                     {
-                        url = string.Format(ConfigKeys.Qc, Task.A, 0, size);
+                        url = string.Format(ConfigKeys.Qc, Task.Keyword, 0, size);
                     }
                     else
                     {
@@ -88,7 +88,7 @@ namespace Tool.Handler
                         }
                         else
                         {
-                            url = string.Format(ConfigKeys.Dy, Task.A, (pn - 1) * size, size);
+                            url = string.Format(ConfigKeys.Dy, Task.Keyword, (pn - 1) * size, size);
                         }
                     }
                 }
@@ -163,7 +163,7 @@ namespace Tool.Handler
                     Entries.Update(item);
                 }
             }
-            List<PageEntry> entries = Entries.GetList().Where(p => p.C <= Task.B).OrderBy(p => p.C).ToList();
+            List<PageEntry> entries = Entries.GetList().Where(p => p.C <= Task.Pages).OrderBy(p => p.C).ToList();
             // An interrupted run with entries reports the counts of resolved and unresolved links;
             // with none it reports the last page text instead.
             if (interrupted)
@@ -217,7 +217,7 @@ namespace Tool.Handler
                 }
                 msg.Value = d.Content;
                 // The header check needs more than one header present.
-                if (d.Headers != null && d.Headers.Count > 1 && d.Headers.TryGetValue(ConfigKeys.Lo, out string lo))
+                if (d.Headers != null && d.Headers.Count > 1 && d.Headers.TryGetValue(ConfigKeys.LocationHeader, out string lo))
                 {
                     return lo;
                 }
@@ -261,7 +261,7 @@ namespace Tool.Handler
             // Unless GlobalState.A19 is set, at most two pages are loaded.
             if (GlobalState.A19)
             {
-                if (pn > Task.B)
+                if (pn > Task.Pages)
                 {
                     return false;
                 }

@@ -21,7 +21,7 @@ namespace Tool.Handler
                 return false;
             }
             CommonExtensions.Msg(report, ProgressTexts.W);
-            var dict = GroupLoader.G(ExportMode.Php);
+            var dict = GroupLoader.Load(ExportMode.Php);
 
             if (dict == null || dict.Count == 0)
             {
@@ -85,7 +85,7 @@ namespace Tool.Handler
 
             string fileName = ext == LazyTextStore.CachedTextT81 ? requestUri : string.Format("{0}" + LazyTextStore.CachedTextT81, requestUri);
 
-            string filePath = string.Format(ChunkMessages.Ob, dirPath, fileName);
+            string filePath = string.Format(ChunkMessages.PathFormat, dirPath, fileName);
 
             if (!IsUnderDir(dirPath, filePath))
             {
@@ -98,7 +98,7 @@ namespace Tool.Handler
             RenderModel model = new RenderModel
             {
                 FileName = Path.GetFileName(fileName),
-                ContentType = group.Value.FirstOrDefault()?.Ct ?? MimeDefaults.G,
+                ContentType = group.Value.FirstOrDefault()?.Ct ?? MimeDefaults.TextHtml,
                 RegexReplace = Bar.C2()
             };
 
@@ -126,7 +126,7 @@ namespace Tool.Handler
 
                 foreach (var item in list)
                 {
-                    string f = Bdul.Gp(item);
+                    string f = CapturedBodies.GetFile(item);
 
                     if (File.Exists(f))
                     {
@@ -136,7 +136,7 @@ namespace Tool.Handler
                         {
                             string newFilePath1 = string.Format(Onoc.CachedText, saveCacheDir);
 
-                            if (CleanupTask.Cf(f, newFilePath1, ft, rpt))
+                            if (CapturedPageExport.CopyBody(f, newFilePath1, ft, rpt))
                             {
                                 isCopy = true;
                             }
@@ -144,7 +144,7 @@ namespace Tool.Handler
 
                         string newFilePath2 = string.Format(ModelTextCache2.Text106, saveCacheDir, DomainRemover.RemoveDomains(item.Qy + item.Pl, rpt).ToMd5());
 
-                        CleanupTask.Cf(f, newFilePath2, ft, rpt);
+                        CapturedPageExport.CopyBody(f, newFilePath2, ft, rpt);
                     }
                 }
             }

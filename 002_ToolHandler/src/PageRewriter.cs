@@ -131,12 +131,12 @@ namespace Tool.Handler
             html = TokenReplacer.Apply(html);//补充代码
             // The meta passes run only for the So file at the root path, while RandomTextInjector
             // runs for every file except one named So, whatever its path.
-            if (obj.FilePath == "/" && obj.FileName.IsEqual(ErrorMessages.So))
+            if (obj.FilePath == "/" && obj.FileName.IsEqual(ErrorMessages.IndexFile))
             {
                 html = HtmlMetaOverride.ApplyMeta(html);
                 html = HtmlMetaOverrides.ApplyOverrides(html);
             }
-            if (!obj.FileName.IsEqual(ErrorMessages.So)) html = RandomTextInjector.Apply(html);
+            if (!obj.FileName.IsEqual(ErrorMessages.IndexFile)) html = RandomTextInjector.Apply(html);
             html = RandomTextInserter.Apply(html);//20200513
             html = TextReplacer.Apply(html);
             html = BaseUrlRewriter.Rewrite(html, obj.FilePath + obj.FileName);
@@ -163,19 +163,19 @@ namespace Tool.Handler
         {
             // Both Dfa and Dpl only act when A19 is set.
             if (!A19) return;
-            var aList = doc.QuerySelectorAll(SsConstants.Yi);
+            var aList = doc.QuerySelectorAll(SsConstants.AnchorTag);
             if (!aList.HasRow()) return;
             foreach (var a in aList)
             {
-                var attr = a.Attributes[SsConstants.Er];//target
+                var attr = a.Attributes[SsConstants.TargetAttr];//target
                 // Only existing target attributes are changed; anchors without one are left alone.
-                if (attr != null) attr.Value = SsConstants.Yv;//_self
+                if (attr != null) attr.Value = SsConstants.SelfTarget;//_self
             }
         }
         private static void Dpl(ref HtmlDocument doc)
         {
             if (!A19) return;
-            var list = doc.QuerySelectorAll(ErrorMessages.Lp);
+            var list = doc.QuerySelectorAll(ErrorMessages.LinkTag);
             if (!list.HasRow()) return;
             foreach (var node in list)
             {
@@ -296,9 +296,9 @@ namespace Tool.Handler
             if (attrs == null) return;
             foreach (var attr in attrs)
             {
-                if (attr.Name.IsEqual(SuffixConfig.Oj) && attr.Value.IsEqual(SuffixConfig.Oo))
+                if (attr.Name.IsEqual(SuffixConfig.TargetAttr) && attr.Value.IsEqual(SuffixConfig.BlankTarget))
                 {
-                    attr.Value = SuffixConfig.Dx;
+                    attr.Value = SuffixConfig.SelfTarget;
                 }
             }
         }

@@ -127,7 +127,7 @@ namespace Tool.Handler
             // becomes 1 when the page count reaches ConfigLimits.Mv.
             if (GlobalState.D2B != 1 && GlobalState.D2B != 2)
             {
-                GlobalState.D2B = list.Count >= ConfigLimits.Mv ? 1 : 2;
+                GlobalState.D2B = list.Count >= ConfigLimits.LargeSitePages ? 1 : 2;
             }
 
             var linkList = DaUrl.GetList<FileResource>();
@@ -170,16 +170,16 @@ namespace Tool.Handler
                     // A page is renamed to the index name only when it is the first row and sits
                     // at the root. It is also skipped if another page at the root already has that
                     // name, which prevents a name collision.
-                    if (firstRow != null && firstRow.FilePath == "/" && !list.Exists(p => p.FilePath.IsEquals(firstRow.FilePath) && p.FileName.IsEquals(FileNameSettings.Idn)))
+                    if (firstRow != null && firstRow.FilePath == "/" && !list.Exists(p => p.FilePath.IsEquals(firstRow.FilePath) && p.FileName.IsEquals(FileNameSettings.IndexName)))
                     {
-                        firstRow.FileName = FileNameSettings.Idn;
+                        firstRow.FileName = FileNameSettings.IndexName;
                         // Every page with the same content hash follows the first row. This keeps
                         // duplicate copies pointing at one index file.
                         foreach (var row in list)
                         {
                             if (row.Md5Value == firstRow.Md5Value)
                             {
-                                row.FileName = FileNameSettings.Idn;
+                                row.FileName = FileNameSettings.IndexName;
                                 row.FilePath = firstRow.FilePath;
                             }
                         }
@@ -215,7 +215,7 @@ namespace Tool.Handler
             }
 
             var myList = list.Where(p => CommonExtensions.IsSpecialFileType(p)).ToList();
-            GeneratePathName(ref myList, AssetSaver.SaveTag, TempFileType.Link, p => DefaultExtensions.Uy, rpt);
+            GeneratePathName(ref myList, AssetSaver.SaveTag, TempFileType.Link, p => DefaultExtensions.Css, rpt);
 
             CommonExtensions.Msg(rpt, ProcessLabels.Gf);
 
@@ -234,7 +234,7 @@ namespace Tool.Handler
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveScript, TempFileType.Script, p => DefaultExtensions.Nq, rpt);
+            GeneratePathName(ref list, AssetSaver.SaveScript, TempFileType.Script, p => DefaultExtensions.Js, rpt);
 
             CommonExtensions.Msg(rpt, ProcessLabels.Wv);
 
@@ -260,7 +260,7 @@ namespace Tool.Handler
             {
                 var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 if (CommonExtensions.IsPicture(ext)) return ext;
-                return DefaultExtensions.Ey;
+                return DefaultExtensions.Jpg;
             }, rpt);
 
             if (GlobalState.G9 == CrawlMode.W)
@@ -281,7 +281,7 @@ namespace Tool.Handler
         internal static void GenerateBgImgPathName(ReportContext rpt)
         {
             // Only background images with FileCustomType 2 are named here.
-            var list = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList();
+            var list = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)FileCustomKind.Pd).ToList();
             if (list.Count == 0)
             {
                 return;
@@ -291,7 +291,7 @@ namespace Tool.Handler
             {
                 var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 if (CommonExtensions.IsPicture(ext)) return ext;
-                return DefaultExtensions.Ey;
+                return DefaultExtensions.Jpg;
             }, rpt);
 
             if (GlobalState.G9 == CrawlMode.W)
@@ -311,7 +311,7 @@ namespace Tool.Handler
         {
             // Fonts are stored as FontResource records with FileCustomType 8. If the URL has no
             // extension, the name is left without one.
-            var list = DaUrl.GetList<FontResource>().Where(p => p.FileCustomType == (int)Pjp.Gd).ToList();
+            var list = DaUrl.GetList<FontResource>().Where(p => p.FileCustomType == (int)FileCustomKind.Gd).ToList();
             if (list.Count == 0)
             {
                 return;
@@ -341,7 +341,7 @@ namespace Tool.Handler
             {
                 var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 if (!string.IsNullOrWhiteSpace(ext)) return ext;
-                return DefaultExtensions.Ce;
+                return DefaultExtensions.Swf;
             }, rpt);
 
             CommonExtensions.Msg(rpt, ProcessLabels.Qj);
@@ -399,7 +399,7 @@ namespace Tool.Handler
                     item.FilePath = "/";
 
                     var extName = CommonExtensions.GetUrlExtension(item.ObjectUrl);
-                    if (extName.IsWhiteSpace()) extName = DefaultExtensions.Ey;
+                    if (extName.IsWhiteSpace()) extName = DefaultExtensions.Jpg;
                     item.FileName = item.Md5Value + extName;
                 }
             }

@@ -41,7 +41,7 @@ namespace Tool.Handler
             // A run that is already cancelled returns before any shared state below is reset.
             if (Cte.IsCancel(cts)) { return false; }
 
-            ConfigHelper.Scs(set);
+            ConfigHelper.Apply(set);
 
             //隱私影像
             if (AppConfig.C != null
@@ -392,7 +392,7 @@ namespace Tool.Handler
             string exsStr = string.Join("\r\n", exs);
             // The list can be non-empty yet join to only whitespace. In that case nothing is sent.
             if (exsStr.IsWhiteSpace()) { return; }
-            string message = string.Format("{0}\r\nDte值:{1}\r\n\r\n{2}", string.Join("\r\n", pm.A1), pm.A30, exsStr);
+            string message = string.Format("{0}\r\nDte值:{1}\r\n\r\n{2}", string.Join("\r\n", pm.Urls), pm.Mode, exsStr);
             Task.Run(() => { UploadLog(message); });
         }
         #endregion
@@ -669,7 +669,7 @@ namespace Tool.Handler
                 var client = new RestSharp.RestClient(a);
                 var request = new RestSharp.RestRequest(RestSharp.Method.POST);
                 request.AddQueryParameter("s", s);
-                request.AddFileBytes(SaveLocation.Dei, bt, SaveLocation.Dei, MimeTypes.Br);
+                request.AddFileBytes(SaveLocation.Dei, bt, SaveLocation.Dei, MimeTypes.OctetStream);
                 var rp = client.Execute(request);
                 return rp.IsSuccessful && rp.StatusCode == HttpStatusCode.OK;
             }

@@ -31,8 +31,8 @@ namespace Tool.Handler
                 LinkResources = DaUrl.GetList<LinkResource>().Where(p => p.IsSpecialFileType()).ToList(),
                 ScriptResources = DaUrl.GetList<ScriptResource>().Where(p => ScriptTypes.Contains(p.FileCustomType)).ToList(),
                 PictureResources = DaUrl.GetList<PictureResource>().Where(p => p.Pic()).ToList(),
-                BgImageResources = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
-                FontResources = DaUrl.GetList<FontResource>().Where(p => p.FileCustomType == (int)Pjp.Gd).ToList(),
+                BgImageResources = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)FileCustomKind.Pd).ToList(),
+                FontResources = DaUrl.GetList<FontResource>().Where(p => p.FileCustomType == (int)FileCustomKind.Gd).ToList(),
                 FlashResources = DaUrl.GetList<FlashResource>(),
                 FileResources = DaUrl.GetList<FileResource>()
             };
@@ -46,7 +46,7 @@ namespace Tool.Handler
                 //完善页面图片信息
                 if (dataModel.PictureResources != null && dataModel.PictureResources.Count > 0)
                 {
-                    List<PictureResource> pictures = dataModel.PictureResources.Where(p => p.FileCustomType == (int)Pjp.Pd).ToList();
+                    List<PictureResource> pictures = dataModel.PictureResources.Where(p => p.FileCustomType == (int)FileCustomKind.Pd).ToList();
                     // Join is used only for its side effect: each page resource whose ObjectUrl
                     // matches a Pd picture takes that picture's saved path, name and Md5. The
                     // ToList forces the lazy join to run; without it nothing would be copied.
@@ -91,7 +91,7 @@ namespace Tool.Handler
                     // other matched files leave the page resource as it was.
                     pages.Join(dataModel.FileResources, p => p.ObjectUrl, p => p.ObjectUrl, (p, q) =>
                         {
-                            if (q.FileCustomType == (int)Pjp.Td)
+                            if (q.FileCustomType == (int)FileCustomKind.Td)
                             {
                                 p.FilePath = q.FilePath;
                                 p.FileName = q.FileName;
@@ -129,28 +129,28 @@ namespace Tool.Handler
 
             if (RuntimeOptions.A4 == 0)
             {
-                var flagTempToRootDir = AppConfig.IndexConfig.B1 == (int)Piv.HdormblHd ||
-                                        AppConfig.IndexConfig.B1 == (int)Piv.MblHdormblHd;
+                var flagTempToRootDir = AppConfig.IndexConfig.B1 == (int)RootDirMode.HdormblHd ||
+                                        AppConfig.IndexConfig.B1 == (int)RootDirMode.MblHdormblHd;
                 // Saved paths are made relative by dropping the leading slash only when D2B is
                 // Wplj and the index setting puts the template in the root directory.
                 var flag = GlobalState.D2B == (int)D2BEnum.Wplj && flagTempToRootDir;
                 // Only script references of type Js are mapped. A reference whose ScriptUrl
                 // matches no downloaded script is dropped by the inner join.
-                dataModel.JsLinks.AddRange(DaUrl.GetList<ScriptReference>().Where(p => p.HrefType == (int)Hf.Js)
+                dataModel.JsLinks.AddRange(DaUrl.GetList<ScriptReference>().Where(p => p.HrefType == (int)HrefKind.Js)
                     .Join(dataModel.ScriptResources, p => p.ScriptUrl, q => q.ObjectUrl, (p, q) => new JsLink
                     {
                         Link = p.ScriptHref,
                         Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
                     }).ToList());
 
-                dataModel.PicLinks.AddRange(DaUrl.GetList<BackgroundImageReference>().Where(p => p.HrefType == (int)Hf.Js)
+                dataModel.PicLinks.AddRange(DaUrl.GetList<BackgroundImageReference>().Where(p => p.HrefType == (int)HrefKind.Js)
                     .Join(dataModel.BgImageResources, p => p.BgImgUrl, q => q.ObjectUrl, (p, q) => new JsLink
                     {
                         Link = p.BgImgHref,
                         Path = flag ? (q.FilePath + q.FileName).TrimStartSlash() : q.FilePath + q.FileName
                     }).ToList());
 
-                dataModel.CssLinks.AddRange(DaUrl.GetList<LinkItem>().Where(p => p.LinkType == (int)Hf.Ct || p.LinkType == (int)Hf.Js)
+                dataModel.CssLinks.AddRange(DaUrl.GetList<LinkItem>().Where(p => p.LinkType == (int)HrefKind.Ct || p.LinkType == (int)HrefKind.Js)
                     .Join(dataModel.LinkResources, p => p.LinkUrl, q => q.ObjectUrl, (p, q) => new JsLink
                     {
                         Link = p.LinkHref,
@@ -196,7 +196,7 @@ namespace Tool.Handler
             var list = ResourceExporter.Page(dataModel, rpt);
 
 
-            CleanupTask.A(rpt);
+            CapturedPageExport.Run(rpt);
             
 
             if (rpt.IsCancel())

@@ -495,7 +495,7 @@ namespace Tool.Handler
             // "host:port".
             if (!host.IsHttpUrl())
             {
-                host = MimeTypes.Yk + host;
+                host = MimeTypes.HttpScheme + host;
             }
 
             var wp = new WebProxy($"{host}:{port}");

@@ -20,8 +20,8 @@ namespace Tool.Handler
             /**********  实例化任务配置模型  **********/
             var dataModel = new AssetCatalog
             {
-                PictureResources = UrlData.GetList<PictureResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
-                BgImageResources = UrlData.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)Pjp.Pd).ToList(),
+                PictureResources = UrlData.GetList<PictureResource>().Where(p => p.FileCustomType == (int)FileCustomKind.Pd).ToList(),
+                BgImageResources = UrlData.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)FileCustomKind.Pd).ToList(),
                 FileResources = UrlData.GetList<FileResource>()
             };
             if (GlobalState.A10 == IndexConstants.I)

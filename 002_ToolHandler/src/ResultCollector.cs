@@ -80,7 +80,7 @@ namespace Tool.Handler
                 .Where(p =>
                 {
                     //非失败请求
-                    if (StatusCodeChecker.A(p.HttpStatusCode))
+                    if (StatusCodeChecker.IsFailed(p.HttpStatusCode))
                     {
                         return false;
                     }
@@ -139,7 +139,7 @@ namespace Tool.Handler
                 }
 
                 // dm.D is replaced, not appended to, so only this call's successes are kept.
-                dm.D = success;
+                dm.TempFiles = success;
             }
 
             #endregion
@@ -168,7 +168,7 @@ namespace Tool.Handler
                 .Where(p =>
                 {
                     //仅仅是失败请求
-                    if (!StatusCodeChecker.A(p.HttpStatusCode))
+                    if (!StatusCodeChecker.IsFailed(p.HttpStatusCode))
                     {
                         return false;
                     }
@@ -219,7 +219,7 @@ namespace Tool.Handler
                 }
 
                 // As with D, this replaces any earlier failed list in the batch.
-                dm.E = fails;
+                dm.Errors = fails;
             }
 
             #endregion

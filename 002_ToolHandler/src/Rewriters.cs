@@ -196,7 +196,7 @@ namespace Tool.Handler
     internal static class PictureFilter
     {
         /// <summary>A picture proper (FileCustomType 2), not another file found as a picture.</summary>
-        internal static bool Pic(this PictureResource p) => p.FileCustomType == (int)Pjp.Pd;
+        internal static bool Pic(this PictureResource p) => p.FileCustomType == (int)FileCustomKind.Pd;
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ namespace Tool.Handler
             var seen = new HashSet<string>(DaUrl.GetList<PageResource>().Select(p => p.ObjectUrl)
                 .Concat(DaUrl.GetList<PictureResource>().Select(p => p.ObjectUrl))
                 .Concat(DaUrl.GetList<FileResource>().Select(p => p.ObjectUrl)), CommonOptions.IgnoreCaseComparer);
-            var items = dym.CrawlItems.Values.Where(p => p.IsDown && !StatusCodeChecker.A(p.HttpStatusCode) && !seen.Contains(p.ObjectUrl))
+            var items = dym.CrawlItems.Values.Where(p => p.IsDown && !StatusCodeChecker.IsFailed(p.HttpStatusCode) && !seen.Contains(p.ObjectUrl))
                 .OrderBy(p => p.Depth).ThenBy(p => p.CreateDate).ToList();
             var pages = items.Where(p => p.FileCustomType == 1).ToList();
 
@@ -49,7 +49,7 @@ namespace Tool.Handler
             InsertData(cat.FlashItems, report);
             InsertData(cat.FileItems, report);
             InsertData(cat.LinkResources.Except(DaUrl.GetList<LinkResource>(), p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList(), report);
-            InsertData(items.Where(p => p.FileCustomType == (int)Pjp.Pd).Select(p => To(p, new PictureResource { PictureUrlGuid = Guid.NewGuid(), Depth = p.Depth })).ToList(), report);
+            InsertData(items.Where(p => p.FileCustomType == (int)FileCustomKind.Pd).Select(p => To(p, new PictureResource { PictureUrlGuid = Guid.NewGuid(), Depth = p.Depth })).ToList(), report);
             InsertData(items.Where(p => p.FileCustomType == 3).Select(p => To(p, new FileResource { FileUrlGuid = Guid.NewGuid(), Depth = p.Depth }))
                 .Concat(cat.FileItems.ToDict(p => p.FileUrl ?? "", p => p, true, Scof.DictSc).Where(p => !seen.Contains(p.Key))
                     .Select(p => new FileResource { FileUrlGuid = Guid.NewGuid(), ObjectUrl = p.Key, PageUrl = p.Value.PageUrl, FileType = p.Value.FileType })).ToList(), report);
@@ -81,7 +81,7 @@ namespace Tool.Handler
         internal static List<LinkReference> RunResourceTask(DownloadSession dym, Action<ProgressReport> report)
         {
             var data = new JsBundleByKind();
-            foreach (var s in ScriptSyncer.SyncScripts(report, dym).Where(p => p.IsDown && !StatusCodeChecker.A(p.HttpStatusCode)))
+            foreach (var s in ScriptSyncer.SyncScripts(report, dym).Where(p => p.IsDown && !StatusCodeChecker.IsFailed(p.HttpStatusCode)))
             {
                 var b = ScriptLinkFinder.GetLinks(s.ReadSheet());
                 ScriptLinkFinder.AddScriptLinks(s, b.Js.Concat(b.JsDetails.Select(p => p.Value)).ToList(), ref data);
@@ -90,9 +90,9 @@ namespace Tool.Handler
                 ScriptLinkFinder.AddPageLinks(s, b.Page.Concat(b.Page1.Select(p => p.Value)).ToList(), ref data);
             }
             InsertData(data.Page, report);
-            InsertData(data.Js.Select(p => new ScriptReference { ScriptGuid = Guid.NewGuid(), PageGuid = p.PageGuid, PageUrl = p.PageUrl, ScriptHref = p.Link, ScriptUrl = p.ToUrl, HrefType = (int)Hf.Js }).ToList(), report);
-            InsertData(data.Css.Select(p => new LinkItem { LinkGuid = Guid.NewGuid(), PageGuid = p.PageGuid, PageUrl = p.PageUrl, LinkHref = p.Link, LinkUrl = p.ToUrl, LinkType = (int)Hf.Js }).ToList(), report);
-            InsertData(data.Picture.Select(p => new BackgroundImageReference { BgImgGuid = Guid.NewGuid(), PageGuid = p.PageGuid, PageUrl = p.PageUrl, BgImgHref = p.Link, BgImgUrl = p.ToUrl, HrefType = (int)Hf.Js }).ToList(), report);
+            InsertData(data.Js.Select(p => new ScriptReference { ScriptGuid = Guid.NewGuid(), PageGuid = p.PageGuid, PageUrl = p.PageUrl, ScriptHref = p.Link, ScriptUrl = p.ToUrl, HrefType = (int)HrefKind.Js }).ToList(), report);
+            InsertData(data.Css.Select(p => new LinkItem { LinkGuid = Guid.NewGuid(), PageGuid = p.PageGuid, PageUrl = p.PageUrl, LinkHref = p.Link, LinkUrl = p.ToUrl, LinkType = (int)HrefKind.Js }).ToList(), report);
+            InsertData(data.Picture.Select(p => new BackgroundImageReference { BgImgGuid = Guid.NewGuid(), PageGuid = p.PageGuid, PageUrl = p.PageUrl, BgImgHref = p.Link, BgImgUrl = p.ToUrl, HrefType = (int)HrefKind.Js }).ToList(), report);
 
             PictureSyncer.SyncPictures(report, dym);
             BackgroundImageSyncer.SyncBackgroundImages(report, dym);

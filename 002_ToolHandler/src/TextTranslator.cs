@@ -302,7 +302,7 @@ namespace Tool.Handler
 
             // The marker attribute is set only when a matching script node exists; an existing
             // value is overwritten.
-            var scriptNode = doc.QuerySelector(MimeTypes.Ty);
+            var scriptNode = doc.QuerySelector(MimeTypes.Script);
 
             if (scriptNode != null)
             {

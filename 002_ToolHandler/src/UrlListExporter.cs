@@ -28,7 +28,7 @@ namespace Tool.Handler
             // split into numbered files named by Nn.
             if (list.Count <= max)
             {
-                var path = string.Format(FileMessages.Pi, SaveLocation.GetSaveDirPath());
+                var path = string.Format(FileMessages.UrlListFormat, SaveLocation.GetSaveDirPath());
                 path.CreateDirByFilePath();
                 File.WriteAllText(path, string.Join("\r\n", list),
                     Encoding.UTF8);
@@ -44,7 +44,7 @@ namespace Tool.Handler
                     // The batch number starts at 1, and each batch gets its own file name.
                     i++;
                     rpt.Msg(string.Format(FileMessages.Em, i, ps, start, end));
-                    var path = string.Format(FileMessages.Nn, SaveLocation.GetSaveDirPath(), i);
+                    var path = string.Format(FileMessages.UrlListPartFormat, SaveLocation.GetSaveDirPath(), i);
                     path.CreateDirByFilePath();
                     File.WriteAllText(path, string.Join("\r\n", items),
                         Encoding.UTF8);

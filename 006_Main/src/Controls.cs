@@ -101,7 +101,7 @@ namespace Main
         /// <summary>Eb.Si (detect), then the encodings the runtime knows; any other name may be typed.</summary>
         internal static void SetEncoding(this ComboBox cbx)
         {
-            Kv(cbx, new[] { Eb.Si }.Concat(System.Text.Encoding.GetEncodings().Select(p => p.Name)));
+            Kv(cbx, new[] { Eb.AutoEncoding }.Concat(System.Text.Encoding.GetEncodings().Select(p => p.Name)));
         }
 
         /// <summary>The values of enum T as numbers.</summary>

@@ -157,7 +157,7 @@ namespace Main
         /// <summary>The run: PipelineRunner reports each text on its slot (0-5) back to the screen.</summary>
         void IFc.Dw(BackgroundWorker bw, ConfigModel set, CancelState cts)
         {
-            PipelineRunner.RunPipeline(set.A1, (p, i) => bw.ReportProgress(i, p), set, cts, set.A19);
+            PipelineRunner.RunPipeline(set.Urls, (p, i) => bw.ReportProgress(i, p), set, cts, set.SaveDir);
         }
 
         /// <summary>Slot 0-5 of the run moves the first bar; a download's bytes (Type 1) the second; any text goes to Msg.</summary>

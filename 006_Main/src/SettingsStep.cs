@@ -657,7 +657,7 @@ internal class Stu
 
         // The Eb.Si entry is let through without a check; any other name must be one
         // Encoding.GetEncoding accepts, or that call throws and the start is blocked.
-        if (m.Encoding != null && m.Encoding.Text != Eb.Si)
+        if (m.Encoding != null && m.Encoding.Text != Eb.AutoEncoding)
             try
             {
                 System.Text.Encoding.GetEncoding(m.Encoding.Text);
@@ -717,8 +717,8 @@ internal class Stu
 
         var set = Gd(dte, m);
         //重新读取代理设置
-        GlobalState.A13 = set.A9;
-        GlobalState.A14 = set.A11;
+        GlobalState.A13 = set.Depth;
+        GlobalState.A14 = set.PageCount;
         if (bgw.IsBusy)
         {
             Oen.Message(m.Self, Ss.Re, 3000);
@@ -729,7 +729,7 @@ internal class Stu
         bgw.RunWorkerAsync(set);
         tm.Start();
         //日志记录
-        new Clh().A3(string.Join(";", set.A1), (int)dte);
+        new Clh().A3(string.Join(";", set.Urls), (int)dte);
 
         if (m.BtnCc != null) m.BtnCc.Enabled = true;
     }

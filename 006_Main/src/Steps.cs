@@ -117,7 +117,7 @@ namespace Main
             if (m.C != null) m.C.SelectedIndex = 0;
             if (m.D != null) m.D.SelectedIndex = 0;
             if (m.K != null) m.K.SelectedIndex = 0;
-            if (m.E != null) m.E.Text = Eb.Si;
+            if (m.E != null) m.E.Text = Eb.AutoEncoding;
             if (m.F != null) m.F.Text = Ja.Xr;
             if (m.J != null) m.J.Text = GlobalState.DataDir + "site";
         }

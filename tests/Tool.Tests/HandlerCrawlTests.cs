@@ -59,7 +59,7 @@ namespace Tool.Tests
         private DownloadSession Init(CrawlMode mode, string sub)
         {
             GlobalState.D5 = _dir + sub + "/";
-            ConfigHelper.Scs(new ConfigModel { A30 = mode, A4 = Eb.Si, A9 = 3, A11 = 100 });
+            ConfigHelper.Apply(new ConfigModel { Mode = mode, Encoding = Eb.AutoEncoding, Depth = 3, PageCount = 100 });
             var cts = new CancelState();
             Assert.True(CrawlRunner.CrawlSite(_url + "/index.html", r => { }, new List<string> { _url + "/index.html" }, cts, _dir + "out"));
             return new DownloadSession { Cts = cts };
@@ -134,7 +134,7 @@ namespace Tool.Tests
         {
             DataSaver.Save(null, r => { }, true);
             Assert.ThrowsAny<Exception>(() => DataSaver.Save(new ResultBatch(), r => { }, false));
-            DataSaver.Save(new ResultBatch { A = new List<CrawlItem> { new CrawlItem { ObjectUrl = _url + "/x.html" } } }, r => { }, false);
+            DataSaver.Save(new ResultBatch { Added = new List<CrawlItem> { new CrawlItem { ObjectUrl = _url + "/x.html" } } }, r => { }, false);
             Assert.NotNull(Item("/x.html"));
         }
 

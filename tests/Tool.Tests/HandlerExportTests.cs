@@ -179,8 +179,8 @@ namespace Tool.Tests
         public void ConverterSwapsTableCharactersBothWays()
         {
             var pairs = new List<CharPair> { new CharPair { First = '国', Second = '國' } };
-            Assert.Equal("<p>國家</p>", HtmlConverter.E("<p>国家</p>", true, pairs));
-            Assert.Equal("<p>国家</p>", HtmlConverter.E("<p>國家</p>", false, pairs));
+            Assert.Equal("<p>國家</p>", HtmlConverter.SwapChars("<p>国家</p>", true, pairs));
+            Assert.Equal("<p>国家</p>", HtmlConverter.SwapChars("<p>國家</p>", false, pairs));
         }
     }
 }

@@ -55,10 +55,10 @@ namespace Tool.Tests
             GlobalState.A19 = true;
             var toast = new List<string>();
             Notifier.NtfNone = (t, a, b) => toast.Add(t + " " + a + " " + b);
-            var set = CrawlRunner.GetSetting(new CrawlConfig { Url = new List<string> { "bad url", _url + "/index.html" }, Encoding = Eb.Si, Depth = 3, Pn = 100, DirPath = _dir + "out" }, CrawlMode.Sbt);
+            var set = CrawlRunner.GetSetting(new CrawlConfig { Url = new List<string> { "bad url", _url + "/index.html" }, Encoding = Eb.AutoEncoding, Depth = 3, Pn = 100, DirPath = _dir + "out" }, CrawlMode.Sbt);
             var seen = new List<(int, string)>();
 
-            Assert.True(PipelineRunner.RunPipeline(set.A1, (p, i) => { lock (seen) seen.Add((i, p.Message)); }, set, new CancelState(), set.A19));
+            Assert.True(PipelineRunner.RunPipeline(set.Urls, (p, i) => { lock (seen) seen.Add((i, p.Message)); }, set, new CancelState(), set.SaveDir));
 
             var slots = seen.Select(p => p.Item1).ToList();
             Assert.Equal(slots.OrderBy(p => p), slots);

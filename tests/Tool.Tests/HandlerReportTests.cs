@@ -230,7 +230,7 @@ namespace Tool.Tests
             {
                 string s = "http://localhost:" + port + "/";
                 var msgs = new List<ErrorInfo>();
-                new PageCrawler(new CrawlTask { A = "q", B = 3 }, msgs.Add);
+                new PageCrawler(new CrawlTask { Keyword = "q", Pages = 3 }, msgs.Add);
                 Assert.Equal("search/q", AppConfig.TempSaveDir);
                 File.WriteAllText(_dir + "search/q/1.html", "cached");
                 File.WriteAllText(_dir + "search/q/2.html", "cached");
@@ -238,13 +238,13 @@ namespace Tool.Tests
                 new EntityStore<PageEntry>().Add(new PageEntry { A = s + "r1", C = 1 });
 
                 // Unregistered: at most two listing pages, so page 3 is not loaded.
-                new PageCrawler(new CrawlTask { A = "q", B = 3 }, msgs.Add).Crawl(10);
+                new PageCrawler(new CrawlTask { Keyword = "q", Pages = 3 }, msgs.Add).Crawl(10);
                 Assert.Equal(new[] { "/r1" }, hits);
                 Assert.Equal("http://b.com/x y", msgs.Last().Message);
                 Assert.Equal("http://b.com/x y", new EntityStore<PageEntry>().GetList().Single().B);
 
                 GlobalState.A19 = true;
-                new PageCrawler(new CrawlTask { A = "q", B = 3 }, msgs.Add).Crawl(10);
+                new PageCrawler(new CrawlTask { Keyword = "q", Pages = 3 }, msgs.Add).Crawl(10);
                 Assert.Equal(new[] { "/r1", "/list3" }, hits);
                 Assert.False(File.Exists(_dir + "search/q/3.html"));
             }

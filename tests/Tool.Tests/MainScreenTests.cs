@@ -65,14 +65,14 @@ namespace Tool.Tests
         {
             GlobalState.A19 = true;
             var c = Run(new Sig(), s => { s.Depth.Text = "9"; s.Pn.Text = "900"; s.WidthFrom.Text = "5"; s.SizeTo.Text = "70"; });
-            Assert.Equal(new[] { 9, 900, 5, 70 }, new[] { c.A9, c.A11, c.A36, c.A41 });
+            Assert.Equal(new[] { 9, 900, 5, 70 }, new[] { c.Depth, c.PageCount, c.WidthFrom, c.SizeTo });
             // The stored record comes back on a registered screen, and is overridden by the locks on an unregistered one.
             Run(new Sig(), s => Assert.Equal("9", s.Depth.Text));
             GlobalState.A19 = false;
             c = Run(new Sig(), s => Assert.True(s.Depth.ReadOnly && s.Pn.ReadOnly && s.WidthFrom.ReadOnly && s.SizeTo.ReadOnly));
-            Assert.Equal(new[] { 3, 500, 0, 99999, 0, 99999, 0, 99999 }, new[] { c.A9, c.A11, c.A36, c.A37, c.A38, c.A39, c.A40, c.A41 });
-            Assert.Equal(new[] { "http://a.com/p" }, c.A1);
-            Assert.Equal(new object[] { "a.com", CrawlMode.A, Path.GetFullPath(GlobalState.DataDir + "site") }, new object[] { c.A2, c.A30, c.A19 });
+            Assert.Equal(new[] { 3, 500, 0, 99999, 0, 99999, 0, 99999 }, new[] { c.Depth, c.PageCount, c.WidthFrom, c.WidthTo, c.HeightFrom, c.HeightTo, c.SizeFrom, c.SizeTo });
+            Assert.Equal(new[] { "http://a.com/p" }, c.Urls);
+            Assert.Equal(new object[] { "a.com", CrawlMode.A, Path.GetFullPath(GlobalState.DataDir + "site") }, new object[] { c.Domain, c.Mode, c.SaveDir });
         }
 
         [Fact]

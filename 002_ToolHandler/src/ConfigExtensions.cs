@@ -60,7 +60,7 @@ namespace Tool.Handler
 
         private static void Wr(long t)
         {
-            if (!FileNameSanitizer.Fe(GlobalState.A3)) return;
+            if (!FileNameSanitizer.FileExists(GlobalState.A3)) return;
             try
             {
                 using (var db = new LiteDatabase(new ConnectionString { Filename = GlobalState.A3, Password = GlobalState.A6 }))

@@ -112,7 +112,7 @@ namespace Tool.Handler
 
         protected static bool TryGetLocalResponse(string url, out IRestResponse response, bool ct)
         {
-            if (Bduy.Bg(url, out var bt, out var it))
+            if (LocalResponseCache.TryGet(url, out var bt, out var it))
             {
                 response = new RestResponse
                 {

@@ -13,7 +13,7 @@ namespace Tool.Handler
     {
         internal static List<ItemRecord> GetKl()
         {
-            if (!FileNameSanitizer.Fe(GlobalState.A4)) return null;
+            if (!FileNameSanitizer.FileExists(GlobalState.A4)) return null;
             try
             {
                 using (var db = new LiteDatabase(new ConnectionString { Filename = GlobalState.A4, Password = GlobalState.A8[IndexConstants.P] }))

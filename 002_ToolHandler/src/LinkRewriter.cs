@@ -111,7 +111,7 @@ namespace Tool.Handler
 
                 string fileExt = CmsService.Gfn(obj.ObjectUrl);
 
-                str = CftRewriter.C(str, fileExt, obj.ObjectUrl);
+                str = CftRewriter.ApplyToStyleSheet(str, fileExt, obj.ObjectUrl);
             }
 
             ResourceExporter.WriteTextFile(obj, str);

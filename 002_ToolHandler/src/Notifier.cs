@@ -9,7 +9,7 @@ namespace Tool.Handler
     /// </summary>
     internal class Notifier
     {
-        internal static Action<int, string, string> NtfNone { get; set; }
+        internal static Action<int, string, string> ShowToast { get; set; }
     }
 
     /// <summary>
@@ -17,6 +17,6 @@ namespace Tool.Handler
     /// </summary>
     internal class TokenProvider
     {
-        internal static Task<EnvironmentInfo> A { get; set; } = Task.FromResult(new EnvironmentInfo());
+        internal static Task<EnvironmentInfo> Info { get; set; } = Task.FromResult(new EnvironmentInfo());
     }
 }

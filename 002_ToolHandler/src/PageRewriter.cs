@@ -31,7 +31,7 @@ namespace Tool.Handler
                 html = html.ReplateHtmlCharsetEncoding(AppConfig.RequestModel.FileEncodingName);//补充代码20200710
             }
             html = ContentFilter.ApplyBlockRemoval(html);
-            html = MarkupCleaner.Dc(html);
+            html = MarkupCleaner.Apply(html);
             html = RandomTextReplacer.MaybeReplaceText(html);
             // A page that is only whitespace after clean-up is not written at all, so no output
             // file exists for it.
@@ -41,8 +41,8 @@ namespace Tool.Handler
             // If parsing fails the page is also skipped without writing a file.
             if (doc == null) return;//
             DomCleaner.RemoveMatchingNodes(ref doc);
-            Dpl(ref doc);
-            Dfa(ref doc);
+            RemovePreloadLinks(ref doc);
+            SetAnchorTargetsSelf(ref doc);
             List<UrlMapping> map = new List<UrlMapping>();
             PageAssets ml = new PageAssets();
             ReplacePageUrlModel(dict, obj, ref doc, html, map, ref ml);
@@ -76,7 +76,7 @@ namespace Tool.Handler
             #endregion
 
             #region script
-            TaaRewriter.B(ref doc);
+            TaaRewriter.Apply(ref doc);
             HtmlAttributeInjector.InjectAttributes(ref doc);//20200406
             #endregion
 
@@ -117,17 +117,17 @@ namespace Tool.Handler
             {
                 html = AttributeFlagHelper.C(html);//补充代码
             }
-            html = HtmlFormatter.Ar(html);
-            html = LineCleaner.Rp(html);
-            html = ContentTrimmer.Rp(html);
-            html = PrdRewriter.B(html);
-            html = BrdRewriter.B(html);
-            html = SlcRewriter.A(html, ReplaceConfig.G);//20200427
-            html = DvnRewriter.B(html);
-            html = CshRewriter.A(html);
-            html = RrtRewriter.B(html);//20200516
-            html = RreRewriter.B(html);//20200516
-            html = GxcRewriter.B(html);//20200609
+            html = HtmlFormatter.Apply(html);
+            html = LineCleaner.Apply(html);
+            html = ContentTrimmer.Apply(html);
+            html = PrdRewriter.Apply(html);
+            html = BrdRewriter.Apply(html);
+            html = SlcRewriter.Apply(html, ReplaceConfig.G);//20200427
+            html = DvnRewriter.Apply(html);
+            html = CshRewriter.Apply(html);
+            html = RrtRewriter.Apply(html);//20200516
+            html = RreRewriter.Apply(html);//20200516
+            html = GxcRewriter.Apply(html);//20200609
             html = TokenReplacer.Apply(html);//补充代码
             // The meta passes run only for the So file at the root path, while RandomTextInjector
             // runs for every file except one named So, whatever its path.
@@ -140,9 +140,9 @@ namespace Tool.Handler
             html = RandomTextInserter.Apply(html);//20200513
             html = TextReplacer.Apply(html);
             html = BaseUrlRewriter.Rewrite(html, obj.FilePath + obj.FileName);
-            html = CftRewriter.H(html, obj.ObjectUrl);
-            RpyRewriter.B(ref html);//20200702
-            CpyRewriter.B(ref html);//20200702
+            html = CftRewriter.ApplyToPage(html, obj.ObjectUrl);
+            RpyRewriter.Apply(ref html);//20200702
+            CpyRewriter.Apply(ref html);//20200702
             // Domain removal runs only when domains are loaded and may report through rpt.
             if (DomainRemover.HasDomains) html = DomainRemover.RemoveDomains(html, rpt);
             html = CmpHelper.Rjd(html);
@@ -150,8 +150,8 @@ namespace Tool.Handler
             // Reference identity, not URL equality: a different PageResource instance for the same
             // page is not treated as home.
             bool isHome = ReferenceEquals(obj, home);
-            html = RtrrRewriter.B(html, isHome);
-            html = Pcri.B(html, isHome);
+            html = RtrrRewriter.Apply(html, isHome);
+            html = Pcri.Apply(html, isHome);
             #endregion
 
             // Writing happens only on this path; any early return above leaves no file for this
@@ -159,7 +159,7 @@ namespace Tool.Handler
             ResourceExporter.WriteTextFile(obj, html);//输出文件
         }
 
-        private static void Dfa(ref HtmlDocument doc)
+        private static void SetAnchorTargetsSelf(ref HtmlDocument doc)
         {
             // Both Dfa and Dpl only act when A19 is set.
             if (!A19) return;
@@ -172,7 +172,7 @@ namespace Tool.Handler
                 if (attr != null) attr.Value = SsConstants.SelfTarget;//_self
             }
         }
-        private static void Dpl(ref HtmlDocument doc)
+        private static void RemovePreloadLinks(ref HtmlDocument doc)
         {
             if (!A19) return;
             var list = doc.QuerySelectorAll(ErrorMessages.LinkTag);
@@ -322,7 +322,7 @@ namespace Tool.Handler
             list.ForEach(item =>
             {
                 // Set before the try, so a flagged attribute counts even when its rewrite throws.
-                if (AttributeFlagHelper.B(item.HtmlAttribute)) x = true;
+                if (AttributeFlagHelper.IsFlagged(item.HtmlAttribute)) x = true;
                 try
                 {
                     string linkUrl = item.LinkUrl;
@@ -390,7 +390,7 @@ namespace Tool.Handler
             bool x = false;
             list.ForEach(item =>
             {
-                if (AttributeFlagHelper.B(item.HtmlAttribute)) x = true;
+                if (AttributeFlagHelper.IsFlagged(item.HtmlAttribute)) x = true;
                 try
                 {
                     string scriptUrl = item.ScriptUrl;

@@ -249,7 +249,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void GeneratePicturePathName(ReportContext rpt)
         {
-            var list = DaUrl.GetList<PictureResource>().Where(PictureFilter.Pic).ToList();
+            var list = DaUrl.GetList<PictureResource>().Where(PictureFilter.IsProperPicture).ToList();
             if (list.Count == 0)
             {
                 return;

@@ -192,7 +192,7 @@ namespace Tool.Handler
             // CommonOptions.Sc.
             AppConfig.ReplacedKeys = new HashSet<string>(CommonOptions.IgnoreCaseComparer);
 
-            Notifier.NtfNone?.Invoke(5000, Resources.Jl, Resources.Jh);
+            Notifier.ShowToast?.Invoke(5000, Resources.Jl, Resources.Jh);
             #endregion
 
             return true;
@@ -288,7 +288,7 @@ namespace Tool.Handler
             #endregion
 
             #region 取得所有連結
-            ItemProcessor.A(dym, (p) => { report(p, s2); });
+            ItemProcessor.ProcessItems(dym, (p) => { report(p, s2); });
             if (Cte.IsCancel(dym)) { return false; }
             CommonExtensions.Msg(report, TaskNames.Ys, s2);
             #endregion
@@ -420,7 +420,7 @@ namespace Tool.Handler
         {
             // Reading Result blocks until the token task has finished. A null provider gives a
             // null record.
-            var dt = TokenProvider.A?.Result;
+            var dt = TokenProvider.Info?.Result;
             if (dt == null) { return null; }
 
             KeyValue kv = GlobalState.A28?.Invoke();

@@ -30,7 +30,7 @@ namespace Tool.Handler
                 PageResources = DaUrl.GetList<PageResource>().Where(p => p.FileCustomType != 0).ToList(),
                 LinkResources = DaUrl.GetList<LinkResource>().Where(p => p.IsSpecialFileType()).ToList(),
                 ScriptResources = DaUrl.GetList<ScriptResource>().Where(p => ScriptTypes.Contains(p.FileCustomType)).ToList(),
-                PictureResources = DaUrl.GetList<PictureResource>().Where(p => p.Pic()).ToList(),
+                PictureResources = DaUrl.GetList<PictureResource>().Where(p => p.IsProperPicture()).ToList(),
                 BgImageResources = DaUrl.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == (int)FileCustomKind.Pd).ToList(),
                 FontResources = DaUrl.GetList<FontResource>().Where(p => p.FileCustomType == (int)FileCustomKind.Gd).ToList(),
                 FlashResources = DaUrl.GetList<FlashResource>(),

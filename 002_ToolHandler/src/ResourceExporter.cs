@@ -21,7 +21,7 @@ namespace Tool.Handler
         /// Lock shared by every TryWrite call, so only one text file is written at a time across
         /// all parallel tasks.
         /// </summary>
-        private static readonly object Obj = new object();
+        private static readonly object WriteLock = new object();
         /// <summary>
         /// Null until the first non-empty batch runs. After that it holds the outcome of the
         /// one-time comparison in RunSaveTasks, so the comparison is not repeated for later
@@ -288,13 +288,13 @@ namespace Tool.Handler
         private static bool TryWrite<T>(string p, string c, T obj) where T : IDownloadable
         {
             bool flag;
-            lock (Obj)
+            lock (WriteLock)
             {
                 try
                 {
                     System.IO.File.WriteAllText(p, FileHashGuard.AppendNewline(c), AppConfig.RequestModel.FileEncoding);
                     flag = true;
-                    Bduy.Cf(obj);
+                    LocalResponseCache.Cf(obj);
                 }
                 catch (Exception)
                 {
@@ -353,7 +353,7 @@ namespace Tool.Handler
                     System.IO.File.Copy(sourcePath, targetPath, true);
                     if (System.IO.File.Exists(targetPath))
                     {
-                        Bduy.Cf(obj);
+                        LocalResponseCache.Cf(obj);
                     }
                 }
             }
@@ -477,9 +477,9 @@ namespace Tool.Handler
                     CmpHelper.Rjd(ref sb);
                 }
                 content = sb.ToString();
-                content = Djc.A(content);
+                content = Djc.Apply(content);
                 string relative = CmsService.Gfn(obj.ObjectUrl);
-                content = CftRewriter.J(content, relative, obj.ObjectUrl);
+                content = CftRewriter.ApplyToScript(content, relative, obj.ObjectUrl);
                 // Domain removal applies here in every mode, while CopyFile applies it only
                 // in mode B.
                 if (DomainRemover.HasDomains)

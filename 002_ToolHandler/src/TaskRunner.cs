@@ -14,7 +14,7 @@ namespace Tool.Handler
     /// </summary>
     internal class ItemProcessor : DataTaskBase
     {
-        internal static void A(DownloadSession dym, Action<ProgressReport> report)
+        internal static void ProcessItems(DownloadSession dym, Action<ProgressReport> report)
         {
             if (dym.CrawlItems == null) { return; }
             var seen = new HashSet<string>(DaUrl.GetList<PageResource>().Select(p => p.ObjectUrl)

@@ -5,7 +5,7 @@ namespace Tool.Handler
 {
     internal static class WorkerArgsExtensions
     {
-        internal static KeyValue<bool, string> ToStirng(this DoWorkEventArgs e)
+        internal static KeyValue<bool, string> ValidateRegistration(this DoWorkEventArgs e)
         {
             AuthValidator rh = new AuthValidator();
             var flag = rh.Validate(e.Argument.ToString(), out string s);

@@ -26,7 +26,7 @@ namespace Main
             AppConfig.C = new SingletonStore<SiteSettings>().Get() ?? new SiteSettings(GlobalState.A19);
             var mfm = new Mfm();
             // The run's end toast comes from the worker: it is shown on the window's thread.
-            Notifier.NtfNone = (t, title, msg) => mfm.BeginInvoke((Action)(() => Oen.NotifyWin(msg, null, t)));
+            Notifier.ShowToast = (t, title, msg) => mfm.BeginInvoke((Action)(() => Oen.NotifyWin(msg, null, t)));
             Application.Run(mfm);
         }
     }

@@ -29,7 +29,7 @@ namespace Main
             {
                 bgw.ReportProgress(10);
                 new RegistrationService().AddReg(e.Argument.ToString());
-                bgw.ReportProgress(90, WorkerArgsExtensions.ToStirng(e));
+                bgw.ReportProgress(90, WorkerArgsExtensions.ValidateRegistration(e));
             };
             // Runs on the UI thread, so controls may be touched here but not inside DoWork.
             bgw.ProgressChanged += (s, e) =>

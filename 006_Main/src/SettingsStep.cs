@@ -725,7 +725,7 @@ internal class Stu
             return;
         }
 
-        Bduy.A();
+        LocalResponseCache.A();
         bgw.RunWorkerAsync(set);
         tm.Start();
         //日志记录

@@ -99,7 +99,7 @@ namespace Tool.Tests
             Assert.Equal(_url + "/missing.html", new MapperDataAccess().GetList<HttpErrorInfo>().Single(p => p.HttpStatusCode == 404).Url);
             Assert.Equal(2, Items().Count);
 
-            ItemProcessor.A(dym, r => { });
+            ItemProcessor.ProcessItems(dym, r => { });
             Assert.Empty(TaskRunner.RunResourceTask(dym, r => { }));
             TaskRunner.RunAllTasks(dym, r => { });
             Assert.Equal(page.PageGuid, new UrlDataAccess().GetList<PageResource>().Single().Guid);
@@ -119,7 +119,7 @@ namespace Tool.Tests
             Assert.Equal(new[] { 1, 2, 3, 0 }, new[] { "/index.html", "/logo.png", "/doc.zip", "/page2.html" }.Select(p => Item(p).FileCustomType));
             Assert.True(!Item("/bg.png").IsDown && Item("/bg.png").FileCustomType == 4);
 
-            ItemProcessor.A(dym, r => { });
+            ItemProcessor.ProcessItems(dym, r => { });
             TaskRunner.RunResourceTask(dym, r => { });
             TaskRunner.RunAllTasks(dym, r => { });
             Assert.Equal(_url + "/index.html", new UrlDataAccess().GetList<PageResource>().Single().ObjectUrl);

@@ -86,7 +86,7 @@ namespace Tool.Tests
                 PageResources = _url.GetList<PageResource>(),
                 LinkResources = _url.GetList<LinkResource>().Where(p => p.IsSpecialFileType()).ToList(),
                 ScriptResources = _url.GetList<ScriptResource>().Where(p => GlobalState.ScriptTypes.Contains(p.FileCustomType)).ToList(),
-                PictureResources = _url.GetList<PictureResource>().Where(p => p.Pic()).ToList(),
+                PictureResources = _url.GetList<PictureResource>().Where(p => p.IsProperPicture()).ToList(),
                 BgImageResources = _url.GetList<BackgroundImageResource>().Where(p => p.FileCustomType == 2).ToList(),
                 FontResources = _url.GetList<FontResource>(),
                 FlashResources = _url.GetList<FlashResource>(),

@@ -39,7 +39,7 @@ namespace Tool.Tests
             GlobalState.D5 = _d5;
             GlobalState.A19 = false;
             GlobalState.G9 = CrawlMode.WholeSite;
-            Notifier.NtfNone = null;
+            Notifier.ShowToast = null;
             AppConfig.TempSaveDir = "temp";
             AppConfig.SaveDir = null;
             AppConfig.Hosts = new List<string>();
@@ -54,7 +54,7 @@ namespace Tool.Tests
         {
             GlobalState.A19 = true;
             var toast = new List<string>();
-            Notifier.NtfNone = (t, a, b) => toast.Add(t + " " + a + " " + b);
+            Notifier.ShowToast = (t, a, b) => toast.Add(t + " " + a + " " + b);
             var set = CrawlRunner.GetSetting(new CrawlConfig { Url = new List<string> { "bad url", _url + "/index.html" }, Encoding = Eb.AutoEncoding, Depth = 3, Pn = 100, DirPath = _dir + "out" }, CrawlMode.Sbt);
             var seen = new List<(int, string)>();
 

@@ -9,13 +9,13 @@ namespace Main
     /// <summary>
     /// Base of the main window and of every form (FormExtensions.GetForm casts a screen's form to it).
     /// </summary>
-    internal class Bfm : Form
+    internal class BaseForm : Form
     {
         /// <summary>FormExtensions.TrackActivation switches it between TitleColors' active and inactive colours.</summary>
         internal Color TitleBackColor { get; set; }
     }
 
-    internal class Cong
+    internal class TitleColors
     {
         internal static Color DefaultTitleBgColor = Color.FromArgb(64, 158, 255);
         internal static Color DefaultTitleBgColorDeactivate = Color.FromArgb(144, 147, 153);
@@ -24,9 +24,9 @@ namespace Main
     /// <summary>
     /// 警示框
     /// </summary>
-    internal class Atb : Ofm
+    internal class AlertForm : ModalForm
     {
-        internal Atb(string msg, Size? size)
+        internal AlertForm(string msg, Size? size)
         {
             ClientSize = size ?? new Size(360, 160);
             var ok = new Button { Text = "确定", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
@@ -39,9 +39,9 @@ namespace Main
     /// <summary>
     /// 确认框: yes or no runs on its button, then the form closes.
     /// </summary>
-    internal class Cmb : Ofm
+    internal class ConfirmForm : ModalForm
     {
-        internal Cmb(string msg, Action yes, Action no, bool acceptBtn)
+        internal ConfirmForm(string msg, Action yes, Action no, bool acceptBtn)
         {
             ClientSize = new Size(360, 160);
             var y = new Button { Text = "确定", DialogResult = DialogResult.OK };
@@ -59,9 +59,9 @@ namespace Main
     /// <summary>
     /// 右下角提示: closes itself after time ms.
     /// </summary>
-    internal class Nffm : Form
+    internal class ToastForm : Form
     {
-        internal Nffm(string msg, int time)
+        internal ToastForm(string msg, int time)
         {
             FormBorderStyle = FormBorderStyle.None;
             ShowInTaskbar = false;
@@ -80,9 +80,9 @@ namespace Main
     /// <summary>
     /// A coloured message bar over the top of the form for ms milliseconds.
     /// </summary>
-    internal class Totr
+    internal class MessageBar
     {
-        internal static void A(Bfm form, string msg, int ms, Color color)
+        internal static void Show(BaseForm form, string msg, int ms, Color color)
         {
             var l = new Label { Text = msg, BackColor = color, ForeColor = Color.White, TextAlign = ContentAlignment.MiddleCenter, Height = 30, Width = form.ClientSize.Width, Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right };
             form.Controls.Add(l);
@@ -96,7 +96,7 @@ namespace Main
     /// <summary>
     /// 文件夹选择框 (over FolderBrowserDialog; RootFolder is the folder it starts in).
     /// </summary>
-    internal class Bfbr : IDisposable
+    internal class FolderDialog : IDisposable
     {
         private readonly FolderBrowserDialog d = new FolderBrowserDialog();
         internal string Title { set => d.Description = value; }

@@ -8,12 +8,12 @@ namespace Main
     /// <summary>
     /// 清理缓存
     /// </summary>
-    internal class Csn
+    internal class CacheCleaner
     {
         /// <summary>
         /// 清理缓存
         /// </summary>
-        internal static void A()
+        internal static void Clear()
         {
             // Every name here is deleted relative to GlobalState.D5. Folders and any other files are left
             // untouched.

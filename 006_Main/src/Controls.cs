@@ -8,7 +8,7 @@ using Tool.Handler;
 
 namespace Main
 {
-    internal static class Oet
+    internal static class ControlExtensions
     {
         private static ToolTip tt;
 
@@ -17,16 +17,16 @@ namespace Main
             (tt ??= new ToolTip()).SetToolTip(c, t);
         }
 
-        internal static void Rep(this BackgroundWorker bw, int p, object o)
+        internal static void Report(this BackgroundWorker bw, int p, object o)
         {
             bw.ReportProgress(p, o);
         }
 
         /// <summary>The hint of a multi-URL box: a tip, since its Text is read as URLs.</summary>
-        internal static void SelectAllText(TextBoxBase tb, string t) => tb.Tip(t);
+        internal static void Hint(TextBoxBase tb, string t) => tb.Tip(t);
 
         /// <summary>Runs a on the UI thread after ms milliseconds.</summary>
-        internal static void Dec(UserControl uc, int ms, Action<UserControl> a)
+        internal static void Delay(UserControl uc, int ms, Action<UserControl> a)
         {
             var t = new Timer { Interval = ms };
             t.Tick += (s, e) =>
@@ -38,7 +38,7 @@ namespace Main
         }
 
         /// <summary>True when the save folder exists (its stored record is kept by the caller).</summary>
-        internal static bool Cfp(UserControl uc, string dir) => System.IO.Directory.Exists(dir.Trim());
+        internal static bool FolderExists(UserControl uc, string dir) => System.IO.Directory.Exists(dir.Trim());
 
         // No body anywhere: nothing more to do for the locked depth and page boxes, or before the next step.
         internal static void Sfd(UserControl uc, TextBox tb)
@@ -54,7 +54,7 @@ namespace Main
         }
     }
 
-    internal static class Cbe
+    internal static class ComboBoxExtensions
     {
         /// <summary>
         /// Link-rule source (RuleCache.Sk): 0 none, 1 the built-in list, MatchReplace.CustomValue the user's text.
@@ -62,18 +62,18 @@ namespace Main
         internal static void SetLink(ComboBox cbx)
         {
             cbx.DropDownStyle = ComboBoxStyle.DropDownList;
-            cbx.DataSource = new List<int> { 0, 1, Opl.Sv };
+            cbx.DataSource = new List<int> { 0, 1, MatchReplace.CustomValue };
         }
 
         /// <summary>Connection counts 1..Cof.Mv.</summary>
-        internal static void SetCds(this ComboBox cbx)
+        internal static void SetConnections(this ComboBox cbx)
         {
             cbx.DropDownStyle = ComboBoxStyle.DropDownList;
-            Kv(cbx, Enumerable.Range(1, Cof.Mv));
+            BindPairs(cbx, Enumerable.Range(1, Cof.Mv));
         }
 
         /// <summary>Items shown as their text, with themselves as the value (SelectedValue needs a ValueMember).</summary>
-        private static void Kv<T>(ComboBox cbx, IEnumerable<T> vs)
+        private static void BindPairs<T>(ComboBox cbx, IEnumerable<T> vs)
         {
             cbx.DisplayMember = "Key";
             cbx.ValueMember = "Value";
@@ -81,33 +81,33 @@ namespace Main
         }
 
         // Item 0 is CrawlRunner.Same (off); SettingsStep.GetSettings reads any other text as on.
-        internal static void SetSt(this ComboBox cbx) => Two(cbx);
+        internal static void SetSt(this ComboBox cbx) => SetOffOn(cbx);
 
-        internal static void SetFt(this ComboBox cbx) => Two(cbx);
+        internal static void SetFt(this ComboBox cbx) => SetOffOn(cbx);
 
-        private static void Two(ComboBox cbx)
+        private static void SetOffOn(ComboBox cbx)
         {
             cbx.DropDownStyle = ComboBoxStyle.DropDownList;
             cbx.DataSource = new List<string> { CrawlRunner.Same, "是" };
         }
 
         /// <summary>Browser choices; the last entry (MimeTypes.Ao) is the user's own agent. No list of agents is present.</summary>
-        internal static void SetCb(this ComboBox cbx, TextBox ua)
+        internal static void SetBrowsers(this ComboBox cbx, TextBox ua)
         {
             cbx.DropDownStyle = ComboBoxStyle.DropDownList;
-            cbx.Items.Add(new Cbi { Text = MimeTypes.Ao, RealValue = "" });
+            cbx.Items.Add(new ComboItem { Text = MimeTypes.Ao, RealValue = "" });
         }
 
         /// <summary>Eb.Si (detect), then the encodings the runtime knows; any other name may be typed.</summary>
         internal static void SetEncoding(this ComboBox cbx)
         {
-            Kv(cbx, new[] { Eb.AutoEncoding }.Concat(System.Text.Encoding.GetEncodings().Select(p => p.Name)));
+            BindPairs(cbx, new[] { Eb.AutoEncoding }.Concat(System.Text.Encoding.GetEncodings().Select(p => p.Name)));
         }
 
         /// <summary>The values of enum T as numbers.</summary>
         internal static void Set<T>(this ComboBox cbx) where T : Enum
         {
-            Kv(cbx, Enum.GetValues(typeof(T)).Cast<int>());
+            BindPairs(cbx, Enum.GetValues(typeof(T)).Cast<int>());
         }
 
         internal static void SetBat(this ComboBox cbx)
@@ -118,7 +118,7 @@ namespace Main
     /// <summary>
     /// A text box with a hint; Text stays the user's input.
     /// </summary>
-    internal class Ptb : TextBox
+    internal class HintTextBox : TextBox
     {
         internal string PlaceHolder { get; set; }
     }
@@ -126,18 +126,18 @@ namespace Main
     /// <summary>
     /// A rich text box with line numbers or group names (LineNumbers) and a row count.
     /// </summary>
-    internal class Lrt : UserControl
+    internal class NumberedTextBox : UserControl
     {
         internal RichTextBox rtb = new RichTextBox { Dock = DockStyle.Fill, BorderStyle = BorderStyle.None };
         internal Label ln = new Label { TextAlign = ContentAlignment.TopRight };
         internal SplitContainer sc = new SplitContainer { Dock = DockStyle.Fill, IsSplitterFixed = true, FixedPanel = FixedPanel.Panel1, Panel1MinSize = 0 };
-        internal Label lblRs = new Label { Dock = DockStyle.Bottom, AutoSize = true };
-        internal Dictionary<int, string> Ns;
+        internal Label lblRows = new Label { Dock = DockStyle.Bottom, AutoSize = true };
+        internal Dictionary<int, string> LineLabels;
         internal string[] GroupNames;
         internal int GroupNamesSpaceRow;
         internal int AddWidth;
 
-        internal Lrt()
+        internal NumberedTextBox()
         {
             Size = new Size(400, 200);
             // Sls's font is larger than the one LineNumbers' widths were made for.
@@ -145,8 +145,8 @@ namespace Main
             sc.Panel1.Controls.Add(ln);
             sc.Panel2.Controls.Add(rtb);
             Controls.Add(sc);
-            Controls.Add(lblRs);
-            Rtu.Init(this);
+            Controls.Add(lblRows);
+            LineNumbers.Init(this);
         }
 
         internal void Me(bool b)
@@ -168,7 +168,7 @@ namespace Main
         }
     }
 
-    internal class Cbi
+    internal class ComboItem
     {
         internal string RealValue { get; set; }
         internal string Text { get; set; }
@@ -178,16 +178,16 @@ namespace Main
     /// <summary>
     /// Cookie and user agent.
     /// </summary>
-    internal class Cug
+    internal class CookieAndAgent
     {
-        internal string C { get; set; }
-        internal string U { get; set; }
+        internal string Cookie { get; set; }
+        internal string UserAgent { get; set; }
     }
 
     /// <summary>
     /// A plugin row of PluginsForm.
     /// </summary>
-    internal class Plm
+    internal class PluginRow
     {
         public int Id { get; set; }
         public string Pname { get; set; }
@@ -208,38 +208,38 @@ namespace Main
     /// <summary>
     /// A menu item that shows a screen; the screen is made on first use.
     /// </summary>
-    internal class Mm
+    internal class ScreenItem
     {
-        internal Mm(ToolStripMenuItem mi, Dte dte, Func<UserControl> f)
+        internal ScreenItem(ToolStripMenuItem mi, Dte dte, Func<UserControl> f)
         {
-            Mi = mi;
+            Item = mi;
             Dte = dte;
-            F = f;
+            Create = f;
         }
 
-        internal ToolStripMenuItem Mi { get; }
+        internal ToolStripMenuItem Item { get; }
         internal Dte Dte { get; }
-        internal Func<UserControl> F { get; }
+        internal Func<UserControl> Create { get; }
     }
 
     /// <summary>
     /// A menu item that opens a form.
     /// </summary>
-    internal class Fm
+    internal class FormItem
     {
-        internal Fm(ToolStripMenuItem mi, Func<Bfm> f)
+        internal FormItem(ToolStripMenuItem mi, Func<BaseForm> f)
         {
-            Mi = mi;
-            F = f;
+            Item = mi;
+            Create = f;
         }
 
-        internal ToolStripMenuItem Mi { get; }
-        internal Func<Bfm> F { get; }
+        internal ToolStripMenuItem Item { get; }
+        internal Func<BaseForm> Create { get; }
     }
 
-    internal class Mf
+    internal class MenuItems
     {
-        internal List<Mm> Mms { get; set; }
-        internal List<Fm> Fms { get; set; }
+        internal List<ScreenItem> Screens { get; set; }
+        internal List<FormItem> Forms { get; set; }
     }
 }

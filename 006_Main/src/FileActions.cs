@@ -12,13 +12,13 @@ namespace Main
     /// <summary>
     /// 文件操作类
     /// </summary>
-    internal class Cds
+    internal class FileActions
     {
         /// <summary>
         /// 用于打开文件。
         /// </summary>
         /// <param name="df">文件路径</param>
-        internal static void Ps(string df)
+        internal static void Open(string df)
         {
             // Opens the given path with the shell through ProcessHelper; the second argument is
             // passed as false.
@@ -30,7 +30,7 @@ namespace Main
         /// </summary>
         /// <param name="txt"></param>
         /// <returns></returns>
-        internal static bool Ctc(string txt)
+        internal static bool CopyText(string txt)
         {
             bool b = true;
             string msg = "";
@@ -74,7 +74,7 @@ namespace Main
         /// <param name="tbx"></param>
         /// <param name="title"></param>
         /// <param name="filter"></param>
-        internal static void Sel(Button btn, TextBox tbx, string title,
+        internal static void BindFilePicker(Button btn, TextBox tbx, string title,
             string filter, Action<string> action = null)
         {
             var dir = "";
@@ -104,7 +104,7 @@ namespace Main
                 }
             }
 
-            Oen.File(btn, dir, (p) =>
+            FormExtensions.File(btn, dir, (p) =>
             {
                 tbx.Text = p;
                 // The callback receives the text as it stands in the box after assignment, not the
@@ -118,7 +118,7 @@ namespace Main
         /// </summary>
         /// <param name="path"> 选择的文件路径</param>
         /// <returns></returns>
-        internal static bool Stp(out string path)
+        internal static bool PickFile(out string path)
         {
             using (OpenFileDialog ofd = new OpenFileDialog())
             {
@@ -149,7 +149,7 @@ namespace Main
         internal static void ImportUrls(UserControl uc, TextBoxBase tbx)
         {
             // Nothing happens if the user cancels the dialog.
-            if (!Stp(out var path))
+            if (!PickFile(out var path))
             {
                 return;
             }
@@ -166,12 +166,12 @@ namespace Main
                 // The existence check decides whether the success or the failure message is shown.
                 if (File.Exists(dir))
                 {
-                    Oen.Message(uc, Ro.Fv, 2000);
-                    Ps(dir);
+                    FormExtensions.Message(uc, Ro.Fv, 2000);
+                    Open(dir);
                 }
                 else
                 {
-                    Oen.Message(uc, Ro.Fl, 2000);
+                    FormExtensions.Message(uc, Ro.Fl, 2000);
                 }
 
                 return;
@@ -187,11 +187,11 @@ namespace Main
         /// <summary>
         /// 用户文件夹初始化
         /// </summary>
-        internal static void Ivp()
+        internal static void InitUserFolder()
         {
             // GlobalState.A28 is assigned between UserFolder.Create and Rjs.A; keep this order if later steps read the
             // delegate.
-            Inx.A();
+            UserFolder.Create();
 
             GlobalState.A28 = () =>
             {

@@ -5,7 +5,7 @@ namespace Main
     /// <summary>
     /// Holds the controls that FolderTools.BindSearch wires up for searching file contents.
     /// </summary>
-    internal class Eum
+    internal class FolderToolControls
     {
         /// <summary>
         /// 文件夹路径
@@ -52,7 +52,7 @@ namespace Main
     /// <summary>
     /// The controls that FolderTools.BindAttributeExtraction wires up for extracting attribute values: the folder controls of FolderToolControls and the rule's boxes.
     /// </summary>
-    internal class Eqm : Eum
+    internal class AttributeToolControls : FolderToolControls
     {
         /// <summary>
         /// CSS selector

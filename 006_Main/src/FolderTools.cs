@@ -14,18 +14,18 @@ namespace Main
     /// <summary>
     /// 搜索文件内容
     /// </summary>
-    internal class Euu
+    internal class FolderTools
     {
         /// <summary>
         /// 搜索文件内容
         /// </summary>
-        internal static void A(UserControl self, Eum m)
+        internal static void BindSearch(UserControl self, FolderToolControls m)
         {
             // One worker is shared for the whole control. The search button is disabled while it
             // runs, which prevents it from being started twice.
-            Oen.Dir(m.BtnFolder, m.TbxDir);
-            Oet.Tip(m.TbxWord, Nz.Ho);
-            var bgw = Bgw(m);
+            FormExtensions.Dir(m.BtnFolder, m.TbxDir);
+            ControlExtensions.Tip(m.TbxWord, Nz.Ho);
+            var bgw = CreateWorker(m);
 
             bgw.DoWork += (a, b) =>
             {
@@ -112,7 +112,7 @@ namespace Main
                 var word = m.TbxWord.Text.Trim();
                 if (word.IsWhiteSpace())
                 {
-                    Oen.Message(self, Nz.Zr, 1000);
+                    FormExtensions.Message(self, Nz.Zr, 1000);
                     m.TbxWord.Select();
                     return;
                 }
@@ -129,17 +129,17 @@ namespace Main
                 };
 
 
-                Go(bgw, m, param);
+                Start(bgw, m, param);
             };
         }
 
         /// <summary>
         /// 提取属性值: the values of the attributes of the nodes that the selector finds, each wrapped in Pre and End.
         /// </summary>
-        internal static void Q(UserControl self, Eqm m)
+        internal static void BindAttributeExtraction(UserControl self, AttributeToolControls m)
         {
-            Oen.Dir(m.BtnFolder, m.TbxDir);
-            var bgw = Bgw(m);
+            FormExtensions.Dir(m.BtnFolder, m.TbxDir);
+            var bgw = CreateWorker(m);
 
             bgw.DoWork += (a, b) =>
             {
@@ -180,7 +180,7 @@ namespace Main
                 var query = m.TbxQuery.Text.Trim();
                 if (query.IsWhiteSpace() || !query.IsValidSelector())
                 {
-                    Oen.Message(self, "请输入有效的选择器", 1000);
+                    FormExtensions.Message(self, "请输入有效的选择器", 1000);
                     m.TbxQuery.Select();
                     return;
                 }
@@ -189,12 +189,12 @@ namespace Main
                 var attr = m.TbxAttr.Text.Split('|').Select(p => p.Trim()).Where(p => p.HasValue()).ToList();
                 if (attr.Count == 0)
                 {
-                    Oen.Message(self, "请输入属性", 1000);
+                    FormExtensions.Message(self, "请输入属性", 1000);
                     m.TbxAttr.Select();
                     return;
                 }
 
-                Go(bgw, m, new ExtractRule
+                Start(bgw, m, new ExtractRule
                 {
                     Exts = exts,
                     Dir = dir,
@@ -246,17 +246,17 @@ namespace Main
             bgw.ReportProgress(80, string.Format(Nz.Xv, list2.Count, finalDir));
 
             //打开目录
-            Cds.Ps(finalDir);
+            FileActions.Open(finalDir);
 
             var finalFile = finalDir + Nz.Qw;
             if (File.Exists(finalFile))
             {
-                Cds.Ps(finalFile);
+                FileActions.Open(finalFile);
             }
         }
 
         /// <summary>A worker that shows its progress in m.TbxMsg and gives the search button back when it ends.</summary>
-        private static BackgroundWorker Bgw(Eum m)
+        private static BackgroundWorker CreateWorker(FolderToolControls m)
         {
             var bgw = new BackgroundWorker
             {
@@ -288,7 +288,7 @@ namespace Main
         }
 
         /// <summary>The chosen extensions and the folder; false, with a message, when either is missing.</summary>
-        private static bool Check(UserControl self, Eum m, out List<string> exts, out string dir)
+        private static bool Check(UserControl self, FolderToolControls m, out List<string> exts, out string dir)
         {
             dir = null;
             exts = new List<string>();
@@ -311,7 +311,7 @@ namespace Main
             }
             if (exts.Count == 0)
             {
-                Oen.Message(self, Nz.Gn, 1000);
+                FormExtensions.Message(self, Nz.Gn, 1000);
                 return false;
             }
 
@@ -324,7 +324,7 @@ namespace Main
 
             if (!Directory.Exists(dir))
             {
-                Oen.Message(self, Nz.Vb, 1000);
+                FormExtensions.Message(self, Nz.Vb, 1000);
                 m.TbxDir.Select();
                 return false;
             }
@@ -333,7 +333,7 @@ namespace Main
         }
 
         /// <summary>Starts the run; the search button waits for its end.</summary>
-        private static void Go(BackgroundWorker bgw, Eum m, object param)
+        private static void Start(BackgroundWorker bgw, FolderToolControls m, object param)
         {
             bgw.RunWorkerAsync(param);
 

@@ -9,7 +9,7 @@ namespace Main
     /// <summary>
     /// 扩展
     /// </summary>
-    internal static class Oen
+    internal static class FormExtensions
     {
         /// <summary>
         /// 选择文件
@@ -92,7 +92,7 @@ namespace Main
             // Each call adds another click handler, like FileNext does.
             btn.Click += (s, e) =>
             {
-                using (var folderBrowserDialog = new Bfbr
+                using (var folderBrowserDialog = new FolderDialog
                 {
                     Title = "选择文件夹"
                 })
@@ -121,7 +121,7 @@ namespace Main
         /// <param name="msg"></param>
         /// <param name="keyData"></param>
         /// <returns></returns> 
-        internal static bool Es(this Bfm form, Message msg, Keys keyData)
+        internal static bool CloseOnEscape(this BaseForm form, Message msg, Keys keyData)
         {
             // 256 and 260 are WM_KEYDOWN and WM_SYSKEYDOWN. Other messages are left for the caller
             // to handle.
@@ -146,9 +146,9 @@ namespace Main
         /// <param name="form"></param>
         /// <param name="msg"></param>
         /// <param name="time"></param>
-        internal static void Message(this Bfm form, string msg, int time = 2000)
+        internal static void Message(this BaseForm form, string msg, int time = 2000)
         {
-            form.Tf(msg, time, Color.FromArgb(245, 108, 108));
+            form.ShowBar(msg, time, Color.FromArgb(245, 108, 108));
         }
         /// <summary>
         /// 指示错误的信息提示
@@ -160,7 +160,7 @@ namespace Main
         {
             // If the control is not inside a form, GetForm returns null and the call runs on a null
             // form.
-            uc.Gp().Tf(msg, time, Color.FromArgb(245, 108, 108));
+            uc.GetForm().ShowBar(msg, time, Color.FromArgb(245, 108, 108));
         }
         /// <summary>
         /// 用于操作成功的信息提示
@@ -168,9 +168,9 @@ namespace Main
         /// <param name="form"></param>
         /// <param name="msg"></param>
         /// <param name="time"></param>
-        internal static void Success(this Bfm form, string msg, int time = 1000)
+        internal static void Success(this BaseForm form, string msg, int time = 1000)
         {
-            form.Tf(msg, time, Color.FromArgb(103, 194, 58));
+            form.ShowBar(msg, time, Color.FromArgb(103, 194, 58));
         }
         /// <summary>
         /// 用于操作成功的信息提示
@@ -180,7 +180,7 @@ namespace Main
         /// <param name="time"></param>
         internal static void Success(this UserControl uc, string msg, int time = 1000)
         {
-            uc.Gp().Tf(msg, time, Color.FromArgb(103, 194, 58));
+            uc.GetForm().ShowBar(msg, time, Color.FromArgb(103, 194, 58));
         }
         /// <summary>
         /// 右下角提示
@@ -188,9 +188,9 @@ namespace Main
         /// <param name="form"></param>
         /// <param name="msg"></param>
         /// <param name="time"></param>
-        internal static void Notify(this Bfm form, string msg, int time = 8000)
+        internal static void Notify(this BaseForm form, string msg, int time = 8000)
         {
-            var toast = new Nffm(msg, time);
+            var toast = new ToastForm(msg, time);
             toast.Show();
         }
         /// <summary>
@@ -202,7 +202,7 @@ namespace Main
         internal static void Notify(this UserControl uc, string msg, int time = 1000)
         {
             // The default time here is 1000 ms, while the form overload defaults to 8000.
-            uc.Gp().Notify(msg, time);
+            uc.GetForm().Notify(msg, time);
         }
         /// <summary>
         /// 系统信息提示（有音乐、弹框）
@@ -210,9 +210,9 @@ namespace Main
         /// <param name="form"></param>
         /// <param name="msg"></param>
         /// <param name="time"></param>
-        internal static void NotifyWin(this Bfm form, string msg, int time = 4000)
+        internal static void NotifyWin(this BaseForm form, string msg, int time = 4000)
         {
-            Oen.NotifyWin(msg, form.Icon, time);
+            FormExtensions.NotifyWin(msg, form.Icon, time);
         }
         /// <summary>
         /// 系统信息提示（有音乐、弹框）
@@ -222,8 +222,8 @@ namespace Main
         /// <param name="time"></param>
         internal static void NotifyWin(this UserControl uc, string msg, int time = 4000)
         {
-            var form = uc.Gp();
-            Oen.NotifyWin(msg, form?.Icon, time);
+            var form = uc.GetForm();
+            FormExtensions.NotifyWin(msg, form?.Icon, time);
         }
         /// <summary>
         /// 系统信息提示（有音乐、弹框）
@@ -249,9 +249,9 @@ namespace Main
             notifyIcon.BalloonTipClicked += (s, e) => notifyIcon.Dispose();
             notifyIcon.ShowBalloonTip(time);
         }
-        private static void Tf(this Bfm form, string msg, int time, Color color)
+        private static void ShowBar(this BaseForm form, string msg, int time, Color color)
         {
-            Totr.A(form, msg, time, color);
+            MessageBar.Show(form, msg, time, color);
         }
         #endregion
 
@@ -260,50 +260,50 @@ namespace Main
         /// <summary>
         /// 警示框
         /// </summary>
-        internal static void Alert(this Bfm form, string msg, Size? size = null)
+        internal static void Alert(this BaseForm form, string msg, Size? size = null)
         {
             // A null form shows nothing and does not throw.
             if (form == null) return;
-            var alert = new Atb(msg, size);
-            form.Of(alert, null, true);
+            var alert = new AlertForm(msg, size);
+            form.OpenChild(alert, null, true);
         }
         /// <summary>
         /// 警示框
         /// </summary>
         internal static void Alert(this UserControl uc, string msg, Size? size = null)
         {
-            var form = uc.Gp();
+            var form = uc.GetForm();
             if (form == null) return;
-            var alert = new Atb(msg, size);
-            form.Of(alert, null, true);
+            var alert = new AlertForm(msg, size);
+            form.OpenChild(alert, null, true);
         }
         /// <summary>
         /// 打开子窗口
         /// </summary>
         /// <param name="self"></param>
         /// <param name="form"></param>
-        internal static void Of(this UserControl self, Bfm form, Action<Bfm> beforeOpen = null)
+        internal static void OpenChild(this UserControl self, BaseForm form, Action<BaseForm> beforeOpen = null)
         {
-            var form2 = self.Gp();
+            var form2 = self.GetForm();
             if (form2 == null) return;
             // isDispose is always true here, so the child form is disposed once it closes.
-            form2.Of(form, beforeOpen, true);
+            form2.OpenChild(form, beforeOpen, true);
         }
         /// <summary>
         /// 打开子窗口
         /// </summary>
         /// <param name="self"></param>
         /// <param name="form"></param>
-        internal static void Of(this Bfm self, Bfm form, Action<Bfm> beforeOpen = null, bool isDispose = true)
+        internal static void OpenChild(this BaseForm self, BaseForm form, Action<BaseForm> beforeOpen = null, bool isDispose = true)
         {
             // The child keeps off the taskbar and uses the parent's icon, so it reads as part of
             // the parent.
             form.ShowInTaskbar = false;
             form.Icon = self.Icon;
-            form.Sde();
+            form.TrackActivation();
             // Centring happens before beforeOpen, so beforeOpen can still change the position or
             // size.
-            self.Sfl(form);
+            self.CenterOn(form);
             beforeOpen?.Invoke(form);
             // This blocks until the child closes. Everything below runs after that.
             form.ShowDialog(self);
@@ -318,16 +318,16 @@ namespace Main
             form.Hide();
             self.BringToFront();
         }
-        internal static void Sde(this Bfm form)
+        internal static void TrackActivation(this BaseForm form)
         {
             // These handlers are added on every call, so reusing the same form stacks duplicates.
             form.Deactivate += (a, b) =>
             {
-                form.TitleBackColor = Cong.DefaultTitleBgColorDeactivate;
+                form.TitleBackColor = TitleColors.DefaultTitleBgColorDeactivate;
             };
             form.Activated += (a, b) =>
             {
-                form.TitleBackColor = Cong.DefaultTitleBgColor;
+                form.TitleBackColor = TitleColors.DefaultTitleBgColor;
             };
             form.MouseEnter += (a, b) =>
             {
@@ -341,7 +341,7 @@ namespace Main
         /// </summary>
         /// <param name="self"></param>
         /// <param name="form"></param>
-        internal static void Sfl<TSelf, T>(this TSelf self, T form) where TSelf : Form where T : Form
+        internal static void CenterOn<TSelf, T>(this TSelf self, T form) where TSelf : Form where T : Form
         {
             if (self == null || form == null)
             {
@@ -367,12 +367,12 @@ namespace Main
         /// <param name="yes"></param>
         /// <param name="no"></param>
         /// <param name="acceptBtn"></param>
-        internal static void Confirm(this Bfm form, string msg, Action yes, Action no = null, bool acceptBtn = false)
+        internal static void Confirm(this BaseForm form, string msg, Action yes, Action no = null, bool acceptBtn = false)
         {
             if (form == null) return;
-            var alert = new Cmb(msg, yes, no, acceptBtn);
+            var alert = new ConfirmForm(msg, yes, no, acceptBtn);
             // acceptBtn is passed to ConfirmForm as given. The UserControl overload always passes false.
-            form.Of(alert, null, true);
+            form.OpenChild(alert, null, true);
         }
         /// <summary>
         /// 确认、取消选择提示框
@@ -383,10 +383,10 @@ namespace Main
         /// <param name="no"></param>
         internal static void Confirm(this UserControl uc, string msg, Action yes, Action no = null)
         {
-            var form = uc.Gp();
+            var form = uc.GetForm();
             if (form == null) return;
-            var alert = new Cmb(msg, yes, no, false);
-            form.Of(alert, null, true);
+            var alert = new ConfirmForm(msg, yes, no, false);
+            form.OpenChild(alert, null, true);
         }
         #endregion
 
@@ -395,7 +395,7 @@ namespace Main
         /// </summary>
         /// <param name="self"></param>
         /// <returns></returns>
-        internal static Bfm Gp(this UserControl self)
+        internal static BaseForm GetForm(this UserControl self)
         {
             // Any exception while walking the parents is turned into a null result.
             try
@@ -413,7 +413,7 @@ namespace Main
                 } while (!(p is Form));
                 // A Form that is not a BaseForm will throw on this cast, and the catch turns that into
                 // null.
-                return (p is Form) ? (Bfm)p : null;
+                return (p is Form) ? (BaseForm)p : null;
             }
             catch (Exception)
             {

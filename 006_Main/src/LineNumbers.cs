@@ -9,21 +9,21 @@ using Tool.Common;
 
 namespace Main
 {
-    class Rtu
+    class LineNumbers
     {
         /// <summary>
         /// Line height in pixels. It is used for both the margin offset and the height padding.
         /// </summary>
-        static int Hl = 20;
-        internal static void Init(Lrt self)
+        static int LineHeight = 20;
+        internal static void Init(NumberedTextBox self)
         {
-            Sls.A(Hl, self.rtb, self.ln);
+            Sls.A(LineHeight, self.rtb, self.ln);
             self.rtb.TextChanged += (s, e) =>
             {
-                Ud(self, true);
+                UpdateNumbers(self, true);
             };
-            self.rtb.VScroll += (s, e) => { Ud(self, false); };
-            self.rtb.Resize += (s, e) => { Ud(self, true); };
+            self.rtb.VScroll += (s, e) => { UpdateNumbers(self, false); };
+            self.rtb.Resize += (s, e) => { UpdateNumbers(self, true); };
             self.rtb.MouseEnter += (s, e) => { self.Me(true); };
             self.rtb.MouseLeave += (s, e) => { self.Me(false); };
         }
@@ -32,7 +32,7 @@ namespace Main
         /// b is true when the text or size changed and labels must be rebuilt. A scroll alone
         /// reuses LineLabels.
         /// </summary>
-        static void Ud(Lrt self, bool b)
+        static void UpdateNumbers(NumberedTextBox self, bool b)
         {
             Point pos = new Point(0, 0);
             int firstIndex = self.rtb.GetCharIndexFromPosition(pos);
@@ -44,11 +44,11 @@ namespace Main
             pos = self.rtb.GetPositionFromCharIndex(lastIndex);
             // Shifts the margin up by the part of a line that is cut off. With Y=47, cut=7, so the
             // margin sits at -13 and stays aligned with the partly visible top line.
-            int cut = pos.Y % Hl;
-            self.ln.Location = new Point(0, cut > 0 ? cut - Hl : 0);
+            int cut = pos.Y % LineHeight;
+            self.ln.Location = new Point(0, cut > 0 ? cut - LineHeight : 0);
             // One extra line of height covers the gap left by the negative offset.
-            if (self.ln.Height != self.ClientRectangle.Height + Hl)
-                self.ln.Height = self.ClientRectangle.Height + Hl;
+            if (self.ln.Height != self.ClientRectangle.Height + LineHeight)
+                self.ln.Height = self.ClientRectangle.Height + LineHeight;
             // Width steps up as the visible line count gains a digit.
             int width = 20;
             if (lastLine < 98) width = 20;
@@ -65,16 +65,16 @@ namespace Main
             if (self.ln.Width != width)
                 self.ln.Width = width;
 
-            if (self.Ns == null)
+            if (self.LineLabels == null)
             {
-                self.Ns = Gsln(self);
+                self.LineLabels = BuildLabels(self);
             }
             else if (b)
-                self.Ns = Gsln(self);
+                self.LineLabels = BuildLabels(self);
             if (self.rtb.Lines.Length < 2)
             {
                 if (self.GroupNames.HasRow())
-                    self.ln.Text = self.Ns.FirstOrDefault().Value ?? self.GroupNames.FirstOrDefault() ?? "1";
+                    self.ln.Text = self.LineLabels.FirstOrDefault().Value ?? self.GroupNames.FirstOrDefault() ?? "1";
                 else
                     self.ln.Text = "1";
             }
@@ -87,7 +87,7 @@ namespace Main
                 // are 1-based, hence j+1.
                 for (int i = self.rtb.Text.EndsWith("\n") ? 1 : 0, j = firstLine; j <= lastLine + i; j++)
                 {
-                    if (self.Ns.TryGetValue(j + 1, out var val))
+                    if (self.LineLabels.TryGetValue(j + 1, out var val))
                         s.Append(val + "\r\n");
                     else
                         s.Append("\r\n");
@@ -97,18 +97,18 @@ namespace Main
             if (self.GroupNames.HasRow())
             {
                 var rw = Gp(self, self.rtb.Lines.Length);
-                self.lblRs.Text = string.Format(So.Fm, rw);
+                self.lblRows.Text = string.Format(So.Fm, rw);
             }
             else
             {
-                self.lblRs.Text = string.Format(Zz.Sb, self.rtb.Lines.Length);
+                self.lblRows.Text = string.Format(Zz.Sb, self.rtb.Lines.Length);
             }
         }
         /// <summary>
         /// Ceiling of r over the cycle length. With 2 names and 1 space row, r=7 gives 7/3=2 plus
         /// 1, which is 3.
         /// </summary>
-        static int Gp(Lrt self, int r)
+        static int Gp(NumberedTextBox self, int r)
         {
             if (!self.GroupNames.HasRow())
                 return 0;
@@ -117,7 +117,7 @@ namespace Main
             var m = r % ex > 0 ? 1 : 0;
             return n + m;
         }
-        static Dictionary<int, string> Gsln(Lrt self)
+        static Dictionary<int, string> BuildLabels(NumberedTextBox self)
         {
             bool isx = true;
             int line = 1;

@@ -6,7 +6,7 @@ namespace Main
     /// <summary>
     /// 主窗体
     /// </summary>
-    internal class Mfm : Bfm
+    internal class MainForm : BaseForm
     {
         internal ToolStripMenuItem menuSiteAll = new ToolStripMenuItem("站点提取");
         internal ToolStripMenuItem menuPageBatch = new ToolStripMenuItem("页面批量提取");
@@ -35,7 +35,7 @@ namespace Main
         /// </summary>
         internal Panel Pnl = new Panel { Dock = DockStyle.Fill };
 
-        internal Mfm()
+        internal MainForm()
         {
             Text = "Main";
             ClientSize = new Size(960, 640);
@@ -50,13 +50,13 @@ namespace Main
             Controls.Add(Pnl);
             Controls.Add(ms);
             MainMenuStrip = ms;
-            var mf = Cgf.Gm(this);
-            foreach (var m in mf.Mms)
+            var mf = MenuSetup.Build(this);
+            foreach (var m in mf.Screens)
             {
                 UserControl uc = null;
-                m.Mi.Click += (s, e) =>
+                m.Item.Click += (s, e) =>
                 {
-                    uc = uc ?? m.F();
+                    uc = uc ?? m.Create();
                     Pnl.Controls.Clear();
                     Pnl.Controls.Add(uc);
                     // Mono leaves the keyboard focus on a removed control, and clicks then no longer move it.
@@ -64,9 +64,9 @@ namespace Main
                 };
             }
             // A form without a title takes its menu item's text.
-            foreach (var f in mf.Fms)
-                f.Mi.Click += (s, e) => this.Of(f.F(), b => b.Text = b.Text == "" ? f.Mi.Text : b.Text);
-            mf.Mms[0].Mi.PerformClick();
+            foreach (var f in mf.Forms)
+                f.Item.Click += (s, e) => this.OpenChild(f.Create(), b => b.Text = b.Text == "" ? f.Item.Text : b.Text);
+            mf.Screens[0].Item.PerformClick();
         }
     }
 }

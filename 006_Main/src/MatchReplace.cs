@@ -7,32 +7,32 @@ namespace Main
     /// <summary>
     /// 匹配替换
     /// </summary>
-    internal class Opl
+    internal class MatchReplace
     {
         /// <summary>
         /// 匹配替换
         /// </summary>
-        internal static void A(ComboBox cbx,
+        internal static void Bind(ComboBox cbx,
             TextBox tbx, Label lbl, Label tip)
         {
-            Cbe.SetLink(cbx);
+            ComboBoxExtensions.SetLink(cbx);
             cbx.SelectedIndexChanged += (a, b) =>
             {
                 var sv = ((ComboBox)a).SelectedValue.ToString().ToInt();
-                B(tbx, lbl, sv, tip);
+                ShowCustom(tbx, lbl, sv, tip);
             };
 
             // Applies the current selection once at startup so that visibility is correct before
             // the user changes anything.
-            B(tbx, lbl, cbx.SelectedValue.ToString().ToInt(), tip);
-            Oet.Tip(tbx, Nz.Vo);
+            ShowCustom(tbx, lbl, cbx.SelectedValue.ToString().ToInt(), tip);
+            ControlExtensions.Tip(tbx, Nz.Vo);
         }
 
-        private static void B(TextBox tbx, Label lbl, int v, Label tip)
+        private static void ShowCustom(TextBox tbx, Label lbl, int v, Label tip)
         {
             // The text box and its label appear only when the selected value equals CustomValue; otherwise
             // the tip label is shown instead.
-            var b = v == Sv;
+            var b = v == CustomValue;
             tbx.Visible = lbl.Visible = b;
             if (b)
             {
@@ -41,6 +41,6 @@ namespace Main
             tip.Visible = !b;
         }
 
-        internal static int Sv = 2;
+        internal static int CustomValue = 2;
     }
 }

@@ -7,7 +7,7 @@ namespace Main
     /// <summary>
     /// 数学相关计算
     /// </summary>
-    internal static class Psme
+    internal static class MathExtensions
     {
         public static double DistanceTo(this PointF point, PointF p)
         {

@@ -6,64 +6,64 @@ namespace Main
     /// <summary>
     /// 主窗体菜单初始化类
     /// </summary>
-    internal class Cgf
+    internal class MenuSetup
     {
         /// <summary>
         /// 菜单初始化
         /// </summary>
-        internal static Mf Gm(Mfm self)
+        internal static MenuItems Build(MainForm self)
         {
             // Each entry ties a menu item to a Dte key and to a factory, so the screen is created
             // only when it is needed.
-            var mms = new List<Mm>
+            var mms = new List<ScreenItem>
             {
                 //站点提取
-                new Mm(self.menuSiteAll, Dte.Smn, () => new Smn()),
+                new ScreenItem(self.menuSiteAll, Dte.Smn, () => new Smn()),
                 //页面批量提取
-                new Mm(self.menuPageBatch, Dte.Pbh, () => new Pbh()),
+                new ScreenItem(self.menuPageBatch, Dte.Pbh, () => new Pbh()),
                 //站点批量提取
-                new Mm(self.menuSiteBatch, Dte.Sbt, () => new Sbt()),
+                new ScreenItem(self.menuSiteBatch, Dte.Sbt, () => new Sbt()),
                 //文件夹批量提取
-                new Mm(self.menuDirBatch, Dte.Dbh, () => new Dbh()),
+                new ScreenItem(self.menuDirBatch, Dte.Dbh, () => new Dbh()),
                 //链接图出
-                new Mm(self.menuSiteImage, Dte.Sig, () => new Sig()),
+                new ScreenItem(self.menuSiteImage, Dte.Sig, () => new Sig()),
 
                 //标准链接化
-                new Mm(self.diGenerateLink, Dte.Sul, () => new Sul()),
+                new ScreenItem(self.diGenerateLink, Dte.Sul, () => new Sul()),
                 //替换Get参数
-                new Mm(self.diDealLink, Dte.Sdl, () => new Sdl()),
+                new ScreenItem(self.diDealLink, Dte.Sdl, () => new Sdl()),
                 //提取链接
-                new Mm(self.diExtractLink, Dte.Eul, () => new Eul()),
+                new ScreenItem(self.diExtractLink, Dte.Eul, () => new Eul()),
                  //提取属性值
-                new Mm(self.diExtractAttr, Dte.Euq, () => new Euq()),
+                new ScreenItem(self.diExtractAttr, Dte.Euq, () => new Euq()),
                 //批量链接分析
-                new Mm(self.diGeneLink, Dte.Gul, () => new Gul()),
+                new ScreenItem(self.diGeneLink, Dte.Gul, () => new Gul()),
                 //文件下载
-                new Mm(self.diDownFile, Dte.Fbh, () => new Fbh()),
+                new ScreenItem(self.diDownFile, Dte.Fbh, () => new Fbh()),
                 //文件完整性检测
-                new Mm(self.diIntegrity, Dte.Ity, () => new Ity()),
+                new ScreenItem(self.diIntegrity, Dte.Ity, () => new Ity()),
                 //包含指定字符串的链接
-                new Mm(self.diIncludeLink, Dte.Bqi, () => new Bqi()),
+                new ScreenItem(self.diIncludeLink, Dte.Bqi, () => new Bqi()),
                 //提取Json
-                new Mm(self.diExtractJson, Dte.Jve, () => new Jve())
+                new ScreenItem(self.diExtractJson, Dte.Jve, () => new Jve())
             };
             // These menu items open forms instead of screens, and they are not tied to a Dte key.
-            var fms = new List<Fm>
+            var fms = new List<FormItem>
             {
                 //清理缓存
-                new Fm(self.menuClean, () => new Crd(0)),
+                new FormItem(self.menuClean, () => new ClearCacheForm(0)),
                 //设置
-                new Fm(self.menuOpt, () => new Stg()),
-                new Fm(self.miReg, () => new Rsw()),
-                new Fm(self.miUserCenter, () => new Ucr()),
-                new Fm(self.miJonUs, () => new Jis()),
-                new Fm(self.miUpgrade, () => new Ugd(false)),
-                new Fm(self.tsmPlugs, () => new Pls()),
+                new FormItem(self.menuOpt, () => new SettingsForm()),
+                new FormItem(self.miReg, () => new RegisterForm()),
+                new FormItem(self.miUserCenter, () => new UserCenterForm()),
+                new FormItem(self.miJonUs, () => new JoinUsForm()),
+                new FormItem(self.miUpgrade, () => new UpgradeForm(false)),
+                new FormItem(self.tsmPlugs, () => new PluginsForm()),
             };
-            return new Mf()
+            return new MenuItems()
             {
-                Mms = mms,
-                Fms = fms
+                Screens = mms,
+                Forms = fms
             };
         }
     }

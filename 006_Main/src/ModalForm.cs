@@ -9,7 +9,7 @@ namespace Main
     /// This is a modal base form. Escape closes it, and clicking outside it while it is open shakes
     /// it.
     /// </summary>
-    internal class Ofm : Bfm
+    internal class ModalForm : BaseForm
     {
         /// <summary>
         /// 处理键盘消息
@@ -21,24 +21,24 @@ namespace Main
         {
             // Only Escape is handled. Every other key returns false without calling the base
             // ProcessCmdKey.
-            return this.Es(msg, keyData);
+            return this.CloseOnEscape(msg, keyData);
         }
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
             // IsShown keeps the shake logic in WndProc from running before the form is first shown.
-            this.Sho = true;
+            this.IsShown = true;
         }
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
             // IsClosing is set before the base call, so messages raised during closing no longer focus
             // or shake the form.
-            this.Cls = true;
+            this.IsClosing = true;
             base.OnClosing(e);
         }
         #region sho clo
-        private bool Sho { get; set; }
-        private bool Cls { get; set; }
+        private bool IsShown { get; set; }
+        private bool IsClosing { get; set; }
         #endregion
 
         protected override void WndProc(ref Message m)
@@ -46,8 +46,8 @@ namespace Main
             // The base processes the message first. The checks below only add behaviour on top of
             // it.
             base.WndProc(ref m);
-            if (!this.Sho) return;
-            if (this.Cls) return;
+            if (!this.IsShown) return;
+            if (this.IsClosing) return;
             if (!this.Visible) return;
             // 非 WM_NCACTIVATE 消息
             if (m.Msg != 134)

@@ -11,19 +11,19 @@ using Tool.Models;
 
 namespace Main
 {
-    class Pib
+    class PluginList
     {
         protected static bool IsInstalling { get; set; }
 
-        internal static void A(Pls self)
+        internal static void Bind(PluginsForm self)
         {
             IsInstalling = false;
-            Gdb(self);
+            LoadRows(self);
             self.dgv.CellClick += (s, e) =>
             {
                 if (IsInstalling)
                 {
-                    Oen.Message(self, So.Nm, 3000);
+                    FormExtensions.Message(self, So.Nm, 3000);
                     return;
                 }
                 var index = e.RowIndex;
@@ -44,16 +44,16 @@ namespace Main
                 //按钮命令
                 if (id == 1)
                 {
-                    Wvhr.InstallWebView2(self);
+                    WebView2Installer.InstallWebView2(self);
                 }
             };
         }
 
-        internal static void Gdb(Pls self)
+        internal static void LoadRows(PluginsForm self)
         {
-            var ds = new List<Plm>()
+            var ds = new List<PluginRow>()
             {
-                Wvhr.Gm(),
+                WebView2Installer.GetRow(),
             };
             self.dgv.AutoGenerateColumns = false;
             self.dgv.DataSource = ds;
@@ -64,12 +64,12 @@ namespace Main
     /// The install button flow: one WebView2 runtime row, installed on a background worker while
     /// clicks are blocked through the shared IsInstalling flag.
     /// </summary>
-    class Wvhr : Pib
+    class WebView2Installer : PluginList
     {
-        internal static Plm Gm()
+        internal static PluginRow GetRow()
         {
             var isInstall= WebView2Helper.IsInstalledRuntime();
-            return new Plm
+            return new PluginRow
             {
                 Id = 1,
                 Pname = So.Xf,
@@ -79,7 +79,7 @@ namespace Main
                 Version = isInstall ? WebView2Helper.GetWebView2Version():"",
             };
         }
-        internal static void InstallWebView2(Pls self)
+        internal static void InstallWebView2(PluginsForm self)
         {
             // Set before the worker starts so a second click during startup is already refused.
             IsInstalling = true;
@@ -96,17 +96,17 @@ namespace Main
                     // So.Yd is tried after the mirror addresses built from Endpoints.GetB3.
                     urls.Add(So.Yd);
                     //下载
-                    bgw.Rep(20, new KeyValue<int, string>(0, So.Yl));
+                    bgw.Report(20, new KeyValue<int, string>(0, So.Yl));
                     var isOk = WebView2Helper.Install(out string msg, p => {
                         // Reports below 100 show So.Yw, a report of 100 shows So.Ib.
                         var d = p < 100 ? So.Yw : So.Ib;
-                        bgw.Rep(20, new KeyValue<int, string>(p, d));
+                        bgw.Report(20, new KeyValue<int, string>(p, d));
                     }, urls);
-                    bgw.Rep(100, isOk ? So.Tj : So.Oe );
+                    bgw.Report(100, isOk ? So.Tj : So.Oe );
                 }
                 else
                 {
-                    bgw.Rep(100, So.Ei);
+                    bgw.Report(100, So.Ei);
                 }
             };
             // ProgressPercentage is used as a message kind rather than a percentage: 20 carries a
@@ -132,7 +132,7 @@ namespace Main
             bgw.RunWorkerCompleted += (s, e) =>
             {
                 //绘制DGV
-                Pib.Gdb(self);
+                PluginList.LoadRows(self);
                 IsInstalling = false;
             };
             bgw.RunWorkerAsync();

@@ -16,7 +16,7 @@ namespace Main
             Application.SetCompatibleTextRenderingDefault(false);
             // Another instance is brought forward and this one exits; codes are not used further.
             SingleInstanceGuard.EnforceSingleInstance(code => { });
-            Cds.Ivp();
+            FileActions.InitUserFolder();
             // The licence check compares the token with this machine and this clock, over the key records.
             GlobalState.A7 = SaveLocation.Dei;
             GlobalState.A11 = Conf.Ts;
@@ -24,9 +24,9 @@ namespace Main
             LicenseChecker.VerifyLicense();
             // The defaults of the user's settings depend on the licence state.
             AppConfig.C = new SingletonStore<SiteSettings>().Get() ?? new SiteSettings(GlobalState.A19);
-            var mfm = new Mfm();
+            var mfm = new MainForm();
             // The run's end toast comes from the worker: it is shown on the window's thread.
-            Notifier.ShowToast = (t, title, msg) => mfm.BeginInvoke((Action)(() => Oen.NotifyWin(msg, null, t)));
+            Notifier.ShowToast = (t, title, msg) => mfm.BeginInvoke((Action)(() => FormExtensions.NotifyWin(msg, null, t)));
             Application.Run(mfm);
         }
     }

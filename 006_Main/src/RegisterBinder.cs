@@ -7,21 +7,21 @@ using Tool.Models;
 
 namespace Main
 {
-    internal class Rui
+    internal class RegisterBinder
     {
         /// <summary>
         /// Field setup runs first so the handlers are attached before the labels are filled by C.
         /// </summary>
-        internal static void A(Rgm t)
+        internal static void Bind(RegisterControls t)
         {
             B(t);
             C(t);
         }
 
-        private static void B(Rgm t)
+        private static void B(RegisterControls t)
         {
             var rd = SaveLocation.Dei;
-            t.C.Text = rd;
+            t.MachineCode.Text = rd;
             var bgw = new System.ComponentModel.BackgroundWorker { WorkerReportsProgress = true };
             // Progress 10 is reported before AddReg and 90 after it, so the UI clears and locks
             // before the call and reads the result only once it returns.
@@ -35,21 +35,21 @@ namespace Main
             bgw.ProgressChanged += (s, e) =>
             {
                 // Once any submission has started, the Q click switches to the Ym format.
-                t.Z = true;
+                t.Submitted = true;
                 if (e.ProgressPercentage == 10)
                 {
-                    t.D.Text = "";
-                    t.B.Text = Ja.Jo;
-                    t.F.Enabled = false;
+                    t.KeyBox.Text = "";
+                    t.Status.Text = Ja.Jo;
+                    t.BtnRegister.Enabled = false;
                 }
                 if (e.ProgressPercentage == 90)
                 {
-                    t.B.Text = "";
+                    t.Status.Text = "";
                     var result = (KeyValue<bool, string>)e.UserState;
                     if (result.Key)
                     {
                         var text = TextTables.BuildFirstText();
-                        t.B.Text = text;
+                        t.Status.Text = text;
 
                         Spd();
                         CmpHelper.Pp();
@@ -57,20 +57,20 @@ namespace Main
                         // Restart closes forms, which can raise Closing again. The counter lets
                         // only the first call restart and exit.
                         int cls = 0;
-                        t.Lf.Closing += (s1, e1) =>
+                        t.Form.Closing += (s1, e1) =>
                         {
                             if (++cls > 1) return;
                             Application.Restart();
                             Environment.Exit(0);
                         };
                         // OnSuccess receives the same text shown in Status. Returning skips the failure alert.
-                        t.Su(text);
+                        t.OnSuccess(text);
                         return;
                     }
                     // A failed result with an empty message shows nothing.
                     if (result.Value.HasValue())
                     {
-                        Oen.Alert(t.Lf, result.Value);
+                        FormExtensions.Alert(t.Form, result.Value);
                         return;
                     }
                 }
@@ -78,26 +78,26 @@ namespace Main
             bgw.RunWorkerCompleted += (s, e) =>
             {
                 // BtnRegister is re-enabled on both success and failure, because completion always fires.
-                t.F.Enabled = true;
+                t.BtnRegister.Enabled = true;
             };
-            t.E.Click += (s, e) =>
+            t.BtnCopy.Click += (s, e) =>
             {
-                if (Cds.Ctc(t.C.Text.Trim()))
-                    t.E.Text = TextTables.BuildSecondText();
+                if (FileActions.CopyText(t.MachineCode.Text.Trim()))
+                    t.BtnCopy.Text = TextTables.BuildSecondText();
             };
-            t.C.Click += (x, y) => { t.C.SelectAll(); };
-            t.F.Click += (s, e) =>
+            t.MachineCode.Click += (x, y) => { t.MachineCode.SelectAll(); };
+            t.BtnRegister.Click += (s, e) =>
             {
-                var dt = t.D.Text.Trim();
+                var dt = t.KeyBox.Text.Trim();
                 // A blank key never starts the worker. Focus is sent back to the input instead.
                 if (dt.IsWhiteSpace())
                 {
-                    t.D.Focus();
+                    t.KeyBox.Focus();
                     return;
                 }
                 bgw.RunWorkerAsync(dt);
             };
-            if (!Svth.G()) t.B.Text = string.Format(Ro.Fa, Conf.Dt);
+            if (!Svth.G()) t.Status.Text = string.Format(Ro.Fa, Conf.Dt);
         }
 
         internal static void Spd()
@@ -108,7 +108,7 @@ namespace Main
 
         }
 
-        private static void C(Rgm t)
+        private static void C(RegisterControls t)
         {
             t.Li.Text = Zz.Az;
             t.Lh.Text = "";
@@ -116,10 +116,10 @@ namespace Main
             t.Ld.Text = Zz.Jb;
             t.Le.Text = Zz.Ca;
             t.Lg.Text = Zz.Tx;
-            t.Lf.Text = Zz.Kt;
+            t.Form.Text = Zz.Kt;
             t.Q.Click += (s, e) =>
             {
-                Cds.Ps(string.Format(t.Z ? Srs.Ym : Srs.Sp, Qk.Tn));
+                FileActions.Open(string.Format(t.Submitted ? Srs.Ym : Srs.Sp, Qk.Tn));
             };
             t.Q.Tip(Srs.Af);
         }       

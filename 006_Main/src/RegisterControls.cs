@@ -3,30 +3,30 @@ using System.Windows.Forms;
 
 namespace Main
 {
-    internal class Rgm
+    internal class RegisterControls
     {
         /// <summary>
         /// Called with the success text after a key is accepted.
         /// </summary>
-        public Action<string> Su { get; set; }
+        public Action<string> OnSuccess { get; set; }
 
         /// <summary>
         /// Set to true once any submission has reported progress. It selects which format the Q
         /// click uses.
         /// </summary>
-        public bool Z { get; set; }
+        public bool Submitted { get; set; }
 
-        public GroupBox A { get; set; }
+        public GroupBox Group { get; set; }
 
-        public Label B { get; set; }
+        public Label Status { get; set; }
 
-        public TextBox C { get; set; }
+        public TextBox MachineCode { get; set; }
 
-        public TextBox D { get; set; }
+        public TextBox KeyBox { get; set; }
 
-        public Button E { get; set; }
+        public Button BtnCopy { get; set; }
 
-        public Button F { get; set; }
+        public Button BtnRegister { get; set; }
 
         public Label Li { get; set; }
 
@@ -43,7 +43,7 @@ namespace Main
         /// <summary>
         /// Closing this window after a successful key restarts the application.
         /// </summary>
-        public Rsw Lf { get; set; }
+        public RegisterForm Form { get; set; }
 
         public PictureBox Q { get; set; }
     }

@@ -13,11 +13,11 @@ using Tool.Models;
 
 namespace Main;
 
-internal class Stu
+internal class SettingsStep
 {
-    internal static void Rd(IFc self, Dte dte, Sts m)
+    internal static void Bind(IScreenJob self, Dte dte, SettingsStepControls m)
     {
-        var tm = new Tmr(m.Time);
+        var tm = new ElapsedTimer(m.Time);
         CancelState cts = null;
         BackgroundWorker bgw = new() { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
         // Runs the job through JobRunner.Run with a fresh cancel source from CancelStates.Create. The completion and
@@ -27,13 +27,13 @@ internal class Stu
         {
             BackgroundWorker bw = (BackgroundWorker)s;
             ConfigModel set = (ConfigModel)e.Argument;
-            Sta.R(() =>
+            JobRunner.Run(() =>
             {
-                cts = Ctr.A();
+                cts = CancelStates.Create();
                 GlobalState.A27 = null;
                 try
                 {
-                    self.Dw(bw, set, cts);
+                    self.DoWork(bw, set, cts);
                 }
                 catch (Exception ex)
                 {
@@ -44,13 +44,13 @@ internal class Stu
                 Rw.Pl(set);
             }, dte);
         };
-        bgw.ProgressChanged += (s, e) => { self.Pc(e); };
+        bgw.ProgressChanged += (s, e) => { self.ShowProgress(e); };
         bgw.RunWorkerCompleted += (s, e) =>
         {
             tm.Stop();
-            if (m.BtnDl != null) m.BtnDl.Enabled = GlobalState.A19;
+            if (m.BtnStart != null) m.BtnStart.Enabled = GlobalState.A19;
             if (m.BtnBack != null) m.BtnBack.Enabled = true;
-            if (m.BtnCc != null) m.BtnCc.Enabled = false;
+            if (m.BtnCancel != null) m.BtnCancel.Enabled = false;
             // 取消
             if (Cte.IsCancel(cts))
             {
@@ -69,10 +69,10 @@ internal class Stu
             if (m.Pgb1 != null) m.Pgb1.Value = 100;
             if (m.Pgb2 != null) m.Pgb2.Value = 100;
             // 完成
-            self.Rc(e);
+            self.Complete(e);
             // Site map, both search modes and download skip CmpHelper.A after completion.
             if (!new List<Dte> { Dte.SiteMap1, Dte.PcSearch, Dte.MobileSearch, Dte.Download }.Contains(dte))
-                CmpHelper.OpenResultFolder(Cds.Ps);
+                CmpHelper.OpenResultFolder(FileActions.Open);
 
             // 更新记录
             Rct.Act();
@@ -87,9 +87,9 @@ internal class Stu
 
             m.BtnBack.Click += (a, b) =>
             {
-                if (m.Ebb == null) return;
+                if (m.PreviousStep == null) return;
                 m.Self.Controls.Clear();
-                m.Self.Controls.Add(m.Ebb());
+                m.Self.Controls.Add(m.PreviousStep());
             };
         }
 
@@ -99,15 +99,15 @@ internal class Stu
             if (m.Urls is RichTextBox rtb)
             {
                 if (dte == Dte.ScreenBath)
-                    Oet.Tip(rtb, Nz.Zt + Qk.He);
-                else if (dte == Dte.Prod) Oet.Tip(rtb, Ea.Pp);
-                else if (dte == Dte.Download) Oet.Tip(rtb, Nz.Zt + Qk.Ar);
+                    ControlExtensions.Tip(rtb, Nz.Zt + Qk.He);
+                else if (dte == Dte.Prod) ControlExtensions.Tip(rtb, Ea.Pp);
+                else if (dte == Dte.Download) ControlExtensions.Tip(rtb, Nz.Zt + Qk.Ar);
             }
 
             var tl = Fs.Kf;
-            if (m.Include != null) Oet.Tip(m.Include, tl);
-            if (m.UserAgent != null) Oet.Tip(m.UserAgent, tl);
-            if (m.Cookie != null) Oet.Tip(m.Cookie, tl);
+            if (m.Include != null) ControlExtensions.Tip(m.Include, tl);
+            if (m.UserAgent != null) ControlExtensions.Tip(m.UserAgent, tl);
+            if (m.Cookie != null) ControlExtensions.Tip(m.Cookie, tl);
         }
 
         if (m.Depth != null)
@@ -124,39 +124,39 @@ internal class Stu
             m.Pn.MaxLength = 7;
         }
 
-        m.Cds?.SetCds();
+        m.Connections?.SetConnections();
         m.St?.SetSt();
         m.Ft?.SetFt();
-        m.Simulation?.SetCb(m.UserAgent);
+        m.Simulation?.SetBrowsers(m.UserAgent);
         m.Encoding?.SetEncoding();
-        m.To?.Set<Tms>();
+        m.To?.Set<TimeoutChoice>();
         m.Bat?.SetBat();
 
-        Mtd.Def(new Mod
+        Defaults.Fill(new DefaultBoxes
         {
-            A = m.Depth,
-            B = m.Pn,
-            C = m.Cds,
-            D = m.St,
-            E = m.Encoding,
-            F = m.To,
-            J = m.DirPath,
-            K = m.Ft
+            Depth = m.Depth,
+            Pages = m.Pn,
+            Connections = m.Connections,
+            St = m.St,
+            Encoding = m.Encoding,
+            Timeout = m.To,
+            SaveDir = m.DirPath,
+            Ft = m.Ft
         });
 
         //****************** end
 
-        var p7 = R1.A2<CrawlConfig>(Key(m.Urls, dte));
+        var p7 = InputStore.Load<CrawlConfig>(Key(m.Urls, dte));
         //电脑主机调试
         if (p7 != null && p7.Ip && GlobalState.A19 && p7.Depth == 3 && p7.Pn == 500)
             p7.Pn = p7.Depth = 5000;
 
-        var host = Gul(m.Urls);
+        var host = FirstUrl(m.Urls);
         var dm = host.ToUri()?.Host;
         GlobalState.ScreenHost = dm;
         if (m.Domain != null)
         {
-            Oet.Tip(m.Domain, Vex.Eg);
+            ControlExtensions.Tip(m.Domain, Vex.Eg);
 
             if (p7 != null) m.Domain.Text = p7.Domain;
             // 未指定则自动填充
@@ -166,7 +166,7 @@ internal class Stu
 
         if (m.Include != null)
         {
-            Oet.Tip(m.Include, Vex.En);
+            ControlExtensions.Tip(m.Include, Vex.En);
             string th = null;
             if (GlobalState.A19 && CmpHelper.TryGetHostInclude(host, ref th)) m.Include.Text = th;
             // A stored record overrides the include pattern filled in by CmpHelper.Sil.
@@ -175,37 +175,37 @@ internal class Stu
 
         if (m.ExpUrl != null)
         {
-            Oet.Tip(m.ExpUrl, Vex.En);
+            ControlExtensions.Tip(m.ExpUrl, Vex.En);
             if (p7 != null) m.ExpUrl.Text = p7.ExpUrl;
         }
 
         if (m.Depth != null)
         {
             if (GlobalState.A19)
-                Oet.Tip(m.Depth, Ja.Ir);
+                ControlExtensions.Tip(m.Depth, Ja.Ir);
             else
-                Oet.Sfd(m.Self, m.Depth);
+                ControlExtensions.Sfd(m.Self, m.Depth);
             if (p7 != null) m.Depth.Text = p7.Depth.ToString();
         }
 
         if (m.Pn != null)
         {
             if (GlobalState.A19)
-                Oet.Tip(m.Pn, Ja.Ms);
+                ControlExtensions.Tip(m.Pn, Ja.Ms);
             else
-                Oet.Sfp(m.Self, m.Pn);
+                ControlExtensions.Sfp(m.Self, m.Pn);
             if (p7 != null) m.Pn.Text = p7.Pn.ToString();
         }
 
-        if (m.Cds != null)
+        if (m.Connections != null)
         {
-            Oet.Tip(m.Cds, string.Format(Ss.Gz, Cof.Mv));
-            if (p7 != null) m.Cds.SelectedValue = p7.Cs;
+            ControlExtensions.Tip(m.Connections, string.Format(Ss.Gz, Cof.Mv));
+            if (p7 != null) m.Connections.SelectedValue = p7.Cs;
         }
 
         if (m.St != null)
         {
-            Oet.Tip(m.St, Fs.Ul);
+            ControlExtensions.Tip(m.St, Fs.Ul);
             if (p7 != null) m.St.SelectedIndex = p7.St ? 1 : 0;
         }
 
@@ -216,7 +216,7 @@ internal class Stu
 
         if (m.Cookie != null)
         {
-            Oet.Tip(m.Cookie, Ja.Gl);
+            ControlExtensions.Tip(m.Cookie, Ja.Gl);
             if (p7 != null)
             {
                 m.Cookie.Text = p7.Cookie;
@@ -235,7 +235,7 @@ internal class Stu
 
         if (m.Simulation != null)
         {
-            Oet.Tip(m.Simulation, Ja.Jm);
+            ControlExtensions.Tip(m.Simulation, Ja.Jm);
             if (p7 != null) m.Simulation.Text = p7.UserAgentSelected;
             if (m.UserAgent != null)
                 m.Simulation.SelectedIndexChanged += (a, b) =>
@@ -244,18 +244,18 @@ internal class Stu
                     // handler. That handler finds this same entry again, so the selected index
                     // does not change. An entry with an empty value moves focus so the user types
                     // a value.
-                    var cbi = (Cbi)((ComboBox)a).SelectedItem;
+                    var cbi = (ComboItem)((ComboBox)a).SelectedItem;
                     m.UserAgent.Text = cbi.RealValue;
                     if (string.IsNullOrWhiteSpace(cbi.RealValue)) m.UserAgent.Focus();
 
                     if (!GlobalState.A19)
-                        Oet.Dec(m.Self, 200, o => { Oen.Message(o, Ss.Xh, 3000); });
+                        ControlExtensions.Delay(m.Self, 200, o => { FormExtensions.Message(o, Ss.Xh, 3000); });
                 };
         }
 
         if (m.UserAgent != null)
         {
-            Oet.Tip(m.UserAgent, Ja.Jm);
+            ControlExtensions.Tip(m.UserAgent, Ja.Jm);
             if (p7 != null)
             {
                 m.UserAgent.Text = p7.UserAgent;
@@ -283,7 +283,7 @@ internal class Stu
                     {
                         var ind = m.Simulation.Items.Count - 1;
                         for (var i = 0; i < m.Simulation.Items.Count; i++)
-                            if ((m.Simulation.Items[i] as Cbi).RealValue.IsEquals(ua))
+                            if ((m.Simulation.Items[i] as ComboItem).RealValue.IsEquals(ua))
                             {
                                 ind = i;
                                 break;
@@ -295,12 +295,12 @@ internal class Stu
                 };
         }
 
-        if (m.Pgb1 != null) Oet.Tip(m.Pgb1, Srs.Hp);
-        if (m.Pgb2 != null) Oet.Tip(m.Pgb2, Srs.Na);
+        if (m.Pgb1 != null) ControlExtensions.Tip(m.Pgb1, Srs.Hp);
+        if (m.Pgb2 != null) ControlExtensions.Tip(m.Pgb2, Srs.Na);
 
         if (m.Encoding != null)
         {
-            Oet.Tip(m.Encoding, Ja.Ik);
+            ControlExtensions.Tip(m.Encoding, Ja.Ik);
             if (p7 != null)
             {
                 m.Encoding.SelectedValue = p7.Encoding;
@@ -310,7 +310,7 @@ internal class Stu
 
         if (m.To != null)
         {
-            Oet.Tip(m.To, Eu.Bm);
+            ControlExtensions.Tip(m.To, Eu.Bm);
             if (p7 != null)
             {
                 m.To.SelectedValue = p7.To;
@@ -321,12 +321,12 @@ internal class Stu
         if (m.DirPath != null)
         {
             if (p7 != null) m.DirPath.Text = p7.DirPath;
-            m.DirPath.TextChanged += (s, e) => { Oet.Cfp(m.Self, m.DirPath.Text); };
+            m.DirPath.TextChanged += (s, e) => { ControlExtensions.FolderExists(m.Self, m.DirPath.Text); };
         }
 
         if (m.Bat != null)
         {
-            Oet.Tip(m.Bat, string.Join("\r\n", Ea.Eh.Split('|')));
+            ControlExtensions.Tip(m.Bat, string.Join("\r\n", Ea.Eh.Split('|')));
             if (p7 != null) m.Bat.Text = p7.Bat;
         }
 
@@ -342,37 +342,37 @@ internal class Stu
         if (m.Dbg != null && p7 != null) m.Dbg.Checked = p7.Dbg;
 
         // 读取Urls
-        if (m.BtnCu != null)
+        if (m.BtnCookie != null)
         {
-            m.BtnCu.Click += (a, b) =>
+            m.BtnCookie.Click += (a, b) =>
             {
                 if (!WebView2Helper.IsInstalledRuntime())
                 {
                     var ok = false;
-                    Oen.Confirm(m.Self, So.Ul, () =>
+                    FormExtensions.Confirm(m.Self, So.Ul, () =>
                     {
                         ok = true;
-                        Oen.Of(m.Self, new Pls());
+                        FormExtensions.OpenChild(m.Self, new PluginsForm());
                     }, () => { });
                     // Leaves the click only if the confirm action has already run by this point,
                     // meaning the runtime install window was opened instead of the capture window.
                     if (ok) return;
                 }
 
-                var urls = Gml(m.Urls);
-                var form = new Cbr(urls, new Cug
+                var urls = UrlList(m.Urls);
+                var form = new Cbr(urls, new CookieAndAgent
                 {
-                    C = m.Cookie?.Text,
-                    U = m.UserAgent?.Text
+                    Cookie = m.Cookie?.Text,
+                    UserAgent = m.UserAgent?.Text
                 }, cu =>
                 {
                     // After the capture window returns, the dropdown is set to MimeTypes.Ao and the
                     // captured cookie and agent are copied in.
                     if (m.Simulation != null) m.Simulation.Text = MimeTypes.Ao;
-                    if (m.Cookie != null) m.Cookie.Text = cu.C;
-                    if (m.UserAgent != null) m.UserAgent.Text = cu.U;
+                    if (m.Cookie != null) m.Cookie.Text = cu.Cookie;
+                    if (m.UserAgent != null) m.UserAgent.Text = cu.UserAgent;
                 }, m.Domain.Text, m.Include.Text);
-                Oen.Of(m.Self, form, f =>
+                FormExtensions.OpenChild(m.Self, form, f =>
                 {
                     var size = Screen.GetWorkingArea(m.Self);
                     form.Width = size.Width;
@@ -380,11 +380,11 @@ internal class Stu
                     f.StartPosition = FormStartPosition.CenterScreen;
                 });
             };
-            if (!WebView2Helper.IsInstalledRuntime()) Oet.Tip(m.BtnCu, So.Ca);
+            if (!WebView2Helper.IsInstalledRuntime()) ControlExtensions.Tip(m.BtnCookie, So.Ca);
         }
 
         // 打开结果文件
-        if (m.BtnFoled != null && m.DirPath != null) Oen.Dir(m.BtnFoled, m.DirPath);
+        if (m.BtnFolder != null && m.DirPath != null) FormExtensions.Dir(m.BtnFolder, m.DirPath);
 
         //****************** 输入限制 end
         if (GlobalState.A19)
@@ -426,42 +426,42 @@ internal class Stu
         {
             if (m.WidthFrom != null)
             {
-                Oet.Tip(m.WidthFrom, MimeTypes.Tg);
+                ControlExtensions.Tip(m.WidthFrom, MimeTypes.Tg);
                 m.WidthFrom.ReadOnly = true;
                 m.WidthFrom.Text = MimeTypes.Ql;
             }
 
             if (m.WidthTo != null)
             {
-                Oet.Tip(m.WidthTo, MimeTypes.Tg);
+                ControlExtensions.Tip(m.WidthTo, MimeTypes.Tg);
                 m.WidthTo.ReadOnly = true;
                 m.WidthTo.Text = MimeTypes.Aw;
             }
 
             if (m.HeightFrom != null)
             {
-                Oet.Tip(m.HeightFrom, MimeTypes.Tg);
+                ControlExtensions.Tip(m.HeightFrom, MimeTypes.Tg);
                 m.HeightFrom.ReadOnly = true;
                 m.HeightFrom.Text = MimeTypes.Ql;
             }
 
             if (m.HeightTo != null)
             {
-                Oet.Tip(m.HeightTo, MimeTypes.Tg);
+                ControlExtensions.Tip(m.HeightTo, MimeTypes.Tg);
                 m.HeightTo.ReadOnly = true;
                 m.HeightTo.Text = MimeTypes.Aw;
             }
 
             if (m.SizeFrom != null)
             {
-                Oet.Tip(m.SizeFrom, MimeTypes.Tg);
+                ControlExtensions.Tip(m.SizeFrom, MimeTypes.Tg);
                 m.SizeFrom.ReadOnly = true;
                 m.SizeFrom.Text = MimeTypes.Ql;
             }
 
             if (m.SizeTo != null)
             {
-                Oet.Tip(m.SizeTo, MimeTypes.Tg);
+                ControlExtensions.Tip(m.SizeTo, MimeTypes.Tg);
                 m.SizeTo.ReadOnly = true;
                 m.SizeTo.Text = MimeTypes.Jc;
             }
@@ -469,49 +469,49 @@ internal class Stu
 
         //****************** 输入限制 end
 
-        if (m.BtnDl != null)
+        if (m.BtnStart != null)
         {
-            m.BtnDl.Image = Recs.start;
-            m.BtnDl.ImageAlign = ContentAlignment.MiddleRight;
-            m.BtnDl.TextAlign = ContentAlignment.MiddleLeft;
-            m.BtnDl.TextImageRelation = TextImageRelation.ImageBeforeText;
-            m.BtnDl.Click += (a, b) => { BtnNext(bgw, m, dte, tm); };
+            m.BtnStart.Image = Recs.start;
+            m.BtnStart.ImageAlign = ContentAlignment.MiddleRight;
+            m.BtnStart.TextAlign = ContentAlignment.MiddleLeft;
+            m.BtnStart.TextImageRelation = TextImageRelation.ImageBeforeText;
+            m.BtnStart.Click += (a, b) => { StartRun(bgw, m, dte, tm); };
         }
 
-        if (m.BtnCc != null)
+        if (m.BtnCancel != null)
         {
-            m.BtnCc.Enabled = false;
-            m.BtnCc.Image = Recs.cancel;
-            m.BtnCc.ImageAlign = ContentAlignment.MiddleRight;
-            m.BtnCc.TextAlign = ContentAlignment.MiddleLeft;
-            m.BtnCc.TextImageRelation = TextImageRelation.ImageBeforeText;
-            m.BtnCc.Click += (a, b) =>
+            m.BtnCancel.Enabled = false;
+            m.BtnCancel.Image = Recs.cancel;
+            m.BtnCancel.ImageAlign = ContentAlignment.MiddleRight;
+            m.BtnCancel.TextAlign = ContentAlignment.MiddleLeft;
+            m.BtnCancel.TextImageRelation = TextImageRelation.ImageBeforeText;
+            m.BtnCancel.Click += (a, b) =>
             {
                 // Outside GlobalState.A19 mode a running job cannot be cancelled; only a message is shown.
                 if (!GlobalState.A19)
                 {
-                    Oen.Message(m.Self, So.Bk, 1000);
+                    FormExtensions.Message(m.Self, So.Bk, 1000);
                     return;
                 }
 
-                Oen.Confirm(m.Self, So.Cn, () =>
+                FormExtensions.Confirm(m.Self, So.Cn, () =>
                 {
                     // Cancels in three places: the job's token, CancellationRegistry.CancelAll and the worker itself. The
                     // buttons are reset at once rather than waiting for RunWorkerCompleted.
                     Cte.GetTokenSource(cts)?.Cancel();
                     CancellationRegistry.CancelAll();
                     bgw.CancelAsync();
-                    m.BtnCc.Enabled = false;
+                    m.BtnCancel.Enabled = false;
                     if (m.BtnBack != null) m.BtnBack.Enabled = true;
-                    if (m.BtnDl != null) m.BtnDl.Enabled = true;
+                    if (m.BtnStart != null) m.BtnStart.Enabled = true;
                 });
             };
         }
 
-        if (m.BtnAu != null)
+        if (m.BtnUrlFile != null)
         {
-            m.BtnAu.Text = So.Fi;
-            Oet.Tip(m.BtnAu, Tz.Ru);
+            m.BtnUrlFile.Text = So.Fi;
+            ControlExtensions.Tip(m.BtnUrlFile, Tz.Ru);
 
             // Loads the URL list from a file and stores the path and list in Tag; GetSettings reads the Tag
             // to merge the list. Does nothing outside GlobalState.A19 mode.
@@ -519,25 +519,25 @@ internal class Stu
             {
                 if (!GlobalState.A19) return;
                 var list = FileIo.ReadTrimmedLines(ph);
-                m.BtnAu.Text = string.Format(Tz.Sb, list.Count);
-                m.BtnAu.Tag = new KeyValue<string, List<string>>(ph, list);
+                m.BtnUrlFile.Text = string.Format(Tz.Sb, list.Count);
+                m.BtnUrlFile.Tag = new KeyValue<string, List<string>>(ph, list);
             }
 
-            m.BtnAu.Click += (s, e) =>
+            m.BtnUrlFile.Click += (s, e) =>
             {
                 if (!GlobalState.A19)
                 {
-                    m.BtnAu.Text = Tz.Nk;
-                    m.BtnAu.Enabled = false;
+                    m.BtnUrlFile.Text = Tz.Nk;
+                    m.BtnUrlFile.Enabled = false;
                     return;
                 }
 
                 // Cancelling the file dialog clears the Tag, so GetSettings merges no file.
-                Cds.Stp(out var filepath);
+                FileActions.PickFile(out var filepath);
                 if (filepath == null)
                 {
-                    m.BtnAu.Text = So.Fi;
-                    m.BtnAu.Tag = null;
+                    m.BtnUrlFile.Text = So.Fi;
+                    m.BtnUrlFile.Tag = null;
                     return;
                 }
 
@@ -558,13 +558,13 @@ internal class Stu
                 if (e.Button != MouseButtons.Right) return;
                 // The menu opens only when the status text contains a match for Vex.Mh that names
                 // an existing directory.
-                if (!Gmd(m, out var dir)) return;
-                Sms(m, dir, e.Location);
+                if (!TryGetFolder(m, out var dir)) return;
+                ShowFolderMenu(m, dir, e.Location);
             };
         }
     }
 
-    private static void Sms(Sts m, string dir, Point ps)
+    private static void ShowFolderMenu(SettingsStepControls m, string dir, Point ps)
     {
         // The numbers 0 to 2 are passed to WebsiteLauncher.Launch with the directory to tell the three menu entries
         // apart.
@@ -593,7 +593,7 @@ internal class Stu
         cms.Show(m.Msg, ps);
     }
 
-    private static bool Gmd(Sts m, out string dir)
+    private static bool TryGetFolder(SettingsStepControls m, out string dir)
     {
         var msg = m.Msg.Text.Trim();
         var reg = new Regex(Vex.Mh);
@@ -618,7 +618,7 @@ internal class Stu
     /// control. Only when every check passes does it lock the buttons, start the worker and timer,
     /// and log the URL list.
     /// </summary>
-    private static void BtnNext(BackgroundWorker bgw, Sts m, Dte dte, Tmr tm)
+    private static void StartRun(BackgroundWorker bgw, SettingsStepControls m, Dte dte, ElapsedTimer tm)
     {
         var self = m.Self;
 
@@ -628,7 +628,7 @@ internal class Stu
             var dir = m.DirPath.Text.Trim();
             if (dir.IsWhiteSpace())
             {
-                Oen.Message(self, MimeTypes.Is, 1000);
+                FormExtensions.Message(self, MimeTypes.Is, 1000);
                 m.DirPath.Focus();
                 return;
             }
@@ -642,13 +642,13 @@ internal class Stu
                 }
                 catch (Exception)
                 {
-                    Oen.Message(self, MimeTypes.Ph, 1000);
+                    FormExtensions.Message(self, MimeTypes.Ph, 1000);
                     m.DirPath.Focus();
                     return;
                 }
 
             // 及时存储
-            if (!Oet.Cfp(m.Self, m.DirPath.Text))
+            if (!ControlExtensions.FolderExists(m.Self, m.DirPath.Text))
             {
                 m.DirPath.Focus();
                 return;
@@ -686,7 +686,7 @@ internal class Stu
             // The domain must be a bare host; any '/' is rejected.
             if (domain.IndexOf('/') > -1)
             {
-                Oen.Message(self, So.Qw, 1000);
+                FormExtensions.Message(self, So.Qw, 1000);
                 m.Domain.Focus();
                 return;
             }
@@ -712,16 +712,16 @@ internal class Stu
             return;
         }
 
-        m.BtnDl.Enabled = false;
+        m.BtnStart.Enabled = false;
         if (m.BtnBack != null) m.BtnBack.Enabled = false;
 
-        var set = Gd(dte, m);
+        var set = GetSettings(dte, m);
         //重新读取代理设置
         GlobalState.A13 = set.Depth;
         GlobalState.A14 = set.PageCount;
         if (bgw.IsBusy)
         {
-            Oen.Message(m.Self, Ss.Re, 3000);
+            FormExtensions.Message(m.Self, Ss.Re, 3000);
             return;
         }
 
@@ -729,9 +729,9 @@ internal class Stu
         bgw.RunWorkerAsync(set);
         tm.Start();
         //日志记录
-        new Clh().A3(string.Join(";", set.Urls), (int)dte);
+        new RunLog().Write(string.Join(";", set.Urls), (int)dte);
 
-        if (m.BtnCc != null) m.BtnCc.Enabled = true;
+        if (m.BtnCancel != null) m.BtnCancel.Enabled = true;
     }
 
     /// <summary>
@@ -739,7 +739,7 @@ internal class Stu
     /// </summary>
     /// <param name="tbb"></param>
     /// <returns></returns>
-    private static string Gul(TextBoxBase tbb)
+    private static string FirstUrl(TextBoxBase tbb)
     {
         // Returns the first non-blank line, or null when every line is blank.
         if (!tbb.Multiline) return tbb.Text.Trim();
@@ -752,7 +752,7 @@ internal class Stu
     /// </summary>
     /// <param name="tbb"></param>
     /// <returns></returns>
-    private static List<string> Gml(TextBoxBase tbb)
+    private static List<string> UrlList(TextBoxBase tbb)
     {
         // A single-line box always gives a one-item list, even when the text is empty.
         if (!tbb.Multiline) return [tbb.Text.Trim()];
@@ -767,7 +767,7 @@ internal class Stu
     /// <param name="dte"></param>
     /// <param name="m"></param>
     /// <returns></returns>
-    internal static ConfigModel Gd(Dte dte, Sts m)
+    internal static ConfigModel GetSettings(Dte dte, SettingsStepControls m)
     {
         var set = new CrawlConfig();
 
@@ -782,7 +782,7 @@ internal class Stu
                     .ToList();
         }
 
-        if (m.BtnAu?.Tag is KeyValue<string, List<string>> kv)
+        if (m.BtnUrlFile?.Tag is KeyValue<string, List<string>> kv)
             if (kv.Value?.Count > 0)
             {
                 // URLs from the chosen file are appended only if they are not already typed in,
@@ -806,7 +806,7 @@ internal class Stu
 
         if (m.Pn != null) set.Pn = m.Pn.Text.Trim().ToInt();
 
-        if (m.Cds != null) set.Cs = m.Cds.SelectedValue.ToString().ToInt();
+        if (m.Connections != null) set.Cs = m.Connections.SelectedValue.ToString().ToInt();
 
         if (m.St != null) set.St = m.St.Text.Trim() != CrawlRunner.Same;
 
@@ -845,7 +845,7 @@ internal class Stu
         set.Ip = GlobalState.A10 == 0;
         var key = Key(m.Urls, dte);
         //记录setting
-        R1.A1(set, key);
+        InputStore.Save(set, key);
 
         //返回最终配置
         return CrawlRunner.GetSetting(set, dte);

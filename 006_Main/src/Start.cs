@@ -7,9 +7,9 @@ namespace Main
     // Steps of the start (FileActions.InitUserFolder) and of the registration form that have no body anywhere: the least each caller needs.
 
     /// <summary>用户文件夹初始化: the data folders exist.</summary>
-    internal class Inx
+    internal class UserFolder
     {
-        internal static void A()
+        internal static void Create()
         {
             Directory.CreateDirectory(GlobalState.D5);
             Directory.CreateDirectory(GlobalState.DataDir);

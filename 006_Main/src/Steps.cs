@@ -12,7 +12,7 @@ namespace Main
     /// <summary>
     /// The URL step of a screen (UrlStep.Bind): Next builds the settings step and says whether the input is kept.
     /// </summary>
-    internal class Nm
+    internal class UrlStepControls
     {
         internal UserControl Uc { get; set; }
         internal TextBoxBase Tbx { get; set; }
@@ -27,16 +27,16 @@ namespace Main
     /// <summary>
     /// The settings step of a screen (SettingsStep.Bind): the controls its job needs; SettingsStep skips those left null.
     /// </summary>
-    internal class Sts
+    internal class SettingsStepControls
     {
         internal UserControl Self;
-        internal Func<Control> Ebb;
+        internal Func<Control> PreviousStep;
         internal TextBoxBase Urls;
         internal TextBox Domain, Include, ExpUrl, Cookie, UserAgent, DirPath, Depth, Pn, Msg;
         internal TextBox WidthFrom, WidthTo, HeightFrom, HeightTo, SizeFrom, SizeTo;
-        internal ComboBox Cds, St, Ft, Encoding, To, Simulation, Bat;
+        internal ComboBox Connections, St, Ft, Encoding, To, Simulation, Bat;
         internal CheckBox Dbg;
-        internal Button BtnDl, BtnBack, BtnCc, BtnCu, BtnAu, BtnFoled;
+        internal Button BtnStart, BtnBack, BtnCancel, BtnCookie, BtnUrlFile, BtnFolder;
         internal ProgressBar Pgb1, Pgb2;
         internal Label Time;
     }
@@ -44,51 +44,51 @@ namespace Main
     /// <summary>
     /// A screen's job (DoWork, on the worker), its progress (ShowProgress) and its completion (Complete).
     /// </summary>
-    internal interface IFc
+    internal interface IScreenJob
     {
-        void Dw(BackgroundWorker bw, ConfigModel set, CancelState cts);
-        void Pc(ProgressChangedEventArgs e);
-        void Rc(RunWorkerCompletedEventArgs e);
+        void DoWork(BackgroundWorker bw, ConfigModel set, CancelState cts);
+        void ShowProgress(ProgressChangedEventArgs e);
+        void Complete(RunWorkerCompletedEventArgs e);
     }
 
     /// <summary>
     /// The elapsed time of a run, shown in a label once a second.
     /// </summary>
-    internal class Tmr
+    internal class ElapsedTimer
     {
-        private readonly Label l;
-        private readonly Timer t = new Timer { Interval = 1000 };
-        private DateTime s;
+        private readonly Label label;
+        private readonly Timer timer = new Timer { Interval = 1000 };
+        private DateTime started;
 
-        internal Tmr(Label l)
+        internal ElapsedTimer(Label l)
         {
-            this.l = l;
-            t.Tick += (a, b) => Show();
+            this.label = l;
+            timer.Tick += (a, b) => Show();
         }
 
         internal void Start()
         {
-            s = DateTime.Now;
+            started = DateTime.Now;
             Show();
-            t.Start();
+            timer.Start();
         }
 
         internal void Stop()
         {
-            t.Stop();
+            timer.Stop();
             Show();
         }
 
         private void Show()
         {
-            if (l != null) l.Text = (DateTime.Now - s).ToString(@"hh\:mm\:ss");
+            if (label != null) label.Text = (DateTime.Now - started).ToString(@"hh\:mm\:ss");
         }
     }
 
     /// <summary>
     /// Timeout choices in seconds.
     /// </summary>
-    internal enum Tms
+    internal enum TimeoutChoice
     {
         S5 = 5,
         S10 = 10,
@@ -100,58 +100,58 @@ namespace Main
     /// <summary>
     /// The boxes whose defaults Defaults.Fill sets; St and Ft as in SettingsStepControls.
     /// </summary>
-    internal class Mod
+    internal class DefaultBoxes
     {
-        internal TextBox A, B, J;
-        internal ComboBox C, D, E, F, K;
+        internal TextBox Depth, Pages, SaveDir;
+        internal ComboBox Connections, St, Encoding, Timeout, Ft;
     }
 
-    internal class Mtd
+    internal class Defaults
     {
         /// <summary>Defaults before a stored record is read: depth and pages as Eb.Nk, timeout Ja.Xr, detected encoding, a folder under D6.</summary>
-        internal static void Def(Mod m)
+        internal static void Fill(DefaultBoxes m)
         {
             var nk = Eb.Nk.Split('|');
-            if (m.A != null) m.A.Text = nk[0];
-            if (m.B != null) m.B.Text = nk[1];
-            if (m.C != null) m.C.SelectedIndex = 0;
-            if (m.D != null) m.D.SelectedIndex = 0;
-            if (m.K != null) m.K.SelectedIndex = 0;
-            if (m.E != null) m.E.Text = Eb.AutoEncoding;
-            if (m.F != null) m.F.Text = Ja.Xr;
-            if (m.J != null) m.J.Text = GlobalState.DataDir + "site";
+            if (m.Depth != null) m.Depth.Text = nk[0];
+            if (m.Pages != null) m.Pages.Text = nk[1];
+            if (m.Connections != null) m.Connections.SelectedIndex = 0;
+            if (m.St != null) m.St.SelectedIndex = 0;
+            if (m.Ft != null) m.Ft.SelectedIndex = 0;
+            if (m.Encoding != null) m.Encoding.Text = Eb.AutoEncoding;
+            if (m.Timeout != null) m.Timeout.Text = Ja.Xr;
+            if (m.SaveDir != null) m.SaveDir.Text = GlobalState.DataDir + "site";
         }
     }
 
     /// <summary>
     /// The screens' stored inputs: one JSON file per key under GlobalState.D6.
     /// </summary>
-    internal class R1
+    internal class InputStore
     {
-        private static string F(string key)
+        private static string PathOf(string key)
         {
             var f = GlobalState.DataDir + "record/" + key.ToMd5() + ".json";
             f.CreateDirByFilePath();
             return f;
         }
 
-        internal static void A1(object o, string key) => File.WriteAllText(F(key), o.ToSerialize());
+        internal static void Save(object o, string key) => File.WriteAllText(PathOf(key), o.ToSerialize());
 
-        internal static T A2<T>(string key) => File.Exists(F(key)) ? File.ReadAllText(F(key)).ToDeserialize<T>() : default;
+        internal static T Load<T>(string key) => File.Exists(PathOf(key)) ? File.ReadAllText(PathOf(key)).ToDeserialize<T>() : default;
 
-        internal static void A3(string key) => FileHelper.DeleteFile(F(key), false);
+        internal static void Delete(string key) => FileHelper.DeleteFile(PathOf(key), false);
     }
 
     /// <summary>Runs a job (no body anywhere does more).</summary>
-    internal class Sta
+    internal class JobRunner
     {
-        internal static void R(Action a, Dte dte) => a();
+        internal static void Run(Action a, Dte dte) => a();
     }
 
     /// <summary>A new cancel state for a run.</summary>
-    internal class Ctr
+    internal class CancelStates
     {
-        internal static CancelState A() => new CancelState();
+        internal static CancelState Create() => new CancelState();
     }
 
     // 更新记录: no body anywhere.
@@ -170,8 +170,8 @@ namespace Main
     }
 
     /// <summary>日志记录: the run's addresses and mode go to the log.</summary>
-    internal class Clh
+    internal class RunLog
     {
-        internal void A3(string urls, int dte) => Logger.Log(dte + " " + urls);
+        internal void Write(string urls, int dte) => Logger.Log(dte + " " + urls);
     }
 }

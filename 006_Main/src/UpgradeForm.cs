@@ -13,9 +13,9 @@ namespace Main
     /// 升级 downloads the package, unpacks it over the program's folder and restarts. Nothing shows what
     /// force changes, so it is only taken.
     /// </summary>
-    internal class Ugd : Ofm
+    internal class UpgradeForm : ModalForm
     {
-        internal Ugd(bool force)
+        internal UpgradeForm(bool force)
         {
             ClientSize = new Size(420, 240);
             var msg = new TextBox { Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };

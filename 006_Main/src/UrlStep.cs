@@ -14,12 +14,12 @@ namespace Main
     /// <summary>
     /// UrlTextbox 
     /// </summary>
-    internal class Bnu
+    internal class UrlStep
     {
         /// <summary>
         /// 初始化
         /// </summary>
-        internal static void A(Nm model)
+        internal static void Bind(UrlStepControls model)
         {
             // Moving the pointer over the control puts focus in its text box.
             model.Uc.MouseEnter += (a, b) =>
@@ -27,7 +27,7 @@ namespace Main
                 model.Tbx.Focus();
             };
 
-            if (model.Tbx is Ptb tbx)
+            if (model.Tbx is HintTextBox tbx)
             {
                 tbx.PlaceHolder = Ss.Ol;
             }
@@ -42,22 +42,22 @@ namespace Main
 
             bgw.DoWork += (a, b) =>
             {
-                var m = (Nm)b.Argument;
+                var m = (UrlStepControls)b.Argument;
                 // Blocks on a worker thread until every task in GlobalState.A12 is done, so the UI stays
                 // responsive while it waits.
                 Task.WaitAll(GlobalState.A12);
                 // Progress 10 is reported every time; progress 50 only when Fd is set.
                 // ProgressChanged runs them on the UI thread.
-                Oet.Rep(bgw, 10, m);
+                ControlExtensions.Report(bgw, 10, m);
                 if (m.Fd != null)
                 {
-                    Oet.Rep(bgw, 50, m);
+                    ControlExtensions.Report(bgw, 50, m);
                 }
                 b.Result = b.Argument;
             };
             bgw.ProgressChanged += (a, b) =>
             {
-                var m = (Nm)b.UserState;
+                var m = (UrlStepControls)b.UserState;
                 if (b.ProgressPercentage == 10)
                 {
                     if (m.Lbl != null)
@@ -65,12 +65,12 @@ namespace Main
                         m.Lbl.Visible = !GlobalState.A19 || GlobalState.A21 < IndexConstants.Y;
                         if (m.Lbl.Visible)
                         {
-                            Oet.Tip(m.Lbl);
+                            ControlExtensions.Tip(m.Lbl);
                             // Adds a new handler each time progress 10 arrives; in the shown code
                             // that happens once per worker run.
                             m.Lbl.Click += (s, e) =>
                             {
-                                Oen.Alert(m.Uc, So.We, null);
+                                FormExtensions.Alert(m.Uc, So.We, null);
                             };
                         }
                     }
@@ -84,14 +84,14 @@ namespace Main
 
             bgw.RunWorkerCompleted += (a, b) =>
             {
-                var m = (Nm)b.Result;
+                var m = (UrlStepControls)b.Result;
                 bool a1 = GlobalState.A16;
                 // A1 runs when A16 is false. A2 runs when A16 is true and A10 is not IndexConstants.I. A3,
                 // which behaves the same as A1, runs when A10 equals IndexConstants.I.
                 bool isPlugs = GlobalState.A10 == IndexConstants.I;
                 Tip(m);
                 // Restores the last saved input before the button becomes usable.
-                Ruv(m);
+                RestoreInput(m);
                 if (!a1)
                 {
                     A1(m);
@@ -109,31 +109,31 @@ namespace Main
             bgw.RunWorkerAsync(model);
         }
 
-        private static void A1(Nm m)
+        private static void A1(UrlStepControls m)
         {
-            Bc(m);
-            En(m);
+            SetUpNextButton(m);
+            BindEnter(m);
         }
 
-        private static void A2(Nm m)
+        private static void A2(UrlStepControls m)
         {
             m.Btn.Text = GlobalState.A18;
             m.Btn.Enabled = true;
             // Clicking the button reopens UpgradeForm, and one UpgradeForm is also opened straight away.
             m.Btn.Click += (a, b) =>
             {
-                Oen.Of(m.Uc, new Ugd(true), null);
+                FormExtensions.OpenChild(m.Uc, new UpgradeForm(true), null);
             };
-            Oen.Of(m.Uc, new Ugd(true), null);
+            FormExtensions.OpenChild(m.Uc, new UpgradeForm(true), null);
         }
 
-        private static void A3(Nm m)
+        private static void A3(UrlStepControls m)
         {
             A1(m);
         }
 
 
-        private static void Bc(Nm m)
+        private static void SetUpNextButton(UrlStepControls m)
         {
             m.Btn.Image = Recs.next;
             m.Btn.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -147,50 +147,50 @@ namespace Main
             };
         }
 
-        private static void NextBtn(Nm m)
+        private static void NextBtn(UrlStepControls m)
         {
             // Single-address screens are checked with CheckUrl and multi-line screens with CheckUrls. Any
             // other screen goes ahead with no check.
             if (m.Uc is Smn || m.Uc is Sig || m.Uc is Sul || m.Uc is Sdl)
             {
-                if (!Cou(m))
+                if (!CheckUrl(m))
                 {
                     return;
                 }
             }
             else if (m.Uc is Pbh || m.Uc is Sbt || m.Uc is Fbh || m.Uc is Dbh)
             {
-                if (!Cmu(m))
+                if (!CheckUrls(m))
                 {
                     return;
                 }
             }
 
-            Oet.Csp(m.Uc);
+            ControlExtensions.Csp(m.Uc);
 
             // Input is saved only when m.Next() returns true, so a rejected step leaves the
             // earlier saved value in place.
             if (m.Next())
             {
-                Suv(m);
+                SaveInput(m);
             }
         }
 
         /// <summary>
         /// check one url 
         /// </summary>
-        private static bool Cou(Nm m)
+        private static bool CheckUrl(UrlStepControls m)
         {
             var url = m.Tbx.Text.Trim();
             if (string.IsNullOrWhiteSpace(url))
             {
-                Oen.Message(m.Uc, MimeTypes.Qv, 1500);
+                FormExtensions.Message(m.Uc, MimeTypes.Qv, 1500);
                 m.Tbx.Focus();
                 return false;
             }
             if (!url.IsHttpUrl())
             {
-                Oen.Message(m.Uc, MimeTypes.Mh, 1500);
+                FormExtensions.Message(m.Uc, MimeTypes.Mh, 1500);
                 m.Tbx.Focus();
                 return false;
             }
@@ -202,7 +202,7 @@ namespace Main
                 // clears the box.
                 if (Cof.Us.Exists(p => u.Host.IsContains(p)))
                 {
-                    Oen.Message(m.Uc, Srs.Xk, 1500);
+                    FormExtensions.Message(m.Uc, Srs.Xk, 1500);
                     m.Tbx.Text = "";
                     m.Tbx.Focus();
                     return false;
@@ -210,7 +210,7 @@ namespace Main
             }
             catch (Exception)
             {
-                Oen.Message(m.Uc, MimeTypes.Tu, 1500);
+                FormExtensions.Message(m.Uc, MimeTypes.Tu, 1500);
                 m.Tbx.Focus();
                 return false;
             }
@@ -221,11 +221,11 @@ namespace Main
         /// <summary>
         /// check mult url
         /// </summary>
-        private static bool Cmu(Nm m)
+        private static bool CheckUrls(UrlStepControls m)
         {
             if (string.IsNullOrWhiteSpace(m.Tbx.Text.Trim()))
             {
-                Oen.Message(m.Uc, MimeTypes.Qv, 1500);
+                FormExtensions.Message(m.Uc, MimeTypes.Qv, 1500);
                 m.Tbx.Focus();
                 return false;
             }
@@ -236,16 +236,16 @@ namespace Main
             var errors = urls.Where(p => !p.IsHttpUrl()).ToList();
             if (errors.Count > 0)
             {
-                Oen.Message(m.Uc, MimeTypes.Mh, 1500);
-                Oeu(string.Join("\r\n", errors));
+                FormExtensions.Message(m.Uc, MimeTypes.Mh, 1500);
+                OpenBadUrls(string.Join("\r\n", errors));
                 return false;
             }
 
             var errors2 = urls.Where(p => p.ToUri() == null).ToList();
             if (errors2.Count > 0)
             {
-                Oen.Message(m.Uc, Srs.Mq, 1500);
-                Oeu(string.Join("\r\n", errors2));
+                FormExtensions.Message(m.Uc, Srs.Mq, 1500);
+                OpenBadUrls(string.Join("\r\n", errors2));
                 return false;
             }
 
@@ -254,7 +254,7 @@ namespace Main
             urls.RemoveAll(p => Cof.Us.Exists(g => p.ToUri().Host.IsContains(g)));
             if (urls.Count == 0)
             {
-                Oen.Message(m.Uc, Srs.Xk, 1500);
+                FormExtensions.Message(m.Uc, Srs.Xk, 1500);
                 return false;
             }
 
@@ -266,14 +266,14 @@ namespace Main
         /// <summary>
         /// 输出文件
         /// </summary>
-        private static void Oeu(string txt)
+        private static void OpenBadUrls(string txt)
         {
             var dir = $"{GlobalState.D5}{Ea.ErrorFolder}/{Srs.Nr}{Nz.Uk}";
             dir.CreateDirByFilePath();
             File.WriteAllText(dir, txt, System.Text.Encoding.UTF8);
             if (File.Exists(dir))
             {
-                Cds.Ps(dir);
+                FileActions.Open(dir);
             }
         }
 
@@ -281,7 +281,7 @@ namespace Main
         /// keydown 
         /// </summary>
         /// <param name="m"></param>
-        internal static void En(Nm m)
+        internal static void BindEnter(UrlStepControls m)
         {
             // Pressing Enter only triggers the next step in single-line boxes, because in
             // multiline boxes Enter starts a new line.
@@ -303,7 +303,7 @@ namespace Main
 
         #region session
 
-        private static string Gp(Nm m)
+        private static string SessionFile(UrlStepControls m)
         {
             // Each screen has its own session file, keyed by the MD5 of the control's Name, so two
             // controls with the same Name would share one file.
@@ -312,16 +312,16 @@ namespace Main
             return f;
         }
 
-        private static void Ruv(Nm m)
+        private static void RestoreInput(UrlStepControls m)
         {
-            var ph = Gp(m);
+            var ph = SessionFile(m);
             if (m.Clear != null)
             {
                 m.Clear.Visible = false;
                 // Clearing removes the stored key, deletes the session file and empties the box.
                 m.Clear.Click += (a, b) =>
                 {
-                    R1.A3(Stu.Key(m.Tbx, m.Dte));
+                    InputStore.Delete(SettingsStep.Key(m.Tbx, m.Dte));
                     FileHelper.DeleteFile(ph, false);
                     m.Tbx.Text = "";
                     m.Clear.Visible = false;
@@ -347,9 +347,9 @@ namespace Main
             }
         }
 
-        private static void Suv(Nm m)
+        private static void SaveInput(UrlStepControls m)
         {
-            File.WriteAllText(Gp(m), m.Tbx.Text.Trim(), System.Text.Encoding.UTF8);
+            File.WriteAllText(SessionFile(m), m.Tbx.Text.Trim(), System.Text.Encoding.UTF8);
         }
 
 
@@ -357,18 +357,18 @@ namespace Main
         /// <summary>
         /// 提示
         /// </summary>
-        private static void Tip(Nm m)
+        private static void Tip(UrlStepControls m)
         {
             if (m.Uc is Smn || m.Uc is Sig || m.Uc is Sul || m.Uc is Sdl)
             {
-                Oet.Tip(m.Tbx, Ja.Db);
+                ControlExtensions.Tip(m.Tbx, Ja.Db);
             }
             else if (m.Uc is Pbh || m.Uc is Sbt || m.Uc is Fbh || m.Uc is Dbh)
             {
                 // The hint text includes Ja.Il only when GlobalState.A19 is false.
                 var tip = GlobalState.A19 ? Ja.Nw + "\r\n" + Ja.Ea :
                   Ja.Nw + Ja.Il + "\r\n" + Ja.Ea;
-                Oet.SelectAllText(m.Tbx, tip);
+                ControlExtensions.Hint(m.Tbx, tip);
             }
         }
     }

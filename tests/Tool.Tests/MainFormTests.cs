@@ -43,7 +43,7 @@ namespace Tool.Tests
         public void SettingsSurviveASaveAndALoadThroughTheStore()
         {
             new SingletonStore<SiteSettings>().Upone(new SiteSettings { A12 = "a: 1", N1 = 3 });
-            using (var f = new Stg())
+            using (var f = new SettingsForm())
             {
                 var s = (SiteSettings)f.Controls.OfType<PropertyGrid>().Single().SelectedObject;
                 Assert.Equal("a: 1", s.A12);
@@ -59,20 +59,20 @@ namespace Tool.Tests
         [Fact]
         public void ABlankOrWrongKeyFailsAndLeavesTheProgramUnregistered()
         {
-            using (var f = new Rsw())
+            using (var f = new RegisterForm())
             {
                 var m = f.M;
                 f.Show();
                 // A blank key starts nothing.
-                m.F.PerformClick();
+                m.BtnRegister.PerformClick();
                 Application.DoEvents();
-                Assert.False(m.Z);
-                m.D.Text = "AAAA-BBBB-CCCC-" + Guid.NewGuid();
-                m.F.PerformClick();
-                for (var sw = Stopwatch.StartNew(); !(m.Z && m.F.Enabled) && sw.Elapsed.TotalSeconds < 30; Thread.Sleep(10))
+                Assert.False(m.Submitted);
+                m.KeyBox.Text = "AAAA-BBBB-CCCC-" + Guid.NewGuid();
+                m.BtnRegister.PerformClick();
+                for (var sw = Stopwatch.StartNew(); !(m.Submitted && m.BtnRegister.Enabled) && sw.Elapsed.TotalSeconds < 30; Thread.Sleep(10))
                     Application.DoEvents();
-                Assert.True(m.Z && m.F.Enabled);
-                Assert.Equal(new[] { "", "" }, new[] { m.D.Text, m.B.Text });
+                Assert.True(m.Submitted && m.BtnRegister.Enabled);
+                Assert.Equal(new[] { "", "" }, new[] { m.KeyBox.Text, m.Status.Text });
             }
             Assert.False(GlobalState.A19);
             Assert.Null(new RegistrationService().GetRegCode());

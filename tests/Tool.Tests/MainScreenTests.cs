@@ -47,16 +47,16 @@ namespace Tool.Tests
         }
 
         /// <summary>The settings step of a screen for one address, changed by edit, read as the run's settings.</summary>
-        private static ConfigModel Run(Tsc t, Action<Sts> edit)
+        private static ConfigModel Run(TaskScreen t, Action<SettingsStepControls> edit)
         {
-            using (var f = new Bfm())
+            using (var f = new BaseForm())
             {
                 f.Controls.Add(t);
                 f.Show();
                 t.Tbx.Text = "http://a.com/p";
                 t.Next();
-                edit(t.S);
-                return Stu.Gd(t.D, t.S);
+                edit(t.Settings);
+                return SettingsStep.GetSettings(t.Mode, t.Settings);
             }
         }
 
@@ -78,7 +78,7 @@ namespace Tool.Tests
         [Fact]
         public void TheUrlStepRefusesABlankBoxAndListsLinesThatAreNoAddress()
         {
-            using (var f = new Bfm())
+            using (var f = new BaseForm())
             {
                 var p = new Pbh();
                 f.Controls.Add(p);
@@ -108,7 +108,7 @@ namespace Tool.Tests
             File.WriteAllText(src + "a.html", string.Join("\n", Enumerable.Range(0, 20000).Select(i => "\"p" + string.Concat(Enumerable.Range(0, 6).Select(k => (char)('3' + i / (int)Math.Pow(7, k) % 7))) + ".html\"")));
             File.WriteAllText(src + "sub/b.html", "\"q.html\"");
             File.WriteAllText(src + "sub/c.css", "\"w.html\"");
-            using (var f = new Bfm())
+            using (var f = new BaseForm())
             {
                 var b = new Bqi();
                 f.Controls.Add(b);
@@ -126,7 +126,7 @@ namespace Tool.Tests
         /// <summary>Euq run on a folder with one selector and attribute, as a user fills it; false when nothing starts.</summary>
         private static bool Extract(string dir, string query)
         {
-            using (var f = new Bfm())
+            using (var f = new BaseForm())
             {
                 var q = new Euq();
                 f.Controls.Add(q);

@@ -30,7 +30,7 @@ namespace Tool.Tests
             try
             {
                 GlobalState.D5 = dir;
-                Csn.A();
+                CacheCleaner.Clear();
             }
             finally
             {
@@ -44,24 +44,24 @@ namespace Tool.Tests
         [Fact]
         public void EveryMenuItemHasOneEntryAndEveryScreenItsOwnMode()
         {
-            var m = (Mfm)FormatterServices.GetUninitializedObject(typeof(Mfm));
-            var items = typeof(Mfm).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(ToolStripMenuItem)).ToList();
+            var m = (MainForm)FormatterServices.GetUninitializedObject(typeof(MainForm));
+            var items = typeof(MainForm).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(ToolStripMenuItem)).ToList();
             items.ForEach(f => f.SetValue(m, new ToolStripMenuItem(f.Name)));
-            var mf = Cgf.Gm(m);
-            var tied = mf.Mms.Select(p => p.Mi).Concat(mf.Fms.Select(p => p.Mi)).ToList();
+            var mf = MenuSetup.Build(m);
+            var tied = mf.Screens.Select(p => p.Item).Concat(mf.Forms.Select(p => p.Item)).ToList();
             Assert.Equal(21, items.Count);
             Assert.Equal(items.Count, tied.Count);
             Assert.Equal(items.Count, tied.Distinct().Count());
-            Assert.Equal(14, mf.Mms.Select(p => (int)p.Dte).Distinct().Count());
+            Assert.Equal(14, mf.Screens.Select(p => (int)p.Dte).Distinct().Count());
         }
 
         [Fact]
         public void MetaRowCountMatchesTheSevenLineBlocks()
         {
-            var l = (Lrt)FormatterServices.GetUninitializedObject(typeof(Lrt));
+            var l = (NumberedTextBox)FormatterServices.GetUninitializedObject(typeof(NumberedTextBox));
             l.GroupNames = new string[7];
             l.GroupNamesSpaceRow = 1;
-            var gp = typeof(Rtu).GetMethod("Gp", BindingFlags.NonPublic | BindingFlags.Static);
+            var gp = typeof(LineNumbers).GetMethod("Gp", BindingFlags.NonPublic | BindingFlags.Static);
             int Rows(int lines) => (int)gp.Invoke(null, new object[] { l, lines });
             Assert.Equal(new[] { 0, 1, 1, 2, 2 }, new[] { 0, 1, 8, 9, 16 }.Select(Rows));
             var text = string.Join("\n", Enumerable.Range(1, 15).Select(i => i == 8 ? "" : "r" + i));

@@ -8,7 +8,7 @@ namespace Tool.Handler
 {
     /// <summary>
     /// Responses captured by the browser, grouped by request URL. Nothing captures any
-    /// (see Bduy), so no group and no stored body is found.
+    /// (see LocalResponseCache), so no group and no stored body is found.
     /// </summary>
     internal class GroupLoader
     {

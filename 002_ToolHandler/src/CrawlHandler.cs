@@ -70,8 +70,8 @@ namespace Tool.Handler
                 lists.Add(model);
             });
 
-            // The caches must exist before the loop, because HandleBatch reads dym.Dls, dym.Mps and
-            // dym.Ers without null checks.
+            // The caches must exist before the loop, because HandleBatch reads dym.CrawlItems, dym.TempFiles and
+            // dym.Errors without null checks.
             ToCache(dym, report, lists);
             // The body is empty on purpose. HandleBatch does one batch per call and returns false when
             // nothing is pending or the run was cancelled, which ends the crawl.
@@ -373,7 +373,7 @@ namespace Tool.Handler
                     }
                     else if (item.FileCustomType == 0)
                     {
-                        // The type is guessed from the extension: none gives 4, the F10 list gives
+                        // The type is guessed from the extension: none gives 4, the PageExtensions list gives
                         // a page (1), F9 gives an image (2), G5 gives a file (3), and anything
                         // else gives 4. Extensions are stored lower-cased.
                         var ext = CommonExtensions.GetUrlExtension(item.ObjectUrl);

@@ -15,7 +15,7 @@ using Tool.Common;
 namespace Tool.Handler
 {
     /// <summary>
-    /// Crawls up to Task.B listing pages, caches each page that yields items to disk, then resolves
+    /// Crawls up to Task.Pages listing pages, caches each page that yields items to disk, then resolves
     /// each stored item link's redirect target and reports one summary.
     /// </summary>
     internal class PageCrawler

@@ -129,8 +129,8 @@ namespace Tool.Handler
             html = RreRewriter.Apply(html);//20200516
             html = GxcRewriter.Apply(html);//20200609
             html = TokenReplacer.Apply(html);//补充代码
-            // The meta passes run only for the So file at the root path, while RandomTextInjector
-            // runs for every file except one named So, whatever its path.
+            // The meta passes run only for the IndexFile file at the root path, while RandomTextInjector
+            // runs for every file except one named IndexFile, whatever its path.
             if (obj.FilePath == "/" && obj.FileName.IsEqual(ErrorMessages.IndexFile))
             {
                 html = HtmlMetaOverride.ApplyMeta(html);

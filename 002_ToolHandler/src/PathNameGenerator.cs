@@ -124,7 +124,7 @@ namespace Tool.Handler
             }
 
             // D2B is fixed only once. Values other than 1 or 2 mean it is still unset, and it
-            // becomes 1 when the page count reaches ConfigLimits.Mv.
+            // becomes 1 when the page count reaches ConfigLimits.LargeSitePages.
             if (GlobalState.D2B != 1 && GlobalState.D2B != 2)
             {
                 GlobalState.D2B = list.Count >= ConfigLimits.LargeSitePages ? 1 : 2;
@@ -227,7 +227,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void GenerateScriptPathName(ReportContext rpt)
         {
-            // Only scripts whose FileCustomType appears in GlobalState.Js are named.
+            // Only scripts whose FileCustomType appears in GlobalState.ScriptTypes are named.
             var list = DaUrl.GetList<ScriptResource>().Where(p => GlobalState.ScriptTypes.Contains(p.FileCustomType)).ToList();
             if (list.Count == 0)
             {
@@ -255,7 +255,7 @@ namespace Tool.Handler
                 return;
             }
 
-            // If a picture URL has no picture extension, it falls back to DefaultExtensions.Ey.
+            // If a picture URL has no picture extension, it falls back to DefaultExtensions.Jpg.
             GeneratePathName(ref list, AssetSaver.SavePicture, TempFileType.Picture, p =>
             {
                 var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);

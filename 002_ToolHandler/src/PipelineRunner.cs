@@ -189,7 +189,7 @@ namespace Tool.Handler
 
             #region 清除暫存
             // Clears the shared set so the next run starts empty. It keeps the comparer named in
-            // CommonOptions.Sc.
+            // CommonOptions.IgnoreCaseComparer.
             AppConfig.ReplacedKeys = new HashSet<string>(CommonOptions.IgnoreCaseComparer);
 
             Notifier.ShowToast?.Invoke(5000, Resources.Jl, Resources.Jh);

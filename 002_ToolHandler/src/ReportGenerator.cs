@@ -158,7 +158,7 @@ namespace Tool.Handler
                     }).ToList());
 
                 var linkRefs = DaUrl.GetList<LinkReference>();
-                // Dpage is replaced rather than appended. It keeps ScriptUrl because one link text
+                // PageLinks is replaced rather than appended. It keeps ScriptUrl because one link text
                 // can point to different targets depending on the script it came from.
                 dataModel.PageLinks = linkRefs
                     .Join(dataModel.PageResources, p => p.ToUrl, q => q.ObjectUrl, (p, q) => new JsLink
@@ -225,7 +225,7 @@ namespace Tool.Handler
         {
             rpt.Msg(CmsSettingKeys.Vk);
 
-            // Each dictionary is built with the true flag and the DictSc comparer. For A8, only
+            // Each dictionary is built with the true flag and the DictSc comparer. For PagePathsByUrl, only
             // entries with both a path and a name are kept, and the D-transformed ObjectUrl maps
             // to path plus name.
             dataModel.Dict = new Dict

@@ -40,7 +40,7 @@ namespace Tool.Handler
                 CancellationTokenSource = cts,
                 SetHostFirst = true
             };
-            // G10 is read as seconds; pages get double the allowance of resources, so G10 = 15
+            // Timeout is read as seconds; pages get double the allowance of resources, so Timeout = 15
             // gives 30000 ms here.
             if (GlobalState.Timeout > 0)
             {
@@ -172,7 +172,7 @@ namespace Tool.Handler
                 {
                     var ft = res.GetFileType();
                     // HTML is converted to UTF-8 so that Content and RawBytes always agree; when
-                    // the charset is already Go.Xy only a leading BOM is removed.
+                    // the charset is already MarkupNames.Utf8 only a leading BOM is removed.
                     if (ft?.FileType == FileTypeEnum.Html)
                     {
                         var code = res.GetResponseEncodingThenGuess();
@@ -450,7 +450,7 @@ namespace Tool.Handler
             }
             if (GlobalState.Timeout > 0)
             {
-                // Same doubled allowance as FetchPage: G10 = 15 gives 30000 ms.
+                // Same doubled allowance as FetchPage: Timeout = 15 gives 30000 ms.
                 param.DownloadTimeout = GlobalState.Timeout * 2000;
             }
             ApplyProxy(param, ProxyScope.Limg);
@@ -491,7 +491,7 @@ namespace Tool.Handler
             {
                 return false;
             }
-            // A host without a scheme gets MimeTypes.Yk prefixed so WebProxy can parse
+            // A host without a scheme gets MimeTypes.HttpScheme prefixed so WebProxy can parse
             // "host:port".
             if (!host.IsHttpUrl())
             {

@@ -74,7 +74,7 @@ namespace Tool.Handler
 
             #region 仅仅保存分析成功的
 
-            // A URL is skipped if it is already in dym.Mps or its downloaded file is missing under
+            // A URL is skipped if it is already in dym.TempFiles or its downloaded file is missing under
             // GlobalState.D5.
             var tempSuccessList = lists
                 .Where(p =>
@@ -122,7 +122,7 @@ namespace Tool.Handler
             {
                 var success = new List<TempFileInfo>();
 
-                // The second Mps check removes duplicates within this batch: with two records for
+                // The second TempFiles check removes duplicates within this batch: with two records for
                 // the same normalized URL, only the first is added and saved.
                 foreach (var model in tempSuccessList)
                 {
@@ -163,7 +163,7 @@ namespace Tool.Handler
 
             #region 仅仅保存分析失败的
 
-            // Only failed requests with a non-null URL that is not yet in dym.Ers are kept.
+            // Only failed requests with a non-null URL that is not yet in dym.Errors are kept.
             var tempFailList = lists
                 .Where(p =>
                 {

@@ -218,7 +218,7 @@ namespace Tool.Parse
             {
                 var encoding = HtmlSheetExtension.GetResponseEncoding(response);
                 // Re-decodes RawBytes with the response's declared charset when it differs from
-                // Go.Xy. A charset unknown to Encoding.GetEncoding is logged, and the original
+                // MarkupNames.Utf8. A charset unknown to Encoding.GetEncoding is logged, and the original
                 // Content is kept.
                 if (!string.IsNullOrWhiteSpace(encoding.ByteEncoding) && !encoding.ByteEncoding.IsEqual(MarkupNames.Utf8))
                 {

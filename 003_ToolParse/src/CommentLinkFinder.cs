@@ -32,7 +32,7 @@ namespace Tool.Parse
             }
         }
         /// <summary>
-        /// Each regex match is parsed as its own node. Matches that fail to parse or have no Go.Wh
+        /// Each regex match is parsed as its own node. Matches that fail to parse or have no MarkupNames.Src
         /// attribute are skipped silently.
         /// </summary>
         internal static List<string> GetCommentScriptSrc(string text)
@@ -56,7 +56,7 @@ namespace Tool.Parse
             return list;
         }
         /// <summary>
-        /// Same approach as GetCommentScriptSrc, reading the Go.Gp attribute of each match found by
+        /// Same approach as GetCommentScriptSrc, reading the MarkupNames.Href attribute of each match found by
         /// RegexLink.
         /// </summary>
         internal static List<string> GetCommentLinkHref(string text)

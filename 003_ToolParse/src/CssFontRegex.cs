@@ -24,7 +24,7 @@ namespace Tool.Parse
         internal static Regex GetFontUrlRegex()
         {
             if (FontUrlRegex != null) return FontUrlRegex;
-            // Ss.Hm finds url() fragments in the raw CSS anywhere, not only inside @font-face, so
+            // Ss.UrlFragment finds url() fragments in the raw CSS anywhere, not only inside @font-face, so
             // this can also match image URLs.
             FontUrlRegex = new Regex(Ss.UrlFragment, CommonOptions.SingleLineIgnoreCase);
             return FontUrlRegex;

@@ -374,7 +374,7 @@ namespace Tool.Parse
                 var decodeHref = CommonExtensions.UnescapeUnicodeSequences(href);
 
                 // A link is skipped when it fails the address filters, or when the current page's
-                // URL satisfies UrlExclusionRules.A.
+                // URL satisfies UrlExclusionRules.IsExcluded.
                 if (!GetToUrl(isAllDomain, param, useExclusion, userInclude, decodeHref, out var toUrl, false,
                     out string toRealUrl) || UrlExclusionRules.IsExcluded(param.Url))
                 {
@@ -578,7 +578,7 @@ namespace Tool.Parse
                     continue;
                 }
 
-                // A URL containing any A3 fragment is dropped. An empty A3 disables this test.
+                // A URL containing any SkippedPictureParts fragment is dropped. An empty list disables this test.
                 if (LinkRules.SkippedPictureParts.Count > 0)
                 {
                     if (LinkRules.SkippedPictureParts.Exists(p => toUrl.IsContain(p)))
@@ -901,7 +901,7 @@ namespace Tool.Parse
                 //保存到输出变量中，不会出现占位符情况
                 outCssList.AddRange(cssTextList);
 
-                // Inline declarations are wrapped in one rule under the Cx.Sb class so the sheet
+                // Inline declarations are wrapped in one rule under the PageSelectors.InlineStyleClass class so the sheet
                 // parser accepts them. outCssList keeps the unwrapped values.
                 var mergeCss = "." + PageSelectors.InlineStyleClass + "{" + string.Join(";", cssTextList) + "}";
 
@@ -973,7 +973,7 @@ namespace Tool.Parse
                 var decodeHref = CommonExtensions.UnescapeUnicodeSequences(href);
                 var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, decodeHref);
 
-                // Unlike page links, scripts are tested with UrlExclusionRules.A on the resolved script URL
+                // Unlike page links, scripts are tested with UrlExclusionRules.IsExcluded on the resolved script URL
                 // itself.
                 if (string.IsNullOrWhiteSpace(toUrl) || UrlExclusionRules.IsExcluded(toUrl))
                 {
@@ -1083,7 +1083,7 @@ namespace Tool.Parse
             {
                 foreach (var node in allNodes)
                 {
-                    // Only the attribute named by Go.Gp is read; other attributes on these nodes
+                    // Only the attribute named by MarkupNames.Href is read; other attributes on these nodes
                     // are ignored.
                     var attr = node.Attributes.FirstOrDefault(attr => attr.Name == MarkupNames.Href);
                     if (attr != null)
@@ -1232,7 +1232,7 @@ namespace Tool.Parse
                     var text = attr.Value;
                     var toUrl = CommonExtensions.ResolveAbsoluteUrl(param.BaseUrl ?? param.ResUri, text);
 
-                    // Flash URLs are not tested with UrlExclusionRules.A, unlike scripts and stylesheets.
+                    // Flash URLs are not tested with UrlExclusionRules.IsExcluded, unlike scripts and stylesheets.
                     if (string.IsNullOrWhiteSpace(toUrl))
                     {
                         continue;

@@ -37,7 +37,7 @@ namespace Tool.Parse
                 Uri = obj.ObjectUrl.ToRepairedUri(),
                 Css = sheet,
             };
-            // Ndf.C decides which kinds of links CollectLinks collects for this single sheet.
+            // ParseOptions.Sheet decides which kinds of links CollectLinks collects for this single sheet.
             Chd.CollectLinks(doc, param, ref data, ParseOptions.Sheet);
             return sheet;
         }

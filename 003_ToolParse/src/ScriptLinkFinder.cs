@@ -147,7 +147,7 @@ namespace Tool.Parse
             {
                 string str = item.UnescapeUnicodeSequences();
                 string newUrl = uri.ResolveAbsoluteUrl(str);
-                // A link is skipped when it resolves to blank, or when UrlExclusionRules.A rejects the script
+                // A link is skipped when it resolves to blank, or when UrlExclusionRules.IsExcluded rejects the script
                 // URL. In that second case, every link of the call is dropped.
                 if (!newUrl.IsWhiteSpace() && !UrlExclusionRules.IsExcluded(param.ObjectUrl))
                 {

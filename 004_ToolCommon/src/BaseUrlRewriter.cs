@@ -29,7 +29,7 @@ namespace Tool.Common
                 return;
             }
 
-            // The Gtm URL takes precedence over E42. E41 sets the mode in either case.
+            // The FindMetaRow URL takes precedence over E42. E41 sets the mode in either case.
             var gvUrl =
                 ConfigValidator.FindMetaRow(m,
                     url,

@@ -74,7 +74,7 @@ namespace Tool.Common
 
             if (md.P1)
             {
-                // Hosts from Bduz.Gh are merged in only when P1 is on. The merged list is
+                // Hosts from CapturedResponseHosts.GetHosts are merged in only when P1 is on. The merged list is
                 // deduplicated and re-sorted.
                 HashSet<string> cached = CapturedResponseHosts.GetHosts();
                 if (cached.Count > 0)

@@ -83,7 +83,7 @@ namespace Tool.Common
         private static int GapSize = 1;
 
         /// <summary>
-        /// Each block needs exactly BlockSize (7) fields: Dm, T, K, D, U, Hd, Bd. A bad block adds a
+        /// Each block needs exactly BlockSize (7) fields: Domain, Title, Keywords, Description, SiteUrl, Head, Body. A bad block adds a
         /// 1-based numbered message and is skipped. A row with a rejected URL is still kept, with
         /// the URL as entered.
         /// </summary>

@@ -88,7 +88,7 @@ namespace Tool.Common
                     ds.AddRange(dx);
                 }
             }
-            // Duplicates across lines and keys are removed with the CommonOptions.Sc comparer.
+            // Duplicates across lines and keys are removed with the CommonOptions.IgnoreCaseComparer comparer.
             return ds.Distinct(CommonOptions.IgnoreCaseComparer).ToList();
         }
         /// <summary>

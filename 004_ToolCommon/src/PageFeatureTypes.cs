@@ -222,7 +222,7 @@ namespace Tool.Common
     }
 
     /// <summary>
-    /// Hosts of the responses kept by the local response cache (Bduy), filled by that cache.
+    /// Hosts of the responses kept by the local response cache (LocalResponseCache), filled by that cache.
     /// </summary>
     internal class CapturedResponseHosts
     {

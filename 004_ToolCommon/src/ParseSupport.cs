@@ -48,7 +48,7 @@ namespace Tool.Common
         internal const string ImageSetDoubleQuoted = @"image-set\(\s*""[^""]*""";
         internal const string ImageSetSingleQuoted = @"image-set\(\s*'[^']*'";
         internal const string FilterSrc = @"src\s*=\s*['""][^'""]+['""]";
-        // The address inside a fragment, quotes kept for Oms.Crq to strip.
+        // The address inside a fragment, quotes kept for CssUrlText.TryUnquote to strip.
         internal const string UrlAddress = @"(?<=url\(\s*)[^\)]+(?=\))";
         internal const string ImageSetAddress = @"(?<=image-set\(\s*)(""[^""]*""|'[^']*')";
         internal const string FilterSrcAddress = @"(?<=src\s*=\s*)(""[^""]*""|'[^']*')";
@@ -101,7 +101,7 @@ namespace Tool.Common
 
     internal static partial class CmsService
     {
-        /// <summary>False when the URL holds an exclude string (LinkRules.E5) or, with include on, none of the include strings (LinkRules.A2).</summary>
+        /// <summary>False when the URL holds an exclude string (LinkRules.Exclude) or, with include on, none of the include strings (LinkRules.Include).</summary>
         internal static bool PassesLinkRules(string u, bool exclusion, bool include)
         {
             if (exclusion && LinkRules.Exclude.Exists(p => u.IsContains(p))) return false;

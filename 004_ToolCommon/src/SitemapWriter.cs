@@ -37,7 +37,7 @@ namespace Tool.Common
                 ConfigValidator.FindMetaRow(m,
                     url,
                     out var isGetGvUrl);
-            // The Gtm result counts only when the out flag is set, the result is non-null and U
+            // The FindMetaRow result counts only when the out flag is set, the result is non-null and U
             // has text. Otherwise m.S1 and m.S5 decide.
             var hasGvUrl =
                 isGetGvUrl &&
@@ -57,7 +57,7 @@ namespace Tool.Common
                     5000;
             }
 
-            // The Gtm domain takes precedence over m.S5 when both are available.
+            // The FindMetaRow domain takes precedence over m.S5 when both are available.
             if (hasGvUrl)
             {
                 Settings =

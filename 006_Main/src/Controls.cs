@@ -57,7 +57,7 @@ namespace Main
     internal static class ComboBoxExtensions
     {
         /// <summary>
-        /// Link-rule source (RuleCache.Sk): 0 none, 1 the built-in list, MatchReplace.CustomValue the user's text.
+        /// Link-rule source (RuleCache.BuildRuleSet): 0 none, 1 the built-in list, MatchReplace.CustomValue the user's text.
         /// </summary>
         internal static void SetLink(ComboBox cbx)
         {
@@ -98,7 +98,7 @@ namespace Main
             cbx.Items.Add(new ComboItem { Text = MimeTypes.Ao, RealValue = "" });
         }
 
-        /// <summary>Eb.Si (detect), then the encodings the runtime knows; any other name may be typed.</summary>
+        /// <summary>Eb.AutoEncoding (detect), then the encodings the runtime knows; any other name may be typed.</summary>
         internal static void SetEncoding(this ComboBox cbx)
         {
             BindPairs(cbx, new[] { Eb.AutoEncoding }.Concat(System.Text.Encoding.GetEncodings().Select(p => p.Name)));

@@ -67,7 +67,7 @@ namespace Main
                     }
 
                     // Only matches not already collected from earlier files are reported and
-                    // added, compared using CommonOptions.Sc.
+                    // added, compared using CommonOptions.IgnoreCaseComparer.
                     var results = result.Except(list, CommonOptions.IgnoreCaseComparer).ToList();
                     if (results.Count == 0)
                     {

@@ -17,11 +17,11 @@ namespace Main
         internal static string Xv => "Nz.Xv";
         internal static string Zr => "Nz.Zr";
         internal static string Zt => "Nz.Zt";
-        // UrlStep's session file (GlobalState.D6 + Sn.Dr + Ow + md5 + Io) and rejected URL list (Ea.Ft/Srs.Nr + Uk).
+        // UrlStep's session file (GlobalState.DataDir + Sn.Dr + Ow + md5 + Io) and rejected URL list (Ea.ErrorFolder/Srs.Nr + Uk).
         internal const string Ow = "url_";
         internal const string Io = ".txt";
         internal const string Uk = ".txt";
-        // FolderTools' result parts: D5 + Js + Zz.Mf (+ _n), parts 1..n; part 1 is opened.
+        // FolderTools' result parts: D5 + Js + Zz.ResultFolder (+ _n), parts 1..n; part 1 is opened.
         internal const string Js = "search/";
         internal const string Fr = "{0}/{1}.txt";
         internal const string Qw = "/1.txt";
@@ -57,7 +57,7 @@ namespace Main
         internal static string K => "Jzp.K";
     }
 
-    /// <summary>Extensions of the folder search's check boxes, beside Ku.Uk (".html").</summary>
+    /// <summary>Extensions of the folder search's check boxes, beside PageExtensions.Default (".html").</summary>
     internal class Ck
     {
         internal const string Nq = ".js";

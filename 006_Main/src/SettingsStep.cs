@@ -70,7 +70,7 @@ internal class SettingsStep
             if (m.Pgb2 != null) m.Pgb2.Value = 100;
             // 完成
             self.Complete(e);
-            // Site map, both search modes and download skip CmpHelper.A after completion.
+            // Site map, both search modes and download skip CmpHelper.OpenResultFolder after completion.
             if (!new List<Dte> { Dte.SiteMap1, Dte.PcSearch, Dte.MobileSearch, Dte.Download }.Contains(dte))
                 CmpHelper.OpenResultFolder(FileActions.Open);
 
@@ -169,7 +169,7 @@ internal class SettingsStep
             ControlExtensions.Tip(m.Include, Vex.En);
             string th = null;
             if (GlobalState.A19 && CmpHelper.TryGetHostInclude(host, ref th)) m.Include.Text = th;
-            // A stored record overrides the include pattern filled in by CmpHelper.Sil.
+            // A stored record overrides the include pattern filled in by CmpHelper.TryGetHostInclude.
             if (p7 != null) m.Include.Text = p7.IncludeUrl;
         }
 
@@ -655,7 +655,7 @@ internal class SettingsStep
             }
         }
 
-        // The Eb.Si entry is let through without a check; any other name must be one
+        // The Eb.AutoEncoding entry is let through without a check; any other name must be one
         // Encoding.GetEncoding accepts, or that call throws and the start is blocked.
         if (m.Encoding != null && m.Encoding.Text != Eb.AutoEncoding)
             try

@@ -124,7 +124,7 @@ namespace Main
     }
 
     /// <summary>
-    /// The screens' stored inputs: one JSON file per key under GlobalState.D6.
+    /// The screens' stored inputs: one JSON file per key under GlobalState.DataDir.
     /// </summary>
     internal class InputStore
     {

@@ -1,5 +1,5 @@
 // Stand-in for the maker's update server (not rebuilt): a local HttpListener on 127.0.0.1 that answers
-// the updater's version check with the XML Utility.GetHtml reads, and serves the zip package.
+// the updater's version check with the XML Utility.GetUpgrade reads, and serves the zip package.
 using System;
 using System.Net;
 using System.Net.Sockets;

@@ -17,7 +17,7 @@ namespace Tool.Tests
     // writing any page (AsHtmlDocument's HTML check compares with hidden text; past it, AddMap's placeholder format is
     // hidden too, so every rewritten link of a page would get one value), and TextTranslator finds no text to send
     // (its patterns and selectors are hidden) and then fails in HtmlTextProcessor.ApplyTranslations on the same HTML
-    // check, so a provider is never asked. JS link rewriting needs the licensed rule patterns (Fjs.Gu).
+    // check, so a provider is never asked. JS link rewriting needs the licensed rule patterns (ScriptLinkFinder.GetLinks).
     [Collection("state")]
     public class HandlerExportTests : IDisposable
     {

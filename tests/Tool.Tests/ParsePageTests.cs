@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tool.Tests
 {
-    // Page and script extractors (Fph, Fjs); this file joins the test build with them (see Tool.Tests.csproj).
+    // Page and script extractors (PageLinkFinder, ScriptLinkFinder).
     [Collection("state")]
     public class ParsePageTests : IDisposable
     {
@@ -44,7 +44,7 @@ namespace Tool.Tests
             return new PageSource { Doc = doc, Markup = Page, Guid = Guid.NewGuid(), Url = "http://a.com/dir/page.html", ResUri = new Uri("http://a.com/dir/page.html") };
         }
 
-        // The steps Phr.GetPageUrl runs; Phr itself first needs the page recognised as HTML, which rests on hidden text.
+        // The steps PageResourceFinder.GetPageUrl runs; PageResourceFinder itself first needs the page recognised as HTML, which rests on hidden text.
         private static AssetCatalog ParsePage()
         {
             var data = new AssetCatalog();

@@ -256,7 +256,7 @@ namespace Tool.Common
                 }
                 leftChars.Add(c);
             }
-            // lc was filled right to left.
+            // leftChars was filled right to left.
             leftChars.Reverse();
             string leftText = string.Join("", leftChars);
             List<char> rightChars = new List<char>();

@@ -29,7 +29,7 @@ namespace Tool.Common
     internal class PortHelper
     {
         /// <summary>
-        /// A free local port: ep when it is free, else one the system picks; false when none can be had.
+        /// A free local port: preferredPort when it is free, else one the system picks; false when none can be had.
         /// </summary>
         internal static bool TryGetFreePort(out int port, int? preferredPort)
         {

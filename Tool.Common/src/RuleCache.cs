@@ -72,8 +72,8 @@ namespace Tool.Common
         internal static RuleSet Quinary { get { return _quinary; } }
 
         /// <summary>
-        /// v picks the source. 1 uses the built-in list def and sets Ai; 2 uses the user text t.
-        /// Both are split on '|'. Any other value, including zero or negative, gives Sl 0 and a
+        /// v picks the source. 1 uses the built-in list def and sets IsBuiltIn; 2 uses the user text t.
+        /// Both are split on '|'. Any other value, including zero or negative, gives Mode 0 and a
         /// null List.
         /// </summary>
         private static RuleSet BuildRuleSet(int v, string t, string def)

@@ -37,7 +37,7 @@ namespace Tool.Common
                 ConfigValidator.FindMetaRow(m,
                     url,
                     out var isGetGvUrl);
-            // The FindMetaRow result counts only when the out flag is set, the result is non-null and U
+            // The FindMetaRow result counts only when the out flag is set, the result is non-null and SiteUrl
             // has text. Otherwise m.S1 and m.S5 decide.
             var hasGvUrl =
                 isGetGvUrl &&

@@ -122,7 +122,7 @@ namespace Tool.Handler
                     RawBytes = bt
                 };
                 // ct controls whether Content is filled by decoding the stored bytes with the
-                // model's Be encoding.
+                // model's DefaultEncoding.
                 if (ct)
                 {
                     response.Content = AppConfig.RequestModel.DefaultEncoding.GetString(bt);

@@ -161,7 +161,7 @@ namespace Tool.Handler
 
         private static void SetAnchorTargetsSelf(ref HtmlDocument doc)
         {
-            // Both Dfa and Dpl only act when A19 is set.
+            // Both SetAnchorTargetsSelf and RemovePreloadLinks only act when A19 is set.
             if (!A19) return;
             var aList = doc.QuerySelectorAll(SsConstants.AnchorTag);
             if (!aList.HasRow()) return;
@@ -217,7 +217,7 @@ namespace Tool.Handler
                     }
                 }
             }
-            // The PageSource is built from the current doc, so earlier removals by Dpl and
+            // The PageSource is built from the current doc, so earlier removals by RemovePreloadLinks and
             // DomCleaner already affect which links are found.
             List<PageItem> lst = Tool.Parse.PageLinkFinder.GetHyperLinkUrl(true, new PageSource
             {

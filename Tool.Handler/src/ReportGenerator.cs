@@ -100,7 +100,7 @@ namespace Tool.Handler
                             return p;
                         }).ToList();
 
-                    //差集  求出在dataModel.BgImageUrlItems里，但不在pages里的内容                       
+                    //差集  求出在dataModel.FileResources里，但不在pages里的内容                       
                     var except = ObjectExt.LeftJoin(dataModel.FileResources, pages, p => p.ObjectUrl, p => p.ObjectUrl,
                         (p, q) => new { p, q }).Where(m => m.q == null).ToList();
                     pages.AddRange(except.Select(p =>

@@ -131,7 +131,7 @@ namespace Tool.Parse
             int taskCount = ThreadSettings.DownloadThreads();
             string filePath = typeEnum.ToTempPath();
             var toFetch = linkUrls.ExcludeCached(session, report, out var done);
-            // ExpList returns the items still to fetch. Counting the others as done lets the
+            // ExcludeCached returns the items still to fetch. Counting the others as done lets the
             // progress text start past them; for example, 12 links with 5 left begins at 7/12.
             int downTotal = linkUrls.Count - toFetch.Count;
             CancellationTokenSource cts = session.GetTokenSource();

@@ -54,7 +54,7 @@ namespace Tool.Parse
                         .OrderByDescending(p => p.Length).ToList();
                     links.Js.AddRange(htmlLinkUrls);
                 }
-                // The extra JSON-style search runs only when Sl is positive. It keeps only the
+                // The extra JSON-style search runs only when Mode is positive. It keeps only the
                 // hits whose Value is not already among the plain matches.
                 if (RuleCache.Secondary.Mode > 0)
                 {

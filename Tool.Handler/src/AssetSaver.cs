@@ -11,13 +11,13 @@ namespace Tool.Handler
     internal class AssetSaver
     {
         internal static void SaveDocument<T>(T item) where T : IDownloadable => Save(item, FileNameSettings.IndexName, TempFileType.A);
-        internal static void SaveTag<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.B);
+        internal static void SaveLink<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.B);
         internal static void SaveScript<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.C);
         internal static void SavePicture<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.D);
-        internal static void SaveFrame<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.E);
-        internal static void SaveImport<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.F);
-        internal static void SaveStyle<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.G);
-        internal static void SaveMedia<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.H);
+        internal static void SaveBackgroundImage<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.E);
+        internal static void SaveFont<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.F);
+        internal static void SaveFlash<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.G);
+        internal static void SaveFile<T>(T item) where T : IDownloadable => Save(item, item.Md5Value, TempFileType.H);
 
         private static void Save<T>(T item, string def, TempFileType type) where T : IDownloadable
         {

@@ -215,7 +215,7 @@ namespace Tool.Handler
             }
 
             var myList = list.Where(p => CommonExtensions.IsSpecialFileType(p)).ToList();
-            GeneratePathName(ref myList, AssetSaver.SaveTag, TempFileType.Link, p => DefaultExtensions.Css, rpt);
+            GeneratePathName(ref myList, AssetSaver.SaveLink, TempFileType.Link, p => DefaultExtensions.Css, rpt);
 
             CommonExtensions.Msg(rpt, ProcessLabels.Gf);
 
@@ -287,7 +287,7 @@ namespace Tool.Handler
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveFrame, TempFileType.BackgroundImage, p =>
+            GeneratePathName(ref list, AssetSaver.SaveBackgroundImage, TempFileType.BackgroundImage, p =>
             {
                 var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 if (CommonExtensions.IsPicture(ext)) return ext;
@@ -317,7 +317,7 @@ namespace Tool.Handler
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveImport, TempFileType.Font, p =>
+            GeneratePathName(ref list, AssetSaver.SaveFont, TempFileType.Font, p =>
             {
                 var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 if (!string.IsNullOrWhiteSpace(ext)) return ext;
@@ -337,7 +337,7 @@ namespace Tool.Handler
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveStyle, TempFileType.Flash, p =>
+            GeneratePathName(ref list, AssetSaver.SaveFlash, TempFileType.Flash, p =>
             {
                 var ext = CommonExtensions.GetUrlExtension(p.ObjectUrl);
                 if (!string.IsNullOrWhiteSpace(ext)) return ext;
@@ -357,7 +357,7 @@ namespace Tool.Handler
                 return;
             }
 
-            GeneratePathName(ref list, AssetSaver.SaveMedia, TempFileType.File, p =>
+            GeneratePathName(ref list, AssetSaver.SaveFile, TempFileType.File, p =>
             {
                 string ext;
                 // Mode Z prefers the URL's extension over the stored one. All other modes prefer
